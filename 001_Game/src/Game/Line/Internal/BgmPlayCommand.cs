@@ -1,0 +1,35 @@
+using System.Collections;
+using System.Collections.Generic;
+using Engine.Common;
+using Engine.Platforms.Unity.CRI;
+using Engine.Sound;
+using UnityEngine;
+using Engine.Resource;
+
+namespace Game.Line.Internal {
+
+	/// <summary>
+	/// Script command "#bgm_play"; Execute and Prepare use args[1] while Cleanup unloads args[0].
+	/// </summary>
+	internal class BgmPlayCommand : CommandSentence {
+
+		public BgmPlayCommand( List<string> _args ) : base( _args ) {
+
+		}
+
+		public override void Execute() {
+
+			Singleton<SoundPlayer>.instance.PlayBgm( _args[1], _args[1], float.Parse( _args[2] ), 0.0f );
+		}
+
+		public override IEnumerator Prepare() {
+
+			yield return Singleton<CriLoader>.instance.LoadCueSheet( _args[1] );
+		}
+
+		public override void Cleanup() { 
+
+			Singleton<CriLoader>.instance.UnloadCueSheet( _args[0], false );
+		}
+	}
+}

@@ -1,0 +1,12 @@
+using Master.Entity;
+
+namespace Game.Model.Proxy {
+
+	/// <summary>
+	/// The follow-add response carries nothing this view keeps.
+	/// </summary>
+	public class FollowAddProxy {
+		public FollowAddProxy(Network.Api.FollowAddResponse response) {
+		}
+	}
+}

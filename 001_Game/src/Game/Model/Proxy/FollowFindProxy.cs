@@ -1,0 +1,15 @@
+using Master.Entity;
+
+namespace Game.Model.Proxy {
+
+	public class FollowFindProxy {
+		/// <summary>
+		/// Profile of the user found, taken as-is from the response.
+		/// </summary>
+		public Network.Api.UserProfile follow;
+
+		public FollowFindProxy(Network.Api.FollowFindResponse response) {
+			follow = response.user_profile;
+		}
+	}
+}

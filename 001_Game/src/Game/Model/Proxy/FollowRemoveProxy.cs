@@ -1,0 +1,12 @@
+using Master.Entity;
+
+namespace Game.Model.Proxy {
+
+	/// <summary>
+	/// The follow-remove response carries nothing this view keeps.
+	/// </summary>
+	public class FollowRemoveProxy {
+		public FollowRemoveProxy(Network.Api.FollowRemoveResponse response) {
+		}
+	}
+}

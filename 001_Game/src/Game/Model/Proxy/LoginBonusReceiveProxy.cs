@@ -1,0 +1,13 @@
+namespace Game.Model.Proxy {
+
+	/// <summary>
+	/// Keeps the user data from the login bonus response.
+	/// </summary>
+	public class LoginBonusReceiveProxy {
+		Network.Api.UserData userData;
+
+		public LoginBonusReceiveProxy(Network.Api.LoginBonusReceiveResponse response) {
+			userData = response.user_data;
+		}
+	}
+}

@@ -1,0 +1,26 @@
+using System;
+using MsgPack.Serialization;
+
+namespace Master.Entity
+{
+	/// <summary>
+	/// Asset category with an asset name and an integer timing value.
+	/// </summary>
+	[System.Serializable]
+	public class AssetCategory
+	{
+		[MessagePackMember(0)]
+		public int id;
+
+		[MessagePackMember(1)]
+		public string asset_name;
+
+		[MessagePackMember(2)]
+		public int timing;
+
+		static AssetCategory()
+		{
+			Network.Util.MsgPackManager.PrepareType<AssetCategory>();
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace Network.Api
+{
+	/// <summary>
+	/// Declares no members.
+	/// </summary>
+	public class Battle
+	{
+	}
+}

@@ -1,0 +1,38 @@
+using System;
+using Network.Util;
+
+namespace Network.Api
+{
+    // Response
+    [Serializable]
+    public class ItemSellResponse : MessageBase
+    {
+#pragma warning disable 0414, 0649
+
+        /// <summary>
+        /// Indices 0 and 1 must match the server's field order.
+        /// </summary>
+        [MsgPack.Serialization.MessagePackMember(0)]
+		public UserData user_data;
+		[MsgPack.Serialization.MessagePackMember(1)]
+		public Int32 gold;
+
+#pragma warning restore 0414, 0649
+
+        static ItemSellResponse()
+        {
+            MsgPackManager.PrepareType<ItemSellResponse>();
+        }
+
+        public static ItemSellResponse UnPack(byte[] bytes, SerializeType serializeType)
+        {
+            // A null body returns null, so check before reading gold.
+            if (bytes == null)
+            {
+                return null;
+            }
+
+            return SerializationUtil.Unpack<ItemSellResponse>(bytes, serializeType);
+        }
+   }
+}
