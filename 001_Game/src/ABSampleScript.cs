@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.Networking;
 using Engine.Platforms.Unity.Asset;
 using Engine.Platforms.Unity.Asset.Crypt;
-using Engine.Tools;
 using System.Text;
 
 /// <summary>

@@ -6,10 +6,6 @@ using Engine.Utility;
 using Master.Util;
 using Engine.Common;
 using Engine.Platforms.Unity;
-using Engine.Common.Explorer;
-using Engine.Controller.Explorer;
-using Engine.GuiResource;
-using Engine.Tools;
 using UnityEngine.SceneManagement;
 
 using torrezo.Master;

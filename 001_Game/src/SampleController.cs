@@ -6,15 +6,8 @@ using System;
 using Network.Api;
 using Network.Http;
 using Game.Network;
-using Game.Common;
-using Game.Util;
-using Game.Common.Helper;
-using Game.Domain.Usecase;
-using Game.Domain.Usecase.Point;
 using Engine.Common;
-using Engine.Domain.Usecase;
 using Game.Scene.Battle;
-using Test.Checker;
 
 /// <summary>
 /// 通信API(RPC)検証をエディタで実行するクラス

@@ -1,6 +1,5 @@
 using Master.Entity;
 using Network.Api;
-using Network.Dlc;
 using Network.Http;
 
 namespace Network

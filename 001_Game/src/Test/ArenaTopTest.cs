@@ -12,7 +12,6 @@ using Game.Scene.Arena;
 using Game.Model;
 using Game.Model.Proxy;
 using Game.MasterLegacy;
-using Game.Util;
 
 
 namespace Test

@@ -11,7 +11,6 @@ using Game.Studio.Effect;
 using Game.Studio.Voice;
 using Master.Entity;
 using Master.Util;
-using MasterV2;
 using SceneTree;
 using UnityEngine;
 

@@ -3,7 +3,6 @@ using System.Collections;
 using Engine;
 using Engine.Common;
 using Game;
-using Game.Model.Proxy.BattleView;
 using Game.Scene.Battle;
 using Master;
 using UnityEngine;

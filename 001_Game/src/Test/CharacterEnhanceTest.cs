@@ -8,14 +8,11 @@ using Game.Network;
 using Game.Scene;
 using Game.MasterLegacy;
 using Network.Api;
-using RoomTest;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Game.Scene.Enhance;
 using Engine.Platforms.Unity.NGUI.Dialog;
-using Game.Scene.Unit.List;
 
 namespace Test
 {

@@ -10,10 +10,6 @@ using UnityEngine.EventSystems;
 using Game.Network;
 using Network.Api;
 using Network;
-using Network.Api.Definition;
-using SceneTree;
-using Engine.Platforms.Unity.Sound;
-using Game.Rencan;
 
 namespace Test
 {

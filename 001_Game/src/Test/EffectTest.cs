@@ -9,12 +9,8 @@ using Game.Studio;
 using Game.MasterLegacy;
 using Game.Battle;
 using Game.Battle.Controller;
-using Game.Battle.Data;
-using Game.Studio.Battle.Battler;
 using Game.Studio.Effect;
-using Game.Studio.Battle;
 using MsgPack;
-using Game.Battle.Command;
 using Game.Network;
 
 namespace Test

@@ -8,7 +8,6 @@ using Game.MasterLegacy;
 using Engine.Platforms.Unity;
 using Engine.Platforms.Unity.Asset;
 using Engine.Platforms.Unity.NGUI;
-using Engine.Logic;
 using Engine.Common;
 
 using Network;

@@ -5,15 +5,10 @@ using System.Collections;
 using System;
 using Game.Studio;
 using Engine.Platforms.Unity.CrossPlatformInput;
-using Game.Studio.Battle.Command;
-using Game.Studio.Battle.Battler;
 using Game.Battle.Battler.BattlerProperty;
-using Game.Studio.Battle;
 using Engine.Common;
 using Test.Scene;
 using DG.Tweening;
-using Game.Studio.Battle.Controller;
-using Game.UI.Battle;
 
 namespace Test
 {

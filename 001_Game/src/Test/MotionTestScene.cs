@@ -1,13 +1,11 @@
 using Engine.Common;
 using Engine.Platforms.Unity;
-using Game.LoadingModule.Common;
 using SceneTree;
 using System;
 using System.Collections;
 using UnityEngine;
 using Random = UnityEngine.Random;
 using Game.Studio;
-using Game.Tween;
 
 namespace Test
 {

@@ -1,15 +1,12 @@
-using Engine.Portable;
 using Engine.Common;
 using Game.Studio;
 using UnityEngine;
 using Game;
 using Engine;
 
-using Engine.Hculite;
 
 using Device = Engine.Platforms.Unity.Device;
 
-using MasterV2;
 
 namespace Test
 {

@@ -1,7 +1,4 @@
-using Engine.Network.Api;
-using Engine.Network.Mms;
 using Game.Battle.Map.Path;
-using Game.Data;
 using Game.Quest;
 using System.Collections.Generic;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Reflection;
 using Engine.Common;
-using Engine.Common.Resource;
 using Game.Utility;
 using Game.Model.Proxy;
 using Network;

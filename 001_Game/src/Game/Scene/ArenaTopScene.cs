@@ -5,7 +5,6 @@ using Engine.Platforms.Unity.NGUI.Dialog;
 using Engine.Sound;
 using Network.Api;
 using Game.Scene.Arena;
-using Game.Scene.Commission;
 using Game.Scene.Home;
 using Game.Scene.UI;
 using Game.Studio;
@@ -15,7 +14,6 @@ using DG.Tweening;
 using System;
 using Game.Scene.Chara;
 using Game.Model.Proxy;
-using Game.Master;
 
 namespace Game.Scene
 {

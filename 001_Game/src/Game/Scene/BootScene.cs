@@ -20,20 +20,11 @@ using Master.Entity;
 using Game.Studio;
 using Game.Scene;
 using Game.Utility;
-using Game.Studio.TimelineEvent;
 using Game.Scene.UI;
 using Game.Scene.Quest;
-using Game.Scene.Event;
-using Game.Model.Proxy.Ui;
-using Game.Model.Proxy.Summon;
-using Game.Scene.UI.Common.ItemIcon;
-using Game.Model.Proxy.Notice;
-using Game.Scene.Trade;
-using Game.Scene.Training;
 using global::Network.Api;
 using global::Network;
 
-using Engine.Platforms.Unity.Asset.Backend;
 using UnityEngine.SceneManagement;
 
 namespace Game.Scene

@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Engine.Common;
-using Engine.Common.Extension;
 using Engine.Platforms.Unity;
 using Engine.Platforms.Unity.NGUI;
 using Engine.Sound;
-using Engine.Model;
 
 using SceneTree;
 using Game.Menu.Character;

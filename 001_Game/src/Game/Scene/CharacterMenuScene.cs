@@ -7,13 +7,10 @@ using DG.Tweening;
 
 using Network.Api;
 using Engine.Common;
-using Engine.Scene;
-using Engine.Scene.Route;
 using Engine.Platforms.Unity.NGUI;
 
 using Game.Model;
 using Game.Model.Proxy;
-using Game.Model.MessagePack;
 
 using Master;
 using Master.Entity;

@@ -6,7 +6,6 @@ using Game.Scene.UI;
 using Engine.Common;
 using Engine.Platforms.Unity;
 using Game.Scene.Chara;
-using Engine.Resource;
 using Master;
 using Master.Entity;
 using Network.Api;

@@ -7,11 +7,9 @@ using Engine.Sound;
 using Engine.Platforms.Unity;
 using Engine.Platforms.Unity.NGUI;
 using Engine.Platforms.Unity.NGUI.Dialog;
-using Engine.Common.Events;
 using SceneTree;
 using Game.Scene.UI;
 using Game.Scene.Chara;
-using Game.Scene.Parts;
 using Game.Model.Proxy;
 using Master;
 

@@ -1,7 +1,6 @@
 using DG.Tweening;
 using Engine;
 using Engine.Common;
-using Engine.Navi;
 using Engine.Platforms.Unity;
 using Engine.Platforms.Unity.NGUI;
 using Engine.Platforms.Unity.NGUI.Dialog;
@@ -10,7 +9,6 @@ using Game.Model.Proxy;
 using Game.Network;
 using Game.Scene.Dungeon;
 using Game.Scene.UI;
-using Game.Scene.User;
 using Game.Utility;
 using SceneTree;
 using System.Collections;

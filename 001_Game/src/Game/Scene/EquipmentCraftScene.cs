@@ -5,8 +5,6 @@ using Engine.Common;
 using Engine.Platforms.Unity;
 using Engine.Platforms.Unity.NGUI;
 using Engine.Platforms.Unity.NGUI.Dialog;
-using Engine.Platforms.Unity.NGUI.View;
-using Game.Extensions;
 using Game.Model.Proxy;
 using Game.Network;
 using Game.Scene.Equipment;

@@ -9,12 +9,9 @@ using Engine.Sound;
 using Engine.Platforms.Unity;
 using Engine.Platforms.Unity.Asset;
 using Game.Network;
-using Game.DataBind;
 using Game.Scene.Gacha;
-using Game.Scene.Story;
 using Game.Scene.UI;
 using Game.Model.Proxy;
-using Game.Master.Entity;
 using Game.Utility;
 using Engine.Platforms.Unity.NGUI.Dialog;
 

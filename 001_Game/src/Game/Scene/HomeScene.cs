@@ -14,7 +14,6 @@ using Game.Battle.Utility;
 using Game.Model;
 using Game.Model.Proxy;
 using Game.Network;
-using Game.Network.Procedure;
 using Game.Studio.Voice;
 using Game.Utility;
 using Master;

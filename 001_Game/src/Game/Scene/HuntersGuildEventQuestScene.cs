@@ -5,13 +5,11 @@ using Engine.Common;
 using Engine.Platforms.Unity;
 using Engine.Platforms.Unity.NGUI;
 using Engine.Sound;
-using Game.Common.Settings;
 using Game.Model.Proxy;
 using Game.Scene.Quest;
 using Game.Scene.UI;
 using SceneTree;
 using UnityEngine;
-using Zenject;
 
 namespace Game.Scene
 {

@@ -1,17 +1,11 @@
 namespace Game.Scene {
 	using Engine.Common;
-	using Engine.Network;
 	using Engine.Platforms.Unity;
 	using Engine.Platforms.Unity.NGUI;
-	using Engine.Resource;
-	using Game.Event;
 	using Game.Model.Proxy;
 	using Game.Network;
 	using Game.Scene.LoginBonus;
-	using Game.Scene.Popup;
 	using Game.Scene.UI;
-	using Game.Scene.Loader;
-	using Game.Scene.Transition;
 	using System;
 	using System.Collections;
 	using System.Collections.Generic;

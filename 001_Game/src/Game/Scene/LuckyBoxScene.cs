@@ -1,18 +1,12 @@
 namespace Game.Scene {
 	using Engine.Common;
-	using Engine.Network;
 	using Engine.Platforms.Unity;
 	using Engine.Platforms.Unity.NGUI;
 	using Engine.Platforms.Unity.NGUI.Dialog;
-	using Engine.Resource;
-	using Game.Event;
 	using Game.Model.Proxy;
 	using Game.Network;
 	using Game.Scene.LoginBonus;
-	using Game.Scene.Popup;
 	using Game.Scene.UI;
-	using Game.Scene.Loader;
-	using Game.Scene.Transition;
 	using System.Collections;
 	using System.Collections.Generic;
 	using UnityEngine;
@@ -26,7 +20,6 @@ namespace Game.Scene {
 	using DG.Tweening.Core.Enums;
 	using Game.Utility;
 	using Game.Scene.Luckybox;
-	using Game.Model.Proxy.Mission;
 	using Game.Scene.Shop;
 
 	/// <summary>

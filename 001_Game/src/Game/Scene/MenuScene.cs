@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using Engine.Common;
 using Engine.Platforms.Unity;
 using Engine.Platforms.Unity.NGUI;
-using Engine.Platforms.Unity.NGUI.Table;
 using Engine.Platforms.Unity.NGUI.Dialog;
-using Engine.Network.Api;
 using Engine.Sound;
 using Game.Model;
 using Game.Model.Proxy;
@@ -14,15 +12,12 @@ using Game.Utility;
 using Master;
 using Master.Entity;
 using SceneTree;
-using SceneTree.Double;
 using UnityEngine;
 using DG.Tweening;
 using Engine.Utility;
-using Game.Scene.Main;
 using Game.Scene.Menu;
 using Game.Scene.Mission;
 using Game.Scene.News;
-using Game.Scene.Raid;
 using UnityEngine.SceneManagement;
 
 namespace Game.Scene

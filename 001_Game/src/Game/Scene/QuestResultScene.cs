@@ -1,5 +1,4 @@
 using Engine.Common;
-using Engine.Network;
 using Engine.Platforms.Unity;
 using Engine.Platforms.Unity.Asset;
 using Engine.Platforms.Unity.NGUI.Dialog;

@@ -8,7 +8,6 @@ using Network.Api;
 using Engine.Common;
 using Engine.Platforms.Unity;
 using Engine.Platforms.Unity.NGUI;
-using Engine.Platforms.Unity.Sound;
 using Engine.Sound;
 
 using SceneTree;

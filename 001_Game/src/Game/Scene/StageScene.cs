@@ -1,7 +1,6 @@
 using Game.Battle;
 using Game.Model;
 using Game.Quest;
-using Game.Sensor;
 using Game.Studio;
 using Game.Stage;
 using Game.Scene.Battle;
@@ -13,12 +12,9 @@ using System.Collections.Generic;
 using UnityEngine;
 using Game;
 using Engine.Platforms.Unity.CrossPlatformInput;
-using BELRELIX;
 using SceneTree;
 using Engine.Common;
 using UnityEngine.UI;
-using HO;
-using Game.Studio.Activity;
 using UnityEngine.Purchasing;
 
 namespace Game.Scene

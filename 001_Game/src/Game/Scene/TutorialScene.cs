@@ -1,17 +1,13 @@
 using Engine.Common;
-using Engine.ErrorException;
 using Engine.Platforms.Unity;
 using Engine.Platforms.Unity.Asset;
 using Engine.Platforms.Unity.NGUI;
 using Engine.Platforms.Unity.NGUI.Dialog;
 using Engine.Sound;
-using Game.Common.SDK;
 using Game.Model.Proxy;
 using Game.Network;
 using Game.Scene.Tutorial;
-using Game.Scene.Tutorial.Battle;
 using Master;
-using MarchingBytes;
 using Network.Api;
 
 using System;

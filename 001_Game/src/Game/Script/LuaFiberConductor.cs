@@ -3,7 +3,6 @@ using NLua;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Game.Common;
 using Game.Script;
 using UnityEngine;
 

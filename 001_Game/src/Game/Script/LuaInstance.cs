@@ -3,7 +3,6 @@ using NLua;
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using Game.Common;
 using Game.Script;
 using UnityEngine;
 

@@ -3,8 +3,6 @@ using Engine.Platforms.Unity;
 using NLua;
 using System;
 using System.Collections.Generic;
-using Game.Common;
-using Game.Event;
 using UnityEngine;
 using UnityEngine.Serialization;
 

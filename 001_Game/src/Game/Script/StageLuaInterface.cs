@@ -1,4 +1,3 @@
-using DarkTonic.MasterAudio;
 using Engine.Common;
 using Engine.Platforms.Unity;
 using Engine.Sound;
@@ -8,9 +7,7 @@ using MsgPack.Serialization;
 using NLua;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using Game.Event;
 using Game.Quest;
-using Game.Common;
 using Game.Script;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using Engine.Common;
-using Game.MasterLegacy.RowExtend;
 using Game.Studio.Effect;
 using Game.Studio.Internal;
 using System;

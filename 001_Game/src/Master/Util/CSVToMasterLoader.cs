@@ -1,8 +1,5 @@
 using System;
-using LZ4.Unity3D.Framework.Format;
 using MsgPack.Serialization;
-using LZ4Unity3D;
-using MonoLZ4;
 using UnityEngine;
 using Network.Util;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Network.Util;
-using Network.Api.Domain;
 
 using MsgPack.Serialization;
 

@@ -1,9 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using Network.Http;
-using Network.ExDebug;
 using Network.Util;
-using Network.Api.Domain;
 
 using MsgPack.Serialization;
 

@@ -1,4 +1,3 @@
-using Engine.DebugUtils;
 using Game.Battle.Controller.Gambit;
 using UnityEngine;
 

@@ -2,12 +2,9 @@ using System.Collections;
 using Engine.Common;
 using Engine.Platforms.Unity;
 using Engine.Platforms.Unity.NGUI;
-using Engine.Platforms.Unity.Sound;
 using Game;
-using Game.Costs;
 using Game.MasterLegacy;
 using Game.Model;
-using Game.Movie;
 using Network;
 using Network.Api;
 using SceneTree;
@@ -18,12 +15,6 @@ using Engine.Platforms.Unity.NGUI.Dialog;
 using UnityEngine.SceneManagement;
 using Game.Scene;
 using Game.Studio;
-using Game.Studio.MapEngine;
-using Game.Studio.MapEngine.Model;
-using Game.Studio.MapEngine.Request;
-using Game.Studio.MapEngine.Response;
-using Game.Studio.Battle.Battler;
-using Network.Api.Definition;
 using Game.Network;
 
 namespace Test.DebugConfig

@@ -5,8 +5,6 @@ using Game.Script;
 using Game.Battle.Utility;
 using Game.Battle.Controller;
 using Game.Battle.Script;
-using Game.Battle.Area;
-using Game.Battle.Condition;
 using Game.Battle.Controller.Gambit;
 
 namespace Game.Battle.Battler

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Game.Script;
 using Game.Battle.Script;
 using Master.Entity;
-using LuaInterface;
 using Game.Studio;
 using Game.Studio.Effect;
 

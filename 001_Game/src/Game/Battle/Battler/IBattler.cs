@@ -9,17 +9,13 @@ using Game.Battle.Skill;
 using Game.Battle.Script;
 using Game.Battle.Controller;
 
-using BetrayalJson;
 
-using Rebellion.Util.Memory;
 
 namespace Game.Battle.Battler
 {
-	using UI;
 	using Model.Proxy;
 	using Quest;
 	using Master;
-	using Data;
 	using Studio.Voice;
 	using Game.Scene.Battle;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Game.Battle.Area;
 
 namespace Game.Battle.Battler
 {

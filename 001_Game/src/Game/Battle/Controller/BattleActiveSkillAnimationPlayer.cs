@@ -15,16 +15,12 @@ using Game.Battle.Utility;
 using Game.Battle.Controller;
 using Game.Battle.Battler;
 using Game.Battle.Battler.BattlerProperty;
-using Game.Battle.Event;
 using Game.Battle.Skill;
 using Game.Studio;
 using Game.Studio.Effect;
 using Game.Battle.Sound;
 using Game.MasterLegacy;
-using Game.Battle.DataStore;
 using DG.Tweening;
-using UI;
-using Session;
 
 namespace Game.Battle.Controller
 {

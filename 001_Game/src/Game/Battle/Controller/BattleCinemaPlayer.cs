@@ -13,10 +13,6 @@ using Engine.Utility;
 using Model  = Master.MonoDBManager;
 using DB     = Master.MasterDBManager;
 
-using Game.UI;
-using Game.Battle.Player;
-using Game.Battle.Area;
-using Game.Battle.Visualizer;
 using Game.Battle.Skill;
 using Game.Battle.Battler;
 

@@ -14,7 +14,6 @@ using Random = UnityEngine.Random;
 
 using Game.Battle.Skill;
 using Game.Battle.Battler;
-using Game.Battle.Player;
 using Game.Battle.Utility;
 
 namespace Game.Battle.Controller

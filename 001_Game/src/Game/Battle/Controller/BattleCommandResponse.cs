@@ -4,16 +4,10 @@ using Engine.HTTP;
 using System.Collections;
 using System.Collections.Generic;
 using Game.Battle.Battler;
-using Game.Battle.Controller.Model;
-using Game.Battle.Player;
 using Game.Battle.Skill;
 using Game.Battle.Script;
-using Game.Timeline.Entity;
-using Game.Timeline;
 using Game.Battle.Utility;
-using LuaInterface;
 using Game.Model;
-using Game.Util;
 
 namespace Game.Battle.Controller
 {

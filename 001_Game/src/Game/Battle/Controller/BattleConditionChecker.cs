@@ -1,4 +1,3 @@
-using Game.Battle.QuestClear;
 using Game.Battle.Battler;
 using Game.Battle.Utility;
 using Master.Entity;

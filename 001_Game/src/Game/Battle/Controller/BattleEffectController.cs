@@ -1,5 +1,4 @@
 using Engine.Common;
-using Engine.Network.Parts;
 using Game.Battle.Battler;
 using Game.Battle.Script.BattleLuaCore;
 using Game.MasterLegacy;

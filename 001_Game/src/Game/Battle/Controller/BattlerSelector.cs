@@ -1,10 +1,7 @@
 using Game.Battle.Battler;
-using Game.Battle.Lua;
 using Game.Battle.Skill;
 using Game.Battle.Utility;
-using Game.Data;
 using Game.Scene.Battle;
-using Language;
 using Master;
 using UnityEngine;
 

@@ -3,12 +3,9 @@ using System.Collections;
 using UnityEngine;
 using Game.Studio;
 using Game.Scene.Battle;
-using Game.Content;
 using Game.Battle.Battler;
-using Core;
 using Master;
 using Engine.Common;
-using Engine.UI;
 using Game.Battle.Utility;
 
 namespace Game.Battle.Controller

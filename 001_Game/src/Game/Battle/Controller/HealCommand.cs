@@ -6,13 +6,9 @@ using Master.Entity;
 using Engine.Common;
 using Engine.HTTP;
 using Game.Battle.Battler;
-using Game.Timeline;
-using Game.Timeline.Entity;
 using Game.Battle.Controller;
 using Game.Battle.Utility;
-using Game.Util;
 using Game.Model;
-using Game.Common;
 
 namespace Game.Battle.Controller
 {

@@ -2,32 +2,20 @@ using System.Collections;
 using Game.Scene.Battle;
 using Game.Battle.Utility;
 using Game.Scene.Config;
-using Game.Scene.Earth;
 using System.Collections.Generic;
 using DG.Tweening;
-using Game.Battle.Controller.Work;
 using Game.Battle.Battler;
-using Game.Battle.EnemyAI;
 using Game.Battle.Script.BattleLuaCore;
 using Engine.Platforms.Unity.NGUI.Dialog;
 using Engine.Common;
 using Engine.Utility;
 using Engine.Platforms.Unity;
-using Engine.Application;
-using Engine.Application.Module;
-using Engine.Net;
 using Game.MasterLegacy;
-using Game.Scene.Loading;
-using Game.Scene.Map;
 using Game.Studio;
 using UnityEngine;
 using Background = Game.Scene.Map.Background;
 using Engine.Platforms.Unity.CrossPlatformInput;
-using Engine.Serializer.Utility;
-using Engine.Serializer;
-using Engine.Asset;
 using Game.Battle.Sound;
-using Game.Battle.Script.Judge;
 namespace Game.Battle.Controller
 {
     /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Game.MasterLegacy;
-using Engine.Data;
 
 namespace Game.Battle.Map
 {

@@ -1,5 +1,4 @@
 using Game.Battle.Battler;
-using Game.Battle.Lua;
 using UnityEngine;
 using System;
 using System.IO;

@@ -1,9 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Game.Battle.Controller;
-using Game.Battle.View.Commands;
 using Game.Battle;
-using Game.Table;
 using Game.Battle.Battler;
 using Game.Battle.Skill;
 

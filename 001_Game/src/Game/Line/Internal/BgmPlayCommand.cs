@@ -4,7 +4,6 @@ using Engine.Common;
 using Engine.Platforms.Unity.CRI;
 using Engine.Sound;
 using UnityEngine;
-using Engine.Resource;
 
 namespace Game.Line.Internal {
 

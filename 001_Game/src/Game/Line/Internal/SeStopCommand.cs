@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using Engine.Common;
-using Engine.Platforms.Unity.CRI;
 using Engine.Sound;
 using UnityEngine;
-using Engine.Resource;
 
 namespace Game.Line.Internal {
 	/// <summary>

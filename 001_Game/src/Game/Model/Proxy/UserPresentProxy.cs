@@ -1,5 +1,4 @@
 using Engine.Common;
-using Engine.WebApi;
 using UnityEngine;
 using Master.Entity;
 using Game.Utility;

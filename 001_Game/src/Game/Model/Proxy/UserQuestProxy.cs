@@ -2,10 +2,7 @@ using Game.Utility;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Game.Model.Entity;
-using Game.Attachment.Util;
 using Engine.Common;
-using Game.Model.Data;
 
 namespace Game.Model.Proxy
 {

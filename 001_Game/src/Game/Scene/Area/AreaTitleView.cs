@@ -4,7 +4,6 @@ using Game.Model.Proxy;
 using Game.Scene.UI;
 using Master;
 using Master.Entity;
-using SceneTree;
 using UnityEngine;
 
 namespace Game.Scene.Area

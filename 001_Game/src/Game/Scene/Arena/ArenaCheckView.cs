@@ -6,7 +6,6 @@ using Engine.Platforms.Unity.NGUI.Dialog;
 using Game.Model;
 using Game.Model.Proxy;
 using Game.Network;
-using Game.Scene.HelpView;
 using Game.Scene.UI;
 using Master;
 using Network;

@@ -4,7 +4,6 @@ using Engine.Platforms.Unity;
 using Engine.Platforms.Unity.NGUI;
 using Engine.Platforms.Unity.NGUI.Dialog;
 using Game.Model;
-using Game.Scene.HelpView;
 using Game.Scene.UI;
 using Master;
 using Network;

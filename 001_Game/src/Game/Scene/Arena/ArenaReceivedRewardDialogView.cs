@@ -1,7 +1,6 @@
 using Engine.Common;
 using Engine.Platforms.Unity.NGUI;
 using Engine.Platforms.Unity.NGUI.Dialog;
-using Engine.Platforms.Utilities;
 using Game.Model.Proxy;
 using UnityEngine;
 

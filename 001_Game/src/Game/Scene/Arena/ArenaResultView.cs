@@ -1,7 +1,6 @@
 using DG.Tweening;
 using Engine.Platforms.Unity;
 using Game.Model.Proxy;
-using Game.Scene.TrialView;
 using Game.Scene.UI;
 using System;
 using System.Collections;

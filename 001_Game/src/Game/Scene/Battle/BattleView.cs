@@ -4,7 +4,6 @@ using Engine.Platforms.Unity.NGUI;
 using Game.Quest;
 using Game.Studio;
 using SceneTree;
-using StudioLib;
 using System.Collections;
 using System;
 using UnityEngine;

@@ -1,6 +1,3 @@
-using Battle2;
-using Battle2.BehaviorParts;
-using Battle2.SkillScript;
 using Engine.Platforms.Unity.NGUI;
 using UnityEngine;
 

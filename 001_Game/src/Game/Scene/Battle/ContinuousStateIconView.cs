@@ -1,4 +1,3 @@
-using Battle2;
 using Engine.Platforms.Unity.NGUI;
 using UnityEngine;
 

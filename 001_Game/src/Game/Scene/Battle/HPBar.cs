@@ -1,6 +1,3 @@
-using Battle2;
-using Battle2.BehaviorParts;
-using Common.Data;
 using DG.Tweening;
 using Engine.Common;
 using Game.Battle.Battler;
@@ -8,10 +5,8 @@ using Game.Quest;
 using Game.Studio;
 using Master;
 using Master.Entity;
-using StudioLib;
 using System;
 using Test.Scene.UI.Battle;
-using Uniject;
 using UnityEngine;
 
 namespace Game.Scene.Battle

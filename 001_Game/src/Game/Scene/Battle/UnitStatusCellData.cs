@@ -1,6 +1,5 @@
 using Game.Battle.Battler;
 using Master.Entity;
-using StudioLib;
 using UnityEngine;
 
 namespace Game.Scene.Battle

@@ -5,7 +5,6 @@ namespace Game.Scene.Chara
 	using Engine.Platforms.Unity;
 	using Engine.Platforms.Unity.NGUI;
 	using Engine.Platforms.Unity.NGUI.Dialog;
-	using Engine.Platforms.Unity.PopupTip;
 	using Engine.Common;
 
 	using Game.Scene.UI;

@@ -13,7 +13,6 @@ using Master.Entity;
 using Game.Model.Proxy;
 using Game.Studio;
 using Game.Studio.Voice;
-using Game.Scene.LowFrame;
 
 namespace Game.Scene.Chara
 {

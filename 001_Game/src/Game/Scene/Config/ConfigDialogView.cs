@@ -1,6 +1,5 @@
 using UnityEngine;
 using Network.Api;
-using Engine.Dialog;
 using Engine.Common;
 using Engine.Platforms.Unity;
 using Engine.Platforms.Unity.NGUI;

@@ -1,11 +1,9 @@
 using UnityEngine;
 using Engine.Common;
-using Engine.Common.Events;
 using Engine.Sound;
 using Engine.Platforms.Unity;
 using Engine.Platforms.Unity.NGUI;
 using Engine.Platforms.Unity.NGUI.Dialog;
-using Engine.Common.Utils;
 using Network;
 using Network.Api;
 using Game.Scene.Chara;
@@ -13,7 +11,6 @@ using Game.Scene.UI;
 using Game.Model.Proxy;
 using Master;
 using Master.Entity;
-using Game.Scene.ItemBox;
 
 namespace Game.Scene.Dungeon{
 	/// <summary>

@@ -4,7 +4,6 @@ using Engine.Platforms.Unity.NGUI;
 using Game.Scene.UI;
 using Game.Model.Proxy;
 using Network.Api;
-using Engine.Common.Utils;
 using Game.Scene.Chara;
 
 namespace Game.Scene.Dungeon{

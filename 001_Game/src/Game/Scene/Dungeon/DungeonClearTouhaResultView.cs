@@ -4,7 +4,6 @@ using Engine.Platforms.Unity.NGUI;
 using Game.Scene.UI;
 using Game.Model.Proxy;
 using Network.Api;
-using Engine.Common.Utils;
 
 namespace Game.Scene.Dungeon{
 	/// <summary>

@@ -1,11 +1,9 @@
 using Engine;
 using Engine.Common;
-using Engine.Networks;
 using Engine.Platforms.Unity;
 using Engine.Platforms.Unity.NGUI;
 using Engine.Platforms.Unity.NGUI.Dialog;
 using Engine.Sound;
-using Exceptions;
 using Game.Utility;
 using Master.Entity;
 using Network.Api;

@@ -8,7 +8,6 @@ namespace Game.Scene.Equipment
     using Game.Model.Proxy;
     using Game.Network;
     using Game.Scene.UI;
-    using Game.Scene.UI.Dialog;
     using Master;
     using Master.Entity;
     using global::Network.Api;

@@ -6,7 +6,6 @@ using Game.Model.Proxy;
 using Game.Network;
 using System.Collections.Generic;
 using Engine.Common;
-using Engine.Common.Database;
 using System.Linq;
 using System;
 using Game.Scene.Chara;

@@ -3,7 +3,6 @@ using Network.Api;
 using Game.Scene.UI;
 using Game.Model.Proxy;
 using Engine.Common;
-using Engine.Common.Database;
 using System.Linq;
 using Game.Scene.Chara;
 using Engine.Platforms.Unity;

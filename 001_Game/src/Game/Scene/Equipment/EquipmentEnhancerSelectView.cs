@@ -2,7 +2,6 @@ using UnityEngine;
 using Game.Scene.UI;
 using Engine.Platforms.Unity.NGUI;
 using Engine.Common;
-using Engine.Common.Database;
 using System.Linq;
 using System;
 using Engine.Platforms.Unity;

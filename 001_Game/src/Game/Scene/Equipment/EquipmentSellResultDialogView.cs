@@ -4,7 +4,6 @@ using Engine.Platforms.Unity.NGUI;
 using Engine.Platforms.Unity.NGUI.Dialog;
 using Engine.Sound;
 using Game.Model.Proxy;
-using Game.Scene.Unit;
 using Network.Api;
 using UnityEngine;
 

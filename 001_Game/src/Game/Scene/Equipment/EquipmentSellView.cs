@@ -8,7 +8,6 @@ using Engine.Sound;
 using Game.Model.Proxy;
 using Game.Scene.UI;
 using Network.Api;
-using Network.Request;
 using UnityEngine;
 
 namespace Game.Scene.Equipment

@@ -1,5 +1,4 @@
 using System;
-using Common;
 using Engine.Common;
 using Engine.Platforms.Unity;
 using Engine.Platforms.Unity.NGUI;

@@ -4,7 +4,6 @@ using UnityEngine;
 using Engine.Platforms.Unity.NGUI;
 using Engine.Common;
 using Master.Entity;
-using Game.Graphics;
 using Game.Scene.UI;
 
 namespace Game.Scene.Equipment

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Game.Scene.UI;
-using Game.Graphics;
 using Game.Model.Proxy;
 using Network.Api;
 using Engine.Platforms.Unity.NGUI;

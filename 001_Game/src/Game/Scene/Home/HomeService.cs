@@ -5,7 +5,6 @@ using Game.Model.Proxy;
 using Game.Network;
 using MsgPack;
 using Network.Api;
-using SceneTree;
 using UnityEngine;
 using NotificationService = Engine.Platforms.Unity.NotificationService;
 

@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
-using Cysharp.Threading.Tasks;
 using Engine.Common;
 using Engine.Platforms.Unity;
 using Engine.Platforms.Unity.NGUI;
-using Engine.Platforms.Unity.NGUI.Supplement;
 using Engine.Sound;
-using Game.Common.Settings;
 using Game.Model.Proxy;
 using Game.Network;
 using Game.Scene.Quest;

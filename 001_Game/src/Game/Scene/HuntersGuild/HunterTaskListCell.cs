@@ -4,12 +4,10 @@ using Engine.Platforms.Unity;
 using Engine.Platforms.Unity.NGUI;
 using Engine.Platforms.Unity.NGUI.Dialog;
 using Engine.Sound;
-using Game.Common.Settings;
 using Game.Model.Proxy;
 using Game.Network;
 using Network.Api;
 using UnityEngine;
-using Zenject;
 
 namespace Game.Scene.HuntersGuild
 {

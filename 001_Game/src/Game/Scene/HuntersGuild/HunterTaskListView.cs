@@ -1,11 +1,8 @@
 using System;
-using Cysharp.Threading.Tasks;
 using Engine.Common;
 using Engine.Platforms.Unity;
 using Engine.Platforms.Unity.NGUI;
-using Engine.Platforms.Unity.NGUI.Supplement;
 using Engine.Sound;
-using Game.Common.Settings;
 using Game.Model.Proxy;
 using Game.Network;
 using Game.Scene.Quest;

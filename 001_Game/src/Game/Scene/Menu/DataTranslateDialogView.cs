@@ -2,7 +2,6 @@ namespace Game.Scene.Menu {
     using Engine.Platforms.Unity;
     using Engine.Platforms.Unity.NGUI;
     using Engine.Platforms.Unity.NGUI.Dialog;
-    using Game.Scene.NameInput;
     using System.Text.RegularExpressions;
     using UnityEngine;
 

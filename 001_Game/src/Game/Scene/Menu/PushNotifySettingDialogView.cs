@@ -3,10 +3,8 @@ using Engine.Platforms.Unity.NGUI.Dialog;
 using Game.Model;
 using Game.Scene.Config;
 using Game.Scene.UI;
-using SceneTree.Double;
 using UnityEngine;
 using UnityEngine.UI;
-using Engine.Network.Api;
 using Game.Scene.Home;
 using Network.Api;
 

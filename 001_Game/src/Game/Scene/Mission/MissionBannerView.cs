@@ -1,21 +1,15 @@
-using Engine.Network.Api;
 using Engine.Platforms.Unity;
 using Engine.Platforms.Unity.NGUI;
-using Engine.Platforms.Unity.NGUI.Table;
 using Engine.Platforms.Unity.NGUI.Dialog;
 using Engine.Sound;
 using Engine.Utility;
 using Game.Model;
 using Game.Model.Proxy;
-using Game.Network.Api.Main.Types;
 using Game.Scene.UI;
 using Game.Utility;
 using Network.Api;
 using Master;
 using Master.Entity;
-using Network.Api.Arena;
-using SceneTree;
-using SceneTree.Double;
 using UnityEngine;
 
 

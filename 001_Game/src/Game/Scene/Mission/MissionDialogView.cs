@@ -6,7 +6,6 @@ using UnityEngine;
 
 using Engine;
 using Engine.Common;
-using Engine.Extension;
 using Engine.Platforms.Unity;
 using Engine.Platforms.Unity.NGUI;
 using Engine.Platforms.Unity.NGUI.Dialog;
@@ -21,7 +20,6 @@ using Game.Scene.UI;
 
 using Master;
 using Master.Entity;
-using Master.Repository;
 
 using Engine.Sound;
 

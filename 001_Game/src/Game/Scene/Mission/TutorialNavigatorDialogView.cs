@@ -15,7 +15,6 @@ using Engine.Platforms.Unity.NGUI.Dialog;
 
 using Master;
 using Master.Entity;
-using Master.Repository;
 using Engine.Platforms.Unity;
 using System.Collections.Generic;
 using Engine.Sound;

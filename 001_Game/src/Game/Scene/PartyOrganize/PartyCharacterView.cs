@@ -2,9 +2,7 @@ using System;
 using UnityEngine;
 using Engine.Platforms.Unity;
 using Engine.Platforms.Unity.NGUI;
-using Engine.Exceptions;
 using Game.Scene.Chara;
-using Game.Model.Entity;
 using Game.Model.Proxy;
 using Game.Scene.UI;
 

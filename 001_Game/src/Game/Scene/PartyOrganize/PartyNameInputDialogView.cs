@@ -1,9 +1,7 @@
 using System;
 using UnityEngine;
-using Engine.Constants;
 using Engine.Platforms.Unity.NGUI;
 using Engine.Platforms.Unity.NGUI.Dialog;
-using Engine.Exceptions;
 using Game.Scene.UI;
 using Engine.Common;
 

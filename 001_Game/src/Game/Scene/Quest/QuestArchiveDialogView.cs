@@ -1,12 +1,10 @@
 using UnityEngine;
-using SceneTree;
 using Game.Scene.UI;
 using Engine.Platforms.Unity;
 using Engine.Platforms.Unity.NGUI.Dialog;
 using Game.Model;
 using Game.Model.Proxy;
 using Master.Entity;
-using Master.Extension;
 
 namespace Game.Scene.Quest
 {

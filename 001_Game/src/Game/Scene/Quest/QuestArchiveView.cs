@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using SceneTree;
 using Game.Scene.UI;
 using Game.Model;
 using Game.Model.Proxy;

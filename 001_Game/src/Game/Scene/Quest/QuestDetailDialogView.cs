@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using SceneTree;
 using Game.Scene.UI;
 using Game.Model.Proxy;
 using Engine.Platforms.Unity;

@@ -1,6 +1,5 @@
 using Engine.Platforms.Unity;
 using Game.Scene.UI;
-using Generic.Utility;
 using Master.Entity;
 using UnityEngine;
 using Game.Model.Proxy;

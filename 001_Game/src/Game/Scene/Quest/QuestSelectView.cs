@@ -5,13 +5,10 @@ using Engine.Platforms.Unity.NGUI;
 using Game.Model;
 using Game.Model.Proxy;
 using Game.Scene.Area;
-using Game.Scene.Login;
 using Game.Scene.UI;
-using Generic.Utility;
 using Master.Entity;
 using UnityEngine;
 using MsgPack;
-using Engine.WebAPI;
 
 namespace Game.Scene.Quest
 {

@@ -12,7 +12,6 @@ using SceneTree;
 using Network.Api;
 using Game.Network;
 using Game.Scene.UI;
-using Game.Scene.Home.Train.CoinTrain;
 using Game.Utility;
 
 namespace Game.Scene.Quest

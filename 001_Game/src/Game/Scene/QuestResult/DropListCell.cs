@@ -5,7 +5,6 @@ using Game.Scene.UI;
 using DG.Tweening;
 using Engine.Common;
 using Engine.Sound;
-using Game.Scene.Home.Profile;
 
 namespace Game.Scene.QuestResult
 {

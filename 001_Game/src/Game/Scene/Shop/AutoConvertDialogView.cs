@@ -1,7 +1,6 @@
 using System;
 using Game.Model.Proxy;
 using Game.Scene.UI;
-using Engine.Common.Presenter;
 using Engine.Platforms.Unity.NGUI;
 using Engine.Platforms.Unity.NGUI.Dialog;
 using Master.Entity;

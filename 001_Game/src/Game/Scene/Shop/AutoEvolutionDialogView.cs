@@ -1,6 +1,5 @@
 using System;
 using Game.Scene.UI;
-using Engine.Common.Presenter;
 using Engine.Platforms.Unity.NGUI;
 using Engine.Platforms.Unity.NGUI.Dialog;
 using Master.Entity;

@@ -1,6 +1,5 @@
 using Game.Scene.UI;
 using Engine.Common;
-using Engine.Common.Presenter;
 using Engine.Platforms.Unity;
 using Engine.Platforms.Unity.NGUI;
 using Game.Scene.Chara;
@@ -8,7 +7,6 @@ using Game.Scene.Equipment;
 using Game.Model.Proxy;
 using Master;
 using Network.Api;
-using Presentation.Presenters;
 using UnityEngine;
 using Master.Entity;
 namespace Game.Scene.Shop

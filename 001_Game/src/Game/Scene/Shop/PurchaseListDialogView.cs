@@ -1,7 +1,6 @@
 using System;
 using Game.Scene.UI;
 using Game.Model.Proxy;
-using Engine.Common.Presenter;
 using Engine.Platforms.Unity.NGUI;
 using Engine.Platforms.Unity.NGUI.Dialog;
 using UnityEngine;

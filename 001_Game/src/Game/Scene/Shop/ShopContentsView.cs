@@ -1,17 +1,10 @@
 using UnityEngine;
 using System;
 using Engine.Common;
-using Engine.Db;
 using Engine.Platforms.Unity;
 using Engine.Platforms.Unity.NGUI;
-using UniLinq;
 using Game.Model.Proxy;
 using Game.Scene.UI;
-using Game.Scene.Transit;
-using Game.Scene.Unit;
-using Game.Scene.Unit.Dialog;
-using Game.Scene.Unit.UnitDetail;
-using Engine.Platforms.Unity.NGUI.Animation;
 using Engine.Platforms.Unity.Asset;
 using Master;
 using Master.Entity;
@@ -19,7 +12,6 @@ using Network.Api;
 using Engine.Platforms.Unity.NGUI.Dialog;
 using Game.Scene.News;
 using DG.Tweening;
-using Cute;
 using System.Collections.Generic;
 
 namespace Game.Scene.Shop

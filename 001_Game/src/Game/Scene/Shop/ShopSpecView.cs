@@ -1,6 +1,4 @@
-using Cute;
 using Engine.Common;
-using Engine.Db;
 using Engine.Platforms.Unity;
 using Engine.Platforms.Unity.Asset;
 using Engine.Platforms.Unity.NGUI;
@@ -9,7 +7,6 @@ using Game.Model.Proxy;
 using System;
 using UnityEngine;
 using Game.Model;
-using Game.Logic;
 using Master.Entity;
 
 namespace Game.Scene.Shop

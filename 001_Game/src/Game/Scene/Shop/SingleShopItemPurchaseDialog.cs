@@ -4,7 +4,6 @@ using Game.Model.Proxy;
 using Engine.Common;
 using Engine.Platforms.Unity;
 using Engine.Platforms.Unity.NGUI;
-using Engine.Platforms.Unity.NGUI.Animation;
 using Engine.Platforms.Unity.NGUI.Dialog;
 using Engine.Platforms.Unity.Asset;
 

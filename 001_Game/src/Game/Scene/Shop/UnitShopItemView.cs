@@ -6,9 +6,7 @@ using Engine.Common;
 using Engine.Platforms.Unity;
 using Engine.Platforms.Unity.NGUI;
 using Engine.Platforms.Unity.Asset;
-using Engine.Platforms.Unity.NGUI.Animation;
 using Engine.Platforms.Unity.NGUI.Dialog;
-using Engine.Platforms.Unity.Sound;
 
 using Game.Scene.UI;
 using Game.Scene.Chara;

@@ -1,8 +1,6 @@
 using Engine.Common;
-using Engine.Network.M925.Packet.Texts;
 using Engine.Platforms.Unity.NGUI;
 using Engine.Platforms.Unity.NGUI.Dialog;
-using Game.Master.Core.Entities;
 using System.Text.RegularExpressions;
 using UnityEngine;
 

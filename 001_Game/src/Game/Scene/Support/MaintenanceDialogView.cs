@@ -1,7 +1,6 @@
 using Engine.Platforms.Unity;
 using Engine.Platforms.Unity.NGUI;
 using Engine.Platforms.Unity.NGUI.Dialog;
-using Game.Model.Arena;
 using Game.Scene.Arena;
 using Game.Studio;
 using Network.Api;

@@ -7,8 +7,6 @@ using Game.Scene;
 using Game.Scene.UI;
 using Engine.Platforms;
 using DG.Tweening;
-using Engine.Task;
-using UniRx;
 using Engine.Common;
 
 namespace Game.Scene.UI

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using Engine.Common;
-using Engine.Events;
 
 namespace Game.Scene.UI
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Game.Scene.Chara;
 using Engine.Common;
-using Engine.Messaging;
 using Engine.Platforms.Unity.NGUI;
 using Game.Model.Proxy;
 

@@ -1,4 +1,3 @@
-using Engine.Messaging;
 using System;
 using UnityEngine;
 using Engine.Common;

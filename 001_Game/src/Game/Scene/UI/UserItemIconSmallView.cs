@@ -1,4 +1,3 @@
-using Engine.Messaging;
 using UnityEngine;
 using Engine.Common;
 using Engine.Platforms.Unity;

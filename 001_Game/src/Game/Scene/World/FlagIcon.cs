@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Engine.Messaging;
 using UnityEngine;
 using Engine.Common;
 using Engine.Platforms.Unity;

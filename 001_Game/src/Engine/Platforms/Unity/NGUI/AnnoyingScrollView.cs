@@ -1,10 +1,6 @@
 using UnityEngine;
 using Engine.Utility;
-using Engine.Entity;
 using Engine.Common;
-using Engine.Character.Operable.Animation;
-using Engine.Character.Constants;
-using Engine.Statemachine;
 using DG.Tweening;
 
 namespace Engine.Platforms.Unity.NGUI
