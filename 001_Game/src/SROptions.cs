@@ -298,7 +298,7 @@ public class SROptions {
 		if ( 0 < _UnitId && this._proxy != null ) {
 			// Upgrade must run before reading exp. The server task receives the exp matching
 			// _UnitLv, not the level the proxy was created with.
-			this._proxy.Upgrade( this._UnitLv );
+			this._proxy.Upgrade( this._UnitLv, 0 );
 			Engine.Platforms.Unity.Debugger.DebugInstance.instance.StartTask(Singleton<Test.SyokikaManager>.instance.DebugAddCharacterTask(_UnitId, _UnitLv, _proxy.exp));
 		}
 	}

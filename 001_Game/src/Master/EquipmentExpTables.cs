@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Master.Entity;
+using Game;
 
 namespace Master
 {

@@ -2,6 +2,7 @@ using Game.Utility;
 using MessagePack;
 using System;
 using System.Collections.Generic;
+using Game;
 
 namespace Master
 {

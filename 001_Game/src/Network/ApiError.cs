@@ -16,7 +16,7 @@ namespace Network
 		/// <summary>
 		/// The integer type is cast straight to APIErrorType without range checks.
 		/// </summary>
-		public ApiError (HttpErrorType errorType, long httpResponseCode, int type, string code, string message, MaintenanceSetting maintenanceSetting)
+		public ApiError (HttpErrorType errorType, long httpResponseCode, int type, string code, string message, MaintenanceSetting maintenanceSetting = null)
 		{
 			HttpErrorType = errorType;
 			HttpResponseCode = httpResponseCode;

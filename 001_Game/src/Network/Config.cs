@@ -1,6 +1,5 @@
 using System;
 using Network.Api;
-using Network.Dlc;
 using Network.Util;
 namespace Network {
 	public static class Config {

@@ -16,6 +16,8 @@ namespace Selsavio
 		TAKEDA = (uint)LF.GK_CRYPTO_ENCODE_TAKEDA,
 		TAKEDA_CBC = (uint)LF.GK_CRYPTO_ENCODE_TAKEDA_CBC,
 
+		CYTATRO = (uint)LF.GK_CRYPTO_ENCODE_CYTATRO,
+
 		
 		/// <summary>
 		/// Has the value 1, which overlaps none of the high encode bits.

@@ -11,6 +11,7 @@ namespace Selsavio
 		TAKESHI = TAKESHI_ENC | TAKESHI_DEC,
 		IGARASHI = 0x20000000,
 		TAKEDA = 0x10000000,
+		CYTATRO = 0x08000000,
 
 		/// <summary>
 		/// ALL is 0xF0000000, the four key bits together.

@@ -45,7 +45,7 @@ namespace Test
 
             serial.AddTask(new Task(() =>
             {
-                _effectUnitHandler = new EffectUnitHandler();
+                _effectUnitHandler = new EffectUnitHandler(null);
                 return true;
             }));
             
@@ -94,7 +94,7 @@ namespace Test
         private void DestroyEffect()
         {
             if (_effectUnitHandler != null) 
-                _effectUnitHandler.Execute();
+                _effectUnitHandler.Execute(Camera.main);
         }
 
         public override IEnumerator OnArrive(SceneRequest scene_request)
@@ -153,7 +153,7 @@ namespace Test
 
             if (_effectUnitHandler != null)
             {
-                _effectUnitHandler.Execute();
+                _effectUnitHandler.Execute(Camera.main);
 
                 SingletonBehaviour<TestMain>.instance.actor.Motion(ActorMotion.ATTACK);
 

@@ -5,7 +5,7 @@ using System.Collections;
 using System;
 using Game.Studio;
 using Engine.Platforms.Unity.CrossPlatformInput;
-using Game.Battle.Battler.BattlerProperty;
+using static Game.Battle.Battler.BattlerProperty;
 using Engine.Common;
 using Test.Scene;
 using DG.Tweening;

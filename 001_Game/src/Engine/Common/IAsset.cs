@@ -59,7 +59,7 @@ namespace Engine.Common
         float progress { get; }
     }
 
-    public interface IAssetAsyncLoader
+    public interface IAssetAsyncLoader : ITask, IAssetLoadState
     {
         event System.Action<IAsset> OnFinish;
 

@@ -159,13 +159,13 @@ namespace Game.Battle
                             BattleUnitProxy unit = new BattleUnitProxy(_setup.enemies[placement.index], _setup.drop_table == null ? null : _setup.drop_table[placement.index], placement.index);
                             BattleTeam team = null;
                             BattleParty prt = null;
-                            if (unit.enemyCategory == Master.Entity.EnemyCategoryType.NPC_FRIEND) {
+                            if (unit.enemyCategory == global::Master.Entity.EnemyCategoryType.NPC_FRIEND) {
                                 //NPC（味方）
                                 team = _teams[0];
                                 prt = team.CreateOrGetParty(1);
                             }
-                            else if (unit.enemyCategory == Master.Entity.EnemyCategoryType.NPC_ENEMY ||
-                                unit.enemyCategory == Master.Entity.EnemyCategoryType.NPC_INVISIBLE) {
+                            else if (unit.enemyCategory == global::Master.Entity.EnemyCategoryType.NPC_ENEMY ||
+                                unit.enemyCategory == global::Master.Entity.EnemyCategoryType.NPC_INVISIBLE) {
                                 //NPC（敵）
                                 team = _teams[1];
                                 prt = team.CreateOrGetParty(1);
@@ -586,7 +586,7 @@ namespace Game.Battle
             UnitSkillTargets.Target targetType = battler.activeSkills[skillIndex].targetType;
             global::Master.Entity.UnitSkillAreaCondition areaCond = battler.activeSkills[skillIndex].areaCondition;
             Game.Battle.Controller.IRangeSource range = battler.activeSkills[0].range;
-            if (areaCond != Master.Entity.UnitSkillAreaCondition.DEFAULT) {
+            if (areaCond != global::Master.Entity.UnitSkillAreaCondition.DEFAULT) {
                 range = battler.activeSkills[skillIndex].range;
             }
 
@@ -1315,7 +1315,7 @@ namespace Game.Battle
         }
 
         public List<BattlerPointer> GetTargetsInRangeSource(IBattler caster, Game.Battle.Controller.IRangeSource rangeSource,
-            Master.UnitSkillTargets.Target target = Master.UnitSkillTargets.Target.Null, List<BattlerPointer> exclude = null, BattlerProperty.Direction dir = BattlerProperty.Direction.NA,
+            global::Master.UnitSkillTargets.Target target = global::Master.UnitSkillTargets.Target.Null, List<BattlerPointer> exclude = null, BattlerProperty.Direction dir = BattlerProperty.Direction.NA,
             System.Func<Game.Battle.Battler.IBattler,bool> custonCheckFunc = null)
         {
             BattlerPointer sourceTeamIndex = BattlerToPointer(caster);
@@ -1338,7 +1338,7 @@ namespace Game.Battle
                         IBattler battler = party.battlers[k];
 
                         if (battler.property.isDead || battler.hasParent) { continue; }
-                        if (target != Master.UnitSkillTargets.Target.Null && !CheckSkillTargetValid(target, sourceTeamIndex.teamIndex, caster, i, battler)) {
+                        if (target != global::Master.UnitSkillTargets.Target.Null && !CheckSkillTargetValid(target, sourceTeamIndex.teamIndex, caster, i, battler)) {
                             continue;
                         }
                         if (exclude != null) {
@@ -1537,7 +1537,7 @@ namespace Game.Battle
         public List<BattlerPointer> GetActiveSkillTargets (IBattler caster, int skillIndex)
         {
             BattleActiveSkill skill = caster.activeSkills[skillIndex];
-            if (skill.UsableState(skillIndex) == ActiveSkillUsableState.none) {
+            if (skill.UsableState(skillIndex) == BattleActiveSkill.ActiveSkillState.CAN_USE) {
                 return GetActiveSkillTargets(caster, skill);
             }
             return new List<BattlerPointer>();

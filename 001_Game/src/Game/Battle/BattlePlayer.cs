@@ -1227,11 +1227,11 @@ namespace Game.Battle
                 GUILayout.Label("与えたトータルダメージ:" + history.totalDamage, guiStyle);
                 GUILayout.Label("与えた最大ダメージ:" + history.maxDamage, guiStyle);
                 GUILayout.Label(string.Format("取得した宝箱:{0}, {1}, {2}, {3}, {4}",
-                    history.treasureCount[(int)BattlerDropItemType.Silver],
-                    history.treasureCount[(int)BattlerDropItemType.Gold],
-                    history.treasureCount[(int)BattlerDropItemType.Red],
-                    history.treasureCount[(int)BattlerDropItemType.Purple],
-                    history.treasureCount[(int)BattlerDropItemType.Khaki]
+                    history.treasureCount[0],
+                    history.treasureCount[1],
+                    history.treasureCount[2],
+                    history.treasureCount[3],
+                    history.treasureCount[4]
                 ), guiStyle);
                 GUILayout.Label("被トータルダメージ:" + history.totalRecievedDamages, guiStyle);
 
@@ -1258,7 +1258,7 @@ namespace Game.Battle
         {
             if (battler != null && battler.canShowFooterAndTimeline)
             {
-                yield return battler.RecieveInstantStates(_battleInstance);
+                yield return battler.RecieveInstantStates(_battleInstance, false);
                 _battleMenu.footerView.unitStatusView.SetStatusData(battler.ToStatusData());
                 yield return battler.property.instantStateContainer.Clear();
             }

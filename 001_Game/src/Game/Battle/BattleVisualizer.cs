@@ -69,7 +69,7 @@ namespace Game.Battle
 			_bi.ForEachBattlers(delegate (IBattler battler, int t, int p, int b)
 			{
 				battler.SetTargetEffectVisible(visible);
-			}, includeDead: false, includeAI: false);
+			}, containDeadBattler: false, containChild: false);
 		}
 
 		public void ShowAutoSkillRange(IBattler battler, int skillIndex)

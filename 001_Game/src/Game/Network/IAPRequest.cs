@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Engine.Common;
-using Engine.Common.Asset;
-using Engine.Common.Resource;
 using Network.Api;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -150,7 +148,7 @@ namespace Game.Network
 					}
 					
 					string	 purchaseId = string.Empty;
-					ApiError apiError   = null;
+					global::Network.ApiError apiError   = null;
 					yield return PurchaseStart(item, (id, error) =>
 					{
 						purchaseId = id;
@@ -319,7 +317,7 @@ namespace Game.Network
 		/// Always calls onPurchaseStart once with either an id and a null error, or an empty id;
 		/// the error is null when the item is null or the store is unavailable.
 		/// </summary>
-		public IEnumerator PurchaseStart(UserHcShopItem item, Action<string, ApiError> onPurchaseStart = null, bool isRestore = false)
+		public IEnumerator PurchaseStart(UserHcShopItem item, Action<string, global::Network.ApiError> onPurchaseStart = null, bool isRestore = false)
 		{
 			Debug.Log("PurchaseStart");
 			if (item == null ||

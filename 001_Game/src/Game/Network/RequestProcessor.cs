@@ -198,7 +198,7 @@ namespace Game.Network
 				{
 					if (retry)
 					{
-						ApiError error = request.GetError();
+						global::Network.ApiError error = request.GetError();
 						if (error.HttpErrorType == HttpErrorType.NetworkError)
 						{
 							yield return Request(request, callback, forceRetry);
@@ -250,7 +250,7 @@ namespace Game.Network
 				{
 					if (retry)
 					{
-						ApiError error = request.GetError();
+						global::Network.ApiError error = request.GetError();
 						if (error.HttpErrorType == HttpErrorType.NetworkError)
 						{
 							yield return Request(request, callback, forceRetry);

@@ -315,7 +315,7 @@ namespace Game.Scene
 			pe.AddTask(new Engine.Platforms.Unity.CoroutineTask(_areaMapView.ShowTransition()));
 
 			// Both the hide and show tasks are advanced once per frame until neither is waiting.
-			while (pe.status == Engine.Platforms.Unity.CoroutineTask.Status.Wait)
+			while (pe.status == TaskStatus.Execute)
 			{
 				pe.Execute();
 				yield return null;

@@ -88,7 +88,7 @@ namespace Game.Scene
             this._te.AddTask(pe);
             // Waits each frame until the parallel task stops running before continuing with the
             // base leave.
-            while (pe.status == Engine.Common.ExecutableTask.Status.RUNNING)
+            while (pe.status == TaskStatus.Execute)
             {
                 yield return null;
             }

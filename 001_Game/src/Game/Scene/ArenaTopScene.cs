@@ -61,7 +61,7 @@ namespace Game.Scene
 			// Update drives this task, so leaving only finishes while the scene keeps being
 			// updated.
 			this._te.AddTask(pe);
-			while (pe.status == Engine.Common.ExecutableTask.Status.RUNNING)
+			while (pe.status == TaskStatus.Execute)
 			{
 				yield return null;
 			}

@@ -100,7 +100,7 @@ namespace Game.Scene
       // The hide tasks advance only through _te in Update, so this loop waits frame by frame until
       // all three finish.
       _te.AddTask( pe );
-      while( pe.status == Engine.Common.Task.State.Progress )
+      while( pe.status == TaskStatus.Execute )
         yield return null;
 
       yield return base.OnLeave( scene_request );
@@ -218,7 +218,7 @@ namespace Game.Scene
         return true;
       } ) );
       // This task is driven here directly rather than by _te; input stays disabled until it ends.
-      while( task.status == Task.State.Progress )
+      while( task.status == TaskStatus.Execute )
       {
         task.Execute();
         yield return null;

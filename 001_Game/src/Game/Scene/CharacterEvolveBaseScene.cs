@@ -91,7 +91,7 @@ namespace Game.Scene
       pe.AddTask( new Engine.Platforms.Unity.CoroutineTask( _evolveResultView.HideTransition() ) );
       pe.AddTask( new Engine.Platforms.Unity.CoroutineTask( _evolveSummaryView.HideTransition() ) );
       _te.AddTask( pe );
-      while( pe.status == Engine.Common.Task.State.Progress )
+      while( pe.status == TaskStatus.Execute )
         yield return null;
 
       yield return base.OnLeave( scene_request );
@@ -217,7 +217,7 @@ namespace Game.Scene
       task.AddTask( new CoroutineTask( _evolveSummaryView.ShowTransition() ) ); // ストテの表示
       // Serial order matters: the result view is prepared only after the model update, otherwise
       // it would vanish with the model.
-      while( task.status == Task.State.Progress )
+      while( task.status == TaskStatus.Execute )
       {
         task.Execute();
         yield return null;

@@ -11,7 +11,7 @@ namespace Game.Scene
     using Game.Quest;
     using Game.Scene.Dungeon;
     using Game.Scene.UI;
-    using Network.Api;
+    using global::Network.Api;
     using System;
     using System.Collections;
     using UnityEngine;

@@ -15,7 +15,7 @@ namespace Game.Scene
     using Game.Stage;
     using Master;
     using Master.Entity;
-    using Network.Api;
+    using global::Network.Api;
     using System;
     using System.Collections;
     using System.Collections.Generic;

@@ -16,7 +16,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using PartySelectView = Game.Scene.PartyOrganize.PartySelectView;
-using PartyOrganizeView = Game.Scene.PartyOrganize.PartyOrganizeView;
 
 namespace Game.Scene
 {

@@ -126,7 +126,7 @@ namespace Game.Scene
             _te.AddTask(pe);
             // Tasks only advance when Update calls _te.Execute, so this loop relies on Update
             // still running while the scene is leaving.
-            while (pe.status == TaskStatus.Continue)
+            while (pe.status == TaskStatus.Execute)
             {
                 yield return null;
             }

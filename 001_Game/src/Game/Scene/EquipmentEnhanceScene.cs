@@ -75,7 +75,7 @@ namespace Game.Scene
             pe.AddTask(new CoroutineTask(_enhanceBase.HideTransition()));
 
             _te.AddTask(pe);
-            while (pe.status == TaskStatus.Continue)
+            while (pe.status == TaskStatus.Execute)
             {
                 yield return null;
             }

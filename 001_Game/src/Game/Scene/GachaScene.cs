@@ -137,8 +137,8 @@ namespace Game.Scene
 			SingletonBehaviour<BgView>.instance.Hide(Constants.viewTransitDuration);
 
 			// unload ガチャバナーイメージ
-			var list = Game.Master.GachaSpecs.AvaiableList;
-			foreach (GachaSpec course in list)
+			var list = Master.GachaSpecs.AvaiableList;
+			foreach (Master.Entity.GachaSpec course in list)
 			{
 				Singleton<AssetPool>.instance.Unload(string.Format("gacha_{0}", course.banner_id));
 			}

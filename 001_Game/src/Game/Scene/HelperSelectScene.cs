@@ -20,7 +20,6 @@ using scene = Game.Scene.UI.ContentsView;
 using partyOrganize = Game.Scene.PartyOrganize.HelperBannerView;
 using partySelect = Game.Scene.PartyOrganize.HelperSelectDialogView;
 using Game.Scene.PartyOrganize;
-using unitbg = Game.Scene.UI.UnitBackgroundView;
 using Game.Scene.Quest;
 
 namespace Game.Scene

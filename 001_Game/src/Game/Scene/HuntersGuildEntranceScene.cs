@@ -7,8 +7,6 @@ using Engine.Platforms.Unity;
 using Engine.Platforms.Unity.NGUI;
 using Engine.Platforms.Unity.NGUI.Dialog;
 using Engine.Sound;
-using Game.Common.Settings;
-using Game.Common.Settings.json;
 using Game.Model.Proxy;
 using Game.Network;
 using Game.Scene.HuntersGuild;
@@ -251,16 +249,16 @@ namespace Game.Scene
             _entranceView.SetTransitType(direction == InteractionView.SwipeDirection.Left ? TransitType.Left : TransitType.Right);
             // The outgoing view's hide is queued before _entranceView is swapped, because the
             // coroutine is created from the old reference here.
-            pe.AddTask(new CoroutineTask(_entranceView.HideTransition(), ParallelTaskExecutor.OPTIONAL));
+            pe.AddTask(new CoroutineTask(_entranceView.HideTransition(), 0));
             _entranceView = _entranceView == _entranceView1 ? _entranceView2 : _entranceView1;
             // The incoming view enters from the side opposite the outgoing exit.
             _entranceView.SetTransitType(direction == InteractionView.SwipeDirection.Left ? TransitType.Right : TransitType.Left);
             _entranceView.Hide(false);
             _entranceView.UpdateData(hunterTasksProxy);
-            pe.AddTask(new CoroutineTask(_entranceView.ShowTransition(), ParallelTaskExecutor.OPTIONAL));
+            pe.AddTask(new CoroutineTask(_entranceView.ShowTransition(), 0));
 
             // Steps both transitions each frame until neither is still running.
-            while (pe.status == ParallelTaskExecutor.Status.Living)
+            while (pe.status == TaskStatus.Execute)
             {
                 pe.Execute();
                 yield return null;

@@ -44,7 +44,7 @@ namespace Game.Scene
             if (Consts.GetByName("WEBVIEW_PATH_INFO_LIST") != null)
             {
                 // The page URL is the API endpoint followed by the configured path.
-                var dialog = WebViewDialog.Create("お知らせ", Config.ApiEndPoint + Consts.GetByName("WEBVIEW_PATH_INFO_LIST").value_str);
+                var dialog = WebViewDialog.Create("お知らせ", global::Network.Config.ApiEndPoint + Consts.GetByName("WEBVIEW_PATH_INFO_LIST").value_str);
                 DialogStack.instance.PushInstance(dialog, (result) =>
                 {
                     // Stores the server's information timestamp when the page is closed, marking

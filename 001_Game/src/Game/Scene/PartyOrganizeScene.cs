@@ -91,7 +91,7 @@ namespace Game.Scene
             _headerWidget.FadeInTransit(5);
 			
 			// Runs the enter animations by hand, once per frame, until both finish.
-			while (pe.status == SerialExecutableTask.Status.Progress)
+			while (pe.status == TaskStatus.Execute)
 			{
 				pe.Execute();
 
@@ -141,7 +141,7 @@ namespace Game.Scene
 			pe.AddTask(new CoroutineTask(_characterSelectView.HideTransition()));
             _headerWidget.FadeOutTransit(5);
 
-            while (pe.status == SerialExecutableTask.Status.Progress)
+            while (pe.status == TaskStatus.Execute)
 			{
 				pe.Execute();
 				yield return null;

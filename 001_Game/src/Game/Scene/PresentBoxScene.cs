@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Engine.Common;
-using Engine.Network;
 using Engine.Platforms.Unity;
 using Engine.Platforms.Unity.Asset;
 using Engine.Platforms.Unity.NGUI.Dialog;

@@ -13,7 +13,6 @@ using UnityEngine;
 using EntityQuest = Master.Entity.Quest;
 using Game.Model.Proxy;
 using Game.Scene.HuntersGuild;
-using Game.Scene.HuntersGuildExh;
 using Game.Scene.PartyOrganize;
 using Game.Scene.UI;
 using Game.Scene.Quest;
@@ -168,7 +167,7 @@ public class QuestSelectScene : SceneObject {
         var pe = new ParallelExecutableTask();
         pe.AddTask(new CoroutineTask(_currentSelectView.ShowTransition()));
         pe.AddTask(new CoroutineTask(_partySelectView.ShowTransition()));
-        while(pe.status == MessageQueueStatus.Executing) {
+        while(pe.status == TaskStatus.Execute) {
             pe.Execute();
             yield return null;
         }
@@ -190,7 +189,7 @@ public class QuestSelectScene : SceneObject {
 			var pe = new ParallelExecutableTask();
 			pe.AddTask(new CoroutineTask(_currentSelectView.HideTransition(null, false)));
 			pe.AddTask(new CoroutineTask(_partySelectView.HideTransition(null, false)));
-			while(pe.status == MessageQueueStatus.Executing) {
+			while(pe.status == TaskStatus.Execute) {
 				pe.Execute();
 				yield return null;
 			}
@@ -339,7 +338,7 @@ public class QuestSelectScene : SceneObject {
 		// list is shown.
 		SetActiveFilterButton(_currentSelectView == _questSelectView);
 
-        while(pe.status == MessageQueueStatus.Executing) {
+        while(pe.status == TaskStatus.Execute) {
             pe.Execute();
             yield return null;
         }

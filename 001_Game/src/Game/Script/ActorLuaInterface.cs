@@ -121,7 +121,8 @@ namespace Game.Script
 
     /// <summary>
     /// Expects seven curve blocks in order (pos x, y, z, then rotation x, y, z, w) followed by the
-    /// duration as the last value read.
+    /// duration as the last value read. The entity curve moves the position only; the rotation
+    /// blocks are read past and not applied.
     /// </summary>
     public void curve(params float[] args)
     {
@@ -140,7 +141,7 @@ namespace Game.Script
       ParseCurveKeys(ref itr, args, rotate_z_curve);
       var rotate_w_curve = new AnimationCurve();
       ParseCurveKeys(ref itr, args, rotate_w_curve);
-      _actor.Curve(local_pos_x_curve, local_pos_y_curve, local_pos_z_curve, rotate_x_curve, rotate_y_curve, rotate_z_curve, rotate_w_curve, skip ? 0.0f : args[itr]);
+      _actor.Curve(local_pos_x_curve, local_pos_y_curve, local_pos_z_curve, skip ? 0.0f : args[itr]);
     }
 
     public void show()

@@ -105,7 +105,7 @@ namespace Game.Script
     /// <summary>
     /// Expects eight curve blocks: an ortho parameter, pos x, y, z, then rotation x, y, z, w,
     /// followed by the duration. Each block uses the same count-then-quadruples layout as the actor
-    /// curves.
+    /// curves. The camera takes the local position and rotation; the ortho block is not applied.
     /// </summary>
     public void curve(params float[] args)
     {

@@ -202,6 +202,20 @@ namespace Game.Studio{
 			AddTween(tempTween);
 		}
 
+		public void Curve(AnimationCurve ortho_curve, AnimationCurve x_curve, AnimationCurve y_curve, AnimationCurve z_curve,
+							AnimationCurve rot_x_curve, AnimationCurve rot_y_curve, AnimationCurve rot_z_curve, AnimationCurve rot_w_curve, float duration){
+			System.Action<float> tween_func = (p) => {
+				_cameraPos = new Vector3(x_curve.Evaluate(p), y_curve.Evaluate(p), z_curve.Evaluate(p));
+				_cameraRot = new Quaternion(rot_x_curve.Evaluate(p), rot_y_curve.Evaluate(p), rot_z_curve.Evaluate(p), rot_w_curve.Evaluate(p));
+				Apply();
+			};
+			if(duration <= 0.0f){
+				tween_func(1.0f);
+				return;
+			}
+			AddTween(DOTween.To(delegate(float p) { tween_func(p); }, 0.0f, 1.0f, duration).SetEase(Ease.Linear));
+		}
+
 		public Tweener Slide(Vector3 target_pos, float duration=0.0f, Ease ease=Ease.Linear){
 
 			// The offset yaw is applied first and the translation after. The same order is used by

@@ -46,7 +46,7 @@ namespace Network.Api
         /// </summary>
         public override IEnumerator Call()
         {
-            return RpcHttpClient.Instance.SendMessage(this, (ApiError apiError, ResponseHeader responseHeader, byte[] bytes) =>
+            return RpcHttpClient.Instance.SendMessage(this, (global::Network.ApiError apiError, ResponseHeader responseHeader, byte[] bytes) =>
             {
                 _apiError = apiError;
                 _responseHeader = responseHeader;
@@ -66,7 +66,7 @@ namespace Network.Api
         /// </summary>
         public override void Call(Action<ArenaDeckSaveRequest> callback, Action<float> progressCallback)
         {
-            RpcHttpClient.Instance.SendMessageCoroutine(this, (ApiError apiError, ResponseHeader responseHeader, byte[] bytes) =>
+            RpcHttpClient.Instance.SendMessageCoroutine(this, (global::Network.ApiError apiError, ResponseHeader responseHeader, byte[] bytes) =>
             {
                 _apiError = apiError;
                 _responseHeader = responseHeader;

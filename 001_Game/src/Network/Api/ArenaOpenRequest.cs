@@ -28,7 +28,7 @@ namespace Network.Api
         /// </summary>
         public override IEnumerator Call()
         {
-            return RpcHttpClient.Instance.SendMessage(this, (ApiError apiError, ResponseHeader responseHeader, byte[] bytes) =>
+            return RpcHttpClient.Instance.SendMessage(this, (global::Network.ApiError apiError, ResponseHeader responseHeader, byte[] bytes) =>
             {
                 _apiError = apiError;
                 _responseHeader = responseHeader;
@@ -45,7 +45,7 @@ namespace Network.Api
 
         public override void Call(Action<ArenaOpenRequest> callback, Action<float> progressCallback)
         {
-            RpcHttpClient.Instance.SendMessageCoroutine(this, (ApiError apiError, ResponseHeader responseHeader, byte[] bytes) =>
+            RpcHttpClient.Instance.SendMessageCoroutine(this, (global::Network.ApiError apiError, ResponseHeader responseHeader, byte[] bytes) =>
             {
                 _apiError = apiError;
                 _responseHeader = responseHeader;

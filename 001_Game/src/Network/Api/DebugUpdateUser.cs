@@ -17,7 +17,7 @@ namespace Network.Api
         /// The whole user is packed under key 0 and sent as it stands.
         /// </summary>
         [MessagePackMember(0)]
-        public Network.Api.Domain.User user;
+        public User user;
 
         private DebugUpdateUserResponse _response;
 
@@ -30,7 +30,7 @@ namespace Network.Api
         {
         }
 
-        public DebugUpdateUserRequest(Network.Api.Domain.User user)
+        public DebugUpdateUserRequest(User user)
         {
             this.user = user;
         }

@@ -61,7 +61,7 @@ namespace Network.Api
         /// </summary>
         public override IEnumerator Call()
         {
-            return RpcHttpClient.Instance.SendMessage(this, (ApiError apiError, ResponseHeader responseHeader, byte[] bytes) =>
+            return RpcHttpClient.Instance.SendMessage(this, (global::Network.ApiError apiError, ResponseHeader responseHeader, byte[] bytes) =>
             {
                 _apiError = apiError;
                 _responseHeader = responseHeader;
@@ -81,7 +81,7 @@ namespace Network.Api
         /// </summary>
         public override void Call(Action<DungeonBattleEndRequest> callback, Action<float> progressCallback)
         {
-            RpcHttpClient.Instance.SendMessageCoroutine(this, (ApiError apiError, ResponseHeader responseHeader, byte[] bytes) =>
+            RpcHttpClient.Instance.SendMessageCoroutine(this, (global::Network.ApiError apiError, ResponseHeader responseHeader, byte[] bytes) =>
             {
                 _apiError = apiError;
                 _responseHeader = responseHeader;

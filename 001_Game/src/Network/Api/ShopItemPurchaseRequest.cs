@@ -56,7 +56,7 @@ namespace Network.Api
         /// </summary>
         public override IEnumerator Call()
         {
-            return RpcHttpClient.Instance.SendMessage(this, (ApiError apiError, ResponseHeader responseHeader, byte[] bytes) =>
+            return RpcHttpClient.Instance.SendMessage(this, (global::Network.ApiError apiError, ResponseHeader responseHeader, byte[] bytes) =>
             {
                 _apiError = apiError;
                 _responseHeader = responseHeader;
@@ -78,7 +78,7 @@ namespace Network.Api
         /// </summary>
         public override void Call(Action<ShopItemPurchaseRequest> callback, Action<float> progressCallback)
         {
-            RpcHttpClient.Instance.SendMessageCoroutine(this, (ApiError apiError, ResponseHeader responseHeader, byte[] bytes) =>
+            RpcHttpClient.Instance.SendMessageCoroutine(this, (global::Network.ApiError apiError, ResponseHeader responseHeader, byte[] bytes) =>
             {
                 _apiError = apiError;
                 _responseHeader = responseHeader;

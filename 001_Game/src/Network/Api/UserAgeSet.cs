@@ -18,7 +18,7 @@ namespace Network.Api
         /// server receives.
         /// </summary>
         [MessagePackMember(0)]
-        public Network.Api.Domain.AgeType age;
+        public AgeType age;
 
         private UserAgeSetResponse _response;
 
@@ -31,7 +31,7 @@ namespace Network.Api
         {
         }
 
-        public UserAgeSetRequest(Network.Api.Domain.AgeType age)
+        public UserAgeSetRequest(AgeType age)
         {
             this.age = age;
         }

@@ -4,6 +4,7 @@ using System.Linq;
 using MsgPack.Serialization;
 using Network;
 using Network.Util;
+using Game;
 
 namespace Network.Api
 {

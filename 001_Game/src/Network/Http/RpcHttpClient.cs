@@ -101,7 +101,7 @@ namespace Network.Http
             }
         }
 
-        public void SendMessageCoroutine(IRequest request, Action<ApiError, ResponseHeader, byte[]> callback, Action<float> progressCallback)
+        public void SendMessageCoroutine<T>(T request, Action<ApiError, ResponseHeader, byte[]> callback, Action<float> progressCallback = null) where T : IRequest
         {
             StartCoroutine(SendMessage(request, callback, progressCallback));
         }
@@ -163,7 +163,7 @@ namespace Network.Http
         /// Order: dummy response, maintenance gate, header copy, pack and encrypt, then the send
         /// with retry.
         /// </summary>
-        public IEnumerator SendMessage(IRequest request, Action<ApiError, ResponseHeader, byte[]> callback, Action<float> progressCallback)
+        public IEnumerator SendMessage<T>(T request, Action<ApiError, ResponseHeader, byte[]> callback, Action<float> progressCallback = null) where T : IRequest
         {
             // DEBUG DummyResponseJsonPathをチェック
             var dummyResponseJsonPath = request.GetDummyResponseJsonPath();

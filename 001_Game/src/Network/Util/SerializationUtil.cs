@@ -28,7 +28,7 @@ namespace Network.Util
            
         }
         
-        public static T Unpack<T>(byte[] data, SerializeType s)
+        public static T Unpack<T>(this byte[] data, SerializeType s)
         {
             switch (s)
             {

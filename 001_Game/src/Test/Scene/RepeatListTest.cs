@@ -63,7 +63,7 @@ namespace Test.Scene
             // Each update presses the right arrow, so the list keeps advancing by itself.
             _scroll.onUpdate += () =>
             {
-                _scroll.RightArrowPress();
+                _scroll.RightArrowPress(null);
             };
 
             _scroll.Select(2);

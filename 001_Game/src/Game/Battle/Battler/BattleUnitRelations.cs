@@ -12,7 +12,7 @@ namespace Game.Battle.Battler
         /// </summary>
         public static float GetDamageScaleByTypes (IBattler caster, IBattler target)
         {
-            var list = Master.UnitTypeRelations.GetByTypeId (caster.battleUnit.unit.type_id);
+            var list = global::Master.UnitTypeRelations.GetByTypeId (caster.battleUnit.unit.type_id);
             var dict = caster.property.combatParameters.dictDamageScaleGoodRelations;
             var targetType = target.battleUnit.unit.type_id;
 

@@ -515,7 +515,7 @@ namespace Game.Battle.Battler
 			}
 			if (owner.scheduler != null && owner.scheduler.currentBattler == this)
 			{
-				owner.player.battleMenu.footerView.unitStatusView.UpdateStatus(data);
+				owner.player.battleMenu.footerView.unitStatusView.UpdateStatus(data, immediate);
 			}
 		}
 
@@ -536,8 +536,8 @@ namespace Game.Battle.Battler
 		public virtual string modelName { get { return _battleUnit.modelName; } }
 		public virtual string portraitAssetName { get { return _battleUnit.portraitAssetName; } }
 		public virtual int unitSize { get { return _battleUnit.unit.occupied_square_x; } }
-		public virtual Master.Entity.Unit unit { get { return _battleUnit.unit; } }
-		public virtual Master.UnitMoveTypes.MoveType moveType { get { return (Master.UnitMoveTypes.MoveType)_battleUnit.moveType.id; } }
+		public virtual global::Master.Entity.Unit unit { get { return _battleUnit.unit; } }
+		public virtual global::Master.UnitMoveTypes.MoveType moveType { get { return (global::Master.UnitMoveTypes.MoveType)_battleUnit.moveType.id; } }
 		public virtual int selectedActiveSkillIndex { get; set; }
 
 		public IRangeSource searchRange { get; set; }

@@ -109,6 +109,12 @@ namespace Game.Battle.Battler
             Battler_Flag6 = 1 << 21,
             Battler_Flag7 = 1 << 22,
             Battler_Flag8 = 1 << 23,
+
+            // The INHIBIT members index combatParameters.flags; they are not status bits.
+            INHIBIT_STATE_POSITIVE = (int)CombatParameters.OptionFlag.InhibitStatePositive,
+            INHIBIT_STATE_POSITIVE_TO_ME = (int)CombatParameters.OptionFlag.InhibitStatePositiveToMe,
+            INHIBIT_STATE_NEGATIVE = (int)CombatParameters.OptionFlag.InhibitStateNegative,
+            INHIBIT_STATE_NEGATIVE_TO_ME = (int)CombatParameters.OptionFlag.InhibitStateNegativeToMe,
         }
 
         /// <summary>

@@ -14,7 +14,7 @@ using Game.Scene.Battle;
 using Game.Battle.Utility;
 using Game.Battle.Controller;
 using Game.Battle.Battler;
-using Game.Battle.Battler.BattlerProperty;
+using static Game.Battle.Battler.BattlerProperty;
 using Game.Battle.Skill;
 using Game.Studio;
 using Game.Studio.Effect;

@@ -168,7 +168,7 @@ namespace Game.Battle.Controller
             }
         }
 
-        public void UpdateCellPos(IntVector2 newPos, IBattler ignore)
+        public void UpdateCellPos(IntVector2 newPos, IBattler ignore = null)
         {
             // 現在の位置を開放
             for (int i = 0; i < _ownArea.points.Length; i++)

@@ -60,7 +60,7 @@ namespace Game.Battle.Controller
 		/// </summary>
 		private IEnumerator _Play(string fileName, CinemaDescription desc)
 		{
-			var cp = new CinemaPlayer(desc == null ? Vector3.zero : desc.offset);
+			var cp = new CinemaPlayer(desc == null ? Vector3.zero : desc.offset, 0f);
 			if(desc != null)
 			{
 				for(int i = 0; i < desc.proxySettings.Count; i++)

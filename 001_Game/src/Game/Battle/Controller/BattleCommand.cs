@@ -98,8 +98,9 @@ namespace Game.Battle.Controller
 			this.args   = args;
 		}
 
-		public virtual IEnumerator DoCommand(BattleInstance bi, List<BattleCommandResponse.ResponseDescription> descs)
+		public virtual IEnumerator DoCommand(BattleInstance bi, List<BattleCommandResponse.ResponseDescription> descs = null)
 		{
+			descs = descs ?? new List<BattleCommandResponse.ResponseDescription>();
 			switch (type)
 			{
 				case BattleCommandType.DoNothing:

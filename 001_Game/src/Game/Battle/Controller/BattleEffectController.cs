@@ -1,6 +1,6 @@
 using Engine.Common;
 using Game.Battle.Battler;
-using Game.Battle.Script.BattleLuaCore;
+using static Game.Battle.Script.BattleLuaCore;
 using Game.MasterLegacy;
 using Game.Battle.Sound;
 using Game.Battle.Utility;

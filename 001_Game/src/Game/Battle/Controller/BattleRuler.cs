@@ -24,6 +24,8 @@ namespace Game.Battle.Controller
 {
 	public class BattleRuler
 	{
+		public enum Direction { Front, Side, Back }
+
 		public enum GameStatus : int
 		{
 			None = 0,
@@ -564,8 +566,8 @@ namespace Game.Battle.Controller
 							var nextDir = BattleCharacterController.NormalizedDirection ( (int) (target.controller.currentDir + 1) );
 							_battleRpc.RpcSendRequest ( true, BattlePlayer.RpcMethod.RotateTo, new object[]
 							{
-								BattleCharacterController.directionTable[nextDir].x,
-								BattleCharacterController.directionTable[nextDir].y,
+								BattleCharacterController.directionTable[(int)nextDir].x,
+								BattleCharacterController.directionTable[(int)nextDir].y,
 							} );
 						}
 					}
@@ -817,7 +819,7 @@ namespace Game.Battle.Controller
 				var skill = curBattler.activeSkills[activeSkillIndex];
 				var state = skill.UsableState ( activeSkillIndex );
 
-				if ( state == BattleActiveSkill.ActionState.Usable )
+				if ( state == BattleActiveSkill.ActiveSkillState.CAN_USE )
 				{
 					curBattler.hpBar.ShowRotateArrow ( false );
 					_turnStatus = TurnStatus.None;

@@ -1,5 +1,5 @@
 using Game.Battle.Battler;
-using Game.Battle.Script.BattleLuaCore;
+using static Game.Battle.Script.BattleLuaCore;
 using Game.Battle.Utility;
 using System;
 

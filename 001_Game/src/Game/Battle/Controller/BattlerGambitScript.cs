@@ -1,6 +1,6 @@
 using Game.Battle.Battler;
 using Game.Battle.Controller.Gambit;
-using Game.Battle.Script.BattleLuaCore;
+using static Game.Battle.Script.BattleLuaCore;
 using Game.Battle.Utility;
 using UnityEngine;
 

@@ -349,7 +349,7 @@ namespace Game.Battle.Controller
             return gain;
         }
 
-        public IEnumerator MoveByPath(BattleInstance bi, IBattler battler, int x, int y, IBattler target, IBattleRpcFunction rpc, System.Action onMoveEnd)
+        public IEnumerator MoveByPath(BattleInstance bi, IBattler battler, int x, int y, IBattler target, IBattleRpcFunction rpc, System.Action onMoveEnd = null)
         {
             IntVector2 to = new IntVector2(x, y);
             MapInstance map = bi.mapInstance;

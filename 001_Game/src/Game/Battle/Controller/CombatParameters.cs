@@ -76,7 +76,12 @@ namespace Game.Battle.Controller
 			BanAttack, BanCounter, CanAvoid, IgnorePhyDef, IgnoreMagDef, BanInstantBuf, BanInstantDebuf, BanContinuousBuf, BanContinuousDebuf, BanActiveSkill,
 			BanRecieveInstantBuf, BanRecieveInstantDebuf, BanRecieveContinuousBuf, BanRecieveContinuousDebuf, Max
 		}
-		public bool[] flags = new bool[(int)Flags.Max];
+		public enum OptionFlag
+		{
+			CanAvoidActiveMagic = Flags.CanAvoid, IsRetreat = Flags.Max,
+			InhibitStatePositive, InhibitStatePositiveToMe, InhibitStateNegative, InhibitStateNegativeToMe, Max
+		}
+		public bool[] flags = new bool[(int)OptionFlag.Max];
 
 		#endregion
 
@@ -439,7 +444,7 @@ namespace Game.Battle.Controller
 
         public bool CheckStateTypeRegistance (int stateId)
 		{
-			var state = Master.UnitStates.GetById (stateId);
+			var state = global::Master.UnitStates.GetById (stateId);
 			// Unknown states count as resisted.
 			if (state == null) return true;
 			int correctRate = 0;

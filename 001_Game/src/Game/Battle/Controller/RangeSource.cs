@@ -19,7 +19,7 @@ namespace Game.Battle.Controller
         {
         }
 
-        public virtual bool CheckInRange( Game.Battle.Utility.IntVector2 offset , int x , int y , IRangeSource collision , Game.Battle.Battler.BattlerProperty.Direction dir )
+        public virtual bool CheckInRange( Game.Battle.Utility.IntVector2 offset , int x , int y , IRangeSource collision = null , Game.Battle.Battler.BattlerProperty.Direction dir = Game.Battle.Battler.BattlerProperty.Direction.NA )
         {
             return true;
         }

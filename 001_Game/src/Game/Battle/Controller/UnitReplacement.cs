@@ -5,7 +5,7 @@ using Game.Scene.Config;
 using System.Collections.Generic;
 using DG.Tweening;
 using Game.Battle.Battler;
-using Game.Battle.Script.BattleLuaCore;
+using static Game.Battle.Script.BattleLuaCore;
 using Engine.Platforms.Unity.NGUI.Dialog;
 using Engine.Common;
 using Engine.Utility;

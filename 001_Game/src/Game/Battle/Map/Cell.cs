@@ -62,7 +62,7 @@ namespace Game.Battle.Map
 			_activeSkillShootableStatus[ skill ] |= ((ulong)1) << battler ;
 		}
 
-		public bool IsActiveSkillShootableArea(int skill, int battler )
+		public bool IsActiveSkillShootableArea(int skill, int battler = -1 )
 		{
             if (battler >= MAX_HOLDER_COUNT)
             {

@@ -954,7 +954,7 @@ namespace Game.Battle.Script
             // plays, and input is restored when TapMove completes.
             _SetTutorial("Invisible", title, body, upper, () =>
             {
-                _instance.player.battleMenu.SetEnableInvisibleButton(false);
+                _instance.player.battleMenu.SetEnableInvisibleButton(false, null);
                 _instance.player.battleMenu.isAllInputBlocked = true;
                 _instance.player.ruler.TapMove(x, y, () =>
                 {

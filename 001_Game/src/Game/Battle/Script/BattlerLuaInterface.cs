@@ -179,7 +179,7 @@ namespace Game.Battle.Script
 			IntVector2 intVector = IntVector2.zero;
 			// The search range is built around the origin with no extra size offset, unlike skill
 			// ranges, which widen by the unit size.
-			_battler.searchRange = BattleRangeCreator.CreateRange((BattleRangeCreator.RangeType)rangeType, intVector, 0, isEdge: false, size);
+			_battler.searchRange = BattleRangeCreator.CreateRange((BattleRangeCreator.RangeType)rangeType, intVector, 0, edgeonly: false, size);
 		}
 
 		public int get_critical_damagescale(int skillScale, bool isFront, bool isBack)

@@ -23,7 +23,7 @@ namespace Game.Battle.Utility
 		private Func<GameObject> _customCreateAction;
 		private Action<GameObject, object[]> _onCreate;
 
-		public GameObjectPool(int maxCount, Func<GameObject> customCreateAction, Action<GameObject, object[]> onCreate)
+		public GameObjectPool(int maxCount, Func<GameObject> customCreateAction, Action<GameObject, object[]> onCreate = null)
 		{
 			_customCreateAction = customCreateAction;
 			_onCreate = onCreate;

@@ -101,7 +101,7 @@ namespace Game.Menu.Character
             set { _selectionList = value; }
         }
 
-        public bool Contains(Network.Api.UserItem item)
+        public bool Contains(global::Network.Api.UserItem item)
         {
             foreach (var info in _selectionList)
             {
@@ -147,11 +147,11 @@ namespace Game.Menu.Character
             _selectionList.Add(selection_info);
         }
 
-        public Network.Api.ItemSet[] itemSetArray
+        public global::Network.Api.ItemSet[] itemSetArray
         {
             get
             {
-                Network.Api.ItemSet[] array = new Network.Api.ItemSet[_selectionList.Count];
+                global::Network.Api.ItemSet[] array = new global::Network.Api.ItemSet[_selectionList.Count];
 
                 for (int i = 0; i < _selectionList.Count; i++)
                 {
@@ -176,11 +176,11 @@ namespace Game.Menu.Character
     /// </summary>
     public class ItemSelectionInfo
     {
-        private Network.Api.UserItem    _userItem;
+        private global::Network.Api.UserItem    _userItem;
         private int                     _quantity;
         private float                   _bonus = 1.0f;
 
-        public ItemSelectionInfo(Master.Entity.Unit unit, Network.Api.UserItem _userItem, int _quantity)
+        public ItemSelectionInfo(Master.Entity.Unit unit, global::Network.Api.UserItem _userItem, int _quantity)
         {
             this._userItem  = _userItem;
             this._quantity  = _quantity;
@@ -201,7 +201,7 @@ namespace Game.Menu.Character
         /// <summary>
         /// 所持アイテム
         /// </summary>
-        public Network.Api.UserItem userItem { get { return _userItem; } }
+        public global::Network.Api.UserItem userItem { get { return _userItem; } }
 
         /// <summary>
         /// 選択されている数量
@@ -236,11 +236,11 @@ namespace Game.Menu.Character
         /// <summary>
         /// ItemSetオブジェクトを返却する
         /// </summary>
-        public Network.Api.ItemSet itemSetObject
+        public global::Network.Api.ItemSet itemSetObject
         {
             get
             {
-                return new Network.Api.ItemSet(_userItem.item_id, _quantity);
+                return new global::Network.Api.ItemSet(_userItem.item_id, _quantity);
             }
         }
 

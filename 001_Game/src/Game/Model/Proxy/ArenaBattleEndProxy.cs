@@ -17,14 +17,14 @@ namespace Game.Model.Proxy
 
         public ArenaPointProxy              pointResult;   //  戦闘後のポイント結果表
 
-        public Network.Api.UserProfile      opponentsProfile;
+        public global::Network.Api.UserProfile      opponentsProfile;
 
-        public ArenaBattleEndProxy(Network.Api.ArenaBattleEndResponse response)
+        public ArenaBattleEndProxy(global::Network.Api.ArenaBattleEndResponse response)
         {
             arenaSpecId     = response.arena_spec_id;
             arenaSpec       = Master.ArenaSpecs.GetById(arenaSpecId);
 
-            Network.Api.ArenaRankResult     rr  = response.rank_result;
+            global::Network.Api.ArenaRankResult     rr  = response.rank_result;
 
             beforeRank      = new ArenaRankProxy(arenaSpecId, rr.before_rank, rr.before_tier, rr.before_point, rr.before_ranking);
             afterRank       = new ArenaRankProxy(arenaSpecId, rr.after_rank,  rr.after_tier,  rr.after_point,  rr.after_ranking);
@@ -156,10 +156,10 @@ namespace Game.Model.Proxy
     /// </summary>
     public class ArenaPointProxy
     {
-        public Network.Api.ArenaPointResult pointResult;
+        public global::Network.Api.ArenaPointResult pointResult;
         public List<ArenaRuleBonusProxy>    ruleBonusList   = new List<ArenaRuleBonusProxy>();
 
-        public ArenaPointProxy(int arenaSpecId, Network.Api.ArenaPointResult result)
+        public ArenaPointProxy(int arenaSpecId, global::Network.Api.ArenaPointResult result)
         {
             pointResult = result;
 
@@ -228,9 +228,9 @@ namespace Game.Model.Proxy
     public class ArenaRuleBonusProxy
     {
         public Master.Entity.ArenaBonusRuleGroup    ruleGroup;
-        public Network.Api.ArenaRuleBonus           ruleBonus;
+        public global::Network.Api.ArenaRuleBonus           ruleBonus;
 
-        public ArenaRuleBonusProxy(Master.Entity.ArenaBonusRuleGroup group, Network.Api.ArenaRuleBonus bonus)
+        public ArenaRuleBonusProxy(Master.Entity.ArenaBonusRuleGroup group, global::Network.Api.ArenaRuleBonus bonus)
         {
             ruleGroup   = group;
             ruleBonus   = bonus;

@@ -4,10 +4,10 @@ namespace Game.Model.Proxy
 {
     public class ArenaOpenProxy
     {
-        public Network.Api.UserData userData;
+        public global::Network.Api.UserData userData;
 
         // 前回（報酬受け取り待ち）のユーザーアリーナ情報
-        public Network.Api.UserArena rewardReceivedUserArena;
+        public global::Network.Api.UserArena rewardReceivedUserArena;
 
         /// <summary>
         /// The default builds an empty user arena so that hasActiveTerm can read its status without
@@ -15,11 +15,11 @@ namespace Game.Model.Proxy
         /// </summary>
         public ArenaOpenProxy()
         {
-            userData                = new Network.Api.UserData();
-            userData.user_arena     = new Network.Api.UserArena();
+            userData                = new global::Network.Api.UserData();
+            userData.user_arena     = new global::Network.Api.UserArena();
         }
 
-        public ArenaOpenProxy(Network.Api.ArenaOpenResponse response)
+        public ArenaOpenProxy(global::Network.Api.ArenaOpenResponse response)
         {
             userData                    = response.user_data;
             rewardReceivedUserArena     = response.reward_received_user_arena;
@@ -64,7 +64,7 @@ namespace Game.Model.Proxy
                 {
                     // Both OPENED and STARTED count as an active term; a null user_arena would
                     // throw here.
-                    if (userData.user_arena.status == Network.Api.ArenaStatusType.OPENED || userData.user_arena.status == Network.Api.ArenaStatusType.STARTED)
+                    if (userData.user_arena.status == global::Network.Api.ArenaStatusType.OPENED || userData.user_arena.status == global::Network.Api.ArenaStatusType.STARTED)
                     {
                         return true;
                     }

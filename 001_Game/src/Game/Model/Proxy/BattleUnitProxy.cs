@@ -11,15 +11,15 @@ namespace Game.Model.Proxy
     /// </summary>
     public class BattleUnitProxy
     {
-        protected Network.Api.BattleUnit _battleUnit;
+        protected global::Network.Api.BattleUnit _battleUnit;
 
         protected Master.Entity.Unit _unit;
         protected Master.Entity.Enemy _enemy;
-        protected Network.Api.RewardItem _dropItem;
+        protected global::Network.Api.RewardItem _dropItem;
 
         protected int _enemyIndex;
         
-        public BattleUnitProxy(Network.Api.BattleUnit bu, Network.Api.RewardItem dropItem = null, int enemyIndex = -1)
+        public BattleUnitProxy(global::Network.Api.BattleUnit bu, global::Network.Api.RewardItem dropItem = null, int enemyIndex = -1)
         {
             _battleUnit = bu;
             // A missing unit is only logged, so every property that reads _unit throws afterwards.

@@ -45,14 +45,14 @@ namespace Game.Model.Proxy {
 			return new EquipmentProxy(model, level, exp, _mastery : 0, _userEquipmentId : 0);
 		}
 
-		public static EquipmentProxy CreateByUserEquipment(Network.Api.UserEquipment user_equipment) {
+		public static EquipmentProxy CreateByUserEquipment(global::Network.Api.UserEquipment user_equipment) {
 			Master.Entity.Equipment model = Master.Equipments.GetById(user_equipment.equipment_id);
 			return new EquipmentProxy(model, user_equipment.level, user_equipment.exp, user_equipment.mastery, user_equipment.user_equipment_id);
 		}
 
 		public static EquipmentProxy CreateByUserEquipment(long user_equipment_id) {
 			if (0 < user_equipment_id) {
-				Network.Api.UserEquipment user_equipment = Engine.Common.Singleton<UserDataProxy>.instance.GetUserEquipment(user_equipment_id);
+				global::Network.Api.UserEquipment user_equipment = Engine.Common.Singleton<UserDataProxy>.instance.GetUserEquipment(user_equipment_id);
 				// A user equipment id of zero or less is taken to mean the lookup found nothing,
 				// so null is returned.
 				if (0 < user_equipment.user_equipment_id) {
@@ -105,7 +105,7 @@ namespace Game.Model.Proxy {
 			}
 		}
 
-		public Network.Api.UserEquipment userEquipment {
+		public global::Network.Api.UserEquipment userEquipment {
 			get {
 				return Engine.Common.Singleton<UserDataProxy>.instance.GetUserEquipment(user_equipment_id);
 			}

@@ -4,12 +4,12 @@ namespace Game.Model.Proxy {
 	/// </summary>
 	public class EvoluteUnitProxy {
 
-		Network.Api.UnitEvoluteResponse response;
-		public EvoluteUnitProxy(Network.Api.UnitEvoluteResponse response) {
+		global::Network.Api.UnitEvoluteResponse response;
+		public EvoluteUnitProxy(global::Network.Api.UnitEvoluteResponse response) {
 			this.response = response;
 		}
 
-		public Network.Api.UserData user_data {
+		public global::Network.Api.UserData user_data {
 			get {
 				return response.user_data;
 			}

@@ -6,7 +6,7 @@ namespace Game.Model.Proxy {
 	/// The follow-add response carries nothing this view keeps.
 	/// </summary>
 	public class FollowAddProxy {
-		public FollowAddProxy(Network.Api.FollowAddResponse response) {
+		public FollowAddProxy(global::Network.Api.FollowAddResponse response) {
 		}
 	}
 }

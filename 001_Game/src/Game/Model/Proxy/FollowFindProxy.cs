@@ -6,9 +6,9 @@ namespace Game.Model.Proxy {
 		/// <summary>
 		/// Profile of the user found, taken as-is from the response.
 		/// </summary>
-		public Network.Api.UserProfile follow;
+		public global::Network.Api.UserProfile follow;
 
-		public FollowFindProxy(Network.Api.FollowFindResponse response) {
+		public FollowFindProxy(global::Network.Api.FollowFindResponse response) {
 			follow = response.user_profile;
 		}
 	}

@@ -6,7 +6,7 @@ namespace Game.Model.Proxy {
 	/// The follow-remove response carries nothing this view keeps.
 	/// </summary>
 	public class FollowRemoveProxy {
-		public FollowRemoveProxy(Network.Api.FollowRemoveResponse response) {
+		public FollowRemoveProxy(global::Network.Api.FollowRemoveResponse response) {
 		}
 	}
 }

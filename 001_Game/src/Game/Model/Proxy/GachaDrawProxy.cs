@@ -4,13 +4,13 @@ namespace Game.Model.Proxy {
 	/// Keeps the raw draw response for later screens.
 	/// </summary>
 	public class GachaDrawProxy {
-		Network.Api.GachaDrawResponse _response;
+		global::Network.Api.GachaDrawResponse _response;
 
-		public GachaDrawProxy(Network.Api.GachaDrawResponse response) {
+		public GachaDrawProxy(global::Network.Api.GachaDrawResponse response) {
 			_response = response;
 		}
 
-		public Network.Api.GachaDrawResponse response {
+		public global::Network.Api.GachaDrawResponse response {
 			get {
 				return _response;
 			}

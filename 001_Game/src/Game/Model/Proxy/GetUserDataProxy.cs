@@ -3,9 +3,9 @@ namespace Game.Model.Proxy {
 	/// Keeps only the user data from the response.
 	/// </summary>
 	public class GetUserDataProxy {
-		public Network.Api.UserData userData;
+		public global::Network.Api.UserData userData;
 
-		public GetUserDataProxy(Network.Api.UserDataGetResponse response) {
+		public GetUserDataProxy(global::Network.Api.UserDataGetResponse response) {
 			userData = response.user_data;
 		}
 	}

@@ -1,6 +1,5 @@
 using Engine.Common;
 using Master.Entity;
-using Caldenix.Infrastructure;
 using Network.Api;
 using System.Collections.Generic;
 using System.Linq;
@@ -173,15 +172,15 @@ namespace Game.Model.Proxy
     /// </summary>
     public class UserHunterTaskProxy
     {
-        private Network.Api.UserHunterTask _userHunterTask;
+        private global::Network.Api.UserHunterTask _userHunterTask;
         private InventoriesProxy _inventoriesProxy;
 
-        public UserHunterTaskProxy(Network.Api.UserHunterTask userHunterTask)
+        public UserHunterTaskProxy(global::Network.Api.UserHunterTask userHunterTask)
         {
             _userHunterTask = userHunterTask;
         }
 
-        public Network.Api.UserHunterTask userHunterTask
+        public global::Network.Api.UserHunterTask userHunterTask
         {
             get { return _userHunterTask; }
         }

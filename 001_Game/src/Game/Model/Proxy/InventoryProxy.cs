@@ -78,7 +78,7 @@ namespace Game.Model.Proxy {
 			inventory = equipment;
 		}
 
-		public InventoryProxy(Network.Api.RewardItem reward) {
+		public InventoryProxy(global::Network.Api.RewardItem reward) {
 			if (reward == null) {
 				return;
 			}
@@ -278,7 +278,7 @@ namespace Game.Model.Proxy {
 			}
 		}
 
-		int GetQuantity(Network.Api.RewardItem rewardItem) {
+		int GetQuantity(global::Network.Api.RewardItem rewardItem) {
 			if (rewardItem == null) {
 				return 0;
 			}
@@ -326,7 +326,7 @@ namespace Game.Model.Proxy {
 			}
 		}
 
-		int GetInventoryId(Network.Api.RewardItem rewardItem) {
+		int GetInventoryId(global::Network.Api.RewardItem rewardItem) {
 			if (rewardItem == null) {
 				return 0;
 			}

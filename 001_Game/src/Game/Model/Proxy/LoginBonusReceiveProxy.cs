@@ -4,9 +4,9 @@ namespace Game.Model.Proxy {
 	/// Keeps the user data from the login bonus response.
 	/// </summary>
 	public class LoginBonusReceiveProxy {
-		Network.Api.UserData userData;
+		global::Network.Api.UserData userData;
 
-		public LoginBonusReceiveProxy(Network.Api.LoginBonusReceiveResponse response) {
+		public LoginBonusReceiveProxy(global::Network.Api.LoginBonusReceiveResponse response) {
 			userData = response.user_data;
 		}
 	}

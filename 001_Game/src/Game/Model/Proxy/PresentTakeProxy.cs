@@ -7,7 +7,7 @@ namespace Game.Model.Proxy {
 	public class PresentTakeProxy : CharacterConvertProxy {
 		public List<InventoryProxy> overflowList = new List<InventoryProxy>();
 
-		public PresentTakeProxy(Network.Api.PresentTakeResponse response)
+		public PresentTakeProxy(global::Network.Api.PresentTakeResponse response)
 			: base(response) {
 			if (response.overflow_reward_items.IsNullOrEmpty()) {
 				return;

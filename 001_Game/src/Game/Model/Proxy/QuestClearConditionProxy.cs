@@ -53,7 +53,7 @@ namespace Game.Model.Proxy
         /// Copies the quest master's columns in slot order, so slot N on the quest always ends up
         /// in clearCondN or defeatCondN here.
         /// </summary>
-        public QuestClearConditionProxy(Quest quest) :
+        public QuestClearConditionProxy(Master.Entity.Quest quest) :
             this(quest.continue_num,
                 quest.quest_clear_condition_1_type, quest.quest_clear_condition_1_param, quest.quest_clear_condition_1_flavor,
                 quest.quest_clear_condition_2_type, quest.quest_clear_condition_2_param, quest.quest_clear_condition_2_flavor,

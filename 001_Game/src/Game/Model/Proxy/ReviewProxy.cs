@@ -50,7 +50,7 @@ namespace Game.Model.Proxy
             return PrefabInstantiate.Create<CommonConfirmDialogView>("Scene/Review/ReviewConfirmDialog");
         }
 
-        public static void UpdateState(Network.Api.UserQuest user_quest)
+        public static void UpdateState(global::Network.Api.UserQuest user_quest)
         {
             // Only the first clear of a quest arms a prompt. Once the player has accepted, the
             // stored state never changes again.

@@ -18,7 +18,7 @@ namespace Game.Model.Proxy
         /// </summary>
         private int _exp;
         private int _overflowExp;
-        private Network.Api.UserUnit _userUnit;
+        private global::Network.Api.UserUnit _userUnit;
         private long _userUnitId; // ユーザーキャラクター一体の持つID
         private UnitExpTable _currentLevelRow;
         private UnitExpTable _nextLevelRow;
@@ -64,7 +64,7 @@ namespace Game.Model.Proxy
         /// Builds from server data: level and experience come from the UserUnit, and equipment and
         /// opened awakening boards are loaded through UserDataProxy for the same user_unit_id.
         /// </summary>
-        public UserCharacterProxy(Network.Api.UserUnit user_unit) : base(user_unit.unitMaster, user_unit.level)
+        public UserCharacterProxy(global::Network.Api.UserUnit user_unit) : base(user_unit.unitMaster, user_unit.level)
         {
             _userUnit = user_unit;
             _userUnitId = _userUnit.user_unit_id;
@@ -79,7 +79,7 @@ namespace Game.Model.Proxy
         /// unit id; GetEvolved uses this to preview the evolved form with the player's own
         /// progress.
         /// </summary>
-        public UserCharacterProxy(Network.Api.UserUnit user_unit, int overwrite_unit_id) : base(user_unit.unitMaster, user_unit.level)
+        public UserCharacterProxy(global::Network.Api.UserUnit user_unit, int overwrite_unit_id) : base(user_unit.unitMaster, user_unit.level)
         {
             _userUnit = user_unit;
             _userUnitId = _userUnit.user_unit_id;
@@ -172,14 +172,14 @@ namespace Game.Model.Proxy
         /// <summary>
         /// 装備スロットから装備品のプロキシを引ける連想配列
         /// </summary>
-        public Dictionary<Network.Api.EquipmentSlotType, EquipmentProxy> equipDict { get { return _equips.dict; } }
+        public Dictionary<global::Network.Api.EquipmentSlotType, EquipmentProxy> equipDict { get { return _equips.dict; } }
 
         /// <summary>
         /// スロットに装備が登録されているかを取得
         /// </summary>
         /// <param name="slot"></param>
         /// <returns></returns>
-        public bool Equipped(Network.Api.EquipmentSlotType slot)
+        public bool Equipped(global::Network.Api.EquipmentSlotType slot)
         {
             return _equips.dict.ContainsKey(slot);
         }
@@ -190,7 +190,7 @@ namespace Game.Model.Proxy
         /// </summary>
         /// <param name="slot"></param>
         /// <param name="add_proxy"></param>
-        public void AddEquip(Network.Api.EquipmentSlotType slot, EquipmentProxy add_proxy)
+        public void AddEquip(global::Network.Api.EquipmentSlotType slot, EquipmentProxy add_proxy)
         {
             if (add_proxy == null)
                 return;
@@ -206,7 +206,7 @@ namespace Game.Model.Proxy
         /// スロットの装備を取り外す
         /// </summary>
         /// <param name="slot"></param>
-        public void RemoveEquip(Network.Api.EquipmentSlotType slot)
+        public void RemoveEquip(global::Network.Api.EquipmentSlotType slot)
         {
             _equips.dict.Remove(slot);
         }
@@ -726,12 +726,12 @@ namespace Game.Model.Proxy
                 return implemented;
             }
         }
-        public Network.Api.UserUnitEquipment userUnitEquipment {
+        public global::Network.Api.UserUnitEquipment userUnitEquipment {
             get {
                 // Without a UserUnit a placeholder record with -1 fields is returned instead of
                 // querying user data.
                 if (_userUnit == null)
-                    return new Network.Api.UserUnitEquipment(0, 0, -1, -1, -1, -1, -1);
+                    return new global::Network.Api.UserUnitEquipment(0, 0, -1, -1, -1, -1, -1);
                 return UserDataProxy.instance.GetUserUnitEquipment(_userUnit.user_unit_id);
             }
         }

@@ -607,7 +607,7 @@ namespace Game.Model.Proxy
 		/// ユーザーのアイテムリストを取得
 		/// </summary>
 		/// <returns>キャラクターアイテムリスト</returns>
-		public List<UserItemProxy> GetUserItemProxyList (Predicate<Network.Api.UserItem> exclude_filter = null)
+		public List<UserItemProxy> GetUserItemProxyList (Predicate<global::Network.Api.UserItem> exclude_filter = null)
 		{
 			var list = new List<UserItemProxy> ();
 			foreach (UserItem userItem in _userData.user_items) {
@@ -1074,8 +1074,8 @@ namespace Game.Model.Proxy
 		/// <value>未クリアのキャラクタークエストがあるかどうか</value>
 		public bool hasNotClearedCharacterQuest {
 			get {
-				foreach (Network.Api.UserUnit unit in userUnits) {
-					foreach (Quest quest in unit.unitMaster.characterQuest) {
+				foreach (global::Network.Api.UserUnit unit in userUnits) {
+					foreach (Master.Entity.Quest quest in unit.unitMaster.characterQuest) {
 						// Checks every character quest of every owned unit, so cost grows with
 						// units times quests.
 						if (!UserQuestsProxy.Cleared (quest.id)) {
@@ -1120,12 +1120,12 @@ namespace Game.Model.Proxy
 				Prefs.Load ();
 
 				var updatedTime = user.information_updated_at;
-				var lastUpdatedTime = Prefs.Get<double> (Constants.lastUpdatedInformation, 0);
+				var lastUpdatedTime = Prefs.Get (Constants.lastUpdatedInformation, 0d);
 
 				var r = false;
 
 				// True when information exists but no last-read time has ever been stored.
-				if (!isEmptyInformation && Prefs.Get<double> (Constants.lastUpdatedInformation, 0) < Mathf.Epsilon) {
+				if (!isEmptyInformation && Prefs.Get (Constants.lastUpdatedInformation, 0d) < Mathf.Epsilon) {
 					r = true;
 				}
 
@@ -1138,7 +1138,7 @@ namespace Game.Model.Proxy
 				Prefs.Load ();
 
 				var updatedTime = user.information_updated_at;
-				var lastUpdatedTime = Prefs.Get<double> (Constants.lastUpdatedInformation, 0);
+				var lastUpdatedTime = Prefs.Get (Constants.lastUpdatedInformation, 0d);
 
 				var r = false;
 

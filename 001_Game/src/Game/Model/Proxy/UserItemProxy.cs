@@ -8,11 +8,11 @@ namespace Game.Model.Proxy
     /// </summary>
     public class UserItemProxy
     {
-        private Network.Api.UserItem _userItem;
+        private global::Network.Api.UserItem _userItem;
 
         private ItemRoleProxy _roleProxy;
 
-        public UserItemProxy(Network.Api.UserItem _userItem){
+        public UserItemProxy(global::Network.Api.UserItem _userItem){
             this._userItem = _userItem;
         }
         /// <summary>
@@ -21,10 +21,10 @@ namespace Game.Model.Proxy
         /// </summary>
         public UserItemProxy(int _itemid, int count = 0)
         {
-            this._userItem = new Network.Api.UserItem(_itemid, count);
+            this._userItem = new global::Network.Api.UserItem(_itemid, count);
         }
 
-        public Network.Api.UserItem userItem
+        public global::Network.Api.UserItem userItem
         {
             get { return _userItem; }
         }

@@ -11,10 +11,10 @@ namespace Game.Model.Proxy
     /// </summary>
     public class UserLoginBonusProxy
     {
-        private Network.Api.UserLoginBonus userLoginBonus;
+        private global::Network.Api.UserLoginBonus userLoginBonus;
         private LoginBonus _master;
 
-        public UserLoginBonusProxy(Network.Api.UserLoginBonus userLoginBonus)
+        public UserLoginBonusProxy(global::Network.Api.UserLoginBonus userLoginBonus)
         {
 
             this.userLoginBonus = userLoginBonus;
@@ -280,21 +280,21 @@ namespace Game.Model.Proxy
         /// slots 4 to 9 ENABLE. On the first day of a cycle only slot 0 is CLEAR and nothing is
         /// RECEIVED. Today's slot is CLEAR whether or not the received flag is set.
         /// </summary>
-        private Network.Api.LoginBonusStatusType GetStatus(int dateIndex)
+        private global::Network.Api.LoginBonusStatusType GetStatus(int dateIndex)
         {
-            Network.Api.LoginBonusStatusType status;
+            global::Network.Api.LoginBonusStatusType status;
 
             if(dateIndex == todayIndex)
             {
-                status = Network.Api.LoginBonusStatusType.CLEAR;
+                status = global::Network.Api.LoginBonusStatusType.CLEAR;
             }
             else if(0 < todayIndex && dateIndex <= receivedDayIndex)
             {
-                status = Network.Api.LoginBonusStatusType.RECEIVED;
+                status = global::Network.Api.LoginBonusStatusType.RECEIVED;
             }
             else
             {
-                status = Network.Api.LoginBonusStatusType.ENABLE;
+                status = global::Network.Api.LoginBonusStatusType.ENABLE;
             }
 
             return status;
@@ -321,7 +321,7 @@ namespace Game.Model.Proxy
     {
         public int dateIndex;
         public InventoryProxy model;
-        public Network.Api.LoginBonusStatusType status;
+        public global::Network.Api.LoginBonusStatusType status;
 
         /// <summary>
         /// Unit, equipment and item rewards look up their master entry by id. SC and HC become gold

@@ -12,15 +12,15 @@ namespace Game.Model.Proxy
     /// </summary>
     public class UserPresentProxy
     {
-        public Network.Api.UserPresent _userPresent;
-        public Network.Api.UserPresentHistory _userPresentHistory;
+        public global::Network.Api.UserPresent _userPresent;
+        public global::Network.Api.UserPresentHistory _userPresentHistory;
         public InventoryProxy _inventoryProxy;
 
         /// <summary>
         /// A null source leaves every field null, and name, quantity and label then fall back to
         /// empty or 0.
         /// </summary>
-        public UserPresentProxy(Network.Api.UserPresent userPresent)
+        public UserPresentProxy(global::Network.Api.UserPresent userPresent)
         {
             if (userPresent == null)
             {
@@ -34,7 +34,7 @@ namespace Game.Model.Proxy
             }
         }
 
-        public UserPresentProxy(Network.Api.UserPresentHistory userPresentHistory)
+        public UserPresentProxy(global::Network.Api.UserPresentHistory userPresentHistory)
         {
             if (userPresentHistory == null)
             {

@@ -4,12 +4,10 @@ using Game.Utility;
 using Master;
 using Master.Entity;
 using Network.Api;
-using SplitSpawner;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Unit;
 using UnityEngine;
 
 namespace Game.Model.Proxy
@@ -101,7 +99,7 @@ namespace Game.Model.Proxy
         /// <summary>
         /// Unlike the other overloads, a null quest is accepted and reported as not new.
         /// </summary>
-        public bool IsNew(Quest quest)
+        public bool IsNew(Master.Entity.Quest quest)
         {
             if (quest == null)
                 return false;

@@ -154,7 +154,7 @@ namespace Game.Scene.Arena
 
                     // Polls every frame until the task executor has finished the parallel hide
                     // task.
-                    while (pe.status == TaskStatus.RUNNING)
+                    while (pe.status == TaskStatus.Execute)
                     {
                         yield return null;
                     }
@@ -165,7 +165,7 @@ namespace Game.Scene.Arena
 
                     _te.AddTask(pe);
 
-                    while (pe.status == TaskStatus.RUNNING)
+                    while (pe.status == TaskStatus.Execute)
                     {
                         yield return null;
                     }

@@ -123,7 +123,7 @@ namespace Game.Scene.Battle
 			{
 				tasks.AddTask(new CoroutineTask(_condition.Show(battle_data)));
 			}
-			while (tasks.status == ExecutableTask.Status.Running)
+			while (tasks.status == TaskStatus.Execute)
 			{
 				tasks.Execute();
 				yield return null;
@@ -141,7 +141,7 @@ namespace Game.Scene.Battle
 			{
 				tasks.AddTask(new CoroutineTask(_condition.Hide()));
 			}
-			while (tasks.status == ExecutableTask.Status.Running)
+			while (tasks.status == TaskStatus.Execute)
 			{
 				tasks.Execute();
 				yield return null;

@@ -7,5 +7,7 @@ namespace Game.Scene.Battle
 		/// </summary>
 		Buff,
 		State,
+		AutoSkill = Buff,
+		ContinuousState = State,
 	}
 }

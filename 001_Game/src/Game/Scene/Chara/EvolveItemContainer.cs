@@ -5,7 +5,7 @@ namespace Game.Scene.Chara
 	using Game.Scene.Equipment;
 	using Game.Scene.UI;
 	using Game.Model.Proxy;
-	using Network.Api;
+	using global::Network.Api;
 	using System.Collections.Generic;
 	using Master;
 	using Master.Entity;
@@ -63,7 +63,7 @@ namespace Game.Scene.Chara
 				{
 					// When the user has never owned the item, a zero-count entry lets the icon
 					// still show the material, greyed out.
-					Network.Api.UserItem ui = new UserItem(requireItemId, 0);
+					global::Network.Api.UserItem ui = new UserItem(requireItemId, 0);
 					CountEvolveItemIconView civ = CountEvolveItemIconView.CreateSmall(ui, RequireCount, te);
 					civ.Disable();
 					return civ;

@@ -4,7 +4,6 @@ namespace Game.Scene.Chara
 	using Master;
 	using Game.Scene.UI;
 	using Game.Model.Proxy;
-	using Constants = Engine.Platforms.Unity.Constants;
 	using Engine.Platforms.Unity;
 
 	public class EvolveResultView : ContentsView

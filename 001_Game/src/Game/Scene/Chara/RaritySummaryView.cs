@@ -2,7 +2,7 @@ namespace Game.Scene.Chara
 {
 	using Master;
 	using Master.Entity;
-	using Network.Api;
+	using global::Network.Api;
 	using Game.Scene.UI;
 	using UnityEngine;
 

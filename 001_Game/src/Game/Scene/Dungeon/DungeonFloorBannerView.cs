@@ -17,12 +17,12 @@ namespace Game.Scene.Dungeon{
 		[SerializeField] GameObject _cleared;
 
 		public class Description{
-			public Network.Api.Floor floor;
+			public global::Network.Api.Floor floor;
 			public Master.Entity.DungeonFloor dungeonFloor;
 			public bool passed;
 			public bool cleared;
 
-			public Description(Network.Api.Floor floor, bool passed, bool cleared){
+			public Description(global::Network.Api.Floor floor, bool passed, bool cleared){
 				this.floor = floor;
 				this.passed = passed;
 				this.cleared = cleared;

@@ -110,7 +110,7 @@ namespace Game.Scene.Equipment
 			pe.AddTask (new CoroutineTask(_enhancerSelect.HideTransition(null, false), 0));
 			_te.AddTask (pe);
 
-			while (pe.status == ExecutableTask.Status.Executing)
+			while (pe.status == TaskStatus.Execute)
 				yield return null;
 
 			_selected.Clear ();

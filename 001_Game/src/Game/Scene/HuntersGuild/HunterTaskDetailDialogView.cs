@@ -48,7 +48,7 @@ namespace Game.Scene.HuntersGuild
 			this._stopButton.SetActive(this._userHunterTaskProxy.active);
 
 			// A locked task still shows the receive button, but disabled.
-			if (this._userHunterTaskProxy.status == MasterDataConstants.StoryQuestStatus.NOW_LOCK)
+			if (this._userHunterTaskProxy.status == global::Network.Api.UserHunterTaskStatusType.DISABLE)
 			{
 				// The receive button must carry a ButtonTweener component.
 				this._receiveButton.GetComponent<ButtonTweener>().Disable();

@@ -4,7 +4,6 @@ using System.Text;
 using UnityEngine;
 
 using Engine;
-using Engine.Extension;
 using Engine.Platforms.Unity;
 using Engine.Platforms.Unity.NGUI;
 using Engine.Platforms.Unity.NGUI.Dialog;

@@ -71,6 +71,11 @@ namespace Game.Scene.QuestResult
             }
         }
 
+        public void Play()
+        {
+            ShowTween();
+        }
+
         public Tween ShowTween()
         {
             if (_content == null || _box == null)

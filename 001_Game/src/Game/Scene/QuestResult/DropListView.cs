@@ -24,13 +24,11 @@ namespace Game.Scene.QuestResult
 
 		/// <summary>
 		/// Staggers each visible cell's reveal by 0.05 seconds, starting one frame late so the
-		/// scroll has laid out its views; stops at the first index FindView cannot resolve.
+		/// scroll has laid out its views.
 		/// </summary>
 		public IEnumerator Play() {
 			yield return null;
-			int i = 0;
-			CachedListScroll.IItemView view = null;
-			while( _scrollHandler.FindView( i++, out view ) ) {
+			foreach( var view in _scrollHandler.SortedItemList() ) {
 				( view as DropListCell ).Play();
 				yield return new WaitForSeconds( 0.05f );
 			}

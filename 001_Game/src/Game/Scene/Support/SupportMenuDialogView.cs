@@ -182,7 +182,7 @@ namespace Game.Scene.Support {
                 Prefs.Set("user_id", Model.Proxy.UserDataProxy.instance.user.user_id);
                 Prefs.Save();
                 // Adjust SignUpイベント
-                AdjustWrapper.instance.OnSignUp();
+                Game.Utility.AdjustWrapper.instance.OnSignUp();
             }
             
             var deviceChangeRequest = new DeviceChangeRequest();

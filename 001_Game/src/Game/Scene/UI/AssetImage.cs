@@ -3,7 +3,6 @@ using UnityEngine;
 using Engine.Common;
 using Engine.Platforms.Unity.Asset;
 using System.Collections;
-using AssetBundle = Engine.Platforms.Unity.Asset.AssetBundle;
 using Engine.Platforms.Unity;
 
 namespace Game.Scene.UI

@@ -9,7 +9,7 @@ namespace Game.Scene.UI
 	/// Wraps a small user item icon with a count label. Input on the inner icon is forwarded to
 	/// this view.
 	/// </summary>
-	public class CountEvolveItemIconView : InteractionView, IInventoryIconView<Network.Api.UserItem>
+	public class CountEvolveItemIconView : InteractionView, IInventoryIconView<global::Network.Api.UserItem>
 	{
 		[PrefabReference]
 		[SerializeField]
@@ -19,7 +19,7 @@ namespace Game.Scene.UI
 
 		private UserItemIconSmallView _icon;
 
-		public Network.Api.UserItem model { get { return _icon.model; } }
+		public global::Network.Api.UserItem model { get { return _icon.model; } }
 		/// <summary>
 		/// Creates only the prefab. The inner icon is added by Create or Initialize.
 		/// </summary>
@@ -28,12 +28,12 @@ namespace Game.Scene.UI
 			return PrefabInstantiate.Create<CountEvolveItemIconView>("Scene/UI/InventoryIcon/CountUserItemIconSmall", null);
 		}
 
-		public static CountEvolveItemIconView CreateSmall(Network.Api.UserItem user_item, int count, TaskExecutor te)
+		public static CountEvolveItemIconView CreateSmall(global::Network.Api.UserItem user_item, int count, TaskExecutor te)
 		{
 			return Create(user_item, count, te);
 		}
 
-		private static CountEvolveItemIconView Create(Network.Api.UserItem user_item, int count, TaskExecutor te)
+		private static CountEvolveItemIconView Create(global::Network.Api.UserItem user_item, int count, TaskExecutor te)
 		{
 			var clone = CreateSmall();
 			// A char plus a string concatenates, so a count of 3 gives "×3".
@@ -47,7 +47,7 @@ namespace Game.Scene.UI
 
 		}
 
-		public void Initialize(Network.Api.UserItem inventory, TaskExecutor te = null)
+		public void Initialize(global::Network.Api.UserItem inventory, TaskExecutor te = null)
 		{
 			// Takes the count from inventory.num, unlike Create, which receives it separately.
 			_countLabel.text = '\u00d7' + inventory.num.ToString();

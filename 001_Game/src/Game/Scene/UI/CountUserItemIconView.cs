@@ -12,14 +12,14 @@ namespace Game.Scene.UI
 	/// Shows a consumable item with a "×count" label by nesting a large user-item icon and routing
 	/// that icon's input to this view.
 	/// </summary>
-	public class CountUserItemIconView : InteractionView, IInventoryIconView<Network.Api.UserItem>
+	public class CountUserItemIconView : InteractionView, IInventoryIconView<global::Network.Api.UserItem>
 	{
 		[PrefabReference,SerializeField] UserItemIconLargeView _iconPrefab;
 		[SerializeField] UILabel _countLabel;
 
 		UserItemIconLargeView _icon;
 
-		public Network.Api.UserItem model{
+		public global::Network.Api.UserItem model{
 			get{
 				// Throws if read before Initialize or the static Create has built the inner icon.
 				return _icon.model;
@@ -32,7 +32,7 @@ namespace Game.Scene.UI
 			return result;
 		}
 
-		public static CountUserItemIconView CreateLarge(Network.Api.UserItem user_item, int count, TaskExecutor te)
+		public static CountUserItemIconView CreateLarge(global::Network.Api.UserItem user_item, int count, TaskExecutor te)
 		{
 			return Create (user_item, count, te);
 		}
@@ -40,7 +40,7 @@ namespace Game.Scene.UI
 
 
 
-		static CountUserItemIconView Create(Network.Api.UserItem user_item, int count, TaskExecutor te)
+		static CountUserItemIconView Create(global::Network.Api.UserItem user_item, int count, TaskExecutor te)
 		{
 			CountUserItemIconView result = CreateLarge ();
 			// The label is set from the count argument, not from the item's own num, so the two
@@ -55,7 +55,7 @@ namespace Game.Scene.UI
 			return result;
 		}
 
-		public void Initialize(Network.Api.UserItem inventory, TaskExecutor te = null)
+		public void Initialize(global::Network.Api.UserItem inventory, TaskExecutor te = null)
 		{
 			_countLabel.text = ("×" + inventory.num.ToString());
 			// The inner icon is reused across calls, so reinitializing never stacks a second one.

@@ -41,14 +41,14 @@ namespace Game.Scene.UI
 			_icon.Initialize (inventory_proxy);
 		}
 
-		public void Initialize(Network.Api.UserItem user_item)
+		public void Initialize(global::Network.Api.UserItem user_item)
 		{
 			// The item is looked up by id, with the owned count as quantity.
 			Model.Proxy.InventoryProxy inventory = new Model.Proxy.InventoryProxy (Master.Items.GetById (user_item.item_id), user_item.num);
 			Initialize (inventory);
 		}
 
-		public void Initialize(Network.Api.UserMission user_mission)
+		public void Initialize(global::Network.Api.UserMission user_mission)
 		{
 			// Builds the proxy from the mission's reward type, id and value rather than an owned
 			// item.

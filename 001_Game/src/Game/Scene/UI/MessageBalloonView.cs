@@ -19,6 +19,11 @@ namespace Game.Scene.UI
             Television,
         }
 
+        public static class TAIL_DIRECTION
+        {
+            public const int LEFT_RIGHT = 2;
+        }
+
         //mono
         [SerializeField] private Transform _size;
         [SerializeField] private UISprite _balloon;

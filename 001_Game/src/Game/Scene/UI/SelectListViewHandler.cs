@@ -181,5 +181,10 @@ namespace Game.Scene.UI
 			_view.UpdateCount();
 		}
 
+		public ICachedListHandler<MODEL> OnPressAction(Action<InteractionView, MODEL> action)
+		{
+			return _handler.OnPressAction(action);
+		}
+
 	}
 }

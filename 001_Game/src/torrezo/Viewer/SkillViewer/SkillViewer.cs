@@ -499,7 +499,7 @@ namespace TORREZO.Viewer.SkillViewer
                 _targetActor.Tilt(BattleCharacterController.tiltAngle,0);
             }
             _cam.instance.SetFloorDrawSeparated(true);
-            _cam.BattleTilt();
+            _cam.BattleTilt(0f);
             _cam.Slide(battleCameraLookAt);
         }
 
@@ -535,15 +535,15 @@ namespace TORREZO.Viewer.SkillViewer
             switch (anim.skillcamera_type)
             {
                 case 1:
-                    _subCam.ObjectiveRotation(-70 + actor.transform.localRotation.eulerAngles.y, 20);
+                    _subCam.ObjectiveRotation(-70 + actor.transform.localRotation.eulerAngles.y, 20, 0);
                     _subCam.ObjectiveRotation(-140 + actor.transform.localRotation.eulerAngles.y, 20, 0, 0.5f);
                     break;
                 case 2:
-                    _subCam.ObjectiveRotation(-70 + actor.transform.localRotation.eulerAngles.y, 20);
+                    _subCam.ObjectiveRotation(-70 + actor.transform.localRotation.eulerAngles.y, 20, 0);
                     _subCam.ObjectiveRotation(-140 + actor.transform.localRotation.eulerAngles.y, 20, 0, 0.5f);
                     break;
                 case 3:
-                    _subCam.ObjectiveRotation(actor.transform.localRotation.eulerAngles.y, 80);
+                    _subCam.ObjectiveRotation(actor.transform.localRotation.eulerAngles.y, 80, 0);
                     _subCam.ObjectiveRotation(actor.transform.localRotation.eulerAngles.y, 40, 0, 0.5f);
                     break;
             }

@@ -1,0 +1,81 @@
+// Stand-in for UnityEngine.Rect, Bounds, Ray and LayerMask.
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+	[Serializable]
+	public struct Rect : IEquatable<Rect>
+	{
+		float m_XMin, m_YMin, m_Width, m_Height;
+		public Rect(float x, float y, float width, float height) { m_XMin = x; m_YMin = y; m_Width = width; m_Height = height; }
+		public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
+		public static Rect zero => new Rect(0f, 0f, 0f, 0f);
+		public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax) => new Rect(xmin, ymin, xmax - xmin, ymax - ymin);
+		public float x { get => m_XMin; set => m_XMin = value; }
+		public float y { get => m_YMin; set => m_YMin = value; }
+		public float width { get => m_Width; set => m_Width = value; }
+		public float height { get => m_Height; set => m_Height = value; }
+		public Vector2 position { get => new Vector2(m_XMin, m_YMin); set { m_XMin = value.x; m_YMin = value.y; } }
+		public Vector2 size { get => new Vector2(m_Width, m_Height); set { m_Width = value.x; m_Height = value.y; } }
+		public Vector2 center { get => new Vector2(m_XMin + m_Width / 2f, m_YMin + m_Height / 2f); set { m_XMin = value.x - m_Width / 2f; m_YMin = value.y - m_Height / 2f; } }
+		public Vector2 min { get => new Vector2(xMin, yMin); set { xMin = value.x; yMin = value.y; } }
+		public Vector2 max { get => new Vector2(xMax, yMax); set { xMax = value.x; yMax = value.y; } }
+		public float xMin { get => m_XMin; set { var o = xMax; m_XMin = value; m_Width = o - m_XMin; } }
+		public float yMin { get => m_YMin; set { var o = yMax; m_YMin = value; m_Height = o - m_YMin; } }
+		public float xMax { get => m_Width + m_XMin; set => m_Width = value - m_XMin; }
+		public float yMax { get => m_Height + m_YMin; set => m_Height = value - m_YMin; }
+		public void Set(float x, float y, float w, float h) { m_XMin = x; m_YMin = y; m_Width = w; m_Height = h; }
+		public bool Contains(Vector2 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
+		public bool Contains(Vector3 p) => Contains((Vector2)p);
+		public bool Overlaps(Rect o) => o.xMax > xMin && o.xMin < xMax && o.yMax > yMin && o.yMin < yMax;
+		public static bool operator ==(Rect a, Rect b) => a.Equals(b);
+		public static bool operator !=(Rect a, Rect b) => !a.Equals(b);
+		public bool Equals(Rect o) => x == o.x && y == o.y && width == o.width && height == o.height;
+		public override bool Equals(object o) => o is Rect r && Equals(r);
+		public override int GetHashCode() => HashCode.Combine(x, y, width, height);
+		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
+	}
+
+	[Serializable]
+	public struct Bounds
+	{
+		Vector3 m_Center, m_Extents;
+		public Bounds(Vector3 center, Vector3 size) { m_Center = center; m_Extents = size * 0.5f; }
+		public Vector3 center { get => m_Center; set => m_Center = value; }
+		public Vector3 size { get => m_Extents * 2f; set => m_Extents = value * 0.5f; }
+		public Vector3 extents { get => m_Extents; set => m_Extents = value; }
+		public Vector3 min { get => m_Center - m_Extents; set => SetMinMax(value, max); }
+		public Vector3 max { get => m_Center + m_Extents; set => SetMinMax(min, value); }
+		public void SetMinMax(Vector3 min, Vector3 max) { m_Extents = (max - min) * 0.5f; m_Center = min + m_Extents; }
+		public void Encapsulate(Vector3 p) => SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p));
+		public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
+		public void Expand(float amount) => m_Extents += new Vector3(amount, amount, amount) * 0.5f;
+		public bool Contains(Vector3 p) { Vector3 a = min, b = max; return p.x >= a.x && p.y >= a.y && p.z >= a.z && p.x <= b.x && p.y <= b.y && p.z <= b.z; }
+		public bool Intersects(Bounds o) { Vector3 a = min, b = max, c = o.min, d = o.max; return a.x <= d.x && b.x >= c.x && a.y <= d.y && b.y >= c.y && a.z <= d.z && b.z >= c.z; }
+		public override string ToString() => $"Center: {m_Center}, Extents: {m_Extents}";
+	}
+
+	public struct Ray
+	{
+		Vector3 m_Origin, m_Direction;
+		public Ray(Vector3 origin, Vector3 direction) { m_Origin = origin; m_Direction = direction.normalized; }
+		public Vector3 origin { get => m_Origin; set => m_Origin = value; }
+		public Vector3 direction { get => m_Direction; set => m_Direction = value.normalized; }
+		public Vector3 GetPoint(float d) => m_Origin + m_Direction * d;
+		public override string ToString() => $"Origin: {m_Origin}, Dir: {m_Direction}";
+	}
+
+	[Serializable]
+	public struct LayerMask
+	{
+		int m_Mask;
+		static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI" };
+		public int value { get => m_Mask; set => m_Mask = value; }
+		public static implicit operator int(LayerMask m) => m.m_Mask;
+		public static implicit operator LayerMask(int v) => new LayerMask { m_Mask = v };
+		public static int NameToLayer(string name) => Array.IndexOf(names, name);
+		public static string LayerToName(int layer) => layer >= 0 && layer < names.Length ? names[layer] ?? "" : "";
+		public static int GetMask(params string[] layerNames) { var m = 0; foreach (var n in layerNames) { var l = NameToLayer(n); if (l >= 0) m |= 1 << l; } return m; }
+	}
+}

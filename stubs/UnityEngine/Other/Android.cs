@@ -1,0 +1,31 @@
+// Stands in for Unity's Android Java bridge (AndroidJavaObject, AndroidJavaClass, AndroidJNI): no Android device is there, so calls answer default values.
+using System;
+
+namespace UnityEngine
+{
+    public delegate void AndroidJavaRunnable();
+
+    public class AndroidJavaObject : IDisposable
+    {
+        public AndroidJavaObject(string className, params object[] args) { }
+        static T Answer<T>() => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(null) : default;
+        public void Call(string methodName, params object[] args) { }
+        public T Call<T>(string methodName, params object[] args) => Answer<T>();
+        public void CallStatic(string methodName, params object[] args) { }
+        public T CallStatic<T>(string methodName, params object[] args) => Answer<T>();
+        public T GetStatic<T>(string fieldName) => Answer<T>();
+        public void Dispose() { }
+    }
+
+    public class AndroidJavaClass : AndroidJavaObject
+    {
+        public AndroidJavaClass(string className) : base(className) { }
+    }
+
+    public static class AndroidJNI
+    {
+        public static IntPtr FindClass(string name) => IntPtr.Zero;
+        public static IntPtr GetStaticFieldID(IntPtr clazz, string name, string sig) => IntPtr.Zero;
+        public static int GetStaticIntField(IntPtr clazz, IntPtr fieldID) => 0;
+    }
+}
