@@ -1,4 +1,4 @@
-// Stands in for Unity's Android Java bridge (AndroidJavaObject, AndroidJavaClass, AndroidJNI): no Android device is there, so calls answer default values.
+// Stands in for Unity's Android Java bridge (AndroidJavaObject, AndroidJavaClass, AndroidJNI): no Android device is there, so calls answer default values; android.os.StatFs answers from this machine's disk.
 using System;
 
 namespace UnityEngine
@@ -7,10 +7,15 @@ namespace UnityEngine
 
     public class AndroidJavaObject : IDisposable
     {
-        public AndroidJavaObject(string className, params object[] args) { }
+        readonly System.IO.DriveInfo _drive;
+        public AndroidJavaObject(string className, params object[] args)
+        {
+            if (className == "android.os.StatFs" && args.Length == 1) _drive = new System.IO.DriveInfo(System.IO.Path.GetFullPath(args[0] as string ?? "."));
+        }
         static T Answer<T>() => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(null) : default;
         public void Call(string methodName, params object[] args) { }
-        public T Call<T>(string methodName, params object[] args) => Answer<T>();
+        public T Call<T>(string methodName, params object[] args) => _drive == null ? Answer<T>() : (T)Convert.ChangeType(StatFs(methodName.Replace("Long", "")), typeof(T));
+        long StatFs(string name) => name == "getBlockSize" ? 4096 : (name == "getAvailableBlocks" ? _drive.AvailableFreeSpace : name == "getFreeBlocks" ? _drive.TotalFreeSpace : name == "getBlockCount" ? _drive.TotalSize : 0) / 4096;
         public void CallStatic(string methodName, params object[] args) { }
         public T CallStatic<T>(string methodName, params object[] args) => Answer<T>();
         public T GetStatic<T>(string fieldName) => Answer<T>();
