@@ -14,7 +14,7 @@ public class ABSampleScript : MonoBehaviour
 {
     Selsavio.ODF gk = null;
 
-    public string server = "https://assetbundle.example/dev_enc/sample/";
+    public string server = Game.Constants.assetBundlePath;
 
     void Start () {
         StartCoroutine(ShowAssetBundleEncryptFromServer());

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using Engine.Common;
 using Engine.Platforms.Unity;
+using Game;
 
 public class SROptions {
 	public event SROptionsPropertyChanged PropertyChanged; 

@@ -23,8 +23,8 @@ public class SampleController : MonoBehaviour {
 		Config.GetTimestampForMaintenanceCheck = () => Network.Util.DateTimeUtil.ToUtcUnixTime(DateTime.Now);
 		Config.DevelopmentAuthCode = "YOUR_DEVELOPMENT_AUTH_CODE";
 		Config.EncryptKey = "YOUR_ENCRYPT_KEY";
-		Config.ApiEndPoint = "http://127.0.0.1:3000";
-		Config.MaintenanceJsonURL = "https://maintenance.example/development/maintenance.json";
+		Config.ApiEndPoint = Game.Constants.gameServerURL;
+		Config.MaintenanceJsonURL = Game.Constants.maintServerEndPoint + Game.Constants.maintJsonPath + "maintenance.json";
         Config.DefaultSerializeType = Network.Util.SerializeType.MsgPackCliArray;
 		#endif
 		Debug.Log ("TotalResponseSize:" + RpcHttpClient.TotalSize);

@@ -143,13 +143,13 @@ public class TestPurchseController : MonoBehaviour
         Config.EncryptKey = "YOUR_ENCRYPT_KEY";
         if (this.isDev5 == true)
         {
-            // isDev5 picks the remote development server; otherwise a server on this machine is
-            // used.
-            Config.ApiEndPoint = "http://dev-api.example:3000";
+            // Both choices use the gameServerURL setting, which points at the server stand-in on
+            // this machine.
+            Config.ApiEndPoint = Game.Constants.gameServerURL;
         }
         else
         {
-            Config.ApiEndPoint = "http://127.0.0.1:3000";
+            Config.ApiEndPoint = Game.Constants.gameServerURL;
         }
 
         Config.DefaultSerializeType = Network.Util.SerializeType.MsgPackCliArray;

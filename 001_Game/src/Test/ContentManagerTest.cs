@@ -6,7 +6,6 @@ using AssetPool = Engine.Platforms.Unity.Asset.AssetPool;
 using Engine.Common;
 
 using Studio = Game.Studio;
-using BundleLoader = Engine.Platforms.Unity.Asset.BundleLoader;
 
 namespace Test
 {

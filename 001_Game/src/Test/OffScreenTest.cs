@@ -5,7 +5,6 @@ using Game;
 using Engine;
 
 
-using Device = Engine.Platforms.Unity.Device;
 
 
 namespace Test

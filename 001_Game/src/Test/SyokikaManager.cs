@@ -63,7 +63,7 @@ namespace Test
                 {
                     Debug.Log($"#### SignupRequest res:{proxy.auth_code}");
                     auth_code = proxy.auth_code;
-                }, useDisplayError: false);
+                });
                 if (string.IsNullOrEmpty(auth_code))
                 {
                     yield break;
@@ -83,7 +83,7 @@ namespace Test
                 // Later requests use this session id in their header, so sign-in has to finish
                 // before anything that needs a session.
                 RpcHttpClient.RequestHeader.session_id = signinReq.GetResponse().session_id;
-            }, useDisplayError: false);
+            });
             yield break;
         }
 
@@ -106,7 +106,7 @@ namespace Test
             // The response is read after the request ends, even when the request fails.
             yield return RequestProcessor.instance.Request<PublicMasterGetRequest, PublicMasterGetResponse>(req_public, () =>
             {
-            }, useDisplayError: false);
+            });
             var data = req_public.GetResponse().data;
             Loader.Load(data);
             yield break;
@@ -143,7 +143,7 @@ namespace Test
                     Debug.Log($"version:{request.GetResponse().version}");
                     onfinish?.Invoke();
                 }
-            }, useDisplayError: false);
+            });
         }
 
         public IEnumerator GetUserData()
@@ -154,7 +154,7 @@ namespace Test
               (proxy) =>
               {
                   JsonUtility.ToJson(proxy);
-              }, useDisplayError: false);
+              });
         }
 
         public IEnumerator SetDebugUpdateUserRequest(Action onfinish = null)
@@ -169,7 +169,7 @@ namespace Test
                     Debug.Log("更新しました！");
                     onfinish?.Invoke();
                 }
-            }, useDisplayError: false);
+            });
         }
 
         public IEnumerator SetItems(int[] item_ids, int amount)
@@ -184,7 +184,7 @@ namespace Test
                 {
                     Debug.Log("追加しました！");
                 }
-            }, useDisplayError: false);
+            });
         }
 
         public IEnumerator SetEquip(int[] equipment_ids, int amount = 1, int level = 1)
@@ -200,7 +200,7 @@ namespace Test
                 {
                     Debug.Log("追加しました！");
                 }
-            }, useDisplayError: false);
+            });
         }
 
         public IEnumerator SetDebugUnits(int[] unit_ids, int level, int exp)
@@ -216,7 +216,7 @@ namespace Test
                 {
                     Debug.Log("追加しました！");
                 }
-            }, useDisplayError: false);
+            });
         }
 
         public IEnumerator SetDebugEvoluteUnit(int user_unit_id)
@@ -239,7 +239,7 @@ namespace Test
                           Debug.Log($"exp:{unit.exp}");
                       }
                   }
-              }, useDisplayError: false);
+              });
         }
 
         public IEnumerator DebugUpdateUserUnitTask(long user_unit_id, int level, int unit_id, Action onFinish = null)
@@ -256,7 +256,7 @@ namespace Test
                     Debug.Log("更新しました！");
                     onFinish?.Invoke();
                 }
-            }, useDisplayError: false);
+            });
         }
 
         public IEnumerator DebugUpdateStaminaTask(int stamina)
@@ -285,7 +285,7 @@ namespace Test
                     SingletonBehaviour<HeaderView>.instance.OnUpdateUserDataProxy(UserDataProxy.instance);
                     onfinish?.Invoke();
                 }
-            }, useDisplayError: false);
+            });
         }
 
         public IEnumerator GameUnlockTask(bool skip, Action onfinish = null)
@@ -301,7 +301,7 @@ namespace Test
                     SingletonBehaviour<HeaderView>.instance.OnUpdateUserDataProxy(UserDataProxy.instance);
                     onfinish?.Invoke();
                 }
-            }, useDisplayError: false);
+            });
         }
 
         public IEnumerator DebugAddCharacterTask(int unit_id, int lv, int exp)
@@ -462,7 +462,7 @@ namespace Test
                 {
                     Debug.Log($"無償石を{gem}個取得しました！");
                 }
-            }, useDisplayError: false);
+            });
         }
 
         /// <summary>
@@ -481,7 +481,7 @@ namespace Test
                     {
                         Debug.Log($"{HcShopItems.Array[0].name}を購入しました！");
                     }
-                }, useDisplayError: false);
+                });
             }
         }
 
@@ -514,7 +514,7 @@ namespace Test
             yield return RequestProcessor.instance.Request(request, () =>
             {
                 Debug.Log(JsonUtility.ToJson(request.GetResponse()));
-            }, useDisplayError: false);
+            });
         }
 
         public IEnumerator DebugOpenQuestsTask()
@@ -523,7 +523,7 @@ namespace Test
             yield return RequestProcessor.instance.Request(request, () =>
             {
                 Debug.Log(JsonUtility.ToJson(request.GetResponse()));
-            }, useDisplayError: false);
+            });
         }
 
         public IEnumerator DebugGetUserListTask()
@@ -536,7 +536,7 @@ namespace Test
                 {
                     Debug.Log($"{data.user_name}:{data.display_id}");
                 }
-            }, useDisplayError: false);
+            });
         }
 
         public IEnumerator DebugSaveLogTask(string json, Action onFinish = null)
@@ -547,7 +547,7 @@ namespace Test
             {
                 onFinish?.Invoke();
                 Debug.Log(JsonUtility.ToJson(request.GetResponse()));
-            }, useDisplayError: false);
+            });
         }
 
         /// <summary>
@@ -578,14 +578,14 @@ namespace Test
                     req.shop_item_id = shop_item.id;
                     req.price_value = shop_item.price_value;
 
-                    yield return RequestProcessor.instance.Request(req, () => { }, useDisplayError: false);
+                    yield return RequestProcessor.instance.Request(req, () => { });
                 }
                 var startRequest = new QuestStartRequest();
                 startRequest.quest_id = questId;
                 startRequest.deck_id = UserDataProxy.instance.currentDeck.id;
 
                 Debug.Log($"クエストID {questId} 開始 ({itr}/{questIds.Length})");
-                yield return RequestProcessor.instance.Request(startRequest, () => { }, useDisplayError: false);
+                yield return RequestProcessor.instance.Request(startRequest, () => { });
                 // The short wait after the start request and again after the end request spaces
                 // the calls out per quest. For 10 quests that adds about 2 seconds in total.
                 yield return new WaitForSeconds(0.1f);
@@ -599,18 +599,18 @@ namespace Test
                 }
 
                 var endRequest = new QuestEndRequest(
-                    is_success: true,
-                    pay_continue_count: 0,
-                    best_damage_unit_slot: 1,
-                    destroyed_enemy_indexes: new bool[5],
-                    destroyed_enemy_unit_ids: new int[5],
-                    enemie_retris: enemie_retris);
+                    clear: true,
+                    continue_num: 0,
+                    turn_num: 1,
+                    retires: new bool[5],
+                    active_skill_counts: new int[5],
+                    enemy_retires: enemie_retris);
                 yield return RequestProcessor.instance.Request<QuestEndRequest, QuestEndResponse, QuestEndProxy>(endRequest,
                   (proxy) =>
                   {
                       ReviewProxy.UpdateState(proxy.userQuest.userQuest);
                       HomeBackground.UpdateShipQuestFlag(proxy);
-                  }, useDisplayError: false);
+                  });
 
                 Debug.Log($"クエストID {questId} クリア ({itr}/{questIds.Length})");
                 yield return new WaitForSeconds(0.1f);
@@ -697,8 +697,8 @@ namespace Test
                 equipment_ids: preset.equipIds.ToArray(),
                 amount: 1,
                 level: 10,
-                plus_count: 0);
-            yield return RequestProcessor.instance.Request(equip, () => { }, useDisplayError: false);
+                exp: 0);
+            yield return RequestProcessor.instance.Request(equip, () => { });
 
             var unit_equips = new List<int>();
             foreach (var unit in preset.units)
@@ -712,7 +712,7 @@ namespace Test
                         user_unit_id: find.user_unit_id,
                         level: unit.level,
                         unit_id: unit.unitId);
-                    yield return RequestProcessor.instance.Request(req, () => { }, useDisplayError: false);
+                    yield return RequestProcessor.instance.Request(req, () => { });
                 }
                 else
                 {
@@ -720,7 +720,7 @@ namespace Test
                         unit_ids: new int[] { unit.unitId },
                         level: unit.level,
                         exp: 0);
-                    yield return RequestProcessor.instance.Request(req, () => { }, useDisplayError: false);
+                    yield return RequestProcessor.instance.Request(req, () => { });
                 }
 
                 // Only slot ids above 0 are collected, so 0 means an empty slot.
@@ -752,15 +752,15 @@ namespace Test
                 var awake_req = new DebugUnitAwakeRequest(
                     unit.unitId,
                     unit.awakingElementIds.ToArray());
-                yield return RequestProcessor.instance.Request(awake_req, () => { }, useDisplayError: false);
+                yield return RequestProcessor.instance.Request(awake_req, () => { });
             }
 
             var unit_equip_req = new DebugAddEquipmentsRequest(
                 equipment_ids: unit_equips.ToArray(),
                 amount: 1,
                 level: 10,
-                plus_count: 0);
-            yield return RequestProcessor.instance.Request(unit_equip_req, () => { }, useDisplayError: false);
+                exp: 0);
+            yield return RequestProcessor.instance.Request(unit_equip_req, () => { });
         }
 
         public IEnumerator DebugDumpAssetBundle(string bundle_name)

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Engine.Common;
+using Engine.Platforms.Unity;
 using Engine.Platforms.Unity.CRI;
 using System;
 using DG.Tweening;

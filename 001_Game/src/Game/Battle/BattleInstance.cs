@@ -1,5 +1,4 @@
 using Engine.Common;
-using Engine.Model.Http.Worker.Response;
 using Engine.Platforms.Unity;
 using Engine.Platforms.Unity.Asset;
 using Engine.Utility;
@@ -11,18 +10,14 @@ using Game.Battle.Script;
 using Game.Battle.Sound;
 using Game.Battle.Skill;
 using Game.Battle.Utility;
-using Game.Constant;
-using Game.Data;
 using Game.Model.Proxy;
 using Game.Scene.Battle;
 using Game.Script;
 using Game.Studio;
-using Game.Studio.Binding;
 using Game.Studio.Effect;
 using Game.Studio.Voice;
 using Master;
 using Master.Entity;
-using Obscured;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -419,7 +414,7 @@ namespace Game.Battle
                     }
                 }
             }
-            while (parallelTask.status == TaskStatus.Running) {
+            while (parallelTask.status == TaskStatus.Execute) {
                 parallelTask.Execute();
                 yield return null;
             }
@@ -924,7 +919,7 @@ namespace Game.Battle
                     paraTasks.AddTask(Singleton<TaskPool>.instance.CreateCoroutine(target.controller.DeadTask(player.battleMenu)));
                 }
             }
-            while (paraTasks.status == TaskStatus.Running) {
+            while (paraTasks.status == TaskStatus.Execute) {
                 paraTasks.Execute();
                 yield return null;
             }
@@ -1048,7 +1043,7 @@ namespace Game.Battle
             if(currentFiber == null) {
                 yield break;
             }
-            while(currentFiber.status == Game.Script.FiberStatus.Running) {
+            while(currentFiber.status == Engine.Common.TaskStatus.Execute) {
                 yield return null;
             }
             yield return commandContainer.Execute(this, null);
@@ -1062,7 +1057,7 @@ namespace Game.Battle
             if(currentFiber == null) {
                 yield break;
             }
-            while(currentFiber.status == Game.Script.FiberStatus.Running) {
+            while(currentFiber.status == Engine.Common.TaskStatus.Execute) {
                 yield return null;
             }
             yield return commandContainer.Execute(this, null);
@@ -1806,7 +1801,7 @@ namespace Game.Battle
 
         public void Update ()
         {
-            if (_controllerTask.status == TaskStatus.Running) {
+            if (_controllerTask.status == TaskStatus.Execute) {
                 _controllerTask.Execute();
             }
             _lua.Execute();

@@ -9,28 +9,18 @@ using Engine.Platforms.Unity;
 using Engine.Platforms.Unity.NGUI.Dialog;
 using Engine.Platforms.Unity.Debugger;
 using Engine.Sound;
-using Engine.TestCase;
 
 using Constants = Game.GlobalConstants;
 
 using Master.Entity;
 
-using BattlerParameterTable = Master.BattlerParameterTable;
-
-using UIBattleController = Game.Scene.Controller.BattleController;
 using UIBattleMenu = Game.Scene.Battle.BattleView;
 
 using Game.Battle;
-using Game.Battle.Common;
 using Game.Battle.Battler;
-using Game.Battle.CombatParameter;
 using Game.Battle.Controller;
 using Game.Battle.Skill;
-using Game.Battle.Operation;
 using Game.Battle.Utility;
-using Game.Battle.Presentation;
-using Game.Battle.Presentation.Effect;
-using Game.Battle.Presentation.Interface;
 using Game.Battle.Effect;
 
 using Game.Model;
@@ -38,10 +28,6 @@ using Game.Model.Proxy;
 using Game.Scene;
 using Game.Scene.Battle;
 
-using Game.Arena.Model;
-using Game.Arena.Scene;
-
-using Scoreboard;
 using Game.PhotonWrapper;
 using Game.PhotonWrapper.RPC;
 
@@ -172,11 +158,11 @@ namespace Game.Battle
 
             DebugInstance.instance.Button("強制バトル勝利", (btn) =>
             {
-                BattleRuler.forceBattleQuit = (int)BattleController.Status.Victory;
+                BattleRuler.forceBattleQuit = (int)BattleRuler.GameStatus.Win;
             });
             DebugInstance.instance.Button("強制バトル敗北", (btn) =>
             {
-                BattleRuler.forceBattleQuit = (int)BattleController.Status.Lose;
+                BattleRuler.forceBattleQuit = (int)BattleRuler.GameStatus.Lose;
             });
 
             DebugInstance.instance.Button("敵キャラもマニュアル:OFF", (btn) =>
@@ -1123,7 +1109,7 @@ namespace Game.Battle
 
                 // Event tasks queued during the turn run to completion here, one step per frame,
                 // before command tasks are awaited and the next turn update starts.
-                while (eventTask.status == TaskStatus.Starting)
+                while (eventTask.status == TaskStatus.Execute)
                 {
                     eventTask.Execute();
                     yield return null;
@@ -1331,7 +1317,7 @@ namespace Game.Battle
         /// </summary>
         public IEnumerator WaitCommandTask()
         {
-            while(commandTask.status == TaskStatus.Starting)
+            while(commandTask.status == TaskStatus.Execute)
             {
                 commandTask.Execute();
                 yield return null;

@@ -1,13 +1,8 @@
-using Engine.Network.Api;
-using Engine.Network.Mms;
 using Engine.Utility;
 using Game.Battle.Battler;
 using Game.Battle.Controller;
-using Game.Battle.Data;
 using Game.Battle.Map;
 using Game.Battle.Map.Path;
-using Game.Battle.Player;
-using Game.Battle.RandomEvents;
 using Game.Battle.Skill;
 using Game.Battle.Utility;
 using Game.Model;
@@ -31,6 +26,7 @@ namespace Game.Battle
 		public List<Game.Model.AreaDescription> areaList;
 		public BattleRoom room;
 		public BattleInitializeData initializeData;
+		public BattlePlayer.PlayMode playMode { get { return initializeData.playMode; } }
 		public BattleMapCellDescription mapCellDesc;
 		public BattlerPlacementData placementData;
 		public Engine.Platforms.Unity.CrossPlatformInput.IVirtualPad virtualPad;

@@ -11,7 +11,6 @@ using Engine.Platforms.Unity.NGUI;
 using Engine.Platforms.Unity.CRI;
 using Engine.Sound;
 using NLua;
-using Game.EditorData;
 using Game.Scene.UI;
 using Game.Studio;
 using Game.Script;
@@ -99,7 +98,7 @@ namespace Game.Cinema
         {
             // Only a fiber stopped waiting for input is killed. Killing it runs its end callback,
             // OnNextFiber, which moves on to the next cut.
-            if (_currentFiber != null && _currentFiber.status == LuaFiberStatus.stop) {
+            if (_currentFiber != null && _currentFiber.status == Engine.Common.TaskStatus.Pause) {
                 _currentFiber.Kill ();
             }
         }

@@ -1,6 +1,5 @@
 using Game.Battle.Battler;
 using UnityEngine;
-using Global = Quest.Global;
 using Game.Scene.Battle;
 
 namespace Game.Quest

@@ -462,7 +462,7 @@ namespace Game.Quest
                 var placement = setup.placementData.placements[n];
                 switch (placement.type)
                 {
-                    case (int)Constants.BattlerType.TYPE_FRIEND:
+                    case (int)BattlerType.PLAYER_BATTLER:
                         if ((placement.index < setup.units.Length)
                             && (setup.units[placement.index] != null) 
                             && (setup.units[placement.index].unit_id != 0)) {

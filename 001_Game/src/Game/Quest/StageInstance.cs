@@ -199,7 +199,7 @@ namespace Game.Quest
 		private IEnumerator SetupBackground() {
 			// Background.Load reports completion through the callback, so _bg stays null until it
 			// fires. Goto should only be called while _bg is null, or this loop ends at once.
-			Background.Load(_model.mapBundleName, _model.skyboxMaterialName, _model.height, _model.mapList, _model.propsList, (Background obj) => { _bg = obj; });
+			Background.Load(_model.mapBundleName, _model.skyboxMaterialName, (float)_model.height, _model.mapList, _model.propsList, (Background obj) => { _bg = obj; });
 			while(_bg == null) {
 				yield return null;
 			}
@@ -451,7 +451,7 @@ namespace Game.Quest
 			}
 			// The Started status is saved before the battle runs, so a crash from here on can be
 			// resumed.
-			if(_questHistory.battleStatus == QuestHistoryDescriptor.QuestBattleStatus.Uninitialized) {
+			if(_questHistory.battleStatus == QuestHistoryDescriptor.QuestBattleStatus.NotFightYet) {
 				_questHistory.battleStatus = QuestHistoryDescriptor.QuestBattleStatus.Started;
 				_questHistory.SaveAsJson();
 			}

@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
 using Engine;
-using Engine.Exception;
 using Engine.Common;
-using Engine.Task;
 using Engine.Platforms.Unity;
-using Engine.Platforms.Unity.Communication;
 using Game.Battle.Controller;
 
 namespace Game.Studio{
@@ -140,7 +137,7 @@ namespace Game.Studio{
 		
 		public void AssetMotion(string asset_name, bool apply_root_motion, string bundle_name){
 			
-			var da = Singleton<Asset.AssetPool>.instance.Fetch(bundle_name);
+			var da = Singleton<Engine.Platforms.Unity.Asset.AssetPool>.instance.Fetch(bundle_name);
             if (!da.assets.ContainsKey(asset_name))
             {
                 // An asset name missing from the bundle is ignored silently and leaves the current

@@ -58,7 +58,7 @@ namespace Test.DebugConfig
             var request = new DebugGetUserListRequest();
             yield return Engine.Common.Singleton<RequestProcessor>.instance.Request(
                 request: request,
-                onSuccess: () => { }
+                callback: () => { }
             );
 
             // The response is read after the request coroutine finishes, not inside onSuccess, so
@@ -114,7 +114,7 @@ namespace Test.DebugConfig
                 request.user_id = user.user_id;
             yield return Engine.Common.Singleton<RequestProcessor>.instance.Request(
                 request: request,
-                onSuccess: () =>
+                callback: () =>
                 {
                     var response = request.GetResponse();
                     // Only auth_code is stored; the new account is used after returning to the

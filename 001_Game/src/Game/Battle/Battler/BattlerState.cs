@@ -147,7 +147,8 @@ namespace Game.Battle.Battler
 
         /// <summary>
         /// funcName is indexed by MethodId, so both lists must stay in the same order. The first
-        /// Lua return value is unboxed as double, so a script returning a non-number throws here.
+        /// Lua return value is converted to double (Lua 5.4 hands integers back as long), so a
+        /// script returning a non-number throws here.
         /// No return value gives 0.
         /// </summary>
         public float DoState(IBattler target, MethodId method)
@@ -156,7 +157,7 @@ namespace Game.Battle.Battler
             if(args != null && args.Length > 0)
             {
                 UnityEngine.Debug.Log("ステートスクリプト実行 > " + method.ToString());
-                return (float)((double)(args[0]));
+                return (float)System.Convert.ToDouble(args[0]);
             }
             return 0.0f;
         }

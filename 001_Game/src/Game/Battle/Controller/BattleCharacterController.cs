@@ -325,7 +325,7 @@ namespace Game.Battle.Controller
         public virtual void ResetTransform()
         {
             actor.transform.localPosition = pos + actorPositionOffset + actorCenter;
-            actor.Rotate(_rot.y, 0f);
+            actor.Rotate(_rot.y, 0f, 0f);
         }
 
         public virtual void AddActorPosition(Vector3 vec)
@@ -352,7 +352,7 @@ namespace Game.Battle.Controller
             }
 
             actor.Tilt(tilt, 0f);
-            actor.Rotate(_rot.y, 0f);
+            actor.Rotate(_rot.y, 0f, 0f);
         }
 
         private void UpdateMotion()

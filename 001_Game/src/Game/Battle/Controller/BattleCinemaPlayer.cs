@@ -10,8 +10,6 @@ using Game.Cinema;
 using Engine.Common;
 using Engine.Utility;
 
-using Model  = Master.MonoDBManager;
-using DB     = Master.MasterDBManager;
 
 using Game.Battle.Skill;
 using Game.Battle.Battler;

@@ -8,8 +8,6 @@ using System.Collections.Generic;
 using Engine;
 using Engine.Common;
 
-using Model  = Master.MonoDBManager;
-using DB     = Master.MasterDBManager;
 using Random = UnityEngine.Random;
 
 using Game.Battle.Skill;
@@ -348,7 +346,7 @@ namespace Game.Battle.Controller
 			if(!desc.avoid && !desc.miss)
 			{
 				// ダメージ算出時のLuaに渡す引数について　Master.fixme.lua参照
-				double r = (double)bi.lua.Call(calcScriptKey,
+				double r = System.Convert.ToDouble(bi.lua.Call(calcScriptKey,
 					caster.luaInterface,
 					target.luaInterface,
 					playerDirection,
@@ -357,7 +355,7 @@ namespace Game.Battle.Controller
 					defencePower,
 					(int)command.args[0],
 					target.property.combatParameters.values[23],
-					bindSkillBonus)[0];
+					bindSkillBonus)[0]);
 
 				// Clamped between 0 and the cap in values[28]. A block then halves it, for example
 				// 120 becomes 60.

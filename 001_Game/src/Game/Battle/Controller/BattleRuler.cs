@@ -24,7 +24,7 @@ namespace Game.Battle.Controller
 {
 	public class BattleRuler
 	{
-		public enum Direction { Front, Side, Back }
+		public static class Direction { public const int Front = 0, Side = 1, Back = 2; }
 
 		public enum GameStatus : int
 		{

@@ -23,9 +23,9 @@ namespace Game.Battle.Controller
 
         public override float Evaluate()
         {
-            // The script's first return value is cast to double, so eval must return a number or
-            // this cast throws.
-            double result = (double)_bi.lua.Call(_handle, "eval", _bi.scheduler.currentBattler.luaInterface)[0];
+            // The script's first return value is converted to double (an integer comes back as
+            // long), so eval must return a number or this conversion throws.
+            double result = System.Convert.ToDouble(_bi.lua.Call(_handle, "eval", _bi.scheduler.currentBattler.luaInterface)[0]);
             Debug.Log(_handle.scriptName + ":" + result);
             return (float)result;
         }

@@ -13,7 +13,6 @@ using Engine.Platforms.Unity;
 using Game.MasterLegacy;
 using Game.Studio;
 using UnityEngine;
-using Background = Game.Scene.Map.Background;
 using Engine.Platforms.Unity.CrossPlatformInput;
 using Game.Battle.Sound;
 namespace Game.Battle.Controller
@@ -139,7 +138,7 @@ namespace Game.Battle.Controller
         /// </summary>
         public void OnTapped()
         {
-            if (_tasks.status == Engine.Common.ParallelExecutableTask.State.Running)
+            if (_tasks.status == Engine.Common.TaskStatus.Execute)
             {
                 return;
             }

@@ -217,9 +217,9 @@ namespace Game.Battle.Skill
 				{
 					return 0;
 				}
-				// Lua numbers arrive as double, so the value is unboxed as double before casting
-				// to int.
-				return (int)(double)obj[0];
+				// Lua numbers arrive as double or, for integers, as long; both are converted to double
+				// before casting to int.
+				return (int)System.Convert.ToDouble(obj[0]);
 			}
 		}
 
@@ -240,7 +240,7 @@ namespace Game.Battle.Skill
 			if (loadTask != null)
 			{
 				loadTask.Execute();
-				if (loadTask.status != TaskStatus.RUNNING)
+				if (loadTask.status != Engine.Common.TaskStatus.Execute)
 				{
 					loadTask = null;
 				}

@@ -286,7 +286,7 @@ namespace Game.Battle.Skill
             if (loadTask != null)
             {
                 loadTask.Execute();
-                if (loadTask.status != CoroutineTask.Status.Executing)
+                if (loadTask.status != TaskStatus.Execute)
                 {
                     loadTask = null;
                 }

@@ -360,7 +360,7 @@ namespace Game.Studio.Internal
                     // destroyed clip as null.
                     if (null != (Object) clip)
                     {
-                        if (((EffectClip) clip).type == EffectClipType.Effect && clip.effPrefab == null)
+                        if (((EffectClip) clip).type == EffectClipType.Particle && clip.effPrefab == null)
                         {
                             hasFinished = false;
                             var assetName = clip.assetName;

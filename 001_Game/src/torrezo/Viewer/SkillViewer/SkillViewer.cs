@@ -76,9 +76,8 @@ namespace TORREZO.Viewer.SkillViewer
 
         private void Update()
         {
-            // Tasks are only started while the executor is idle, so a run is never started over
-            // one still in progress.
-            if (_taskExecutor != null && _taskExecutor.status == TaskExecutor.Status.Idle)
+            // The executor runs while its own status is Execute, i.e. not paused or ended.
+            if (_taskExecutor != null && _taskExecutor.status == Engine.Common.TaskStatus.Execute)
                 _taskExecutor.Execute();
 
             if (_attackEffectUnitHandler != null)
@@ -233,7 +232,7 @@ namespace TORREZO.Viewer.SkillViewer
                 if (_playerActor != null)
                     _taskExecutor.RemoveTask(_playerActor);
                 _playerActor = obj;
-                _playerActor.Rotate(180);
+                _playerActor.Rotate(180, 0, 0);
                 _taskExecutor.AddTask(_playerActor);
                 // The camera is reapplied because both look-at points follow the player's
                 // position.

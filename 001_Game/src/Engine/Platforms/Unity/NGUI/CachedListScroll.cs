@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using Game;
 using DG.Tweening;
 using DG.Tweening.Core;
 using UnityEngine;

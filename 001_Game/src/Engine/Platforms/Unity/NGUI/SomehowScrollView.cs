@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Linq;
 using System.Collections.Generic;
+using Game;
 using DG.Tweening;
 
 namespace Engine.Platforms.Unity.NGUI
