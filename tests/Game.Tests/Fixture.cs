@@ -18,6 +18,37 @@ namespace Game.Tests
             return data;
         }
 
+        // Runs frames, in real time, until done (network answers arrive on other threads).
+        public static void RunUntil(System.Func<bool> done, double seconds = 10)
+        {
+            var end = System.DateTime.UtcNow.AddSeconds(seconds);
+            while (!done() && System.DateTime.UtcNow < end) { HeadlessPlayer.Step(); System.Threading.Thread.Sleep(2); }
+            Assert.True(done(), "timed out");
+        }
+
+        // The server stand-in on a free port of this machine, with the client pointed at it.
+        public static GameServer.Server Server()
+        {
+            var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            probe.Start();
+            var port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            var server = new GameServer.Server(port);
+            server.Start();
+            global::Network.Config.ApiEndPoint = "http://127.0.0.1:" + port;
+            global::Network.Config.EncryptKey = Game.Constants.EncryptKey;
+            return server;
+        }
+
+        // Sends a request through its own Call (RpcHttpClient on the frame loop) and waits for the answer.
+        public static global::Network.RequestBase<Q, S> Send<Q, S>(global::Network.RequestBase<Q, S> request)
+        {
+            var done = false;
+            request.Call(_ => done = true);
+            RunUntil(() => done);
+            return request;
+        }
+
         // A scene object as the first scene would hold it: its serialized references are blank placeholders.
         public static T SceneObject<T>() where T : Component
         {
