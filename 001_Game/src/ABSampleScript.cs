@@ -150,7 +150,7 @@ public class ABSampleScript : MonoBehaviour
         var manifestOldJson = System.IO.File.ReadAllText(rootOld + ".json");
         var manifestOld = JsonUtility.FromJson<AssetBundleInfoList>(manifestOldJson);
 
-        var diffAdd = manifestNew.DiffAddAndUpdateResources(manifestOld);
+        var diffAdd = manifestNew.UpdatedResources(manifestOld);
         foreach (var item in diffAdd) {
             Debug.Log(item.name);
         }

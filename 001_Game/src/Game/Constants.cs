@@ -233,7 +233,7 @@ namespace Game
 
         public static readonly float viewTransitDuration = 0.2f;
 
-        public static readonly int uiWidth = 750;
+        public const int uiWidth = 750;
 
         public static readonly int uiHeight = 1334;
 

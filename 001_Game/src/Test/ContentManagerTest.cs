@@ -1,4 +1,5 @@
 using UnityEngine;
+using DG.Tweening;
 
 using Task = Engine.Common.ITask;
 using Executor = Engine.Common.TaskExecutor;

@@ -13,7 +13,7 @@ public static class NGUITools
 		}
 	}
 
-	public static void DestroyChildren(Transform t)
+	public static void DestroyChildren(this Transform t)
 	{
 		while (t.childCount != 0)
 		{
@@ -22,6 +22,8 @@ public static class NGUITools
 			Object.Destroy(child.gameObject);
 		}
 	}
+
+	public static bool GetActive(this GameObject go) { return go != null && go.activeInHierarchy; }
 
 	public static void UpdateWidgetCollider(GameObject go)
 	{

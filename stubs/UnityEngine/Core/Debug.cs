@@ -20,6 +20,7 @@ namespace UnityEngine
 		void Log(LogType logType, object message);
 		void Log(LogType logType, object message, Object context);
 		void Log(object message);
+		void Log(string tag, object message);
 		void LogWarning(string tag, object message);
 		void LogError(string tag, object message);
 		void LogException(Exception exception);
@@ -52,6 +53,7 @@ namespace UnityEngine
 		public void Log(LogType logType, object message) { if (IsLogTypeAllowed(logType)) logHandler.LogFormat(logType, null, "{0}", S(message)); }
 		public void Log(LogType logType, object message, Object context) { if (IsLogTypeAllowed(logType)) logHandler.LogFormat(logType, context, "{0}", S(message)); }
 		public void Log(object message) => Log(LogType.Log, message);
+		public void Log(string tag, object message) => Log(LogType.Log, tag + ": " + S(message));
 		public void LogWarning(string tag, object message) => Log(LogType.Warning, tag + ": " + S(message));
 		public void LogError(string tag, object message) => Log(LogType.Error, tag + ": " + S(message));
 		public void LogException(Exception exception) => LogException(exception, null);

@@ -33,11 +33,15 @@ namespace Engine.Common
     }
 
     /// <summary>
-    /// Runs its tasks one after another; it is End while empty.
+    /// Runs its tasks one after another; it is End while empty. With chain, a task that ends
+    /// lets the next one start in the same tick.
     /// </summary>
     public class SerialExecutableTask : ITask, IDisposable
     {
         private readonly List<ITask> _tasks = new List<ITask>();
+        private readonly bool _chain;
+
+        public SerialExecutableTask(bool chain = false) { _chain = chain; }
 
         public int priority { get; set; }
 
@@ -56,20 +60,23 @@ namespace Engine.Common
         public void Execute()
         {
             RemoveEnded();
-            if (0 < _tasks.Count && _tasks[0].status == TaskStatus.Execute)
+            while (0 < _tasks.Count && _tasks[0].status == TaskStatus.Execute)
             {
                 _tasks[0].Execute();
-                RemoveEnded();
+                if (!RemoveEnded() || !_chain) break;
             }
         }
 
-        private void RemoveEnded()
+        private bool RemoveEnded()
         {
+            var removed = false;
             while (0 < _tasks.Count && _tasks[0].status == TaskStatus.End)
             {
                 Unlock(_tasks[0]);
                 _tasks.RemoveAt(0);
+                removed = true;
             }
+            return removed;
         }
 
         internal static void Unlock(ITask task)

@@ -180,7 +180,7 @@ namespace Game.Scene
       var request = new UnitEnhanceRequest();
       request.user_unit_id = _desc.character.userUnitId;
       request.items = _desc.itemSetArray;
-      yield return Singleton<RequestProcessor>.instance.Request( request, ( res ) =>
+      yield return Singleton<RequestProcessor>.instance.Request( request, ( EnhanceUnitProxy res ) =>
       {
         // Queued on _te so the result sequence runs inside the scene's task loop rather than as a
         // separate coroutine.

@@ -165,7 +165,7 @@ namespace Game.Scene
     {
       var request = new UnitEvoluteRequest();
       request.user_unit_id = _character.userUnitId;
-      yield return Singleton<RequestProcessor>.instance.Request( request, ( res ) =>
+      yield return Singleton<RequestProcessor>.instance.Request( request, ( EvoluteUnitProxy res ) =>
       {
         // Run as its own coroutine rather than on _te, so the sequence does not depend on Update.
         StartCoroutine( OnEvolveUnitSuccess( res, onFinish ) );

@@ -90,7 +90,7 @@ namespace Game.Scene
 			SceneBackButtonView.Hide();
 			
 			//	ホームからSelectStageへの遷移。
-			if (HomeBackground.Status.HOME == Singleton<HomeBackground>.instance.status)
+			if (TaskStatus.Execute == Singleton<HomeBackground>.instance.status)
 			{
 				StartCoroutine(Singleton<HomeBackground>.instance.Transit(HomeBackground.TransitType.HomeToWorld));
 			}

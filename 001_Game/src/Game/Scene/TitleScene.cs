@@ -194,7 +194,7 @@ namespace Game.Scene {
                 // サインアップ
                 var request_signup = new SignupRequest();
                 request_signup.device = SystemInfo.deviceModel;
-                yield return Singleton<RequestProcessor>.instance.Request(request_signup, (proxy) => {
+                yield return Singleton<RequestProcessor>.instance.Request(request_signup, (Game.Model.Proxy.SignUpProxy proxy) => {
                     Debug.Log("#### SignupRequest res");
                     auth_code = proxy.auth_code;
                 }, false);
@@ -218,7 +218,7 @@ namespace Game.Scene {
             // サインイン
             var request_signin = new SigninRequest(auth_code);
             request_signin.auth_code = auth_code;
-            yield return Singleton<RequestProcessor>.instance.Request(request_signin, (proxy) => {
+            yield return Singleton<RequestProcessor>.instance.Request(request_signin, (Game.Model.Proxy.SignInProxy proxy) => {
                 Prefs.Set("display_id", proxy.userData.user.display_id);
                 Prefs.Save();
                 Debug.Log("SmartBeat:" + proxy.userData.user.display_id);

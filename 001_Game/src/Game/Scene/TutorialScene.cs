@@ -630,7 +630,7 @@ namespace Game.Scene
 				enemie_retris[i] = true;
             }
 			QuestEndRequest endRequest = new QuestEndRequest(true, 0, 1, new bool[5], new int[5], enemie_retris);
-            yield return RequestProcessor.instance.Request(endRequest, (proxy) =>
+            yield return RequestProcessor.instance.Request(endRequest, (QuestEndProxy proxy) =>
             {
                 HomeBackground.UpdateShipQuestFlag(proxy);
             }, false);

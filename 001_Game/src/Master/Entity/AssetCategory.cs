@@ -18,6 +18,8 @@ namespace Master.Entity
 		[MessagePackMember(2)]
 		public int timing;
 
+		public static class Timing { public const int Prefetch = 0; }
+
 		static AssetCategory()
 		{
 			Network.Util.MsgPackManager.PrepareType<AssetCategory>();

@@ -38,6 +38,8 @@ namespace Network.Api
 		[MessagePackMember(28)] public int argument2;
 		[MessagePackMember(29)] public int argument3;
 		[MessagePackMember(30)] public int argument4;
+
+		public Master.Entity.Unit unitMaster { get { return Master.Units.GetById(unit_id); } }
 	}
 
 	[Serializable]

@@ -37,7 +37,7 @@ namespace Network.Api
         /// The array is stored as given, not copied, so later changes to it show up in the packed
         /// body.
         /// </summary>
-        public ShopItemPurchaseRequest(int shop_item_id, int price_value, long[] user_equipment_ids)
+        public ShopItemPurchaseRequest(int shop_item_id, int price_value, long[] user_equipment_ids = null)
         {
             this.shop_item_id = shop_item_id;
             this.price_value = price_value;

@@ -19,6 +19,8 @@ namespace Network.Api
 		[MessagePackMember(9)] public TreasureResultSummary treasure_total;
 		[MessagePackMember(10)] public RewardItem[] drop_rewards = new RewardItem[0];
 		[MessagePackMember(11)] public TreasureRewardItem[] treasure_rewards = new TreasureRewardItem[0];
+
+		public bool completed { get { return ended && 0 < battles.Length && battles[battles.Length - 1].clear; } }
 	}
 
 	[Serializable]

@@ -221,7 +221,7 @@ namespace Game.Battle.Utility
 					Debug.Log("中断データのバージョンが違う");
 					return false;	
 				}
-				int type = battleType;
+				int type = (int)battleType;
 				if (type == 0)
 				{
 					Debug.LogError("なにかデータがおかしい");
@@ -251,8 +251,10 @@ namespace Game.Battle.Utility
 			Game.Quest.QuestHistoryDescriptor.DeleteLocalSaveData();
 		}
 
-		public static int battleType {
-			get { return Engine.Platforms.Unity.Prefs.Get(prefs_key_header_battle_type, 0); }
+		public enum BattleType { None, Quest, Arena, Dungeon }
+
+		public static BattleType battleType {
+			get { return (BattleType)Engine.Platforms.Unity.Prefs.Get(prefs_key_header_battle_type, 0); }
 		}
 		public static int savedQuestId {
 			get { return Engine.Platforms.Unity.Prefs.Get(prefs_key_header_quest_id, 0); }

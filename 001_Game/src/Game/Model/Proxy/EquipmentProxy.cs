@@ -36,7 +36,7 @@ namespace Game.Model.Proxy {
 		/// Returns null for a negative id; mastery and user id are zero, so the result is not tied
 		/// to an owned piece.
 		/// </summary>
-		public static EquipmentProxy CreateByEquipment(int Equipment, int level, int exp) {
+		public static EquipmentProxy CreateByEquipment(int Equipment, int level, int exp = 0) {
 			if (Equipment < 0) {
 				return null;
 			}

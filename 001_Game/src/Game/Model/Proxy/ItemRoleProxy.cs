@@ -30,7 +30,7 @@ namespace Game.Model.Proxy
         {
             SetRoleIds(role_ids);
         }
-        public ItemRoleProxy(Master.Entity.Item item)
+        public ItemRoleProxy(Master.Entity.Item item = null)
         { 
             // On null the fields stay at their defaults, so the icon type is enum value 0.
             if(item == null) { return; }

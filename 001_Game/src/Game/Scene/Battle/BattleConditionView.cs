@@ -16,7 +16,7 @@ namespace Game.Scene.Battle
 		private UILabel _labelLose;
 		
 
-		public IEnumerator Show(BattleInitializeData battle_data, float delay, float duration)
+		public IEnumerator Show(BattleInitializeData battle_data, float delay = 0f, float duration = 0.5f)
 		{
 			// Alpha is cleared before activation so the panel never flashes at full opacity during
 			// the delay.
@@ -72,7 +72,7 @@ namespace Game.Scene.Battle
 			}
 		}
 
-		public IEnumerator Hide(float duration)
+		public IEnumerator Hide(float duration = 0.5f)
 		{
 			var tween = DOTween.To((pNewValue) =>
 			{

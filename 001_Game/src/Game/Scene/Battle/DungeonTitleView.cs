@@ -13,7 +13,7 @@ namespace Game.Scene.Battle
         [SerializeField] UIPanel _panel = default;
         [SerializeField] UILabel _labelTitle = default;
 
-        public IEnumerator Show(Game.Battle.BattleInitializeData battle_data, float delay, float duration)
+        public IEnumerator Show(Game.Battle.BattleInitializeData battle_data, float delay = 0f, float duration = 0.5f)
         {
             // Alpha is zeroed before activation so the title never flashes at full opacity.
             _panel.alpha = 0;
@@ -34,7 +34,7 @@ namespace Game.Scene.Battle
             }
         }
 
-        public IEnumerator Hide(float duration)
+        public IEnumerator Hide(float duration = 0.5f)
         {
             var tween = DOTween.To(pNewValue => { _panel.alpha = pNewValue; }, 1.0f, 0.0f, duration);
             while (tween.IsPlaying())

@@ -184,10 +184,10 @@ namespace Game.Scene.Battle
 	        int powerText = (int)(_data.battler.property.combatParameters.strengthScale * 100) - 100;
 	        int phyDefText = (int)(_data.battler.property.combatParameters.physicalDefenceScale * 100) - 100;
 	        int magDefText = (int)(_data.battler.property.combatParameters.magicalDefenceScale * 100) - 100;
-	        int counterText = (int)(_data.battler.property.combatParameters.GetCounterScale(eCounterScaleType.PhysicsAtk) * 100) - 100;
+	        int counterText = (int)(_data.battler.property.combatParameters.GetCounterScale(Game.Battle.Controller.BattleRuler.Direction.Front) * 100) - 100;
 	        // Critical is not offset by 100, so any positive critical scale shows the rise marker.
-	        int critText = (int) (_data.battler.property.combatParameters.criticalScale(eCriticalType.PhysicsAtk,
-		        true) * 100);
+	        int critText = (int) (_data.battler.property.combatParameters.criticalScale(0,
+		        true, false) * 100);
 	        // All markers are cleared first, so a stat at exactly zero shows neither the rise nor
 	        // the fall marker.
 	        foreach (var spr in _upBuf)

@@ -474,12 +474,12 @@ namespace Game.Scene.Chara
             // 武器表示切り替え
             if (_animItr < 2) // STAND or WALK
             {
-                _actor.Weapon(hasWeapon: false);
+                _actor.Weapon(show: false);
 
             }
             else
             {
-                _actor.Weapon(hasWeapon: true);
+                _actor.Weapon(show: true);
 
             }
 

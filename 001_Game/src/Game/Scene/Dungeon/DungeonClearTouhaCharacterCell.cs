@@ -1,5 +1,6 @@
 using UnityEngine;
 using Engine.Common;
+using Engine.Platforms.Unity;
 using Engine.Platforms.Unity.NGUI;
 using Game.Scene.UI;
 using Game.Model.Proxy;

@@ -35,9 +35,9 @@ namespace Game.Scene.Dungeon{
 
 		public IEnumerator Play(){
 			var seq = DOTween.Sequence();
-			foreach(DungeonClearTresureListCell view in _scroll.itemInstanceList){
+			foreach(DungeonClearTresureListCell view in _scroll.itemInstanceList.Values){
 				// Each cell starts 0.05s after the previous one, e.g. the fourth cell at 0.15s.
-				seq.Insert(0.05f * _scroll.itemInstanceList.IndexOf(view), view.ShowTween());
+				seq.Insert(0.05f * new List<InteractionView>(_scroll.itemInstanceList.Values).IndexOf(view), view.ShowTween());
 			}
 			_showSequesce = seq;
 			_showSequesce.Play();

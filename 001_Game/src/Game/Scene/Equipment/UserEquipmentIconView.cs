@@ -72,7 +72,7 @@ namespace Game.Scene.Equipment
 			}
 		}
 
-		public void Initialize(UserEquipment user_equipment, TaskExecutor te) {
+		public void Initialize(UserEquipment user_equipment, TaskExecutor te = null) {
 			_userEquipmentId = user_equipment.user_equipment_id;
 			_userEquipment = user_equipment;
 			_equipment = user_equipment.Equipment;

@@ -74,7 +74,7 @@ namespace Game.Scene.Home
                 _scroll.Select(0);
                 // The carousel advances itself to the right every 5 seconds.
                 _scroll.loopSpan = 5f;
-                _scroll.onUpdate += () => { _scroll.RightArrowPress(); };
+                _scroll.onUpdate += () => { _scroll.RightArrowPress(null); };
                 // The serial load task runs through _te, which Update drives every frame.
                 _te.AddTask(task);
             }

@@ -5,6 +5,7 @@ using DG.Tweening;
 using Engine.Common;
 using Engine.Sound;
 using Game.Scene.UI;
+using Master.Entity;
 
 namespace Game.Scene.Quest
 {

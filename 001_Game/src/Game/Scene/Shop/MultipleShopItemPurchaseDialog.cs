@@ -1,4 +1,5 @@
 using Engine.Common;
+using Engine.Platforms.Unity;
 using Engine.Platforms.Unity.Asset;
 using Engine.Platforms.Unity.NGUI.Dialog;
 using Game.Model.Proxy;

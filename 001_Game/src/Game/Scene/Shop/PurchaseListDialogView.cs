@@ -1,6 +1,7 @@
 using System;
 using Game.Scene.UI;
 using Game.Model.Proxy;
+using Engine.Common;
 using Engine.Platforms.Unity.NGUI;
 using Engine.Platforms.Unity.NGUI.Dialog;
 using UnityEngine;

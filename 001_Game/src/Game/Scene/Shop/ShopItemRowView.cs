@@ -1,3 +1,4 @@
+using Engine.Platforms.Unity;
 using Engine.Platforms.Unity.NGUI;
 using Game.Model.Proxy;
 using System;

@@ -167,7 +167,7 @@ namespace Game.Scene.Support {
             if (string.IsNullOrEmpty(auth_code)) {
                 // サインアップ
                 var _signupRequest = new SignupRequest();
-                yield return Singleton<RequestProcessor>.instance.Request(_signupRequest, (proxy) => {
+                yield return Singleton<RequestProcessor>.instance.Request(_signupRequest, (Game.Model.Proxy.SignUpProxy proxy) => {
                     Debug.Log("#### SignupRequest res");
                     auth_code = proxy.auth_code;
                 }, false);

@@ -35,7 +35,7 @@ namespace Game.Scene.UI
 		/// Only stores names and callbacks, and nothing loads until Load runs. The loading tweens
 		/// are gathered here, including inactive children, so Load can restart them.
 		/// </summary>
-		public void Initialize(string assetName, string name, string defaultAssetName, string defaultName, Action<Texture> onFinish = null, Action onFail = null)
+		public void Initialize(string assetName, string name, string defaultAssetName = "", string defaultName = "", Action<Texture> onFinish = null, Action onFail = null)
 		{
 			_assetName = assetName;
 			_name = name;

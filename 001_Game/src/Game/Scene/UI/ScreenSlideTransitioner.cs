@@ -18,7 +18,7 @@ namespace Game.Scene.UI
 			PrepareTransition();
 		}
 
-		public void Hide(bool walkthrough) {
+		public void Hide(bool walkthrough = false) {
 			// Stops any running tween first so two slides never fight over the position.
 			transform.DOKill();
 			transform.DOLocalMoveX(walkthrough ? -Constants.uiWidth : Constants.uiWidth, Constants.viewTransitDuration);

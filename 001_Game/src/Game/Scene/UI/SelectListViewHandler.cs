@@ -110,7 +110,7 @@ namespace Game.Scene.UI
 		/// <summary>
 		/// カウント表示の取得用デリゲートをセットする
 		/// </summary>
-		public void SetCounterFunc(Func<int> count_getter, Func<int> max_count_getter) {
+		public void SetCounterFunc(Func<int> count_getter, Func<int> max_count_getter = null) {
 			_view.SetCounterFunc(count_getter, max_count_getter);
 		}
 

@@ -13,7 +13,7 @@ namespace Engine.Platforms.Unity.Asset
     /// decrypted); any other is fetched from the bundle URL. Loads run as tasks on the executor
     /// given to RegistExecutor.
     /// </summary>
-    public class AssetPool : Singleton<AssetPool>, IAssetPool, IDisposable
+    public class AssetPool : Singleton<AssetPool>, IAssetPool, ITask, IDisposable
     {
         private class LoadState : IAssetLoadState
         {
@@ -40,6 +40,7 @@ namespace Engine.Platforms.Unity.Asset
 
         private readonly Dictionary<string, Entry> _entries = new Dictionary<string, Entry>();
         private TaskExecutor _executor;
+        private TaskExecutor _own;
         private string _bundleUrl = string.Empty;
         private string _versionKey = string.Empty;
         private Dictionary<string, uint> _localBundles;
@@ -70,10 +71,22 @@ namespace Engine.Platforms.Unity.Asset
         {
             if (null == _executor)
             {
-                _executor = new TaskExecutor();
+                _executor = _own = new TaskExecutor();
                 Debug.LogWarning("AssetPool : no executor registered");
             }
             _executor.AddTask(new CoroutineTask(task));
+        }
+
+        public int priority { get; set; }
+
+        public TaskStatus status { get { return TaskStatus.Execute; } }
+
+        public void Execute()
+        {
+            if (null != _own)
+            {
+                _own.Execute();
+            }
         }
 
         private string BundleUrl(string filename)
@@ -81,7 +94,7 @@ namespace Engine.Platforms.Unity.Asset
             return _bundleUrl + filename + (_bundleUrl.Contains("file://") ? string.Empty : "?version=" + _versionKey);
         }
 
-        public IAssetLoadState Load(string filename, Action<IAsset> onfinish)
+        public IAssetLoadState Load(string filename, Action<IAsset> onfinish = null)
         {
             return Load(filename, onfinish, false);
         }
@@ -96,9 +109,9 @@ namespace Engine.Platforms.Unity.Asset
             return Load(filename, onfinish, false);
         }
 
-        public IAssetLoadState Fetch(string filename, Action<IAsset> onfinish)
+        public IAssetLoadState Fetch(string bundleName, Action<IAsset> loaded)
         {
-            return Load(filename, onfinish, false);
+            return Load(bundleName, loaded, false);
         }
 
         private IAssetLoadState Load(string filename, Action<IAsset> onfinish, bool permanent)
@@ -300,7 +313,7 @@ namespace Engine.Platforms.Unity.Asset
         /// Reads the asset server's JSON manifest (an AssetBundleInfoList) at the bundle URL and
         /// hands over its bundle names.
         /// </summary>
-        public void LoadManifest(string filename, Action<string[]> onupdate, Action<string> onerro)
+        public void LoadManifest(string filename, Action<string[]> onupdate, Action<string> onerro = null)
         {
             Run(LoadManifestTask(filename, onupdate, onerro));
         }

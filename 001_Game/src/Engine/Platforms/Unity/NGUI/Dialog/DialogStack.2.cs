@@ -9,11 +9,16 @@ namespace Engine.Platforms.Unity.NGUI.Dialog
         /// Loads the notify dialog from Resources "Scene/UICommon/NotifyDialog" (an ErrorDialogView
         /// with a single button).
         /// </summary>
-        public void PushGenericNotify(string title, string body, Action<DialogResult> on_result)
+        public void PushGenericNotify(string title, string message, Action<DialogResult> close)
+        {
+            PushGenericNotify(title, message, "OK", close);
+        }
+
+        public void PushGenericNotify(string title, string message, string ok_text, Action<DialogResult> close)
         {
             var view = PrefabInstantiate.Create<ErrorDialogView>("Scene/UICommon/NotifyDialog");
-            view.Init(title, body, "OK");
-            PushInstance(view, on_result);
+            view.Init(title, message, ok_text);
+            PushInstance(view, close);
         }
 
         public void PushGenericConfirm(string title, string body, Action<ConfirmDialogResult> on_result)

@@ -1,0 +1,105 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.Headless;
+
+namespace Player
+{
+    // The start: creates what the first scene holds (GameMain and the scene tree), or one test
+    // scene's MonoBehaviour, runs the frame loop in real time, and turns lines of standard input
+    // into taps (tap NAME), the back key (back), waits (wait SECONDS), a list of tappable
+    // objects (list) or the end (quit).
+    public static class Program
+    {
+        static readonly ConcurrentQueue<string> Lines = new ConcurrentQueue<string>();
+
+        public static int Main(string[] args)
+        {
+            string data = Path.GetFullPath("data"), scene = null;
+            bool verbose = false;
+            for (int i = 0; i < args.Length; i++)
+            {
+                if (args[i] == "--data") data = Path.GetFullPath(args[++i]);
+                else if (args[i] == "--scene") scene = args[++i];
+                else if (args[i] == "--verbose") verbose = true;
+            }
+            HeadlessPlayer.Initialize(data);
+            HeadlessPlayer.AddResourcesRoot(Path.Combine(AppContext.BaseDirectory, "Resources"));
+            if (verbose) Debug.unityLogger.logEnabled = true;
+
+            if (scene == null) StartGame(); else StartScene(scene);
+
+            new Thread(() => { string l; while ((l = Console.ReadLine()) != null) Lines.Enqueue(l); Lines.Enqueue("quit"); }) { IsBackground = true }.Start();
+            double busyUntil = 0;
+            while (!HeadlessPlayer.quitRequested)
+            {
+                var start = DateTime.UtcNow;
+                if (Time.realtimeSinceStartup >= busyUntil && Lines.TryDequeue(out var line))
+                {
+                    var word = line.Trim().Split(' ', 2);
+                    switch (word[0])
+                    {
+                        case "quit": return 0;
+                        case "back": HeadlessInput.Press(KeyCode.Escape); break;
+                        case "wait": busyUntil = Time.realtimeSinceStartup + float.Parse(word[1]); break;
+                        case "tap": Tap(word.Length > 1 ? word[1] : ""); break;
+                        case "list": List(); break;
+                        case "": break;
+                        default: Console.WriteLine("player: say tap NAME, back, wait SECONDS, list or quit"); break;
+                    }
+                    busyUntil = Math.Max(busyUntil, Time.realtimeSinceStartup + 0.5);
+                }
+                HeadlessPlayer.Step();
+                var rest = HeadlessPlayer.frameStep - (DateTime.UtcNow - start).TotalSeconds;
+                if (rest > 0) Thread.Sleep(TimeSpan.FromSeconds(rest));
+            }
+            return 0;
+        }
+
+        static void StartGame()
+        {
+            var tree = SceneTreeBuilder.Build();
+            var processor = tree.AddComponent<SceneTree.SceneProcessor>();
+            processor.onAfterProcess += () => Console.WriteLine("scene: " + processor.currentScenePath);
+            tree.SetActive(true);
+            var main = new GameObject("GameMain");
+            main.SetActive(false);
+            Placeholders.Fill(main.AddComponent<Game.GameMain>());
+            main.SetActive(true);
+        }
+
+        static void StartScene(string name)
+        {
+            var type = typeof(Game.GameMain).Assembly.GetTypes().FirstOrDefault(t => t.Name == name || t.FullName == name);
+            if (type == null || !typeof(MonoBehaviour).IsAssignableFrom(type)) { Console.WriteLine("player: no MonoBehaviour " + name); HeadlessPlayer.quitRequested = true; return; }
+            UnityEngine.SceneManagement.SceneManager.LoadScene(name);
+            var go = new GameObject(name);
+            go.SetActive(false);
+            Placeholders.Fill(go.AddComponent(type));
+            go.SetActive(true);
+            Console.WriteLine("scene: " + name);
+        }
+
+        static GameObject[] Active() =>
+            UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.activeInHierarchy).ToArray();
+
+        static void Tap(string name)
+        {
+            var go = Active().FirstOrDefault(g => g.name == name && Tappable(g)) ?? Active().FirstOrDefault(g => g.name == name);
+            if (go == null) { Console.WriteLine("player: nothing active named " + name); return; }
+            UICamera.Notify(go, "OnClick", null);
+        }
+
+        static bool Tappable(GameObject g) =>
+            g.GetComponents<MonoBehaviour>().Any(c => c is UIButton || c is UIEventListener || c is UIToggle
+                || c.GetType().GetMethod("OnClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic) != null);
+
+        static void List()
+        {
+            foreach (var g in Active().Where(Tappable)) Console.WriteLine("  " + g.name);
+        }
+    }
+}

@@ -1,0 +1,90 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Headless;
+
+namespace Player
+{
+    // Builds what the first Unity scene would hold: the scene tree, one GameObject per path
+    // segment under the SceneProcessor's object, each with its SceneObject class.
+    public static class SceneTreeBuilder
+    {
+        // path = class; the root "/" is the SceneProcessor's own object.
+        static readonly string[] Tree = {
+            "/=RootScene", "/Boot=BootScene", "/Title=TitleScene", "/Title/Support=SupportScene",
+            "/InitialLoad=InitialLoadScene", "/Tutorial=TutorialScene", "/BackToTitle=BackToTitleScene",
+            "/Home=HomeScene", "/Home/PresentBox=PresentBoxScene", "/Home/Mission=MissionScene",
+            "/Home/News=NewsScene", "/Home/Friend=FriendScene", "/Home/LuckyBox=LuckyBoxScene",
+            "/Home/TutorialNavigator=TutorialNavigatorScene", "/Home/LoginBonus=LoginBonusScene",
+            "/Home/CharacterQuest=CharacterQuestScene", "/Home/CharacterQuest/CharacterQuestList=CharacterQuestListScene",
+            "/Home/CharacterQuest/CharacterQuestList/QuestSelect=Game.Scene.QuestSelectScene",
+            "/Home/CharacterQuest/CharacterQuestList/QuestSelect/HelperSelect=HelperSelectScene",
+            "/Menu=MenuScene", "/Menu/Collection=CollectionScene", "/Menu/Collection/CharacterQuestList=CharacterQuestListScene",
+            "/Menu/Collection/CharacterQuestList/QuestSelect=Game.Scene.QuestSelectScene",
+            "/Menu/Collection/CharacterQuestList/QuestSelect/HelperSelect=HelperSelectScene",
+            "/Menu/Config=ConfigScene", "/Menu/DataTranslate=DataTranslateScene", "/Menu/ItemList=ItemListScene",
+            "/Menu/PlayerNameChange=PlayerNameChangeScene", "/Menu/PushNotifySetting=PushNotifySettingScene",
+            "/WorldMap=WorldMapScene", "/WorldMap/AreaMap=AreaMapScene",
+            "/WorldMap/AreaMap/QuestSelect=Game.Scene.QuestSelectScene",
+            "/WorldMap/AreaMap/QuestSelect/HelperSelect=HelperSelectScene",
+            "/WorldMap/AreaMap/HuntersGuildEntrance=HuntersGuildEntranceScene",
+            "/Gacha=GachaScene", "/Gacha/GachaPerformance=GachaPerformanceScene", "/Gacha/GachaResult=GachaResultScene",
+            "/Shop=ShopScene",
+            "/CharacterMenu=CharacterMenuScene", "/CharacterMenu/CharacterList=CharacterListScene",
+            "/CharacterMenu/PartyOrganize=PartyOrganizeScene",
+            "/CharacterMenu/Enhance=CharacterEnhanceScene", "/CharacterMenu/Enhance/EnhanceBase=CharacterEnhanceBaseScene",
+            "/CharacterMenu/Enhance/EnhanceBase/EnhancerSelect=CharacterEnhancerSelectScene",
+            "/CharacterMenu/Evolve=CharacterEvolveScene", "/CharacterMenu/Evolve/EvolveBase=CharacterEvolveBaseScene",
+            "/CharacterMenu/Awake=CharacterAwakeScene", "/CharacterMenu/Awake/AwakeBase=CharacterAwakeBaseScene",
+            "/Equipment=EquipmentScene", "/Equipment/EquipmentList=EquipmentListScene",
+            "/Equipment/EquipmentAttach=EquipmentAttachScene", "/Equipment/EquipmentCraft=EquipmentCraftScene",
+            "/Equipment/EquipmentEnhance=EquipmentEnhanceScene", "/Equipment/EquipmentItemList=EquipmentItemListScene",
+            "/Equipment/EquipmentSell=EquipmentSellScene",
+            "/Arena=ArenaScene", "/Arena/ArenaLoad=ArenaLoadScene", "/Arena/ArenaPartyOrganize=ArenaPartyOrganizeScene",
+            "/Arena/ArenaReward=ArenaRewardScene", "/Arena/ArenaResult=ArenaResultScene",
+            "/HuntersGuild=HuntersGuildScene", "/HuntersGuild/HuntersGuildEvent=HuntersGuildEventScene",
+            "/HuntersGuild/HuntersGuildEvent/HuntersGuildEventQuest=HuntersGuildEventQuestScene",
+            "/HuntersGuild/HuntersGuildRankUp=HuntersGuildRankUpScene", "/HuntersGuild/HuntersGuildSelect=HuntersGuildSelectScene",
+            "/HuntersGuild/HuntersGuildSelect/HuntersGuildEntrance=HuntersGuildEntranceScene",
+            "/HuntersGuild/HuntersGuildTreasureHunt=HuntersGuildTreasureHuntScene",
+            "/HuntersGuild/HuntersGuildTreasureHunt/HuntersGuildTreasureQuest=HuntersGuildTreasureQuestScene",
+            "/Dungeon=DungeonScene", "/Dungeon/DungeonFloorSelect=DungeonFloorSelectScene",
+            "/Dungeon/DungeonPartyOrganize=PartyOrganizeScene",
+            "/Battle=BattleScene", "/Battle/StageLoad=StageLoadScene", "/Battle/Stage=StageScene",
+            "/Battle/QuestResult=QuestResultScene", "/Battle/QuestSelect=Test.DebugConfig.QuestSelectScene",
+            "/Battle/DungeonFloorSelect=DungeonFloorSelectScene", "/Battle/DungeonFloorResult=DungeonFloorResultScene",
+            "/Battle/DungeonFloorResult/DungeonClearResult=DungeonClearResultScene",
+            "/Debug=", "/Debug/CharacterSelect=CharacterSelectScene", "/Debug/QuestSelect=Test.DebugConfig.QuestSelectScene",
+            "/Debug/UserSelect=UserSelectScene", "/Test2=Test2Scene",
+        };
+
+        public static GameObject Build()
+        {
+            var types = typeof(SceneTree.SceneObject).Assembly.GetTypes()
+                .Where(t => typeof(SceneTree.SceneObject).IsAssignableFrom(t) && !t.IsAbstract).ToArray();
+            var root = new GameObject("SceneTree");
+            root.SetActive(false);
+            foreach (var row in Tree)
+            {
+                var parts = row.Split('=');
+                var type = parts[1] == "" ? typeof(SceneTree.SceneObject)
+                    : types.FirstOrDefault(t => t.FullName == parts[1]) ?? types.FirstOrDefault(t => t.Name == parts[1]);
+                if (type == null) { Console.WriteLine("player: no scene class " + parts[1]); continue; }
+                var node = root.transform;
+                foreach (var segment in parts[0].Split('/', StringSplitOptions.RemoveEmptyEntries))
+                {
+                    var child = node.Find(segment);
+                    if (child == null)
+                    {
+                        child = new GameObject(segment).transform;
+                        child.SetParent(node, false);
+                        child.gameObject.SetActive(false);
+                    }
+                    node = child;
+                }
+                Placeholders.Fill(node.gameObject.AddComponent(type));
+            }
+            return root;
+        }
+    }
+}
