@@ -18,17 +18,21 @@ namespace Player
 
         public static int Main(string[] args)
         {
-            string data = Path.GetFullPath("data"), scene = null;
+            string data = Path.GetFullPath("data"), scene = null, server = "http://127.0.0.1:18080/";
             bool verbose = false;
             for (int i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--data") data = Path.GetFullPath(args[++i]);
                 else if (args[i] == "--scene") scene = args[++i];
                 else if (args[i] == "--verbose") verbose = true;
+                else if (args[i] == "--server") server = args[++i].TrimEnd('/') + "/";
             }
             HeadlessPlayer.Initialize(data);
             HeadlessPlayer.AddResourcesRoot(Path.Combine(AppContext.BaseDirectory, "Resources"));
             if (verbose) Debug.unityLogger.logEnabled = true;
+            // the asset, web page and maintenance hosts are the server stand-in on this machine
+            Game.Constants.assetServerEndPoint = server;
+            Game.Constants.contentsServerEndPoint = Game.Constants.maintServerEndPoint = server.TrimEnd('/');
 
             if (scene == null) StartGame(); else StartScene(scene);
 
@@ -40,6 +44,7 @@ namespace Player
                 if (Time.realtimeSinceStartup >= busyUntil && Lines.TryDequeue(out var line))
                 {
                     var word = line.Trim().Split(' ', 2);
+                    Console.WriteLine("> " + line.Trim());
                     switch (word[0])
                     {
                         case "quit": return 0;
@@ -48,7 +53,7 @@ namespace Player
                         case "tap": Tap(word.Length > 1 ? word[1] : ""); break;
                         case "list": List(); break;
                         case "": break;
-                        default: Console.WriteLine("player: say tap NAME, back, wait SECONDS, list or quit"); break;
+                        default: Console.WriteLine("player: say tap NAME (or PARENT/NAME), back, wait SECONDS, list or quit"); break;
                     }
                     busyUntil = Math.Max(busyUntil, Time.realtimeSinceStartup + 0.5);
                 }
@@ -65,6 +70,15 @@ namespace Player
             var processor = tree.AddComponent<SceneTree.SceneProcessor>();
             processor.onAfterProcess += () => Console.WriteLine("scene: " + processor.currentScenePath);
             tree.SetActive(true);
+            var ui = SceneTreeBuilder.UIRoot();
+            foreach (var view in SceneTreeBuilder.SceneSingletons().Where(t => t != typeof(Game.GameMain)))
+            {
+                var go = new GameObject(view.Name);
+                go.SetActive(false);
+                go.transform.SetParent(ui.transform, false);
+                Placeholders.Fill(go.AddComponent(view));
+                go.SetActive(true);
+            }
             var main = new GameObject("GameMain");
             main.SetActive(false);
             Placeholders.Fill(main.AddComponent<Game.GameMain>());
@@ -88,18 +102,27 @@ namespace Player
 
         static void Tap(string name)
         {
-            var go = Active().FirstOrDefault(g => g.name == name && Tappable(g)) ?? Active().FirstOrDefault(g => g.name == name);
+            // NAME, or the end of its path (Title/_buttonHome) where several share a name
+            bool Named(GameObject g) => ("/" + PathOf(g.transform)).EndsWith("/" + name);
+            var go = Active().LastOrDefault(g => Named(g) && Tappable(g)) ?? Active().LastOrDefault(Named);
             if (go == null) { Console.WriteLine("player: nothing active named " + name); return; }
+            // what NGUI delivers for a tap on the touch screen: press, release, click
+            UICamera.Notify(go, "OnPress", true);
+            UICamera.Notify(go, "OnPress", false);
             UICamera.Notify(go, "OnClick", null);
         }
 
+        static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+
         static bool Tappable(GameObject g) =>
             g.GetComponents<MonoBehaviour>().Any(c => c is UIButton || c is UIEventListener || c is UIToggle
-                || c.GetType().GetMethod("OnClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic) != null);
+                || c.GetType().GetMethod("OnClick", Any) != null || c.GetType().GetMethod("OnPress", Any) != null);
+
+        const System.Reflection.BindingFlags Any = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
 
         static void List()
         {
-            foreach (var g in Active().Where(Tappable)) Console.WriteLine("  " + g.name);
+            foreach (var n in Active().Where(Tappable).Select(g => g.name).Where(n => n != "_inputTransfer").Distinct()) Console.WriteLine("  " + n);
         }
     }
 }

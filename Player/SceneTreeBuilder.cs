@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.Headless;
 
@@ -57,6 +58,32 @@ namespace Player
             "/Debug=", "/Debug/CharacterSelect=CharacterSelectScene", "/Debug/QuestSelect=Test.DebugConfig.QuestSelectScene",
             "/Debug/UserSelect=UserSelectScene", "/Test2=Test2Scene",
         };
+
+        // The views the first scene holds with their serialized references: every
+        // SingletonBehaviour that has such fields (code-created ones have none).
+        public static Type[] SceneSingletons() =>
+            typeof(SceneTree.SceneObject).Assembly.GetTypes().Where(t => !t.IsAbstract && !t.ContainsGenericParameters
+                && IsSingletonBehaviour(t.BaseType) && !typeof(SceneTree.SceneObject).IsAssignableFrom(t)
+                && t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Any(f =>
+                    (f.IsPublic || f.IsDefined(typeof(SerializeField), false))
+                    && IsReference(f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.IsGenericType ? f.FieldType.GetGenericArguments()[0] : f.FieldType))).ToArray();
+
+        static bool IsReference(Type t) => typeof(Component).IsAssignableFrom(t) || t == typeof(GameObject);
+
+        static bool IsSingletonBehaviour(Type t) =>
+            t != null && (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(Engine.Platforms.Unity.SingletonBehaviour<>) || IsSingletonBehaviour(t.BaseType));
+
+        // The NGUI root that the scene's views stand under, with its camera.
+        public static GameObject UIRoot()
+        {
+            var root = new GameObject("UI Root");
+            root.AddComponent<global::UIRoot>();
+            var camera = new GameObject("Camera");
+            camera.transform.SetParent(root.transform, false);
+            camera.AddComponent<Camera>();
+            camera.AddComponent<UICamera>();
+            return root;
+        }
 
         public static GameObject Build()
         {

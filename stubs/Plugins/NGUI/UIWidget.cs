@@ -28,6 +28,9 @@ public abstract class UIRect : MonoBehaviour
 
 public class UIWidget : UIRect
 {
+    [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.BeforeSceneLoad)]
+    static void PlaceholderType() { UnityEngine.Headless.Placeholders.Concrete[typeof(UIWidget)] = typeof(UISprite); }
+
 	public enum Pivot { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
 
 	[SerializeField] protected Color mColor = Color.white;

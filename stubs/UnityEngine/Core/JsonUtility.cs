@@ -55,7 +55,7 @@ namespace UnityEngine
 				w.WriteEndArray();
 				return;
 			}
-			WriteObject(w, v ?? Activator.CreateInstance(t, true), depth + 1);
+			WriteObject(w, v ?? New(t), depth + 1);
 		}
 
 		public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
@@ -63,7 +63,7 @@ namespace UnityEngine
 		{
 			if (string.IsNullOrWhiteSpace(json)) return type.IsValueType ? Activator.CreateInstance(type) : null;
 			if (typeof(Object).IsAssignableFrom(type)) throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
-			var obj = Activator.CreateInstance(type, true);
+			var obj = New(type);
 			return Overwrite(Parse(json), obj);
 		}
 		public static void FromJsonOverwrite(string json, object objectToOverwrite)
@@ -96,6 +96,9 @@ namespace UnityEngine
 			return obj;
 		}
 
+		// Unity builds objects without calling a constructor where a type has no parameterless one.
+		static object New(Type t) => t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+
 		static object Read(JsonElement v, Type t, object current)
 		{
 			if (typeof(Object).IsAssignableFrom(t)) return current;
@@ -119,7 +122,7 @@ namespace UnityEngine
 				return list;
 			}
 			if (v.ValueKind != JsonValueKind.Object) return current;
-			return Overwrite(v, current ?? Activator.CreateInstance(t, true));
+			return Overwrite(v, current ?? New(t));
 		}
 	}
 }

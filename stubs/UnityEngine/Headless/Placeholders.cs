@@ -10,6 +10,9 @@ namespace UnityEngine.Headless
 		const int MaxDepth = 3;
 		[ThreadStatic] static int depth;
 
+		// The concrete type a plug-in's prefabs hold for a field of a base type (NGUI: a UIWidget is mostly a UISprite).
+		public static readonly Dictionary<Type, Type> Concrete = new Dictionary<Type, Type>();
+
 		public static GameObject Prefab(string name) => new GameObject(name, true) { m_Placeholder = true };
 
 		public static bool IsDontDestroyOnLoad(GameObject go) => go != null && go.transform.root.gameObject.m_DontDestroy;
@@ -33,7 +36,7 @@ namespace UnityEngine.Headless
 					if (v is Object o && o != null) continue;
 					var child = new GameObject(f.Name, host.m_IsAsset || host.transform.root.gameObject.m_IsAsset) { m_Placeholder = true };
 					child.transform.SetParent(host.transform, false);
-					f.SetValue(target, ft == typeof(GameObject) ? child : ft == typeof(Transform) ? child.transform : (object)child.AddComponent(ft));
+					f.SetValue(target, ft == typeof(GameObject) ? child : ft == typeof(Transform) ? child.transform : (object)child.AddComponent(Concrete.TryGetValue(ft, out var ct) ? ct : ft));
 				}
 				else if (v == null && level < MaxDepth && ft.IsClass && ft != typeof(string) && !typeof(Object).IsAssignableFrom(ft) && ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
 				{
