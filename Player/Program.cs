@@ -27,12 +27,7 @@ namespace Player
                 else if (args[i] == "--verbose") verbose = true;
                 else if (args[i] == "--server") server = args[++i].TrimEnd('/') + "/";
             }
-            HeadlessPlayer.Initialize(data);
-            HeadlessPlayer.AddResourcesRoot(Path.Combine(AppContext.BaseDirectory, "Resources"));
-            if (verbose) Debug.unityLogger.logEnabled = true;
-            // the asset, web page and maintenance hosts are the server stand-in on this machine
-            Game.Constants.assetServerEndPoint = server;
-            Game.Constants.contentsServerEndPoint = Game.Constants.maintServerEndPoint = server.TrimEnd('/');
+            Setup(data, server, verbose);
 
             if (scene == null) StartGame(); else StartScene(scene);
 
@@ -51,9 +46,10 @@ namespace Player
                         case "back": HeadlessInput.Press(KeyCode.Escape); break;
                         case "wait": busyUntil = Time.realtimeSinceStartup + float.Parse(word[1]); break;
                         case "tap": Tap(word.Length > 1 ? word[1] : ""); break;
+                        case "type": Type(word.Length > 1 ? word[1] : ""); break;
                         case "list": List(); break;
                         case "": break;
-                        default: Console.WriteLine("player: say tap NAME (or PARENT/NAME), back, wait SECONDS, list or quit"); break;
+                        default: Console.WriteLine("player: say tap NAME (or PARENT/NAME), type NAME TEXT, back, wait SECONDS, list or quit"); break;
                     }
                     busyUntil = Math.Max(busyUntil, Time.realtimeSinceStartup + 0.5);
                 }
@@ -64,7 +60,17 @@ namespace Player
             return 0;
         }
 
-        static void StartGame()
+        public static void Setup(string data, string server, bool verbose)
+        {
+            HeadlessPlayer.Initialize(data);
+            HeadlessPlayer.AddResourcesRoot(Path.Combine(AppContext.BaseDirectory, "Resources"));
+            if (verbose) Debug.unityLogger.logEnabled = true;
+            // the asset, web page and maintenance hosts are the server stand-in on this machine
+            Game.Constants.assetServerEndPoint = server;
+            Game.Constants.contentsServerEndPoint = Game.Constants.maintServerEndPoint = server.TrimEnd('/');
+        }
+
+        public static void StartGame()
         {
             var tree = SceneTreeBuilder.Build();
             var processor = tree.AddComponent<SceneTree.SceneProcessor>();
@@ -85,7 +91,7 @@ namespace Player
             main.SetActive(true);
         }
 
-        static void StartScene(string name)
+        public static void StartScene(string name)
         {
             var type = typeof(Game.GameMain).Assembly.GetTypes().FirstOrDefault(t => t.Name == name || t.FullName == name);
             if (type == null || !typeof(MonoBehaviour).IsAssignableFrom(type)) { Console.WriteLine("player: no MonoBehaviour " + name); HeadlessPlayer.quitRequested = true; return; }
@@ -100,16 +106,33 @@ namespace Player
         static GameObject[] Active() =>
             UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.activeInHierarchy).ToArray();
 
-        static void Tap(string name)
+        // NAME, or the end of its path (Title/_buttonHome) where several share a name; the newest wins
+        static GameObject Find(string name)
         {
-            // NAME, or the end of its path (Title/_buttonHome) where several share a name
             bool Named(GameObject g) => ("/" + PathOf(g.transform)).EndsWith("/" + name);
-            var go = Active().LastOrDefault(g => Named(g) && Tappable(g)) ?? Active().LastOrDefault(Named);
-            if (go == null) { Console.WriteLine("player: nothing active named " + name); return; }
+            return Active().LastOrDefault(g => Named(g) && Tappable(g)) ?? Active().LastOrDefault(Named);
+        }
+
+        public static bool Tap(string name)
+        {
+            var go = Find(name);
+            if (go == null) { Console.WriteLine("player: nothing active named " + name); return false; }
             // what NGUI delivers for a tap on the touch screen: press, release, click
             UICamera.Notify(go, "OnPress", true);
             UICamera.Notify(go, "OnPress", false);
             UICamera.Notify(go, "OnClick", null);
+            return true;
+        }
+
+        // type NAME TEXT: what the soft keyboard delivers to a text field, then its submit
+        public static bool Type(string nameAndText)
+        {
+            var parts = nameAndText.Split(' ', 2);
+            var input = Find(parts[0])?.GetComponent<UIInput>();
+            if (input == null) { Console.WriteLine("player: no text field named " + parts[0]); return false; }
+            input.value = parts.Length > 1 ? parts[1] : "";
+            input.Submit();
+            return true;
         }
 
         static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;

@@ -18,22 +18,35 @@ namespace Game.Tests
             return data;
         }
 
-        // Runs frames, in real time, until done (network answers arrive on other threads).
+        // Runs frames in real time until done (network answers arrive on other threads).
         public static void RunUntil(System.Func<bool> done, double seconds = 10)
         {
             var end = System.DateTime.UtcNow.AddSeconds(seconds);
-            while (!done() && System.DateTime.UtcNow < end) { HeadlessPlayer.Step(); System.Threading.Thread.Sleep(2); }
+            while (!done() && System.DateTime.UtcNow < end)
+            {
+                var frame = System.DateTime.UtcNow;
+                HeadlessPlayer.Step();
+                var rest = HeadlessPlayer.frameStep - (System.DateTime.UtcNow - frame).TotalSeconds;
+                if (rest > 0) System.Threading.Thread.Sleep(System.TimeSpan.FromSeconds(rest)); // frames in real time, as on a device
+            }
             Assert.True(done(), "timed out");
         }
 
-        // The server stand-in on a free port of this machine, with the client pointed at it.
+        // The server stand-in on a free port of this machine (one for the whole run), with the client pointed at it.
+        static GameServer.Server server;
         public static GameServer.Server Server()
         {
+            if (server != null)
+            {
+                global::Network.Config.ApiEndPoint = "http://127.0.0.1:" + server.Port;
+                global::Network.Config.EncryptKey = Game.Constants.EncryptKey;
+                return server;
+            }
             var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
             probe.Start();
             var port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            var server = new GameServer.Server(port);
+            server = new GameServer.Server(port);
             server.Start();
             global::Network.Config.ApiEndPoint = "http://127.0.0.1:" + port;
             global::Network.Config.EncryptKey = Game.Constants.EncryptKey;

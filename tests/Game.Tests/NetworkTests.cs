@@ -13,7 +13,7 @@ namespace Game.Tests
         {
             Fresh.Player();
             var server = Fresh.Server();
-            try
+
             {
                 var signup = Fresh.Send(new SignupRequest("test-device"));
                 Assert.False(signup.IsError());
@@ -29,7 +29,7 @@ namespace Game.Tests
                 Assert.NotEmpty(Master.Units.List);
                 Assert.Equal(Master.Units.List[0], Master.Units.GetById(Master.Units.List[0].id));
             }
-            finally { server.Stop(); }
+
         }
 
         [Fact]
@@ -37,14 +37,14 @@ namespace Game.Tests
         {
             Fresh.Player();
             var server = Fresh.Server();
-            try
+
             {
                 RpcHttpClient.RequestHeader.session_id = "no-such-session";
                 var master = Fresh.Send(new MasterGetRequest());
                 Assert.True(master.IsError());
                 Assert.Equal(HttpErrorType.ApplicationError, master.GetError().HttpErrorType);
             }
-            finally { server.Stop(); }
+
         }
 
         [Theory]

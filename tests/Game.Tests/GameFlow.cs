@@ -1,0 +1,53 @@
+using System.IO;
+using Engine.Platforms.Unity;
+using SceneTree;
+using UnityEngine.Headless;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The game as Player starts it, against the server stand-in: boot, title, sign-up, then any scene.
+    public static class GameFlow
+    {
+        public static GameServer.Server Server;
+
+        public static string Scene => SingletonBehaviour<SceneProcessor>.instance.currentScenePath;
+
+        // Boots to the title, signs up with the terms accepted, and waits for the tutorial's first scene.
+        public static void SignUp()
+        {
+            HeadlessPlayer.Reset();
+            Server = Fresh.Server();
+            var url = "http://127.0.0.1:" + Server.Port + "/";
+            Player.Program.Setup(Path.Combine(Path.GetTempPath(), "game-tests-" + System.Guid.NewGuid().ToString("N")), url, true);
+            Player.Program.StartGame();
+            Constants.gameServerURL = url.TrimEnd('/'); // envData names the default port
+            WaitScene("/Title/");
+            Tap("Title/_buttonHome");
+            Tap("_SubmitButton");
+            WaitScene("/Tutorial/");
+        }
+
+        public static void WaitScene(string path, double seconds = 20) =>
+            Fresh.RunUntil(() => Scene == path && !SingletonBehaviour<SceneProcessor>.instance.isProcessing, seconds);
+
+        public static void Goto(string path)
+        {
+            SingletonBehaviour<SceneProcessor>.instance.Goto(path);
+            WaitScene(path.EndsWith("/") ? path : path + "/");
+        }
+
+        // A tap as the touch screen delivers it, then a little time for what it starts.
+        public static void Tap(string name, double seconds = 0.5)
+        {
+            Assert.True(Player.Program.Tap(name), "nothing to tap named " + name);
+            Run(seconds);
+        }
+
+        public static void Run(double seconds)
+        {
+            var end = System.DateTime.UtcNow.AddSeconds(seconds);
+            Fresh.RunUntil(() => System.DateTime.UtcNow >= end, seconds + 5);
+        }
+    }
+}
