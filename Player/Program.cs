@@ -60,12 +60,15 @@ namespace Player
             return 0;
         }
 
+        static string Server;
+
         public static void Setup(string data, string server, bool verbose)
         {
             HeadlessPlayer.Initialize(data);
             HeadlessPlayer.AddResourcesRoot(Path.Combine(AppContext.BaseDirectory, "Resources"));
             if (verbose) Debug.unityLogger.logEnabled = true;
             // the asset, web page and maintenance hosts are the server stand-in on this machine
+            Server = server;
             Game.Constants.assetServerEndPoint = server;
             Game.Constants.contentsServerEndPoint = Game.Constants.maintServerEndPoint = server.TrimEnd('/');
         }
@@ -89,6 +92,7 @@ namespace Player
             main.SetActive(false);
             Placeholders.Fill(main.AddComponent<Game.GameMain>());
             main.SetActive(true);
+            Game.Constants.gameServerURL = Server.TrimEnd('/'); // after GameMain read envData, which names the default port
         }
 
         public static void StartScene(string name)

@@ -21,7 +21,6 @@ namespace Game.Tests
             var url = "http://127.0.0.1:" + Server.Port + "/";
             Player.Program.Setup(Path.Combine(Path.GetTempPath(), "game-tests-" + System.Guid.NewGuid().ToString("N")), url, true);
             Player.Program.StartGame();
-            Constants.gameServerURL = url.TrimEnd('/'); // envData names the default port
             WaitScene("/Title/");
             Tap("Title/_buttonHome");
             Tap("_SubmitButton");
