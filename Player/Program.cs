@@ -48,8 +48,9 @@ namespace Player
                         case "tap": Tap(word.Length > 1 ? word[1] : ""); break;
                         case "type": Type(word.Length > 1 ? word[1] : ""); break;
                         case "list": List(); break;
+                        case "debug": DebugOption(word.Length > 1 ? word[1] : ""); break;
                         case "": break;
-                        default: Console.WriteLine("player: say tap NAME (or PARENT/NAME), type NAME TEXT, back, wait SECONDS, list or quit"); break;
+                        default: Console.WriteLine("player: say tap NAME (or PARENT/NAME), type NAME TEXT, debug OPTION [VALUE], back, wait SECONDS, list or quit"); break;
                     }
                     busyUntil = Math.Max(busyUntil, Time.realtimeSinceStartup + 0.5);
                 }
@@ -66,6 +67,9 @@ namespace Player
         {
             HeadlessPlayer.Initialize(data);
             HeadlessPlayer.AddResourcesRoot(Path.Combine(AppContext.BaseDirectory, "Resources"));
+            UnityEngine.SceneManagement.SceneManager.sceneBuilder = BuildScene;
+            // a dialog field of the base type holds the plainest dialog that answers: yes / no
+            Placeholders.Concrete[typeof(Engine.Platforms.Unity.NGUI.Dialog.DialogView)] = typeof(Engine.Platforms.Unity.NGUI.Dialog.CommonConfirmDialogView);
             if (verbose) Debug.unityLogger.logEnabled = true;
             // the asset, web page and maintenance hosts are the server stand-in on this machine
             Server = server;
@@ -79,6 +83,17 @@ namespace Player
             var processor = tree.AddComponent<SceneTree.SceneProcessor>();
             processor.onAfterProcess += () => Console.WriteLine("scene: " + processor.currentScenePath);
             tree.SetActive(true);
+            tree.transform.SetParent(Views().transform, false); // scenes find their UI Root and camera above them
+            var main = new GameObject("GameMain");
+            main.SetActive(false);
+            Placeholders.Fill(main.AddComponent<Game.GameMain>());
+            main.SetActive(true);
+            Game.Constants.gameServerURL = Server.TrimEnd('/'); // after GameMain read envData, which names the default port
+        }
+
+        // The game's views that a scene holds with their references (dialogs, fades, screen lock), under a UI Root.
+        static GameObject Views()
+        {
             var ui = SceneTreeBuilder.UIRoot();
             foreach (var view in SceneTreeBuilder.SceneSingletons().Where(t => t != typeof(Game.GameMain)))
             {
@@ -88,18 +103,33 @@ namespace Player
                 Placeholders.Fill(go.AddComponent(view));
                 go.SetActive(true);
             }
-            var main = new GameObject("GameMain");
-            main.SetActive(false);
-            Placeholders.Fill(main.AddComponent<Game.GameMain>());
-            main.SetActive(true);
-            Game.Constants.gameServerURL = Server.TrimEnd('/'); // after GameMain read envData, which names the default port
+            return ui;
         }
 
+        // A test scene or viewer: the envData setting read as the first scene reads it, the game server
+        // setting, the game's views, then the scene: a SceneObject at the scene tree's root, else its MonoBehaviour.
         public static void StartScene(string name)
         {
-            var type = typeof(Game.GameMain).Assembly.GetTypes().FirstOrDefault(t => t.Name == name || t.FullName == name);
-            if (type == null || !typeof(MonoBehaviour).IsAssignableFrom(type)) { Console.WriteLine("player: no MonoBehaviour " + name); HeadlessPlayer.quitRequested = true; return; }
-            UnityEngine.SceneManagement.SceneManager.LoadScene(name);
+            Test.DebugConfig.ApplicationSettings.Initialize();
+            Game.Constants.gameServerURL = Server.TrimEnd('/');
+            var type = SceneType(name);
+            if (type == null || !typeof(SceneTree.SceneObject).IsAssignableFrom(type)) { UnityEngine.SceneManagement.SceneManager.LoadScene(name); Views(); return; }
+            var tree = SceneTreeBuilder.Build(type.FullName);
+            tree.transform.SetParent(Views().transform, false);
+            var processor = tree.AddComponent<SceneTree.SceneProcessor>();
+            processor.onAfterProcess += () => Console.WriteLine("scene: " + processor.currentScenePath);
+            tree.SetActive(true);
+            processor.Goto("/");
+        }
+
+        static System.Type SceneType(string name) =>
+            typeof(Game.GameMain).Assembly.GetTypes().FirstOrDefault(t => (t.Name == name || t.FullName == name) && typeof(MonoBehaviour).IsAssignableFrom(t));
+
+        // What a loaded scene holds: the MonoBehaviour of its name; "Debug" is the server picker's scene.
+        static void BuildScene(string name)
+        {
+            var type = SceneType(name == "Debug" ? "Test.DebugConfig.ServerListScene" : name);
+            if (type == null) { Console.WriteLine("player: no MonoBehaviour " + name); HeadlessPlayer.quitRequested = true; return; }
             var go = new GameObject(name);
             go.SetActive(false);
             Placeholders.Fill(go.AddComponent(type));
@@ -136,6 +166,23 @@ namespace Player
             if (input == null) { Console.WriteLine("player: no text field named " + parts[0]); return false; }
             input.value = parts.Length > 1 ? parts[1] : "";
             input.Submit();
+            return true;
+        }
+
+        // debug OPTION [VALUE]: what the debug panel (SRDebugger over SROptions) does: runs an action, sets a value, or shows it
+        public static bool DebugOption(string nameAndValue)
+        {
+            var parts = nameAndValue.Split(' ', 2);
+            var m = typeof(SROptions).GetMethod(parts[0], System.Type.EmptyTypes);
+            var p = typeof(SROptions).GetProperty(parts[0]);
+            try
+            {
+                if (m != null) m.Invoke(SROptions.Current, null);
+                else if (p != null && parts.Length > 1 && p.CanWrite) p.SetValue(SROptions.Current, Convert.ChangeType(parts[1], p.PropertyType));
+                else if (p != null) Console.WriteLine("  " + parts[0] + " = " + p.GetValue(SROptions.Current));
+                else { Console.WriteLine("player: no debug option " + parts[0]); return false; }
+            }
+            catch (System.Reflection.TargetInvocationException e) { Console.WriteLine("player: " + e.InnerException); return false; }
             return true;
         }
 

@@ -85,7 +85,8 @@ namespace Player
             return root;
         }
 
-        public static GameObject Build()
+        // root: the class at "/" (a test scene's own SceneObject), else the game's root scene.
+        public static GameObject Build(string rootClass = null)
         {
             var types = typeof(SceneTree.SceneObject).Assembly.GetTypes()
                 .Where(t => typeof(SceneTree.SceneObject).IsAssignableFrom(t) && !t.IsAbstract).ToArray();
@@ -94,6 +95,7 @@ namespace Player
             foreach (var row in Tree)
             {
                 var parts = row.Split('=');
+                if (rootClass != null && parts[0] == "/") parts[1] = rootClass;
                 var type = parts[1] == "" ? typeof(SceneTree.SceneObject)
                     : types.FirstOrDefault(t => t.FullName == parts[1]) ?? types.FirstOrDefault(t => t.Name == parts[1]);
                 if (type == null) { Console.WriteLine("player: no scene class " + parts[1]); continue; }

@@ -252,7 +252,7 @@ public class SROptions {
 				// The change is logged and notified only for positive IDs. Zero or a negative ID
 				// still resets the name to "---" and clears the proxy, without notifying.
 				OnValueChanged("UnitId", value);
-                data = Master.Units.GetById(_UnitId);
+                Master.Units.Dictionary.TryGetValue(_UnitId, out data);
                 if ( data != null )
                 {
 					this._RefName = string.Format("{0}★{1}", data.name, data.rarity);
@@ -335,7 +335,7 @@ public class SROptions {
 			_ItemId = value;
 			this._ItemName = "---";
 			if (0 < _ItemId){
-				Master.Entity.Item item = Master.Items.GetById(_ItemId);
+				Master.Items.Dictionary.TryGetValue(_ItemId, out Master.Entity.Item item);
 				if (item != null) {
 					this._ItemName = item.name;
 				}

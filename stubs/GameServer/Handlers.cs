@@ -212,6 +212,7 @@ namespace GameServer
                     clear.AddRange(s.GiveSet(c, s.Row("quest_reward_sets", I(quest, "first_time_reward_set_id"))));
                     for (int i = 1; i <= 4; i++) if (I(quest, "open_quest_" + i + "_id") != 0) s.OpenQuest(a, I(quest, "open_quest_" + i + "_id"));
                     if (E<QuestType>(quest, "type") <= QuestType.MAIN_STORY) d.user.latest_main_quest_id = Math.Max(d.user.latest_main_quest_id, b.quest_id);
+                    s.UnlockModes(a, b.quest_id);
                 }
                 clear.AddRange(s.GiveSet(c, s.Row("quest_reward_sets", I(quest, "every_time_reward_set_id"))));
                 r.clear_rewards = clear.ToArray();
@@ -255,6 +256,7 @@ namespace GameServer
                     uq.clear_count = Math.Max(1, uq.clear_count);
                     var quest = c.State.Row("quests", id);
                     for (int i = 1; i <= 4; i++) if (I(quest, "open_quest_" + i + "_id") != 0) c.State.OpenQuest(c.Acc, I(quest, "open_quest_" + i + "_id"));
+                    c.State.UnlockModes(c.Acc, id);
                 }
             });
 
@@ -562,8 +564,9 @@ namespace GameServer
                 var d = c.Acc.Data;
                 var spec = s.Row("arena_specs", q.arena_spec_id);
                 Check(spec != null && Active(new JsonObject { ["start_date"] = I(spec, "started_at"), ["end_date"] = I(spec, "ended_at") }, s.Now), "arena closed");
-                Check(d.user.arena_stamina > 0, "no arena stamina");
-                d.user.arena_stamina--;
+                int cost = Math.Max(1, s.Const("ARENA_STAMINA_COST"));
+                Check(d.user.arena_stamina >= cost, "no arena stamina");
+                d.user.arena_stamina -= cost;
                 var other = s.Users.Values.Where(x => x != c.Acc && x.Data.user_arena_deck.user_unit_ids.Length > 0).OrderBy(x => s.Rng.Next()).FirstOrDefault();
                 var dummy = s.Rows("arena_dummy_players").FirstOrDefault();
                 var mine = d.user_arena_deck.user_unit_ids.Length > 0 ? d.user_arena_deck.user_unit_ids : d.user_decks[0].user_unit_ids;

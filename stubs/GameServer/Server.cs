@@ -150,7 +150,7 @@ namespace GameServer
             else if (path.StartsWith("/assets/"))
             {
                 type = "application/zip";
-                body = EmptyZip;
+                body = Bundle(path.Substring(path.LastIndexOf('/') + 1));
             }
             else
             {

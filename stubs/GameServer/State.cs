@@ -142,7 +142,7 @@ namespace GameServer
             var u = new User
             {
                 user_id = a.Id, display_id = a.Id.ToString(), user_name = string.Empty, level = 1, stamina_max = I(lv, "stamina_max"),
-                arena_stamina = 5, dungeon_stamina = Const("DUNGEON_STAMINA_MAX"), hunter_rank = 1, follow_max = I(lv, "follow_max"),
+                arena_stamina = Const("ARENA_STAMINA_MAX"), dungeon_stamina = Const("DUNGEON_STAMINA_MAX"), hunter_rank = 1, follow_max = I(lv, "follow_max"),
                 friend_code = (100000000 + a.Id * 7919 % 900000000).ToString(), equipment_max = 100, gamestarted_at = Now, information_updated_at = Now,
             };
             var d = new UserData { user = u, user_lock = new UserLock { flags = new int[0] }, user_arena_deck = new UserArenaDeck { user_unit_ids = new long[0] }, user_score = new UserScore { max_arena_rank_name = string.Empty } };
@@ -161,6 +161,7 @@ namespace GameServer
                 u.gold += I(r, "sc_value");
             }
             d.user_decks = Enumerable.Range(1, 3).Select(i => new UserDeck { deck_id = i, name = "Party " + i, user_unit_ids = d.user_units.Select(x => x.user_unit_id).Concat(new long[5]).Take(5).ToArray() }).ToArray();
+            d.user_arena_deck.user_unit_ids = d.user_decks[0].user_unit_ids.ToArray(); // five slots, as the party views read them
             d.user_battle = NoBattle();
             d.user_arena_battle = NoArenaBattle();
             d.user_login_bonuses = Rows("login_bonuses").Select(r => new UserLoginBonus { login_bonus_id = I(r, "id"), login_days = 1 }).ToArray();
@@ -211,11 +212,26 @@ namespace GameServer
             var q = Row("quests", questId);
             if (q == null || a.Data.user_quests.Any(x => x.quest_id == questId)) return;
             a.Data.user_quests = Add(a.Data.user_quests, new UserQuest { quest_id = questId, display = true, clear_trials = new bool[3] });
-            var spot = Row("area_spots", I(q, "area_spot_id"));
+            OpenSpot(a, Row("area_spots", I(q, "area_spot_id")));
+        }
+
+        void OpenSpot(Account a, JsonObject spot)
+        {
             if (spot == null) return;
             if (!a.Data.user_area_spots.Any(x => x.area_spot_id == I(spot, "id"))) a.Data.user_area_spots = Add(a.Data.user_area_spots, new UserAreaSpot { area_spot_id = I(spot, "id") });
             if (!a.Data.user_areas.Any(x => x.area_id == I(spot, "area_id"))) a.Data.user_areas = Add(a.Data.user_areas, new UserArea { area_id = I(spot, "area_id") });
             if (!a.Data.user_worlds.Any(x => x.world_id == I(spot, "world_id"))) a.Data.user_worlds = Add(a.Data.user_worlds, new UserWorld { world_id = I(spot, "world_id") });
+        }
+
+        // The first clear of a mode's unlock quest opens the mode (its lock flag) and its spots on the map.
+        public void UnlockModes(Account a, int questId)
+        {
+            foreach (var (name, flag, type) in new[] { ("ARENA", LockType.Arena, AreaSpotType.ARENA), ("DUNGEON", LockType.Dungeon, AreaSpotType.DUNGEON), ("GUILD", LockType.HunterGuild, AreaSpotType.GUILD) })
+            {
+                if (Const(name + "_UNLOCK_QUEST_ID") != questId || a.Data.user_lock.flags.Contains((int)flag)) continue;
+                a.Data.user_lock.flags = Add(a.Data.user_lock.flags, (int)flag);
+                foreach (var spot in Rows("area_spots").Where(r => E<AreaSpotType>(r, "type") == type)) OpenSpot(a, spot);
+            }
         }
 
         // The day roll: login days for login bonuses and lucky boxes, daily missions reset.
@@ -282,7 +298,8 @@ namespace GameServer
                     if (d.user_units.Any(x => x.unit_id == id) && I(unit, "spirit_item_id") != 0)
                     {
                         c.Conversions.Add(new UnitConversionResult { before_unit_id = id, after_item_id = I(unit, "spirit_item_id"), num = I(unit, "spirit_item_value") * num });
-                        return Give(c, ShopItemType.ITEM, I(unit, "spirit_item_id"), I(unit, "spirit_item_value") * num);
+                        Give(c, ShopItemType.ITEM, I(unit, "spirit_item_id"), I(unit, "spirit_item_value") * num);
+                        return new RewardItem((int)type, id, num); // the client pairs the unit reward with its conversion
                     }
                     for (int i = 0; i < num; i++)
                     {
@@ -401,8 +418,11 @@ namespace GameServer
             var table = Rows("unit_exp_tables").Where(x => I(x, "grow_type_id") == I(unit, "grow_type_id")).ToList();
             var r = new ExpResult { before_lv = uu.level, before_exp = uu.exp, amount_exp = amount };
             int top = table.Where(x => cap == 0 || I(x, "level") <= cap).Select(x => I(x, "exp")).DefaultIfEmpty(int.MaxValue).Max();
-            uu.exp = Math.Min(uu.exp + amount, top);
-            uu.level = Math.Max(uu.level, table.Where(x => I(x, "exp") <= uu.exp && (cap == 0 || I(x, "level") <= cap)).Select(x => I(x, "level")).DefaultIfEmpty(1).Max());
+            // the table holds totals; a unit's exp is what it holds toward its next level (UserCharacterProxy.Upgrade)
+            int Base(int lv) => table.Where(x => I(x, "level") == lv).Select(x => I(x, "exp")).FirstOrDefault();
+            int total = Math.Min(Base(uu.level) + uu.exp + amount, top);
+            uu.level = Math.Max(uu.level, table.Where(x => I(x, "exp") <= total && (cap == 0 || I(x, "level") <= cap)).Select(x => I(x, "level")).DefaultIfEmpty(1).Max());
+            uu.exp = total - Base(uu.level);
             Progress(a, MissionRuleType.UNIT_LEVEL, uu.level, true);
             r.after_lv = uu.level;
             r.after_exp = uu.exp;

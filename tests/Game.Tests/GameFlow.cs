@@ -17,6 +17,8 @@ namespace Game.Tests
         public static void SignUp()
         {
             HeadlessPlayer.Reset();
+            // a fresh data folder is a fresh install: the game's saved settings (the last user) go too
+            typeof(Engine.Platforms.Unity.Prefs).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
             Server = Fresh.Server();
             var url = "http://127.0.0.1:" + Server.Port + "/";
             Player.Program.Setup(Path.Combine(Path.GetTempPath(), "game-tests-" + System.Guid.NewGuid().ToString("N")), url, true);

@@ -51,7 +51,8 @@ namespace Firebase.Messaging
 
     public static class FirebaseMessaging
     {
-        public static event EventHandler<TokenReceivedEventArgs> TokenReceived;
+        // as FCM does for a new listener on a registered device: the token comes at once
+        public static event EventHandler<TokenReceivedEventArgs> TokenReceived { add { value?.Invoke(null, new TokenReceivedEventArgs("headless-fcm-token")); } remove { } }
         public static event EventHandler<MessageReceivedEventArgs> MessageReceived;
     }
 }

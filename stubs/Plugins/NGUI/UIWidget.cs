@@ -124,6 +124,7 @@ public class UIAtlas : MonoBehaviour
 
 	public UISpriteData GetSprite(string name)
 	{
+		if (spriteList.Count == 0) return new UISpriteData { name = name ?? "" }; // an atlas without its shipped sprite list answers blank sprites
 		if (string.IsNullOrEmpty(name)) return null;
 		foreach (var s in spriteList) if (s != null && s.name == name) return s;
 		return null;
@@ -134,7 +135,7 @@ public class UISprite : UIBasicSprite
 {
 	[SerializeField] UIAtlas mAtlas;
 	[SerializeField] string mSpriteName;
-	public UIAtlas atlas { get { return mAtlas; } set { mAtlas = value; mChanged = true; } }
+	public UIAtlas atlas { get { return mAtlas != null ? mAtlas : (mAtlas = new GameObject("atlas").AddComponent<UIAtlas>()); } set { mAtlas = value; mChanged = true; } }
 	public string spriteName { get { return mSpriteName; } set { if (mSpriteName != value) { mSpriteName = value; mChanged = true; } } }
 	public override Material material { get { return mAtlas != null ? mAtlas.spriteMaterial : null; } set { } }
 }

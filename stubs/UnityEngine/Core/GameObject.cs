@@ -98,7 +98,16 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
 		public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
 		public Component GetComponentInChildren(Type type, bool includeInactive) =>
-			InChildren(type, includeInactive).FirstOrDefault() ?? (m_Placeholder ? Own(type) : null);
+			InChildren(type, includeInactive).FirstOrDefault() ?? (m_Placeholder ? Child(type) : null);
+		// a placeholder invents what is asked for in its children on a child of its own, so code that destroys what it found keeps the placeholder
+		Component Child(Type type)
+		{
+			var child = new GameObject(type.Name, m_IsAsset) { m_Placeholder = true };
+			child.m_Transform.SetParent(m_Transform, false);
+			var c = child.Own(type);
+			if (c == null) Object.DestroyImmediate(child);
+			return c;
+		}
 		public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
 		public T GetComponentInParent<T>(bool includeInactive) => (T)(object)InParent(typeof(T), includeInactive).FirstOrDefault();
 		public Component GetComponentInParent(Type type) => InParent(type, false).FirstOrDefault();

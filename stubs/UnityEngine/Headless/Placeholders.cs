@@ -7,7 +7,7 @@ namespace UnityEngine.Headless
 {
 	public static class Placeholders
 	{
-		const int MaxDepth = 3;
+		const int MaxDepth = 5;
 		[ThreadStatic] static int depth;
 
 		// The concrete type a plug-in's prefabs hold for a field of a base type (NGUI: a UIWidget is mostly a UISprite).
@@ -25,18 +25,39 @@ namespace UnityEngine.Headless
 			finally { depth--; }
 		}
 
+		// A placeholder cut off by the depth limit gets its own references when it wakes (outside another fill).
+		internal static void Wake(MonoBehaviour mb) { if (depth == 0 && mb.gameObject.m_Placeholder) Fill(mb); }
+
+		const int ListSlots = 5;
+
+		static bool Blank(Type t) => t == typeof(Material);
+
+		static object Placeholder(Type ft, string name, GameObject host)
+		{
+			var child = new GameObject(name, host.m_IsAsset || host.transform.root.gameObject.m_IsAsset) { m_Placeholder = true };
+			child.transform.SetParent(host.transform, false);
+			return ft == typeof(GameObject) ? child : ft == typeof(Transform) ? child.transform : (object)child.AddComponent(Concrete.TryGetValue(ft, out var ct) ? ct : ft);
+		}
+
 		static void FillObject(object target, GameObject host, int level)
 		{
 			foreach (var f in SerializeRules.Fields(target.GetType()))
 			{
 				var ft = f.FieldType; var v = f.GetValue(target);
-				if (SerializeRules.ListElement(ft) != null) { if (v == null) f.SetValue(target, SerializeRules.NewList(ft, 0)); continue; }
+				if (SerializeRules.ListElement(ft) is Type et)
+				{
+					// a list of engine objects holds a few blank ones, as a prefab's would (slots indexed by position)
+					if (v is System.Collections.IList l && l.Count > 0) continue;
+					int n = et == typeof(GameObject) || typeof(Component).IsAssignableFrom(et) && !et.IsAbstract && !et.IsInterface || Blank(et) ? ListSlots : 0;
+					var list = SerializeRules.NewList(ft, n);
+					for (int i = 0; i < n; i++) { var o = Blank(et) ? Activator.CreateInstance(et, true) : Placeholder(et, f.Name + i, host); if (ft.IsArray) list[i] = o; else list.Add(o); }
+					f.SetValue(target, list);
+					continue;
+				}
 				if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !ft.IsInterface)
 				{
 					if (v is Object o && o != null) continue;
-					var child = new GameObject(f.Name, host.m_IsAsset || host.transform.root.gameObject.m_IsAsset) { m_Placeholder = true };
-					child.transform.SetParent(host.transform, false);
-					f.SetValue(target, ft == typeof(GameObject) ? child : ft == typeof(Transform) ? child.transform : (object)child.AddComponent(Concrete.TryGetValue(ft, out var ct) ? ct : ft));
+					f.SetValue(target, Placeholder(ft, f.Name, host));
 				}
 				else if (v == null && level < MaxDepth && ft.IsClass && ft != typeof(string) && !typeof(Object).IsAssignableFrom(ft) && ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
 				{

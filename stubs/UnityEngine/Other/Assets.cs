@@ -78,7 +78,7 @@ namespace UnityEngine
         {
             var name = Path.GetFileNameWithoutExtension(key);
             var ext = Path.GetExtension(key);
-            if (type == typeof(Object)) type = ext == ".prefab" ? typeof(GameObject) : ext == ".png" || ext == ".jpg" ? typeof(Texture2D) : typeof(TextAsset);
+            if (type == typeof(Object)) type = ext == ".prefab" ? typeof(GameObject) : ext == ".png" || ext == ".jpg" ? typeof(Texture2D) : ext == ".controller" ? typeof(RuntimeAnimatorController) : ext == ".anim" ? typeof(AnimationClip) : typeof(TextAsset);
             if (loaded.TryGetValue(key + "|" + type.FullName, out var o) && o != null) return o;
             if (type == typeof(GameObject)) o = Headless.Placeholders.Prefab(name);
             else if (type == typeof(TextAsset)) o = new TextAsset(Encoding.UTF8.GetString(entries[key]));

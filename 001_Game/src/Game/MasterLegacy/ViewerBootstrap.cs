@@ -17,6 +17,9 @@ namespace Game.MasterLegacy
 		{
 			loaded = false;
 			status = "initializing";
+			Singleton<ContentsManager>.instance.Initialize(te);
+			Singleton<AssetPool>.instance.RegistExecutor(te);
+			Singleton<AssetPool>.instance.SetBundleUrl(Constants.assetURL);
 		}
 
 		/// <summary>
@@ -26,6 +29,9 @@ namespace Game.MasterLegacy
 		{
 			status = "loading masters";
 			yield return Singleton<MasterHolder>.instance.LoadMasters();
+			status = "signing in";
+			yield return Singleton<global::Test.SyokikaManager>.instance.SignIn();
+			yield return Singleton<global::Test.SyokikaManager>.instance.GetMaster();
 			status = "ready";
 			loaded = true;
 		}

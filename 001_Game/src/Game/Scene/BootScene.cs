@@ -94,7 +94,7 @@ namespace Game.Scene
 
 			// Read after the logos so the stored user id is in place before the title screen
 			// loads; 0 when no id has been saved.
-			global::Network.Config.UserIdForMaintenanceThueCheck = Prefs.Get("user_id", 0);
+			global::Network.Config.UserIdForMaintenanceThueCheck = Prefs.Get("user_id", 0L);
 
 			if (Application.platform == RuntimePlatform.Android)
 			{

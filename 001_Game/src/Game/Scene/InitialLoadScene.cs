@@ -335,7 +335,7 @@ namespace Game.Scene
 				}
 				yield return Singleton<ContentsManager>.instance.BuildActorSafe(userCharacterProxy.modelName, delegate(Actor obj)
 				{
-					obj.Hide();
+					if (obj != null) obj.Hide();
 				});
 			}
 			Singleton<ContentsManager>.instance.BeginProtect();

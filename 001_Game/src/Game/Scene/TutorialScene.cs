@@ -510,6 +510,8 @@ namespace Game.Scene
 
         private IEnumerator CacheAsset()
         {
+            // Yields once so _caching is assigned before an install with nothing to fetch ends.
+            yield return null;
             if (!Constants.isDummyAssets)
             {
                 List<string> list = AssetCategories.GetByTiming(0).ConvertAll(input => input.asset_name);

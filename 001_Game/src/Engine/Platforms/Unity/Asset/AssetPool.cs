@@ -270,7 +270,7 @@ namespace Engine.Platforms.Unity.Asset
         public void Unload(string filename)
         {
             Entry entry;
-            if (!_entries.TryGetValue(filename, out entry) || entry.permanent)
+            if (null == filename || !_entries.TryGetValue(filename, out entry) || entry.permanent)
             {
                 return;
             }

@@ -1,0 +1,180 @@
+using System.Linq;
+using Engine.Platforms.Unity;
+using Engine.Platforms.Unity.NGUI;
+using Game.Model.Proxy;
+using Network.Api;
+using ShopItemType = Master.Entity.ShopItemType;
+using SceneTree;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Gacha, shop and characters: each job through its scene, then the rules they rest on.
+    public class CharaTests
+    {
+        const System.Reflection.BindingFlags Any = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+
+        static object Field(object o, string name)
+        {
+            for (var t = o.GetType(); t != null; t = t.BaseType) if (t.GetField(name, Any) is System.Reflection.FieldInfo f) return f.GetValue(o);
+            return null;
+        }
+
+        static GameServer.Account Me => GameFlow.Server.State.Users[UserDataProxy.instance.user.user_id];
+
+        // Signs up, then loads what the tutorial loads before it first leaves for other scenes (voice manifest, icons).
+        static void SignUpAndLoad()
+        {
+            GameFlow.SignUp();
+            var done = false;
+            SingletonBehaviour<SceneProcessor>.instance.StartCoroutine(Then(Game.Scene.InitialLoadScene.LoadPersistentAsset(), () => done = true));
+            Fresh.RunUntil(() => done);
+        }
+
+        static System.Collections.IEnumerator Then(System.Collections.IEnumerator e, System.Action after)
+        {
+            yield return e;
+            after();
+        }
+
+        // The two values a list prefab holds and a blank placeholder lacks: the cell template and the column count.
+        static void WireList(CachedListScroll list, InteractionView cell, int cols)
+        {
+            list.src = cell;
+            list.columnCount = cols;
+        }
+
+        static void TapObject(Component c, double seconds = 0.5)
+        {
+            UICamera.Notify(c.gameObject, "OnPress", true);
+            UICamera.Notify(c.gameObject, "OnPress", false);
+            UICamera.Notify(c.gameObject, "OnClick", null);
+            GameFlow.Run(seconds);
+        }
+
+        static T Active<T>(System.Func<T, bool> which = null) where T : Component =>
+            Object.FindObjectsOfType<T>().Last(v => v.gameObject.activeInHierarchy && (which == null || which(v)));
+
+        [Fact]
+        public void GachaDrawsThroughPerformanceToResultAndBack()
+        {
+            SignUpAndLoad();
+            int units = Me.Data.user_units.Length;
+            GameFlow.Goto("/Gacha");
+            GameFlow.Tap("gacha_cource_4");      // the free course, once per user
+            GameFlow.Tap("_SubmitButton", 3);     // confirm: draw; the performance plays on arrival
+            Assert.Equal("/Gacha/GachaPerformance/", GameFlow.Scene);
+            GameFlow.Tap("_skip", 1);
+            GameFlow.WaitScene("/Gacha/GachaResult/");
+            GameFlow.Tap("_SubmitButton", 1);     // result dialog closes
+            GameFlow.WaitScene("/Gacha/");
+            Assert.Equal(units + 1, Me.Data.user_units.Length);
+            Assert.Contains(UserDataProxy.instance.userUnits, u => u.unit_id == 1003);
+            Assert.Equal(1, Me.Data.user_gachas.First(g => g.gacha_course_id == 4).purchase_count);
+        }
+
+        [Fact]
+        public void ShopBuysAnItemWithGems()
+        {
+            SignUpAndLoad();
+            Me.User.free_gem = 100;
+            var shop = Field(SingletonBehaviour<SceneProcessor>.instance.GetComponentInChildren<Game.Scene.ShopScene>(true), "_shopView");
+            WireList((CachedListScroll)Field(shop, "_itemList"), (InteractionView)Field(shop, "_rowSrc"), 1);
+            GameFlow.Goto("/Shop");
+            var potion = Active<Game.Scene.Shop.ShopItemView>(v => (Field(v, "_shopItem") as ShopItemProxy)?.shopItem?.id == 1);
+            TapObject((Component)Field(potion, "_buyButton"), 1);
+            GameFlow.Tap("_SubmitButton", 2);     // confirm: buy
+            GameFlow.Tap("_SubmitButton", 1);     // purchased notice
+            Assert.Equal(50, Me.User.free_gem);
+            Assert.Equal(50, UserDataProxy.instance.user.free_gem);
+            Assert.Equal(1, Me.Data.user_shop_items.First(x => x.shop_item_id == 1).num);
+        }
+
+        [Fact]
+        public void GachaChargesTheFirstDrawPriceThenTheFullOneAndRefusesWhenShort()
+        {
+            GameFlow.SignUp();
+            Me.User.free_gem = 400;
+            var first = Fresh.Send(new GachaDrawRequest(1, 0));
+            Assert.False(first.IsError());
+            Assert.Equal(300, Me.User.free_gem);   // first purchase price 100
+            Assert.Single(first.GetResponse().rewards);
+            Assert.Single(first.GetResponse().bonus_rewards);
+            var second = Fresh.Send(new GachaDrawRequest(1, 0));
+            Assert.False(second.IsError());
+            Assert.Equal(0, Me.User.free_gem);     // then 300
+            int units = Me.Data.user_units.Length;
+            var third = Fresh.Send(new GachaDrawRequest(1, 0));
+            Assert.True(third.IsError());
+            Assert.Equal(units, Me.Data.user_units.Length);
+            Assert.True(Fresh.Send(new GachaDrawRequest(4, 0)) is var once && !once.IsError());
+            Assert.True(Fresh.Send(new GachaDrawRequest(4, 0)).IsError()); // the free course is limited to one
+        }
+
+        [Fact]
+        public void DuplicateUnitsComeBackAsUnitsPairedWithTheirConversion()
+        {
+            GameFlow.SignUp();
+            Me.User.free_gem = 100;
+            foreach (var u in new[] { 1001, 1002, 1003 }.Where(id => !Me.Data.user_units.Any(x => x.unit_id == id)))
+                GameFlow.Server.State.Give(new GameServer.Call(GameFlow.Server.State, Me, null, null), ShopItemType.UNIT, u, 1);
+            var draw = Fresh.Send(new GachaDrawRequest(1, 0));
+            var proxy = new CharacterConvertProxy(draw.GetResponse());
+            Assert.Equal(InventoryProxy.InventoryType.UNIT, proxy.rewardList[0].type);
+            Assert.NotNull(proxy.conversionResultListRaw[0]);
+            Assert.Equal(3, proxy.conversionResultList.Single().afterItemId);
+
+            // merged per item; paired by spirit item and count, later unit rewards claiming first; non-units paired with nothing
+            var mixed = new CharacterConvertProxy(
+                new[] { new RewardItem((int)ShopItemType.UNIT, 1002, 1), new RewardItem((int)ShopItemType.ITEM, 2, 1), null, new RewardItem((int)ShopItemType.UNIT, 1003, 1), new RewardItem((int)ShopItemType.UNIT, 1001, 1) },
+                new UnitEvolutionResult[0],
+                new[] { new UnitConversionResult { before_unit_id = 1002, after_item_id = 3, num = 10 }, new UnitConversionResult { before_unit_id = 1001, after_item_id = 3, num = 10 } });
+            Assert.Equal(4, mixed.rewardList.Count);
+            Assert.Equal(20, mixed.conversionResultList.Single().num);
+            Assert.Equal(new[] { false, false, true, true }, mixed.conversionResultListRaw.Select(x => x != null).ToArray());
+        }
+
+        [Fact]
+        public void ShopRefusesAChangedPriceAndASoldOutItem()
+        {
+            GameFlow.SignUp();
+            GameFlow.Server.State.Give(new GameServer.Call(GameFlow.Server.State, Me, null, null), ShopItemType.ITEM, 8, 300);
+            Assert.True(Fresh.Send(new ShopItemPurchaseRequest(3, 1)).IsError());     // the client's price is not the server's
+            Assert.Equal(300, Me.Data.user_items.First(x => x.item_id == 8).num);
+            Assert.False(Fresh.Send(new ShopItemPurchaseRequest(3, 100)).IsError());
+            Assert.Equal(200, Me.Data.user_items.First(x => x.item_id == 8).num);
+            Assert.Contains(Me.Data.user_equipments, e => e.equipment_id == 4);
+            Assert.True(Fresh.Send(new ShopItemPurchaseRequest(3, 100)).IsError());   // one per user
+            Assert.Equal(200, Me.Data.user_items.First(x => x.item_id == 8).num);
+        }
+
+        [Fact]
+        public void EnhanceFeedsATrainingBookToAUnit()
+        {
+            SignUpAndLoad();
+            Resources.Load<Game.Scene.UI.SelectListView>("Scene/UI/SelectList").GetComponentInChildren<CachedListScroll>(true).columnCount = 4;
+            var select = Field(SingletonBehaviour<SceneProcessor>.instance.GetComponentInChildren<Game.Scene.CharacterEnhancerSelectScene>(true), "_enhancerSelectView");
+            var cell = new GameObject("EnhancerIconCell");
+            cell.SetActive(false);
+            UnityEngine.Headless.Placeholders.Fill(cell.AddComponent<Game.Scene.Chara.EnhancerIconCell>());
+            WireList((CachedListScroll)Field(select, "_scroll"), cell.GetComponent<Game.Scene.Chara.EnhancerIconCell>(), 4);
+            int gold = Me.User.gold;
+            GameFlow.Goto("/CharacterMenu/Enhance");
+            var unit = Active<Game.Scene.Chara.CharacterIconCell>(c => c.model != null).model.userUnitId;
+            TapObject(Active<Game.Scene.Chara.CharacterIconCell>(c => c.model != null), 2);
+            Assert.Equal("/CharacterMenu/Enhance/EnhanceBase/", GameFlow.Scene);
+            TapObject(Active<Game.Scene.Chara.EnhancerTapIconCell>(), 2);   // an empty slot: pick enhancers
+            Assert.Equal("/CharacterMenu/Enhance/EnhanceBase/EnhancerSelect/", GameFlow.Scene);
+            TapObject(Active<Game.Scene.Chara.EnhancerIconCell>(), 1);      // one Training Book
+            GameFlow.Tap("_confirmButton", 2);
+            Assert.Equal("/CharacterMenu/Enhance/EnhanceBase/", GameFlow.Scene);
+            GameFlow.Tap("_buttonExecute", 3);
+            var uu = Me.Data.user_units.First(u => u.user_unit_id == unit);
+            Assert.Equal((100, 2), (uu.exp, uu.level));   // 200 in all: level 2 at 100, 100 toward level 3
+            Assert.Equal(4, Me.Data.user_items.First(x => x.item_id == 2).num);
+            Assert.Equal(gold - 10, Me.User.gold);
+            Assert.Equal(2, UserDataProxy.instance.GetUserCharacterProxy(unit).level);
+        }
+    }
+}

@@ -1,0 +1,134 @@
+using System.Linq;
+using Engine.Platforms.Unity;
+using Engine.Platforms.Unity.NGUI;
+using Game.Model.Proxy;
+using UnityEngine;
+using UnityEngine.Headless;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class DebugTests
+    {
+        static GameServer.Account Me => GameFlow.Server.State.Users[UserDataProxy.instance.user.user_id];
+        static int Items(GameServer.Account a, int id) => a.Data.user_items.Where(i => i.item_id == id).Sum(i => i.num);
+
+        // The cell template a debug list's prefab holds; blank placeholders lack it.
+        static void Cells<TScene, TCell>() where TScene : Component where TCell : InteractionView
+        {
+            foreach (var scene in SingletonBehaviour<SceneTree.SceneProcessor>.instance.GetComponentsInChildren<TScene>(true))
+            {
+                var list = (CachedListScroll)typeof(TScene).GetField("_list", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(scene);
+                list.src = Fresh.SceneObject<TCell>();
+                list.columnCount = 1;
+            }
+        }
+
+        static void TapObject(GameObject go)
+        {
+            UICamera.Notify(go, "OnPress", true);
+            UICamera.Notify(go, "OnPress", false);
+            UICamera.Notify(go, "OnClick", null);
+            GameFlow.Run(0.5);
+        }
+
+        [Fact]
+        public void DebugPanelAddsItemsAndSetsThePlayerLevelOnTheServer()
+        {
+            GameFlow.SignUp();
+            var before = Items(Me, 2);
+            SROptions.Current.ItemId = 2;
+            SROptions.Current.Num = 5;
+            SROptions.Current.AddItem();
+            Fresh.RunUntil(() => Items(Me, 2) == before + 5);
+            Fresh.RunUntil(() => UserDataProxy.instance.userData.user_items.Where(i => i.item_id == 2).Sum(i => i.num) == before + 5);
+
+            SROptions.Current.PlayerLevel = 5;
+            SROptions.Current.UpdatePlayerLevel();
+            Fresh.RunUntil(() => UserDataProxy.instance.user.level == 5);
+            Assert.Equal(5, Me.User.level);
+            Assert.Equal(70, Me.User.stamina_max); // the level's row in player_exp_tables
+        }
+
+        // Units by rarity take level rarity x 10 and skip other rarities; a single unit takes the chosen level;
+        // an id missing from master data, or an item count of 0, sends nothing.
+        [Fact]
+        public void DebugPanelUnitAndItemRules()
+        {
+            GameFlow.SignUp();
+            var units = Me.Data.user_units.Length;
+            SROptions.Current.AddUnits4();
+            Fresh.RunUntil(() => Me.Data.user_units.Length == units + 2);
+            Assert.All(Me.Data.user_units.Skip(units), u => Assert.True(u.level == 40 && (u.unit_id == 1003 || u.unit_id == 1004)));
+
+            SROptions.Current.UnitId = 99999;
+            Assert.Equal("---", SROptions.Current.RefName);
+            SROptions.Current.AddUnit();
+            SROptions.Current.ItemId = 99999;
+            Assert.Equal("---", SROptions.Current.ItemName);
+            SROptions.Current.ItemId = 2;
+            SROptions.Current.Num = 0;
+            SROptions.Current.AddItem();
+            var items = Items(Me, 2);
+            GameFlow.Run(1);
+            Assert.Equal(units + 2, Me.Data.user_units.Length);
+            Assert.Equal(items, Items(Me, 2));
+
+            SROptions.Current.UnitId = 1002;
+            SROptions.Current.UnitLv = 3;
+            SROptions.Current.AddUnit();
+            Fresh.RunUntil(() => Me.Data.user_units.Length == units + 3);
+            Assert.Equal(3, Me.Data.user_units.Last().level);
+            Fresh.RunUntil(() => UserDataProxy.instance.userData.user_units.Length == units + 3);
+        }
+
+        // The user picker lists the server's users; picking one and confirming takes it over at the next sign-in.
+        [Fact]
+        public void UserPickerSwitchesToTheChosenUser()
+        {
+            GameFlow.SignUp();
+            var other = GameFlow.Server.State.Signup();
+            Cells<global::Test.DebugConfig.UserSelectScene, global::Test.DebugConfig.UserSelectLabelView>();
+            SROptions.Current.UserSelect();
+            GameFlow.WaitScene("/Debug/UserSelect/");
+            var cells = Object.FindObjectsOfType<global::Test.DebugConfig.UserSelectLabelView>().Where(v => v.user != null).ToArray();
+            Assert.Contains(cells, v => v.user.user_id == UserDataProxy.instance.user.user_id);
+            TapObject(cells.First(v => v.user.user_id == other.Id).gameObject);
+            try
+            {
+                GameFlow.Tap("_yesButton");
+                GameFlow.WaitScene("/Title/");
+                Assert.Equal(other.AuthCode, Engine.Platforms.Unity.Prefs.Get("auth_code", ""));
+                GameFlow.Tap("Title/_buttonHome");
+                Fresh.RunUntil(() => UserDataProxy.instance.user.user_id == other.Id, 20);
+            }
+            finally { Game.Scene.InitialLoadScene.tutorialSkip = false; } // the picker's setting outlives the player
+        }
+
+        // A viewer started by name as Player starts it: the game's masters load, it signs in for master data.
+        [Fact]
+        public void SkillViewerStartsAndLoadsMasters()
+        {
+            HeadlessPlayer.Reset();
+            var server = Fresh.Server();
+            Game.MasterLegacy.ViewerBootstrap.loaded = false;
+            Master.Units.List = null;
+            Player.Program.Setup(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests-" + System.Guid.NewGuid().ToString("N")), "http://127.0.0.1:" + server.Port + "/", true);
+            Player.Program.StartScene("SkillViewer");
+            Fresh.RunUntil(() => Game.MasterLegacy.ViewerBootstrap.loaded, 20);
+            Assert.NotNull(Object.FindObjectOfType<TORREZO.Viewer.SkillViewer.SkillViewer>());
+            Assert.NotNull(Game.MasterLegacy.MasterHolder.instance.floorAttributes);
+            Assert.NotEmpty(Master.Units.List);
+        }
+
+        // The debug panel's TextBoxes (Test2 scene) and its return button to the root.
+        [Fact]
+        public void Test2SceneShowsDebugValuesAndReturns()
+        {
+            GameFlow.SignUp();
+            GameFlow.Goto("/Test2");
+            GameFlow.Tap("_buttonReturn");
+            GameFlow.WaitScene("/");
+        }
+    }
+}

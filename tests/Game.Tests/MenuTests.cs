@@ -1,0 +1,112 @@
+using System.IO;
+using System.Linq;
+using Game.Model.Proxy;
+using Master.Entity;
+using Network.Api;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class MenuTests
+    {
+        static GameServer.Account Me => GameFlow.Server.State.Users[UserDataProxy.instance.user.user_id];
+
+        [Fact]
+        public void NameChangeRenamesThePlayer()
+        {
+            GameFlow.SignUp();
+            GameFlow.Goto("/Menu");
+            GameFlow.Tap("_playerNameChangeButton", 1);
+            Assert.True(Player.Program.Type("_input Hunter"));
+            GameFlow.Tap("_SubmitButton", 2);
+            Assert.Equal("Hunter", Me.User.user_name);
+            Assert.Equal("Hunter", UserDataProxy.instance.user.user_name);
+        }
+
+        [Fact]
+        public void NameChangeRefusesNgWordsAndBadLengths()
+        {
+            GameFlow.SignUp();
+            GameFlow.Goto("/Menu");
+            GameFlow.Goto("/Menu/PlayerNameChange");
+            Assert.True(Player.Program.Type("_input myngword"));
+            GameFlow.Tap("_SubmitButton", 2);
+            Assert.Equal(string.Empty, Me.User.user_name); // the server said NG_WORD; the input dialog comes back
+            var tooLong = Fresh.Send(new PlayerNameUpdateRequest("abcdefghijklm"));
+            var ng = Fresh.Send(new PlayerNameUpdateRequest("BadWord"));
+            Assert.True(tooLong.IsError());
+            Assert.Equal(APIErrorType.NG_WORD, ng.GetError().ApiErrorType);
+            Assert.Equal(string.Empty, Me.User.user_name);
+        }
+
+        [Fact]
+        public void DataTransferRegistersAndAnotherDeviceTakesOver()
+        {
+            GameFlow.SignUp();
+            var me = Me;
+            GameFlow.Goto("/Menu/DataTranslate");
+            Assert.True(Player.Program.Type("_input pass1234"));
+            Assert.True(Player.Program.Type("_verifyInput pass1234"));
+            GameFlow.Tap("_SubmitButton", 2);
+            Assert.NotNull(me.TransferCode);
+            var code = me.TransferCode;
+
+            // a new device: a fresh data folder, the title's support menu, code and password
+            UnityEngine.Headless.HeadlessPlayer.Reset();
+            var data = Path.Combine(Path.GetTempPath(), "game-tests-" + System.Guid.NewGuid().ToString("N"));
+            Player.Program.Setup(data, "http://127.0.0.1:" + GameFlow.Server.Port + "/", true);
+            Player.Program.StartGame();
+            GameFlow.WaitScene("/Title/");
+            GameFlow.Goto("/Title/Support");
+            GameFlow.Tap("_btnDataTranslate", 1);
+            Assert.True(Player.Program.Type("_passwordInput pass1234"));
+            Assert.True(Player.Program.Type("_codeInput " + code));
+            GameFlow.Tap("_SubmitButton", 3);
+            Assert.Null(me.TransferCode); // used up
+            Assert.Equal(Engine.Platforms.Unity.Prefs.Get("auth_code", string.Empty), me.AuthCode); // this device now signs in as the old user
+        }
+
+        [Fact]
+        public void TakeOverErrorsNameTheirCause()
+        {
+            GameFlow.SignUp();
+            var me = Me;
+            Fresh.Send(new DeviceChangeRegisterRequest("secret"));
+            var auth = me.AuthCode;
+            var wrong = Fresh.Send(new DeviceChangeRequest { code = me.TransferCode, password = "nope", auth_code = "other" });
+            var unknown = Fresh.Send(new DeviceChangeRequest { code = "FFFFFFFF", password = "secret", auth_code = "other" });
+            var notAsked = Fresh.Send(new DeviceChangeRequest { code = me.User.display_id, password = "secret", auth_code = "other" });
+            Assert.Equal(APIErrorType.DEVICE_CHANGE_INVALID_PASSWORD, wrong.GetError().ApiErrorType);
+            Assert.Equal(APIErrorType.DEVICE_CHANGE_USER_NOT_FOUND, unknown.GetError().ApiErrorType);
+            Assert.Equal(APIErrorType.DEVICE_CHANGE_NOT_REQUESTED, notAsked.GetError().ApiErrorType);
+            Assert.Equal(auth, me.AuthCode);
+        }
+
+        [Fact]
+        public void PushSettingOffTellsTheServer()
+        {
+            GameFlow.SignUp();
+            var dialog = Resources.Load<Game.Scene.Menu.PushNotifySettingDialogView>("Scene/Menu/PushNotifySettingDialog");
+            var toggle = SceneData.Field<Game.Scene.Config.ToggleButtonView>(dialog, "_informationToggle");
+            var groups = SceneData.Field<System.Collections.Generic.List<GameObject>>(toggle, "_groups");
+            groups.Add(new GameObject("on")); // stands in for the prefab's on and off looks
+            groups.Add(new GameObject("off"));
+            GameFlow.Goto("/Menu/PushNotifySetting");
+            GameFlow.Tap("_informationToggle", 2);
+            Assert.Equal(1, Engine.Platforms.Unity.Prefs.Get(Constants.pushNotifyKeyInformation, 0)); // off
+            Assert.True(Me.User.notice_refused);
+            Assert.True(UserDataProxy.instance.user.notice_refused);
+        }
+
+        [Fact]
+        public void ItemListShowsOwnedItems()
+        {
+            GameFlow.SignUp();
+            SceneData.Lists<Game.Scene.UI.CountUserItemIconView>("Menu/ItemList");
+            GameFlow.Goto("/Menu/ItemList");
+            var shown = Object.FindObjectsOfType<Game.Scene.UI.CountUserItemIconView>().Where(i => i.gameObject.activeInHierarchy && i.transform.parent.name == "_container").Count();
+            Assert.Equal(UserDataProxy.instance.userItems.Count(i => i.num > 0), shown);
+        }
+    }
+}

@@ -1,0 +1,187 @@
+using System.Linq;
+using Engine.Common;
+using Engine.Platforms.Unity;
+using Game.Model.Proxy;
+using Game.Network;
+using Game.Quest;
+using Master.Entity;
+using Network.Api;
+using SceneTree;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Arena, hunters guild and dungeon: each mode's own scenes and requests, after the sign-up.
+    public class ModesTests
+    {
+        static GameServer.Account Me => GameFlow.Server.State.Users[UserDataProxy.instance.user.user_id];
+
+        static SceneProcessor Scenes => SingletonBehaviour<SceneProcessor>.instance;
+
+        // A request as the game sends it (RequestProcessor: the answer's user data lands in UserDataProxy).
+        static bool Send<Q, S>(global::Network.RequestBase<Q, S> request) where S : global::Network.MessageBase
+        {
+            bool? ok = null;
+            Scenes.StartCoroutine(Singleton<RequestProcessor>.instance.Request(request, () => ok = true));
+            Fresh.RunUntil(() => ok != null || request.IsError());
+            return ok == true;
+        }
+
+        // What the battle scene hands on when the battle ends.
+        static QuestHistoryDescriptor History(bool won, System.Action<QuestHistoryDescriptor> build)
+        {
+            var h = new QuestHistoryDescriptor();
+            build(h);
+            h.battleStatus = won ? QuestHistoryDescriptor.QuestBattleStatus.Cleared : QuestHistoryDescriptor.QuestBattleStatus.Failed;
+            return h;
+        }
+
+        [Fact]
+        public void ArenaBattleStartsFromTheTopThroughTheLoadIntoTheBattle()
+        {
+            GameFlow.SignUp();
+            GameFlow.Goto("/Arena");
+            Fresh.RunUntil(() => Object.FindObjectOfType<Game.Scene.Arena.ArenaTopView>() != null && UserDataProxy.instance.userArena.status == ArenaStatusType.STARTED);
+            int stamina = Me.User.arena_stamina;
+            GameFlow.Tap("_buttonStartBattle");
+            GameFlow.Tap("_okButton");
+            Fresh.RunUntil(() => GameFlow.Scene == "/Battle/Stage/", 20); // the arena load hands the opponents to the battle
+            Assert.Equal(stamina - 1, Me.User.arena_stamina);
+            Assert.NotEqual(0, UserDataProxy.instance.userArenaBattle.arena_battle_id);
+            Assert.Equal("arena", UserDataProxy.instance.userArenaBattle.stage_id);
+        }
+
+        [Fact]
+        public void ArenaPartyIsSavedOnLeavingTheOrganizer()
+        {
+            GameFlow.SignUp();
+            GameFlow.Goto("/Arena/ArenaPartyOrganize");
+            var ids = UserDataProxy.instance.userData.user_units.Take(2).Select(u => u.user_unit_id).ToArray();
+            UserDataProxy.instance.userData.user_arena_deck.user_unit_ids = ids;
+            GameFlow.Goto("/Arena");
+            Fresh.RunUntil(() => Me.Data.user_arena_deck.user_unit_ids.Length == ids.Length);
+            Assert.Equal(ids, Me.Data.user_arena_deck.user_unit_ids);
+        }
+
+        [Fact]
+        public void DungeonStartsFloorBattleStartsAndTheFloorResultIsSent()
+        {
+            GameFlow.SignUp();
+            GameFlow.Goto("/Dungeon");
+            GameFlow.Tap("_submitButton");
+            GameFlow.Tap("_SubmitButton");
+            GameFlow.WaitScene("/Dungeon/DungeonFloorSelect/");
+            Assert.Equal(4, Me.User.dungeon_stamina);
+            Assert.Equal(1, UserDataProxy.instance.userDungeon.dungeon_id);
+            Assert.Equal(1, UserDataProxy.instance.userDungeon.next_floors.Single().floor_id);
+
+            // a tap on the floor's banner (the banner cells come from prefab data that is not shipped), then yes
+            var select = Scenes.GetScene<Game.Scene.DungeonFloorSelectScene>("/Dungeon/DungeonFloorSelect/");
+            var floor = new Game.Scene.Dungeon.DungeonFloorBannerView.Description(UserDataProxy.instance.userDungeon.next_floors[0], false, false);
+            typeof(Game.Scene.DungeonFloorSelectScene).GetMethod("OnTapFloorBanner", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(select, new object[] { null, floor });
+            GameFlow.Tap("_SubmitButton");
+            Fresh.RunUntil(() => UserDataProxy.instance.userDungeon.battles.Length == 1);
+            var battle = Me.Data.user_dungeon.battles.Single();
+            Assert.Equal(1, battle.floor_id);
+
+            Scenes.Goto("/Battle/DungeonFloorResult/", History(true, h => h.Build(UserDataProxy.instance.userDungeon, UserDataProxy.instance.userDungeon.battles.Last())));
+            GameFlow.WaitScene("/Battle/DungeonFloorResult/");
+            Fresh.RunUntil(() => UserDataProxy.instance.userDungeon.past_floors.Length == 1);
+            Assert.Equal(100, Me.Data.user_dungeon.score_total);
+            Assert.Equal(2, UserDataProxy.instance.userDungeon.next_floors.Single().floor_id);
+            Assert.False(Me.Data.user_dungeon.ended);
+        }
+
+        [Fact]
+        public void HunterTaskIsReceivedStoppedCompletedAndTheRankRises()
+        {
+            GameFlow.SignUp();
+            Assert.True(Send(new TutorialQuestSkipRequest()));
+            GameFlow.Goto("/HuntersGuild");
+            GameFlow.Tap("_hunterTaskButton", 1);
+            GameFlow.WaitScene("/HuntersGuild/HuntersGuildSelect/");
+            Game.Scene.QuestService.GotoHuntersGuild(UserDataProxy.instance.hunterGuildProxy.GetUserHunterTasksProxyList().Single().userAreaProxy, null);
+            GameFlow.WaitScene("/HuntersGuild/HuntersGuildSelect/HuntersGuildEntrance/");
+            var scene = Scenes.GetScene<Game.Scene.HuntersGuildEntranceScene>("/HuntersGuild/HuntersGuildSelect/HuntersGuildEntrance/");
+            void Do(string routine) => scene.StartCoroutine((System.Collections.IEnumerator)typeof(Game.Scene.HuntersGuildEntranceScene)
+                .GetMethod(routine, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(scene, new object[] { new UserHunterTaskProxy(Me.Data.user_hunter_tasks.Single(t => t.hunter_task_id == 1)) }));
+            UserHunterTask Task() => Me.Data.user_hunter_tasks.SingleOrDefault(t => t.hunter_task_id == 1);
+
+            Do("ReceiveHunterTask");
+            Fresh.RunUntil(() => Task().status == UserHunterTaskStatusType.ACTIVE);
+            Do("StopHunterTask");
+            Fresh.RunUntil(() => UserDataProxy.instance.userHunterTasks.Single(t => t.hunter_task_id == 1).status == UserHunterTaskStatusType.ENABLE);
+            Do("ReceiveHunterTask");
+            Fresh.RunUntil(() => Task().status == UserHunterTaskStatusType.ACTIVE);
+
+            // the task's quest, cleared
+            Assert.True(Send(new QuestStartRequest { quest_id = 201, deck_id = UserDataProxy.instance.currentDeck.id }));
+            Assert.True(Send(new QuestEndRequest { clear = true, retires = new bool[5], active_skill_counts = new int[5] }));
+            Assert.Equal(UserHunterTaskStatusType.COMPLETED, Task().status);
+            Assert.False(UserDataProxy.instance.canHunterRankUp);
+            int gold = Me.User.gold;
+            Do("CompleteHunterTask");
+            Fresh.RunUntil(() => UserDataProxy.instance.userHunterTasks.All(t => t.hunter_task_id != 1));
+            Assert.Equal(gold + 500, Me.User.gold);
+            Assert.Equal(100, Me.Data.user_items.Single(i => i.item_id == 8).num);
+            Assert.True(UserDataProxy.instance.canHunterRankUp);
+
+            GameFlow.Goto("/HuntersGuild/HuntersGuildRankUp");
+            GameFlow.Tap("_rankUpButton");
+            GameFlow.Tap("_okButton");
+            Fresh.RunUntil(() => UserDataProxy.instance.user.hunter_rank == 2);
+            Assert.Equal(2, Me.User.hunter_rank);
+            Assert.Contains(Me.Data.user_hunter_tasks, t => t.hunter_task_id == 2); // the rank's task opens
+        }
+
+        [Fact]
+        public void ModesOpenWithTheirUnlockQuestAndTheGuildListsOnlyOpenGuildAreas()
+        {
+            GameFlow.SignUp();
+            var user = UserDataProxy.instance;
+            Assert.False(user.GetGameUnlocked(LockType.Arena) || user.GetGameUnlocked(LockType.Dungeon) || user.GetGameUnlocked(LockType.HunterGuild));
+            Assert.NotEmpty(user.userHunterTasks);
+            Assert.Empty(user.hunterGuildProxy.GetUserHunterTasksProxyList()); // no guild on the map yet: its tasks are not listed
+            Assert.True(Send(new TutorialQuestSkipRequest()));
+            Assert.True(user.GetGameUnlocked(LockType.Arena) && user.GetGameUnlocked(LockType.Dungeon) && user.GetGameUnlocked(LockType.HunterGuild));
+            var guild = user.hunterGuildProxy.GetUserHunterTasksProxyList().Single();
+            Assert.Equal(1, guild.areaId);
+            Assert.Equal(1, guild.userHunterTaskList.Single().hunterTaskId);
+        }
+
+        [Fact]
+        public void ArenaLossKeepsThePointsAtZeroAndNoEntriesLeftIsRefused()
+        {
+            GameFlow.SignUp();
+            Me.User.arena_stamina = 1;
+            Assert.True(Send(new ArenaBattleStartRequest(1)));
+            Scenes.Goto("/Arena/ArenaResult/", History(false, h => h.Build(UserDataProxy.instance.userArenaBattle)));
+            Fresh.RunUntil(() => UserDataProxy.instance.userArena.battle_count == 1);
+            Assert.Equal(0, Me.Data.user_arena.point); // a loss from 0 points stays at 0
+            Assert.Equal(0, Me.Data.user_arena.win_count);
+            Assert.Equal(0, Me.Data.user_arena_battle.arena_battle_id);
+            Assert.Equal(1, UserDataProxy.instance.userArena.rank);
+            // no entries left: the server refuses, and the top offers the arena ticket instead of the battle
+            Assert.False(Send(new ArenaBattleStartRequest(1)));
+            Assert.Equal(0, Me.User.arena_stamina);
+        }
+
+        [Fact]
+        public void DungeonFloorLostEndsTheRunWithoutPoints()
+        {
+            GameFlow.SignUp();
+            Assert.True(Send(new DungeonStartRequest(UserDataProxy.instance.currentDeck.id)));
+            Assert.True(Send(new DungeonBattleStartRequest(UserDataProxy.instance.userDungeon.next_floors[0])));
+            Scenes.Goto("/Battle/DungeonFloorResult/", History(false, h => h.Build(UserDataProxy.instance.userDungeon, UserDataProxy.instance.userDungeon.battles.Last())));
+            Fresh.RunUntil(() => GameFlow.Scene == "/Dungeon/"); // back to the entrance, where the guide says there is no treasure
+            GameFlow.Run(2);
+            GameFlow.Tap("_naviView");
+            GameFlow.WaitScene("/Dungeon/");
+            Assert.True(UserDataProxy.instance.userDungeon.ended);
+            Assert.Equal(0, Me.Data.user_dungeon.score_total);
+            Assert.Empty(Me.Data.user_dungeon.past_floors);
+            Assert.False(Send(new DungeonBattleStartRequest(UserDataProxy.instance.userDungeon.next_floors[0]))); // an ended run starts no floor
+        }
+    }
+}
