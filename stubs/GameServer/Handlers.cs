@@ -430,8 +430,9 @@ namespace GameServer
                 s.Pay(c, ShopItemType.SC, 0, I(cost, "gold"), 0);
                 for (int i = 1; i <= 3; i++) if (I(cost, "item_" + i + "_id") != 0) s.Pay(c, ShopItemType.ITEM, I(cost, "item_" + i + "_id"), I(cost, "item_" + i + "_value"), 0);
                 uu.unit_id = I(unit, "evolved_unit_id");
-                var col = c.Acc.Data.user_unit_collections.FirstOrDefault(x => x.index == uu.unit_id);
-                if (col == null) c.Acc.Data.user_unit_collections = State.Add(c.Acc.Data.user_unit_collections, new UserUnitCollection { index = uu.unit_id, status = CollectionStatusType.Owned });
+                int lib = I(s.Row("units", uu.unit_id), "library");   // collections are keyed by the unit's library number
+                var col = c.Acc.Data.user_unit_collections.FirstOrDefault(x => x.index == lib);
+                if (col == null) c.Acc.Data.user_unit_collections = State.Add(c.Acc.Data.user_unit_collections, new UserUnitCollection { index = lib, status = CollectionStatusType.Owned });
             });
             H<UnitAwakeRequest, UnitAwakeResponse>("unit_awake", (c, q, r) =>
             {

@@ -307,8 +307,8 @@ namespace GameServer
                         d.user_units = Add(d.user_units, uu);
                         d.user_unit_equipments = Add(d.user_unit_equipments, new UserUnitEquipment { user_unit_id = uu.user_unit_id });
                     }
-                    var col = d.user_unit_collections.FirstOrDefault(x => x.index == id);
-                    if (col == null) d.user_unit_collections = Add(d.user_unit_collections, col = new UserUnitCollection { index = id });
+                    var col = d.user_unit_collections.FirstOrDefault(x => x.index == I(unit, "library"));
+                    if (col == null) d.user_unit_collections = Add(d.user_unit_collections, col = new UserUnitCollection { index = I(unit, "library") });
                     col.status = CollectionStatusType.Owned;
                     Progress(a, MissionRuleType.UNIT_RARITY_NUM, 1);
                     break;

@@ -176,5 +176,77 @@ namespace Game.Tests
             Assert.Equal(gold - 10, Me.User.gold);
             Assert.Equal(2, UserDataProxy.instance.GetUserCharacterProxy(unit).level);
         }
+
+        [Fact]
+        public void CharacterListShowsEveryOwnedUnit()
+        {
+            GameFlow.SignUp();
+            SceneData.Lists<Game.Scene.Chara.CharacterIconCell>("CharacterMenu/CharacterList");
+            GameFlow.Goto("/CharacterMenu/CharacterList");
+            var shown = Object.FindObjectsOfType<Game.Scene.Chara.CharacterIconCell>().Where(c => c.gameObject.activeInHierarchy && c.model != null).Select(c => c.model.userUnitId);
+            Assert.Equal(Me.Data.user_units.Select(u => u.user_unit_id).OrderBy(x => x), shown.OrderBy(x => x));
+        }
+
+        [Fact]
+        public void EvolveTurnsAUnitIntoItsEvolvedFormForGoldAndStones()
+        {
+            SignUpAndLoad();
+            GameFlow.Server.State.Give(new GameServer.Call(GameFlow.Server.State, Me, null, null), ShopItemType.ITEM, 3, 20);
+            SceneData.Request(new UserDataGetRequest());
+            int gold = Me.User.gold;
+            SceneData.Lists<Game.Scene.Chara.CharacterIconCell>("CharacterMenu/Evolve");
+            GameFlow.Goto("/CharacterMenu/Evolve");
+            var alto = Active<Game.Scene.Chara.CharacterIconCell>(c => c.model?.master.id == 1001).model.userUnitId;
+            TapObject(Active<Game.Scene.Chara.CharacterIconCell>(c => c.model?.master.id == 1001), 2);
+            Assert.Equal("/CharacterMenu/Evolve/EvolveBase/", GameFlow.Scene);
+            GameFlow.Tap("_evolveItemContainer/_SubmitButton", 1);
+            GameFlow.Tap("_yesButton", 4);        // confirm: evolve
+            Assert.Equal(1004, Me.Data.user_units.First(u => u.user_unit_id == alto).unit_id);
+            Assert.Equal(gold - 1000, Me.User.gold);
+            Assert.Equal(15, Me.Data.user_items.First(x => x.item_id == 3).num);
+            Assert.Equal(1004, UserDataProxy.instance.GetUserCharacterProxy(alto).master.id);
+            Assert.Contains(Me.Data.user_unit_collections, x => x.index == 4 && x.status == CollectionStatusType.Owned);   // by library number
+        }
+
+        [Fact]
+        public void PartyOrganizeSavesTheDecksOnLeaving()
+        {
+            GameFlow.SignUp();
+            var scene = SingletonBehaviour<SceneProcessor>.instance.GetComponentInChildren<Game.Scene.PartyOrganizeScene>(true);
+            var view = new GameObject("PartySelectView");   // the scene prefab's party view
+            view.transform.SetParent(scene.transform, false);
+            UnityEngine.Headless.Placeholders.Fill(view.AddComponent<Game.Scene.PartyOrganize.PartySelectView>());
+            SceneData.Lists<Game.Scene.Chara.CharacterIconCell>("CharacterMenu/PartyOrganize");
+            GameFlow.Goto("/CharacterMenu");
+            GameFlow.Tap("_btnPartyOrganize", 2);
+            Assert.Equal("/CharacterMenu/PartyOrganize/", GameFlow.Scene);
+            foreach (var u in Me.Data.user_units) Assert.True(Player.Program.Tap("party_organize_cell_" + u.user_unit_id));
+            var client = UserDataProxy.instance.userDecks.Select(d => string.Join(",", d.user_unit_ids)).ToArray();
+            Me.Data.user_decks[0].user_unit_ids = new long[5];  // the server forgets; leaving saves the client's decks again
+            GameFlow.Tap("SceneBackButtonView/_btn_return_circle", 3);
+            Assert.Equal("/CharacterMenu/", GameFlow.Scene);
+            Assert.Equal(client, Me.Data.user_decks.Select(d => string.Join(",", d.user_unit_ids)).ToArray());
+        }
+
+        [Fact]
+        public void EvolveAndAwakeRefuseMissingCostsAndClosedCells()
+        {
+            GameFlow.SignUp();
+            var call = new GameServer.Call(GameFlow.Server.State, Me, null, null);
+            var alto = Me.Data.user_units.First(u => u.unit_id == 1001).user_unit_id;
+            var bria = Me.Data.user_units.First(u => u.unit_id == 1002).user_unit_id;
+            Assert.True(Fresh.Send(new UnitEvoluteRequest(alto)).IsError());        // no soul stones
+            Assert.True(Fresh.Send(new UnitEvoluteRequest(bria)).IsError());        // no evolved form
+            Assert.Equal(1001, Me.Data.user_units.First(u => u.user_unit_id == alto).unit_id);
+            GameFlow.Server.State.Give(call, ShopItemType.ITEM, 3, 3);
+            int gold = Me.User.gold;
+            Assert.True(Fresh.Send(new UnitAwakeRequest(alto, 1, 2, 3)).IsError());  // cell 2 needs cell 1
+            Assert.False(Fresh.Send(new UnitAwakeRequest(alto, 1, 1, 3)).IsError());
+            Assert.True(Fresh.Send(new UnitAwakeRequest(alto, 1, 1, 3)).IsError());  // already open
+            Assert.False(Fresh.Send(new UnitAwakeRequest(alto, 1, 2, 3)).IsError());
+            Assert.Equal(new[] { 1, 2 }, Me.Data.user_unit_awaking_boards.Single(b => b.user_unit_id == alto).open_indexes);
+            Assert.Equal(gold - 300, Me.User.gold);
+            Assert.Equal(0, Me.Data.user_items.FirstOrDefault(x => x.item_id == 3)?.num ?? 0);
+        }
     }
 }

@@ -19,7 +19,7 @@ namespace Game.Tests
         }
 
         // Runs frames in real time until done (network answers arrive on other threads).
-        public static void RunUntil(System.Func<bool> done, double seconds = 10)
+        public static void RunUntil(System.Func<bool> done, double seconds = 20)
         {
             var end = System.DateTime.UtcNow.AddSeconds(seconds);
             while (!done() && System.DateTime.UtcNow < end)

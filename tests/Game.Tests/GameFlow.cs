@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Engine.Platforms.Unity;
 using SceneTree;
 using UnityEngine.Headless;
@@ -19,6 +20,9 @@ namespace Game.Tests
             HeadlessPlayer.Reset();
             // a fresh data folder is a fresh install: the game's saved settings (the last user) go too
             typeof(Engine.Platforms.Unity.Prefs).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+            // and so does the rest of the last test's process: the game's plain singletons and scene overwrites
+            foreach (var t in Singletons.Value) t.SetValue(null, null);
+            SceneRequest.ClearOverwrite();
             Server = Fresh.Server();
             var url = "http://127.0.0.1:" + Server.Port + "/";
             Player.Program.Setup(Path.Combine(Path.GetTempPath(), "game-tests-" + System.Guid.NewGuid().ToString("N")), url, true);
@@ -28,6 +32,10 @@ namespace Game.Tests
             Tap("_SubmitButton");
             WaitScene("/Tutorial/");
         }
+
+        static readonly System.Lazy<System.Reflection.FieldInfo[]> Singletons = new System.Lazy<System.Reflection.FieldInfo[]>(() =>
+            typeof(Game.GameMain).Assembly.GetTypes().Where(t => t.IsClass && !t.ContainsGenericParameters)
+                .Select(t => typeof(Engine.Common.Singleton<>).MakeGenericType(t).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)).ToArray());
 
         public static void WaitScene(string path, double seconds = 20) =>
             Fresh.RunUntil(() => Scene == path && !SingletonBehaviour<SceneProcessor>.instance.isProcessing, seconds);

@@ -51,6 +51,86 @@ namespace Game.Tests
             GameFlow.Goto("/Home");
         }
 
+        // Refreshes the client's user data from the server's state after a test changes it.
+        static void Refresh() => Run(Engine.Common.Singleton<Game.Network.RequestProcessor>.instance.Request(new UserDataGetRequest(), () => { }));
+
+        [Fact]
+        public void MissionRewardsAreReceivedAll()
+        {
+            AtHome();
+            Me.Data.user_missions.First(m => m.mission_id == 1).status = UserMissionStatusType.CLEAR;
+            Refresh();
+            var gems = Me.User.free_gem;
+            GameFlow.Goto("/Home/Mission");
+            // the tabs' cells come from the dialog's cell template (not shipped), so the receive-all button's request is run as it would be
+            var view = Game.Scene.Mission.MissionDialogView.Create();
+            var cleared = UserDataProxy.instance.userMissions.Where(m => m.status == UserMissionStatusType.CLEAR).ToList();
+            Run((IEnumerator)typeof(Game.Scene.Mission.MissionDialogView).GetMethod("Recieve", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(view, new object[] { cleared }));
+            Assert.Equal(UserMissionStatusType.RECEIVED, Me.Data.user_missions.First(m => m.mission_id == 1).status);
+            Assert.Equal(gems + 50, Me.User.free_gem);
+            Assert.Equal(UserMissionStatusType.RECEIVED, UserDataProxy.instance.userMissions.First(m => m.mission_id == 1).status);
+        }
+
+        [Fact]
+        public void LuckyBoxDaysAreReceivedOnArrival()
+        {
+            AtHome();
+            Me.Data.user_lucky_boxes = new[] { new UserLuckyBox { lucky_box_id = 1, login_days = 1 } };
+            Refresh();
+            var gems = Me.User.free_gem;
+            GameFlow.Goto("/Home/LuckyBox");
+            GameFlow.Run(1);
+            Assert.Equal(1, Me.Data.user_lucky_boxes[0].received_days);
+            Assert.Equal(gems + 100, Me.User.free_gem);
+            Assert.False(UserDataProxy.instance.hasLuckyBoxUnrecieved);
+        }
+
+        [Fact]
+        public void WithoutALuckyBoxTheAnnounceLeadsToTheShopOrBackHome()
+        {
+            AtHome();
+            GameFlow.Goto("/Home/LuckyBox");
+            GameFlow.Tap("_SubmitButton", 1);
+            GameFlow.WaitScene("/Shop/");
+            GameFlow.Goto("/Home/LuckyBox");
+            GameFlow.Tap("_CancelButton", 1);
+            Fresh.RunUntil(() => GameFlow.Scene.StartsWith("/Home/") && !GameFlow.Scene.StartsWith("/Home/LuckyBox/")); // home (which may hand on to the news)
+        }
+
+        [Fact]
+        public void NewsShowsTheInfoPageAndMarksItSeenOnClose()
+        {
+            AtHome();
+            GameFlow.Goto("/Home/News");
+            GameFlow.Run(1);
+            Assert.EndsWith("/info.html", Object.FindObjectsOfType<UniWebView>().Last().Url);
+            GameFlow.Tap("_closeButton", 1);
+            GameFlow.WaitScene("/Home/");
+            Assert.Equal((double)UserDataProxy.instance.user.information_updated_at, Prefs.Get(Constants.lastUpdatedInformation, -1.0));
+        }
+
+        [Fact]
+        public void CharacterQuestListLeadsToTheQuestSelect()
+        {
+            AtHome();
+            GameFlow.Server.State.OpenQuest(Me, 301); // the leader's story quest
+            Refresh();
+            GameFlow.Goto("/Home/CharacterQuest");
+            // the unit icons come from the list's cell template (not shipped): the list is entered as a tap on the leader's icon enters it
+            var unit = UserDataProxy.instance.GetUserCharacterProxyList().First(u => u.hasCharacterQuest);
+            SingletonBehaviour<SceneProcessor>.instance.Goto("CharacterQuestList", unit.master.variation);
+            GameFlow.WaitScene("/Home/CharacterQuest/CharacterQuestList/");
+            var list = Object.FindObjectsOfType<Game.Scene.CharacterQuestListScene>().First();
+            var quests = (System.Collections.Generic.List<UserQuestProxy>)typeof(Game.Scene.CharacterQuestListScene).GetField("_userQuestList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(list);
+            Assert.Equal(new[] { 301 }, quests.Select(q => q.questId).ToArray());
+            SingletonBehaviour<SceneProcessor>.instance.Goto("QuestSelect/HelperSelect", new Game.Scene.TargetMapData(quests[0]));
+            // the quest select's own quest list stops at its cell template (not shipped), so the walk ends there, with the tapped quest as its target
+            Game.Scene.TargetMapData target = null;
+            Fresh.RunUntil(() => GameFlow.Scene == "/Home/CharacterQuest/CharacterQuestList/QuestSelect/" && (target = (Game.Scene.TargetMapData)typeof(Game.Scene.QuestSelectScene).GetField("_targetMapData", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Object.FindObjectsOfType<Game.Scene.QuestSelectScene>().First())) != null);
+            Assert.Equal(301, target.quest.questId);
+            Assert.Equal(5, target.areaSpot.areaSpot.id);
+        }
+
         [Fact]
         public void TutorialTakesTheNameThenTheMovieAndPushDialogThenStartsTheFirstQuest()
         {

@@ -108,5 +108,49 @@ namespace Game.Tests
             var shown = Object.FindObjectsOfType<Game.Scene.UI.CountUserItemIconView>().Where(i => i.gameObject.activeInHierarchy && i.transform.parent.name == "_container").Count();
             Assert.Equal(UserDataProxy.instance.userItems.Count(i => i.num > 0), shown);
         }
+
+        [Fact]
+        public void ItemSellGivesTheSellPriceAndRefusesMoreThanOwned()
+        {
+            GameFlow.SignUp();
+            int gold = Me.User.gold;
+            SceneData.Request(new ItemSellRequest(new[] { new ItemSet(2, 2) }));   // Training Book, 20 each
+            Assert.Equal(gold + 40, Me.User.gold);
+            Assert.Equal(gold + 40, UserDataProxy.instance.user.gold);
+            Assert.Equal(3, UserDataProxy.instance.userItems.First(i => i.item_id == 2).num);
+            Assert.True(Fresh.Send(new ItemSellRequest(new[] { new ItemSet(2, 4) })).IsError());
+            Assert.Equal(3, Me.Data.user_items.First(i => i.item_id == 2).num);
+            Assert.Equal(gold + 40, Me.User.gold);
+        }
+
+        [Fact]
+        public void ConfigOpensItsDialogAndClosingReturnsToTheMenu()
+        {
+            GameFlow.SignUp();
+            GameFlow.Goto("/Menu");
+            GameFlow.Tap("_configButton", 1);
+            Assert.Equal("/Menu/Config/", GameFlow.Scene);
+            GameFlow.Tap("ConfigDialog(Clone)/_SubmitButton", 2);
+            Assert.Equal("/Menu/", GameFlow.Scene);
+            Assert.DoesNotContain(Object.FindObjectsOfType<Game.Scene.Config.ConfigDialogView>(), d => d.gameObject.activeInHierarchy);
+        }
+
+        [Fact]
+        public void CollectionListsOneEntryPerVariationAndOpensAnOwnedOne()
+        {
+            GameFlow.SignUp();
+            SceneData.Lists<Game.Scene.UI.UnitCollectionCellView>("Menu/Collection");
+            GameFlow.Goto("/Menu");
+            GameFlow.Tap("_collectionButton", 2);
+            Assert.Equal("/Menu/Collection/", GameFlow.Scene);
+            var cells = Object.FindObjectsOfType<Game.Scene.UI.UnitCollectionCellView>().Where(c => c.gameObject.activeInHierarchy && c.model != null).ToList();
+            Assert.Equal(3, cells.Count);   // Alto and Alto+ share one variation
+            Assert.Equal(new[] { true, true, false }, cells.OrderBy(c => c.model.representUnit.library).Select(c => c.model.isOwned));   // Cyan is not owned yet
+            var alto = cells.First(c => c.model.isOwned);
+            SceneData.Tap(alto.gameObject);
+            GameFlow.Run(1);
+            var detail = Object.FindObjectsOfType<Game.Scene.Chara.UnitCollectionDetailView>().Single();
+            Assert.Same(alto.model, SceneData.Field<Game.Scene.UI.UnitCollectionCellView.UnitCollectionDesc>(detail, "_model"));
+        }
     }
 }

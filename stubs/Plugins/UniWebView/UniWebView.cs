@@ -5,6 +5,9 @@ using UnityEngine;
 
 public class UniWebView : MonoBehaviour
 {
+    [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.BeforeSceneLoad)]
+    static void PlaceholderType() { UnityEngine.Headless.Placeholders.RuntimeOnly.Add(typeof(UniWebView)); }
+
     public delegate void PageFinishedDelegate(UniWebView webView, int statusCode, string url);
     public delegate bool ShouldCloseDelegate(UniWebView webView);
     public delegate void KeyCodeReceivedDelegate(UniWebView webView, int keyCode);

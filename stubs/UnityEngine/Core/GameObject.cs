@@ -69,7 +69,7 @@ namespace UnityEngine
 		Component Own(Type type)
 		{
 			foreach (var c in m_Components) if (type.IsInstanceOfType(c) && !c.m_Destroyed) return c;
-			if (m_Placeholder && typeof(Component).IsAssignableFrom(type) && !SerializeRules.IsEngineBase(type) && !type.IsAbstract && !type.IsInterface && !m_Destroyed) return AddComponent(type);
+			if (m_Placeholder && typeof(Component).IsAssignableFrom(type) && !SerializeRules.IsEngineBase(type) && !type.IsAbstract && !type.IsInterface && !m_Destroyed && !Placeholders.RuntimeOnly.Contains(type)) return AddComponent(type);
 			return null;
 		}
 		public T GetComponent<T>() => (T)(object)Own(typeof(T));

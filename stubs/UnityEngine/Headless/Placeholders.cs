@@ -12,6 +12,8 @@ namespace UnityEngine.Headless
 
 		// The concrete type a plug-in's prefabs hold for a field of a base type (NGUI: a UIWidget is mostly a UISprite).
 		public static readonly Dictionary<Type, Type> Concrete = new Dictionary<Type, Type>();
+		// Components a plug-in only adds at run time, never saved in a prefab: a placeholder doesn't invent them.
+		public static readonly HashSet<Type> RuntimeOnly = new HashSet<Type>();
 
 		public static GameObject Prefab(string name) => new GameObject(name, true) { m_Placeholder = true };
 
@@ -39,6 +41,18 @@ namespace UnityEngine.Headless
 			return ft == typeof(GameObject) ? child : ft == typeof(Transform) ? child.transform : (object)child.AddComponent(Concrete.TryGetValue(ft, out var ct) ? ct : ft);
 		}
 
+		// A template field of a base type holds the one subclass its owner's callbacks take (a scroll's Action<ItemCell, Data> gets ItemCell items).
+		static Type Narrow(Type ft, Type owner)
+		{
+			if (ft == typeof(GameObject) || ft == typeof(Transform) || Concrete.ContainsKey(ft)) return ft;
+			Type found = null;
+			foreach (var m in owner.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+				if (typeof(Delegate).IsAssignableFrom(m.FieldType) && m.FieldType.IsGenericType)
+					foreach (var a in m.FieldType.GetGenericArguments())
+						if (a != ft && ft.IsAssignableFrom(a) && !a.IsAbstract) { if (found != null && found != a) return ft; found = a; }
+			return found ?? ft;
+		}
+
 		static void FillObject(object target, GameObject host, int level)
 		{
 			foreach (var f in SerializeRules.Fields(target.GetType()))
@@ -57,7 +71,7 @@ namespace UnityEngine.Headless
 				if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !ft.IsInterface)
 				{
 					if (v is Object o && o != null) continue;
-					f.SetValue(target, Placeholder(ft, f.Name, host));
+					f.SetValue(target, Placeholder(target is Component ? Narrow(ft, target.GetType()) : ft, f.Name, host));
 				}
 				else if (v == null && level < MaxDepth && ft.IsClass && ft != typeof(string) && !typeof(Object).IsAssignableFrom(ft) && ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
 				{
