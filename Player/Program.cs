@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using Engine.Platforms.Unity.NGUI;
 using UnityEngine;
 using UnityEngine.Headless;
 
@@ -189,8 +190,11 @@ namespace Player
         static string PathOf(Transform t) => t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 
         static bool Tappable(GameObject g) =>
-            g.GetComponents<MonoBehaviour>().Any(c => c is UIButton || c is UIEventListener || c is UIToggle
+            g.GetComponents<MonoBehaviour>().Any(c => c is InteractionView v ? Listened(v) : c is UIButton || c is UIEventListener || c is UIToggle
                 || c.GetType().GetMethod("OnClick", Any) != null || c.GetType().GetMethod("OnPress", Any) != null);
+
+        // the game's touch views (buttons, list cells) take a tap where the scene listens to their press or tap
+        static bool Listened(InteractionView v) => new[] { "pressedAction", "tappedAction", "longTappedAction" }.Any(e => typeof(InteractionView).GetField(e, Any).GetValue(v) != null);
 
         const System.Reflection.BindingFlags Any = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
 

@@ -38,13 +38,6 @@ namespace Game.Tests
             after();
         }
 
-        // The two values a list prefab holds and a blank placeholder lacks: the cell template and the column count.
-        static void WireList(CachedListScroll list, InteractionView cell, int cols)
-        {
-            list.src = cell;
-            list.columnCount = cols;
-        }
-
         static void TapObject(Component c, double seconds = 0.5)
         {
             UICamera.Notify(c.gameObject, "OnPress", true);
@@ -79,8 +72,6 @@ namespace Game.Tests
         {
             SignUpAndLoad();
             Me.User.free_gem = 100;
-            var shop = Field(SingletonBehaviour<SceneProcessor>.instance.GetComponentInChildren<Game.Scene.ShopScene>(true), "_shopView");
-            WireList((CachedListScroll)Field(shop, "_itemList"), (InteractionView)Field(shop, "_rowSrc"), 1);
             GameFlow.Goto("/Shop");
             var potion = Active<Game.Scene.Shop.ShopItemView>(v => (Field(v, "_shopItem") as ShopItemProxy)?.shopItem?.id == 1);
             TapObject((Component)Field(potion, "_buyButton"), 1);
@@ -153,12 +144,6 @@ namespace Game.Tests
         public void EnhanceFeedsATrainingBookToAUnit()
         {
             SignUpAndLoad();
-            Resources.Load<Game.Scene.UI.SelectListView>("Scene/UI/SelectList").GetComponentInChildren<CachedListScroll>(true).columnCount = 4;
-            var select = Field(SingletonBehaviour<SceneProcessor>.instance.GetComponentInChildren<Game.Scene.CharacterEnhancerSelectScene>(true), "_enhancerSelectView");
-            var cell = new GameObject("EnhancerIconCell");
-            cell.SetActive(false);
-            UnityEngine.Headless.Placeholders.Fill(cell.AddComponent<Game.Scene.Chara.EnhancerIconCell>());
-            WireList((CachedListScroll)Field(select, "_scroll"), cell.GetComponent<Game.Scene.Chara.EnhancerIconCell>(), 4);
             int gold = Me.User.gold;
             GameFlow.Goto("/CharacterMenu/Enhance");
             var unit = Active<Game.Scene.Chara.CharacterIconCell>(c => c.model != null).model.userUnitId;
@@ -181,7 +166,6 @@ namespace Game.Tests
         public void CharacterListShowsEveryOwnedUnit()
         {
             GameFlow.SignUp();
-            SceneData.Lists<Game.Scene.Chara.CharacterIconCell>("CharacterMenu/CharacterList");
             GameFlow.Goto("/CharacterMenu/CharacterList");
             var shown = Object.FindObjectsOfType<Game.Scene.Chara.CharacterIconCell>().Where(c => c.gameObject.activeInHierarchy && c.model != null).Select(c => c.model.userUnitId);
             Assert.Equal(Me.Data.user_units.Select(u => u.user_unit_id).OrderBy(x => x), shown.OrderBy(x => x));
@@ -192,9 +176,8 @@ namespace Game.Tests
         {
             SignUpAndLoad();
             GameFlow.Server.State.Give(new GameServer.Call(GameFlow.Server.State, Me, null, null), ShopItemType.ITEM, 3, 20);
-            SceneData.Request(new UserDataGetRequest());
+            Steps.Request(new UserDataGetRequest());
             int gold = Me.User.gold;
-            SceneData.Lists<Game.Scene.Chara.CharacterIconCell>("CharacterMenu/Evolve");
             GameFlow.Goto("/CharacterMenu/Evolve");
             var alto = Active<Game.Scene.Chara.CharacterIconCell>(c => c.model?.master.id == 1001).model.userUnitId;
             TapObject(Active<Game.Scene.Chara.CharacterIconCell>(c => c.model?.master.id == 1001), 2);
@@ -212,11 +195,6 @@ namespace Game.Tests
         public void PartyOrganizeSavesTheDecksOnLeaving()
         {
             GameFlow.SignUp();
-            var scene = SingletonBehaviour<SceneProcessor>.instance.GetComponentInChildren<Game.Scene.PartyOrganizeScene>(true);
-            var view = new GameObject("PartySelectView");   // the scene prefab's party view
-            view.transform.SetParent(scene.transform, false);
-            UnityEngine.Headless.Placeholders.Fill(view.AddComponent<Game.Scene.PartyOrganize.PartySelectView>());
-            SceneData.Lists<Game.Scene.Chara.CharacterIconCell>("CharacterMenu/PartyOrganize");
             GameFlow.Goto("/CharacterMenu");
             GameFlow.Tap("_btnPartyOrganize", 2);
             Assert.Equal("/CharacterMenu/PartyOrganize/", GameFlow.Scene);

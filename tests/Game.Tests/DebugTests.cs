@@ -13,17 +13,6 @@ namespace Game.Tests
         static GameServer.Account Me => GameFlow.Server.State.Users[UserDataProxy.instance.user.user_id];
         static int Items(GameServer.Account a, int id) => a.Data.user_items.Where(i => i.item_id == id).Sum(i => i.num);
 
-        // The cell template a debug list's prefab holds; blank placeholders lack it.
-        static void Cells<TScene, TCell>() where TScene : Component where TCell : InteractionView
-        {
-            foreach (var scene in SingletonBehaviour<SceneTree.SceneProcessor>.instance.GetComponentsInChildren<TScene>(true))
-            {
-                var list = (CachedListScroll)typeof(TScene).GetField("_list", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(scene);
-                list.src = Fresh.SceneObject<TCell>();
-                list.columnCount = 1;
-            }
-        }
-
         static void TapObject(GameObject go)
         {
             UICamera.Notify(go, "OnPress", true);
@@ -88,7 +77,6 @@ namespace Game.Tests
         {
             GameFlow.SignUp();
             var other = GameFlow.Server.State.Signup();
-            Cells<global::Test.DebugConfig.UserSelectScene, global::Test.DebugConfig.UserSelectLabelView>();
             SROptions.Current.UserSelect();
             GameFlow.WaitScene("/Debug/UserSelect/");
             var cells = Object.FindObjectsOfType<global::Test.DebugConfig.UserSelectLabelView>().Where(v => v.user != null).ToArray();

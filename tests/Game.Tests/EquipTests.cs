@@ -6,39 +6,10 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Stands in for the scene and prefab data that lists and tabs need and that was not shipped:
-    // a column count, the cell prefab a list shows, sprite names, the tab buttons.
-    static class SceneData
+    // Steps the tests share: a request as the game sends it, a tap on one of several objects of one name, a field.
+    static class Steps
     {
         const System.Reflection.BindingFlags Any = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
-
-        public static void Lists<TIcon>(string scenePath) where TIcon : InteractionView
-        {
-            Resources.Load<Game.Scene.UI.SelectListView>("Scene/UI/SelectList").GetComponentInChildren<CachedListScroll>(true).columnCount = 4;
-            var scene = SceneTree.SceneProcessor.instance.transform.Find(scenePath.Trim('/'));
-            foreach (var s in scene.GetComponentsInChildren<CachedListScroll>(true))
-            {
-                if (!(s.src is TIcon)) s.src = Resources.Load<TIcon>("Test/" + typeof(TIcon).Name);
-                s.columnCount = 4;
-                Sprites(s.src);
-            }
-            Sprites(scene);
-            foreach (var g in scene.GetComponentsInChildren<Game.Scene.UI.TabButtonGroup>(true))
-            {
-                var list = (System.Collections.Generic.List<InteractionView>)g.GetType().GetField("_buttons", Any).GetValue(g);
-                for (int i = list.Count; i < 3; i++)
-                {
-                    var b = new GameObject("_tab" + i);
-                    b.transform.SetParent(g.transform, false);
-                    list.Add(b.AddComponent<InteractionView>());
-                }
-            }
-        }
-
-        static void Sprites(Component c)
-        {
-            foreach (var sp in c.GetComponentsInChildren<UISprite>(true)) if (string.IsNullOrEmpty(sp.spriteName)) sp.spriteName = "sprite_01";
-        }
 
         // A request through the game's RequestProcessor, which also refreshes the client's user data.
         public static void Request<Q, R>(global::Network.RequestBase<Q, R> request) where R : global::Network.MessageBase
@@ -70,7 +41,6 @@ namespace Game.Tests
         public void ListShowsEquipmentAndLocksOne()
         {
             GameFlow.SignUp();
-            SceneData.Lists<Game.Scene.Equipment.UserEquipmentIconView>("Equipment/EquipmentList");
             GameFlow.Goto("/Equipment");
             GameFlow.Tap("_ListButton", 1);
             Assert.Equal("/Equipment/EquipmentList/", GameFlow.Scene);
@@ -84,7 +54,6 @@ namespace Game.Tests
         public void AttachPutsAWeaponOnACharacter()
         {
             GameFlow.SignUp();
-            SceneData.Lists<Game.Scene.Equipment.EquipmentAttachIconCell>("Equipment/EquipmentAttach");
             GameFlow.Goto("/Equipment/EquipmentAttach");
             GameFlow.Tap("CharacterIconCell(Clone)(Clone)", 2);
             GameFlow.Tap("_weapon1", 1);
@@ -99,7 +68,6 @@ namespace Game.Tests
         public void CraftMakesTheRecipesEquipmentFromItsMaterials()
         {
             GameFlow.SignUp();
-            SceneData.Lists<Game.Scene.Equipment.RecipeBannerView>("Equipment/EquipmentCraft");
             var gold = UserDataProxy.instance.user.gold;
             GameFlow.Goto("/Equipment/EquipmentCraft");
             GameFlow.Tap("RecipeBannerView(Clone)", 1);
@@ -113,7 +81,6 @@ namespace Game.Tests
         public void EnhanceFeedsOnePieceToAnother()
         {
             GameFlow.SignUp();
-            SceneData.Lists<Game.Scene.Equipment.UserEquipmentIconView>("Equipment/EquipmentEnhance");
             GameFlow.Goto("/Equipment/EquipmentEnhance");
             GameFlow.Tap("EquipmentEnhance/SelectList(Clone)/_scroll/_container/UserEquipmentIconLarge(Clone)(Clone)", 1);
             GameFlow.Tap("_cell1", 1);
@@ -129,13 +96,12 @@ namespace Game.Tests
         public void SellGivesGoldAndRefusesLockedEquipment()
         {
             GameFlow.SignUp();
-            SceneData.Lists<Game.Scene.Equipment.UserEquipmentIconView>("Equipment/EquipmentSell");
             var gold = UserDataProxy.instance.user.gold;
             var locked = Data.user_equipments.First(e => e.equipment_id == 2);
-            SceneData.Request(new global::Network.Api.EquipmentLockRequest(locked.user_equipment_id, true));
+            Steps.Request(new global::Network.Api.EquipmentLockRequest(locked.user_equipment_id, true));
             GameFlow.Goto("/Equipment/EquipmentSell");
             foreach (var icon in Object.FindObjectsOfType<Game.Scene.Equipment.UserEquipmentIconView>().Where(i => i.gameObject.activeInHierarchy && i.userEquipmentId != 0).ToList())
-                SceneData.Tap(icon.gameObject); // every cell: the locked one is refused
+                Steps.Tap(icon.gameObject); // every cell: the locked one is refused
             GameFlow.Tap("_sell/_SubmitButton", 3);
             Assert.Contains(Data.user_equipments, e => e.user_equipment_id == locked.user_equipment_id);
             Assert.True(UserDataProxy.instance.user.gold > gold);

@@ -62,10 +62,8 @@ namespace Game.Tests
             Refresh();
             var gems = Me.User.free_gem;
             GameFlow.Goto("/Home/Mission");
-            // the tabs' cells come from the dialog's cell template (not shipped), so the receive-all button's request is run as it would be
-            var view = Game.Scene.Mission.MissionDialogView.Create();
-            var cleared = UserDataProxy.instance.userMissions.Where(m => m.status == UserMissionStatusType.CLEAR).ToList();
-            Run((IEnumerator)typeof(Game.Scene.Mission.MissionDialogView).GetMethod("Recieve", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(view, new object[] { cleared }));
+            GameFlow.Tap("_buttons1");               // the second tab: normal missions
+            GameFlow.Tap("_recieveAllButton", 2);
             Assert.Equal(UserMissionStatusType.RECEIVED, Me.Data.user_missions.First(m => m.mission_id == 1).status);
             Assert.Equal(gems + 50, Me.User.free_gem);
             Assert.Equal(UserMissionStatusType.RECEIVED, UserDataProxy.instance.userMissions.First(m => m.mission_id == 1).status);
@@ -178,10 +176,7 @@ namespace Game.Tests
             AtHome();
             var gems = Me.User.free_gem;
             GameFlow.Goto("/Home/PresentBox");
-            // the box's cells come from its prefab's cell template (not shipped), so the take-all button's handler is called as it would be
-            var box = Object.FindObjectsOfType<Game.Scene.PresentBoxScene>().First();
-            typeof(Game.Scene.PresentBoxScene).GetMethod("ReceiveAllPresent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(box, null);
-            GameFlow.Run(2);
+            GameFlow.Tap("_allReceiveButton", 2);
             Assert.Empty(Me.Data.user_presents);
             Assert.Equal(gems + 300, Me.User.free_gem);
             Assert.Empty(UserDataProxy.instance.userPresents);

@@ -87,11 +87,6 @@ namespace Game.Tests
         public void PushSettingOffTellsTheServer()
         {
             GameFlow.SignUp();
-            var dialog = Resources.Load<Game.Scene.Menu.PushNotifySettingDialogView>("Scene/Menu/PushNotifySettingDialog");
-            var toggle = SceneData.Field<Game.Scene.Config.ToggleButtonView>(dialog, "_informationToggle");
-            var groups = SceneData.Field<System.Collections.Generic.List<GameObject>>(toggle, "_groups");
-            groups.Add(new GameObject("on")); // stands in for the prefab's on and off looks
-            groups.Add(new GameObject("off"));
             GameFlow.Goto("/Menu/PushNotifySetting");
             GameFlow.Tap("_informationToggle", 2);
             Assert.Equal(1, Engine.Platforms.Unity.Prefs.Get(Constants.pushNotifyKeyInformation, 0)); // off
@@ -103,7 +98,6 @@ namespace Game.Tests
         public void ItemListShowsOwnedItems()
         {
             GameFlow.SignUp();
-            SceneData.Lists<Game.Scene.UI.CountUserItemIconView>("Menu/ItemList");
             GameFlow.Goto("/Menu/ItemList");
             var shown = Object.FindObjectsOfType<Game.Scene.UI.CountUserItemIconView>().Where(i => i.gameObject.activeInHierarchy && i.transform.parent.name == "_container").Count();
             Assert.Equal(UserDataProxy.instance.userItems.Count(i => i.num > 0), shown);
@@ -114,7 +108,7 @@ namespace Game.Tests
         {
             GameFlow.SignUp();
             int gold = Me.User.gold;
-            SceneData.Request(new ItemSellRequest(new[] { new ItemSet(2, 2) }));   // Training Book, 20 each
+            Steps.Request(new ItemSellRequest(new[] { new ItemSet(2, 2) }));   // Training Book, 20 each
             Assert.Equal(gold + 40, Me.User.gold);
             Assert.Equal(gold + 40, UserDataProxy.instance.user.gold);
             Assert.Equal(3, UserDataProxy.instance.userItems.First(i => i.item_id == 2).num);
@@ -139,7 +133,6 @@ namespace Game.Tests
         public void CollectionListsOneEntryPerVariationAndOpensAnOwnedOne()
         {
             GameFlow.SignUp();
-            SceneData.Lists<Game.Scene.UI.UnitCollectionCellView>("Menu/Collection");
             GameFlow.Goto("/Menu");
             GameFlow.Tap("_collectionButton", 2);
             Assert.Equal("/Menu/Collection/", GameFlow.Scene);
@@ -147,10 +140,10 @@ namespace Game.Tests
             Assert.Equal(3, cells.Count);   // Alto and Alto+ share one variation
             Assert.Equal(new[] { true, true, false }, cells.OrderBy(c => c.model.representUnit.library).Select(c => c.model.isOwned));   // Cyan is not owned yet
             var alto = cells.First(c => c.model.isOwned);
-            SceneData.Tap(alto.gameObject);
+            Steps.Tap(alto.gameObject);
             GameFlow.Run(1);
             var detail = Object.FindObjectsOfType<Game.Scene.Chara.UnitCollectionDetailView>().Single();
-            Assert.Same(alto.model, SceneData.Field<Game.Scene.UI.UnitCollectionCellView.UnitCollectionDesc>(detail, "_model"));
+            Assert.Same(alto.model, Steps.Field<Game.Scene.UI.UnitCollectionCellView.UnitCollectionDesc>(detail, "_model"));
         }
     }
 }

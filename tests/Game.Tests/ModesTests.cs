@@ -76,10 +76,7 @@ namespace Game.Tests
             Assert.Equal(1, UserDataProxy.instance.userDungeon.dungeon_id);
             Assert.Equal(1, UserDataProxy.instance.userDungeon.next_floors.Single().floor_id);
 
-            // a tap on the floor's banner (the banner cells come from prefab data that is not shipped), then yes
-            var select = Scenes.GetScene<Game.Scene.DungeonFloorSelectScene>("/Dungeon/DungeonFloorSelect/");
-            var floor = new Game.Scene.Dungeon.DungeonFloorBannerView.Description(UserDataProxy.instance.userDungeon.next_floors[0], false, false);
-            typeof(Game.Scene.DungeonFloorSelectScene).GetMethod("OnTapFloorBanner", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(select, new object[] { null, floor });
+            GameFlow.Tap("DungeonFloorBannerView(Clone)");  // the floor's banner, then yes
             GameFlow.Tap("_SubmitButton");
             Fresh.RunUntil(() => UserDataProxy.instance.userDungeon.battles.Length == 1);
             var battle = Me.Data.user_dungeon.battles.Single();
@@ -98,22 +95,29 @@ namespace Game.Tests
         {
             GameFlow.SignUp();
             Assert.True(Send(new TutorialQuestSkipRequest()));
-            GameFlow.Goto("/HuntersGuild");
-            GameFlow.Tap("_hunterTaskButton", 1);
-            GameFlow.WaitScene("/HuntersGuild/HuntersGuildSelect/");
-            Game.Scene.QuestService.GotoHuntersGuild(UserDataProxy.instance.hunterGuildProxy.GetUserHunterTasksProxyList().Single().userAreaProxy, null);
-            GameFlow.WaitScene("/HuntersGuild/HuntersGuildSelect/HuntersGuildEntrance/");
-            var scene = Scenes.GetScene<Game.Scene.HuntersGuildEntranceScene>("/HuntersGuild/HuntersGuildSelect/HuntersGuildEntrance/");
-            void Do(string routine) => scene.StartCoroutine((System.Collections.IEnumerator)typeof(Game.Scene.HuntersGuildEntranceScene)
-                .GetMethod(routine, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(scene, new object[] { new UserHunterTaskProxy(Me.Data.user_hunter_tasks.Single(t => t.hunter_task_id == 1)) }));
+            void Entrance()   // the guild's task board, as the guild's menu leads to it
+            {
+                GameFlow.Goto("/HuntersGuild");
+                GameFlow.Tap("_hunterTaskButton", 1);
+                GameFlow.Tap("HuntersGuildListCell(Clone)", 1);
+                GameFlow.WaitScene("/HuntersGuild/HuntersGuildSelect/HuntersGuildEntrance/");
+            }
             UserHunterTask Task() => Me.Data.user_hunter_tasks.SingleOrDefault(t => t.hunter_task_id == 1);
 
-            Do("ReceiveHunterTask");
+            Entrance();
+            GameFlow.Tap("HunterTaskListCell(Clone)", 1);   // the task's details
+            GameFlow.Tap("_receiveButton");
             Fresh.RunUntil(() => Task().status == UserHunterTaskStatusType.ACTIVE);
-            Do("StopHunterTask");
+            GameFlow.Tap("_yesButton", 1);                  // the notice; on to the area map
+            Entrance();
+            GameFlow.Tap("_currentHunterTaskCellContainer/_currentHunterTaskCell", 1);   // the task taken, on top of the board
+            GameFlow.Tap("_stopButton");
             Fresh.RunUntil(() => UserDataProxy.instance.userHunterTasks.Single(t => t.hunter_task_id == 1).status == UserHunterTaskStatusType.ENABLE);
-            Do("ReceiveHunterTask");
+            GameFlow.Tap("_yesButton", 1);
+            GameFlow.Tap("HunterTaskListCell(Clone)", 1);
+            GameFlow.Tap("_receiveButton");
             Fresh.RunUntil(() => Task().status == UserHunterTaskStatusType.ACTIVE);
+            GameFlow.Tap("_yesButton", 1);
 
             // the task's quest, cleared
             Assert.True(Send(new QuestStartRequest { quest_id = 201, deck_id = UserDataProxy.instance.currentDeck.id }));
@@ -121,7 +125,12 @@ namespace Game.Tests
             Assert.Equal(UserHunterTaskStatusType.COMPLETED, Task().status);
             Assert.False(UserDataProxy.instance.canHunterRankUp);
             int gold = Me.User.gold;
-            Do("CompleteHunterTask");
+            // the board shows its complete button only for a done task still ACTIVE, and the server stand-in marks it COMPLETED,
+            // so no tap reaches the completion: the scene's own routine is run
+            Entrance();
+            var scene = Scenes.GetScene<Game.Scene.HuntersGuildEntranceScene>("/HuntersGuild/HuntersGuildSelect/HuntersGuildEntrance/");
+            scene.StartCoroutine((System.Collections.IEnumerator)typeof(Game.Scene.HuntersGuildEntranceScene).GetMethod("CompleteHunterTask", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(scene, new object[] { new UserHunterTaskProxy(Me.Data.user_hunter_tasks.Single(t => t.hunter_task_id == 1)) }));
             Fresh.RunUntil(() => UserDataProxy.instance.userHunterTasks.All(t => t.hunter_task_id != 1));
             Assert.Equal(gold + 500, Me.User.gold);
             Assert.Equal(100, Me.Data.user_items.Single(i => i.item_id == 8).num);

@@ -23,7 +23,7 @@ namespace UnityEngine.Headless
 		{
 			if (c == null || depth >= MaxDepth) return;
 			depth++;
-			try { FillObject(c, c.gameObject, 0); }
+			try { FillObject(c, c.gameObject, 0); PrefabData.Apply(c); }
 			finally { depth--; }
 		}
 

@@ -1,0 +1,107 @@
+// Stand-in for the values the game's scenes and prefabs hold that a blank placeholder lacks: per class and field,
+// the cell class a list's prefab holds as its template, its column count, and other values the code reads.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine.Headless
+{
+	public static class PrefabData
+	{
+		// class, its field (a dotted path, or empty for the object itself), the member of the object there, the value: a class
+		// name stands for a prefab of that class; the member "child" is a child object of that class that the scene holds
+		static readonly string[][] Table =
+		{
+			new[] { "Game.Scene.Quest.QuestListView", "_scroll", "src", "Game.Scene.Quest.QuestListCell" },
+			new[] { "Game.Scene.Quest.QuestListView", "_scroll", "_columnCount", "1" },
+			new[] { "Game.Scene.HelperSelectScene", "_scroll", "src", "Game.Scene.PartyOrganize.HelperBannerView" },
+			new[] { "Game.Scene.HelperSelectScene", "_scroll", "_columnCount", "1" },
+			new[] { "Game.Scene.PresentBox.PresentBoxView", "_scroll", "src", "Game.Scene.PresentBox.PresentBoxCell" },
+			new[] { "Game.Scene.PresentBox.PresentBoxView", "_scroll", "_columnCount", "1" },
+			new[] { "Game.Scene.Mission.MissionDialogView", "_list", "src", "Game.Scene.Mission.MissionBannerView" },
+			new[] { "Game.Scene.Mission.MissionDialogView", "_list", "_columnCount", "1" },
+			new[] { "Game.Scene.Friend.FriendListDialogView", "_list", "src", "Game.Scene.Friend.FriendBannerView" },
+			new[] { "Game.Scene.Friend.FriendListDialogView", "_list", "_columnCount", "1" },
+			new[] { "Game.Scene.DungeonFloorSelectScene", "_list", "src", "Game.Scene.Dungeon.DungeonFloorBannerView" },
+			new[] { "Game.Scene.DungeonFloorSelectScene", "_list", "_columnCount", "1" },
+			new[] { "Game.Scene.HuntersGuild.HuntersGuildListView", "_scroll", "src", "Game.Scene.HuntersGuild.HuntersGuildListCell" },
+			new[] { "Game.Scene.HuntersGuild.HuntersGuildListView", "_scroll", "_columnCount", "1" },
+			new[] { "Game.Scene.HuntersGuild.HunterTaskListView", "_scroll", "src", "Game.Scene.HuntersGuild.HunterTaskListCell" },
+			new[] { "Game.Scene.HuntersGuild.HunterTaskListView", "_scroll", "_columnCount", "1" },
+			new[] { "Game.Scene.HuntersGuild.HunterTaskHistoryView", "_scroll", "src", "Game.Scene.HuntersGuild.HunterTaskHistoryCell" },
+			new[] { "Game.Scene.HuntersGuild.HunterTaskHistoryView", "_scroll", "_columnCount", "1" },
+			new[] { "Game.Scene.Shop.ShopContentsView", "_itemList", "src", "Game.Scene.Shop.ShopItemRowView" },
+			new[] { "Game.Scene.Shop.ShopContentsView", "_itemList", "_columnCount", "1" },
+			new[] { "Game.Scene.Equipment.EquipmentRecipeSelectView", "_scroll", "src", "Game.Scene.Equipment.RecipeBannerView" },
+			new[] { "Game.Scene.Equipment.EquipmentRecipeSelectView", "_scroll", "_columnCount", "1" },
+			new[] { "Game.Scene.Equipment.RecipeBannerView", "_bnr", "mSpriteName", "banner_01" },
+			new[] { "Game.Scene.Equipment.EquipmentCraftView", "_bannerBackground", "mSpriteName", "banner_01" },
+			new[] { "Game.Scene.Equipment.SourceInventoryView", "_indexSprite", "mSpriteName", "spot1" },
+			new[] { "Game.Scene.EquipmentAttachScene", "_equipmentSelect._scroll", "src", "Game.Scene.Equipment.EquipmentAttachIconCell" },
+			new[] { "Game.Scene.Equipment.EquipmentEnhancerSelectView", "_select._scroll", "src", "Game.Scene.Equipment.UserEquipmentIconView" },
+			new[] { "Game.Scene.Equipment.EquipmentSellView", "_selectView._scroll", "src", "Game.Scene.Equipment.UserEquipmentIconView" },
+			new[] { "Game.Menu.Character.EnhancerSelectView", "_scroll", "src", "Game.Scene.Chara.EnhancerIconCell" },
+			new[] { "Game.Menu.Character.EnhancerSelectView", "_scroll", "_columnCount", "4" },
+			new[] { "Game.Scene.UI.SelectListView", "_scroll", "_columnCount", "4" },
+			new[] { "Test.DebugConfig.UserSelectScene", "_list", "src", "Test.DebugConfig.UserSelectLabelView" },
+			new[] { "Test.DebugConfig.UserSelectScene", "_list", "_columnCount", "1" },
+			new[] { "Game.Scene.PartyOrganizeScene", "", "child", "Game.Scene.PartyOrganize.PartySelectView" },
+		};
+
+		const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+		static ILookup<string, string[]> byClass;
+
+		// The values for a component's fields, where the field (or a dotted path of fields) holds a placeholder and the member is still blank.
+		internal static void Apply(Component c)
+		{
+			byClass = byClass ?? Table.ToLookup(e => e[0]);
+			for (var t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+				foreach (var e in byClass[t.FullName])
+				{
+					object target = c;
+					foreach (var step in e[1].Split('.', StringSplitOptions.RemoveEmptyEntries)) target = target == null ? null : Field(target.GetType(), step)?.GetValue(target);
+					if (!(target is Component tc && tc != null && (tc == c || tc.gameObject.m_Placeholder))) continue;
+					if (e[2] == "child") { Child(tc, e[3]); continue; }
+					var m = Field(target.GetType(), e[2]);
+					if (m == null) { Debug.LogWarning("prefab data: no " + e[1] + "." + e[2] + " in " + e[0]); continue; }
+					var old = m.GetValue(target);
+					if (!Blank(old, m.FieldType)) continue;
+					m.SetValue(target, Value(m.FieldType, e[3]));
+					if (old is Component oc && oc != null) Object.DestroyImmediate(oc.gameObject); // the blank that stood in its place
+				}
+		}
+
+		static void Child(Component host, string className)
+		{
+			var type = Class(className);
+			if (host.GetComponentInChildren(type, true) != null) return;
+			var child = new GameObject(type.Name, host.gameObject.m_IsAsset) { m_Placeholder = true };
+			child.transform.SetParent(host.transform, false);
+			child.AddComponent(type);
+		}
+
+		static FieldInfo Field(Type t, string name)
+		{
+			for (; t != null; t = t.BaseType) if (t.GetField(name, Any | BindingFlags.DeclaredOnly) is FieldInfo f) return f;
+			return null;
+		}
+
+		// still what a blank placeholder holds: nothing, a blank object of another class, a default number, an empty string
+		static bool Blank(object v, Type ft) =>
+			v == null || v is Object o && (o == null || o is Component bc && bc.gameObject.m_Placeholder && bc.GetType() == ft)
+			|| v is string s && s.Length == 0 || ft.IsValueType && v.Equals(Activator.CreateInstance(ft));
+
+		static Type Class(string name) =>
+			AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(x => x != null) ?? throw new ArgumentException("prefab data: no class " + name);
+
+		static object Value(Type ft, string text)
+		{
+			if (ft == typeof(string)) return text;
+			if (ft.IsPrimitive) return Convert.ChangeType(text, ft, System.Globalization.CultureInfo.InvariantCulture);
+			var type = Class(text);
+			var prefab = Placeholders.Prefab(type.Name);
+			return ft == typeof(GameObject) ? prefab : (object)prefab.AddComponent(type);
+		}
+	}
+}
