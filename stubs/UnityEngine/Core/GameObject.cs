@@ -58,12 +58,12 @@ namespace UnityEngine
 			if (componentType == typeof(Transform)) return m_Transform;
 			var c = (Component)Activator.CreateInstance(componentType, true);
 			c.m_GameObject = this; m_Components.Add(c);
-			foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (var rt in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-					if (rt != null && !rt.IsAbstract && GetComponent(rt) == null) AddComponent(rt);
-			if (m_Placeholder) Placeholders.Fill(c);
-			if (c is MonoBehaviour mb && activeInHierarchy) PlayerLoop.Activate(mb);
-			return c;
+			return Placeholders.Added(c, m_Placeholder, () =>
+			{
+				foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
+					foreach (var rt in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
+						if (rt != null && !rt.IsAbstract && GetComponent(rt) == null) AddComponent(rt);
+			});
 		}
 
 		Component Own(Type type)

@@ -5,10 +5,14 @@ using System.Reflection;
 
 namespace UnityEngine.Headless
 {
+	// As Unity loads a prefab or scene, a placeholder tree is built whole before any of it wakes: every component
+	// it holds gets its references first, then what was made gets Awake and OnEnable, parents before children.
 	public static class Placeholders
 	{
-		const int MaxDepth = 5;
-		[ThreadStatic] static int depth;
+		// non-null while a tree builds: the behaviours it made, woken once it is whole
+		[ThreadStatic] static List<MonoBehaviour> made;
+		// the components being filled on the current path: a type met again is the same object (a cell's view, a child's owner)
+		[ThreadStatic] static List<Component> path;
 
 		// The concrete type a plug-in's prefabs hold for a field of a base type (NGUI: a UIWidget is mostly a UISprite).
 		public static readonly Dictionary<Type, Type> Concrete = new Dictionary<Type, Type>();
@@ -19,16 +23,45 @@ namespace UnityEngine.Headless
 
 		public static bool IsDontDestroyOnLoad(GameObject go) => go != null && go.transform.root.gameObject.m_DontDestroy;
 
+		// A component's serialized references, as its scene or prefab would hold them (its own object is not woken here).
 		public static void Fill(Component c)
 		{
-			if (c == null || depth >= MaxDepth) return;
-			depth++;
-			try { FillObject(c, c.gameObject, 0); }
-			finally { depth--; }
+			if (c != null) Build(() => { FillComponent(c); return c; });
 		}
 
-		// A placeholder cut off by the depth limit gets its own references when it wakes (outside another fill).
-		internal static void Wake(MonoBehaviour mb) { if (depth == 0 && mb.gameObject.m_Placeholder) Fill(mb); }
+		// GameObject.AddComponent: on a placeholder the component is filled; while a tree builds, it wakes when the tree is whole.
+		internal static Component Added(Component c, bool fill, Action addRequired)
+		{
+			if (made == null && !fill) { addRequired(); if (c is MonoBehaviour mb && c.gameObject.activeInHierarchy) PlayerLoop.Activate(mb); return c; }
+			return Build(() =>
+			{
+				addRequired();
+				if (c is MonoBehaviour mb) made.Add(mb);
+				if (fill) FillComponent(c);
+				return c;
+			});
+		}
+
+		static Component Build(Func<Component> make)
+		{
+			if (made != null) return make();
+			made = new List<MonoBehaviour>(); path = new List<Component>();
+			List<MonoBehaviour> woken;
+			try { return make(); }
+			finally
+			{
+				woken = made; made = null; path = null;
+				foreach (var mb in woken) if (!mb.m_Destroyed && mb.gameObject.activeInHierarchy) PlayerLoop.Activate(mb);
+			}
+		}
+
+		static void FillComponent(Component c)
+		{
+			if (path.Contains(c)) return;
+			path.Add(c);
+			try { FillObject(c, c.gameObject, c, new List<Type>()); }
+			finally { path.RemoveAt(path.Count - 1); }
+		}
 
 		const int ListSlots = 5;
 
@@ -36,46 +69,57 @@ namespace UnityEngine.Headless
 
 		static object Placeholder(Type ft, string name, GameObject host)
 		{
+			var t = Concrete.TryGetValue(ft, out var ct) ? ct : ft;
+			if (ft != typeof(GameObject) && ft != typeof(Transform))
+				for (var i = path.Count - 1; i >= 0; i--) if (path[i].GetType() == t) return path[i];
 			var child = new GameObject(name, host.m_IsAsset || host.transform.root.gameObject.m_IsAsset) { m_Placeholder = true };
 			child.transform.SetParent(host.transform, false);
-			return ft == typeof(GameObject) ? child : ft == typeof(Transform) ? child.transform : (object)child.AddComponent(Concrete.TryGetValue(ft, out var ct) ? ct : ft);
+			return ft == typeof(GameObject) ? child : ft == typeof(Transform) ? child.transform : (object)child.AddComponent(t);
 		}
+
+		static readonly Dictionary<(Type, Type), Type> narrowed = new Dictionary<(Type, Type), Type>();
 
 		// A template field of a base type holds the one subclass its owner's callbacks take (a scroll's Action<ItemCell, Data> gets ItemCell items).
 		static Type Narrow(Type ft, Type owner)
 		{
 			if (ft == typeof(GameObject) || ft == typeof(Transform) || Concrete.ContainsKey(ft)) return ft;
+			lock (narrowed) if (narrowed.TryGetValue((ft, owner), out var hit)) return hit;
 			Type found = null;
 			foreach (var m in owner.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 				if (typeof(Delegate).IsAssignableFrom(m.FieldType) && m.FieldType.IsGenericType)
 					foreach (var a in m.FieldType.GetGenericArguments())
-						if (a != ft && ft.IsAssignableFrom(a) && !a.IsAbstract) { if (found != null && found != a) return ft; found = a; }
-			return found ?? ft;
+						if (a != ft && ft.IsAssignableFrom(a) && !a.IsAbstract) { if (found != null && found != a) { found = ft; goto done; } found = a; }
+			done:
+			lock (narrowed) return narrowed[(ft, owner)] = found ?? ft;
 		}
 
-		static void FillObject(object target, GameObject host, int level)
+		static bool IsReference(Type t) => t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface;
+
+		// classes: the plain serializable classes being filled on this path (a class that holds itself stays null at its repeat)
+		static void FillObject(object target, GameObject host, Component owner, List<Type> classes)
 		{
 			foreach (var f in SerializeRules.Fields(target.GetType()))
 			{
 				var ft = f.FieldType; var v = f.GetValue(target);
 				if (SerializeRules.ListElement(ft) is Type et)
 				{
-					// a list of engine objects holds a few blank ones, as a prefab's would (slots indexed by position)
+					// a list of materials holds a few blank ones, a list of objects a few placeholders where the code reads them by position
 					if (v is System.Collections.IList l && l.Count > 0) continue;
-					int n = et == typeof(GameObject) || typeof(Component).IsAssignableFrom(et) && !et.IsAbstract && !et.IsInterface || Blank(et) ? ListSlots : 0;
+					int n = Blank(et) || IsReference(et) && IndexedLists.Indexed(f) ? ListSlots : 0;
 					var list = SerializeRules.NewList(ft, n);
 					for (int i = 0; i < n; i++) { var o = Blank(et) ? Activator.CreateInstance(et, true) : Placeholder(et, f.Name + i, host); if (ft.IsArray) list[i] = o; else list.Add(o); }
 					f.SetValue(target, list);
 					continue;
 				}
-				if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !ft.IsInterface)
+				if (IsReference(ft))
 				{
 					if (v is Object o && o != null) continue;
-					f.SetValue(target, Placeholder(target is Component ? Narrow(ft, target.GetType()) : ft, f.Name, host));
+					f.SetValue(target, Placeholder(target == owner ? Narrow(ft, owner.GetType()) : ft, f.Name, host));
 				}
-				else if (v == null && level < MaxDepth && ft.IsClass && ft != typeof(string) && !typeof(Object).IsAssignableFrom(ft) && ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+				else if (v == null && !classes.Contains(ft) && ft.IsClass && ft != typeof(string) && !typeof(Object).IsAssignableFrom(ft) && ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
 				{
-					var n = Activator.CreateInstance(ft, true); f.SetValue(target, n); FillObject(n, host, level + 1);
+					var n = Activator.CreateInstance(ft, true); f.SetValue(target, n);
+					classes.Add(ft); FillObject(n, host, owner, classes); classes.RemoveAt(classes.Count - 1);
 				}
 			}
 		}

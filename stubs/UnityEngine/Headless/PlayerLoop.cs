@@ -23,7 +23,7 @@ namespace UnityEngine.Headless
 		internal static void Activate(MonoBehaviour mb)
 		{
 			if (mb.m_Destroyed || !mb.gameObject.activeInHierarchy) return;
-			if (!mb.m_Awoken) { mb.m_Awoken = true; behaviours.Add(mb); Placeholders.Wake(mb); Messages.Lifecycle(mb, "Awake"); }
+			if (!mb.m_Awoken) { mb.m_Awoken = true; behaviours.Add(mb); Messages.Lifecycle(mb, "Awake"); }
 			if (mb.m_Enabled && !mb.m_EnableCalled && !mb.m_Destroyed && mb.gameObject.activeInHierarchy) { mb.m_EnableCalled = true; Messages.Lifecycle(mb, "OnEnable"); }
 		}
 
