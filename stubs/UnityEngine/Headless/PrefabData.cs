@@ -1,7 +1,6 @@
 // Stand-in for the values the game's scenes and prefabs hold that a blank placeholder lacks: per class and field,
 // the cell class a list's prefab holds as its template, its column count, and other values the code reads.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 
@@ -46,16 +45,19 @@ namespace UnityEngine.Headless
 			new[] { "Game.Scene.UI.SelectListView", "_scroll", "_columnCount", "4" },
 			new[] { "Test.DebugConfig.UserSelectScene", "_list", "src", "Test.DebugConfig.UserSelectLabelView" },
 			new[] { "Test.DebugConfig.UserSelectScene", "_list", "_columnCount", "1" },
+			new[] { "Test.DebugConfig.ServerListScene", "_scroll", "src", "Test.DebugConfig.ServerListCell" },
+			new[] { "Test.DebugConfig.ServerListScene", "_scroll", "_columnCount", "1" },
+			new[] { "Test.DebugConfig.QuestSelectScene", "_list", "src", "Test.DebugConfig.QuestSelectLabelView" },
+			new[] { "Test.DebugConfig.QuestSelectScene", "_list", "_columnCount", "1" },
 			new[] { "Game.Scene.PartyOrganizeScene", "", "child", "Game.Scene.PartyOrganize.PartySelectView" },
 		};
 
 		const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-		static ILookup<string, string[]> byClass;
+		static readonly ILookup<string, string[]> byClass = Table.ToLookup(e => e[0]);
 
 		// The values for a component's fields, where the field (or a dotted path of fields) holds a placeholder and the member is still blank.
 		internal static void Apply(Component c)
 		{
-			byClass = byClass ?? Table.ToLookup(e => e[0]);
 			for (var t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
 				foreach (var e in byClass[t.FullName])
 				{
