@@ -151,6 +151,8 @@ namespace Player
         {
             var go = Find(name);
             if (go == null) { Console.WriteLine("player: nothing active named " + name); return false; }
+            // NGUI's camera raycast finds only enabled colliders: an object with none, or with its collider off, takes no touch
+            if (!go.GetComponents<Collider>().Any(c => c.enabled)) { Console.WriteLine("player: " + name + " takes no tap"); return false; }
             // what NGUI delivers for a tap on the touch screen: press, release, click
             UICamera.Notify(go, "OnPress", true);
             UICamera.Notify(go, "OnPress", false);

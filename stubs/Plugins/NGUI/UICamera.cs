@@ -19,6 +19,18 @@ public class UICamera : MonoBehaviour
 	static int mNotifying;
 
 	public bool allowMultiTouch = true;
+
+	// An NGUI prefab's object that takes touches (OnPress, OnClick) holds a collider: the camera's raycast finds no other.
+	[RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.BeforeSceneLoad)]
+	static void PlaceholderCollider() { UnityEngine.Headless.Placeholders.Companions.Add(TouchCollider); }
+
+	static System.Type TouchCollider(System.Type t)
+	{
+		for (; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+			foreach (var m in t.GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+				if (m.Name == "OnPress" || m.Name == "OnClick") return typeof(BoxCollider);
+		return null;
+	}
 	public Camera cachedCamera { get { return GetComponent<Camera>(); } }
 
 	public static void Notify(GameObject go, string funcName, object obj)

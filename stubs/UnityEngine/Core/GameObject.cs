@@ -61,7 +61,7 @@ namespace UnityEngine
 			foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
 				foreach (var rt in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
 					if (rt != null && !rt.IsAbstract && GetComponent(rt) == null) AddComponent(rt);
-			if (m_Placeholder) Placeholders.Fill(c);
+			if (m_Placeholder) { Placeholders.AddCompanions(this, componentType); Placeholders.Fill(c); }
 			if (c is MonoBehaviour mb && activeInHierarchy) PlayerLoop.Activate(mb);
 			return c;
 		}

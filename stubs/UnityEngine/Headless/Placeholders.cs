@@ -14,6 +14,14 @@ namespace UnityEngine.Headless
 		public static readonly Dictionary<Type, Type> Concrete = new Dictionary<Type, Type>();
 		// Components a plug-in only adds at run time, never saved in a prefab: a placeholder doesn't invent them.
 		public static readonly HashSet<Type> RuntimeOnly = new HashSet<Type>();
+		// What a plug-in's prefabs hold beside a component of a kind (NGUI: a collider beside a component that takes touches), or null.
+		public static readonly HashSet<Func<Type, Type>> Companions = new HashSet<Func<Type, Type>>();
+
+		internal static void AddCompanions(GameObject go, Type added)
+		{
+			foreach (var rule in Companions)
+				if (rule(added) is Type t && go.GetComponents(t).Length == 0) go.AddComponent(t);
+		}
 
 		public static GameObject Prefab(string name) => new GameObject(name, true) { m_Placeholder = true };
 
