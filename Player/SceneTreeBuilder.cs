@@ -73,12 +73,12 @@ namespace Player
         static bool IsSingletonBehaviour(Type t) =>
             t != null && (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(Engine.Platforms.Unity.SingletonBehaviour<>) || IsSingletonBehaviour(t.BaseType));
 
-        // The NGUI root that the scene's views stand under, with its camera.
+        // The NGUI root that the scene's views stand under, with its camera: "UI", the name the game fetches it by (CameraSet.Fetch("UI")).
         public static GameObject UIRoot()
         {
             var root = new GameObject("UI Root");
             root.AddComponent<global::UIRoot>();
-            var camera = new GameObject("Camera");
+            var camera = new GameObject("UI");
             camera.transform.SetParent(root.transform, false);
             camera.AddComponent<Camera>();
             camera.AddComponent<UICamera>();

@@ -141,7 +141,7 @@ namespace GameServer
             var lv = Rows("player_exp_tables").First();
             var u = new User
             {
-                user_id = a.Id, display_id = a.Id.ToString(), user_name = string.Empty, level = 1, stamina_max = I(lv, "stamina_max"),
+                user_id = a.Id, display_id = a.Id.ToString("000000000"), user_name = string.Empty, level = 1, stamina_max = I(lv, "stamina_max"),
                 arena_stamina = Const("ARENA_STAMINA_MAX"), dungeon_stamina = Const("DUNGEON_STAMINA_MAX"), hunter_rank = 1, follow_max = I(lv, "follow_max"),
                 friend_code = (100000000 + a.Id * 7919 % 900000000).ToString(), equipment_max = 100, gamestarted_at = Now, information_updated_at = Now,
             };

@@ -157,19 +157,43 @@ namespace Game.Tests
             Assert.False(UserDataProxy.instance.userUnlock.tutorialLocked);
         }
 
+        // A user past the tutorial starts the game again (back at the name dialog leads to the title): Home hands
+        // the arrival on to the unread news, and on the news' close to today's login bonus, which is received.
         [Fact]
-        public void LoginBonusIsShownOnArrivalAndReceived()
+        public void AStartPastTheTutorialArrivesHomeThenShowsTheNewsThenTheLoginBonus()
         {
             GameFlow.SignUp();
-            SingletonBehaviour<DialogStack>.instance.Wipe();
             Run(UserDataProxy.instance.userUnlock.TutoriaEnd());
             var gold = Me.User.gold;
-            GameFlow.Goto("/Home");
-            GameFlow.Goto("/Home/LoginBonus");
+            var arrivals = new System.Collections.Generic.List<string>();
+            SingletonBehaviour<SceneProcessor>.instance.onAfterProcess += () => arrivals.Add(GameFlow.Scene);
+            GameFlow.Run(1);
+            UnityEngine.Headless.HeadlessInput.Press(KeyCode.Escape);
+            GameFlow.WaitScene("/Title/");
+            GameFlow.Tap("Title/_buttonHome");
+            GameFlow.WaitScene("/Home/News/", 30);
+            GameFlow.Tap("_closeButton", 1);
+            GameFlow.WaitScene("/Home/LoginBonus/");
+            Assert.Equal(new[] { "/Title/", "/InitialLoad/", "/Home/", "/Home/News/", "/Home/", "/Home/LoginBonus/" }, arrivals.ToArray());
             Assert.Equal(gold + 1000, Me.User.gold); // day 1 of the daily bonus
-            Assert.All(Me.Data.user_login_bonuses, b => Assert.Equal(b.login_days, b.received_days));
             GameFlow.Tap("_tapListener", 2);
+            GameFlow.WaitScene("/Home/");
             Assert.False(UserDataProxy.instance.hasLoginBonus);
+        }
+
+        // The name dialog's submit is off, and takes no tap, until a name of 1 to 10 characters is typed.
+        [Fact]
+        public void TutorialNameSubmitTakesNoTapWithoutAValidName()
+        {
+            GameFlow.SignUp();
+            GameFlow.Run(1);
+            Assert.False(Player.Program.Tap("_SubmitButton"));
+            Assert.True(Player.Program.Type("_input ABCDEFGHIJK"));
+            Assert.False(Player.Program.Tap("_SubmitButton"));
+            Assert.IsType<Game.Scene.Tutorial.NameInputDialogView>(SingletonBehaviour<DialogStack>.instance.Peek());
+            Assert.True(Player.Program.Type("_input Cid"));
+            GameFlow.Tap("_SubmitButton");
+            Fresh.RunUntil(() => SingletonBehaviour<DialogStack>.instance.Peek() is Game.Scene.Tutorial.NameCheckDialogView);
         }
 
         [Fact]

@@ -63,6 +63,7 @@ namespace UnityEngine.Headless
 			PlayerLoop.Reset();
 			Resources.cache.Clear();
 			Time.Reset();
+			HeadlessInput.Reset();
 			quitRequested = false; openedUrls.Clear();
 		}
 	}

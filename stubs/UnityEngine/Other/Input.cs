@@ -33,5 +33,6 @@ namespace UnityEngine.Headless
         static readonly Dictionary<KeyCode, int> pressed = new Dictionary<KeyCode, int>();
         public static void Press(KeyCode key) { lock (pressed) pressed[key] = Time.frameCount + 1; }
         internal static bool IsPressed(KeyCode key) { lock (pressed) return pressed.TryGetValue(key, out int f) && f == Time.frameCount; }
+        internal static void Reset() { lock (pressed) pressed.Clear(); } // a new player takes no key pressed in the last one
     }
 }
