@@ -40,7 +40,7 @@ namespace Game.Tests
             GameFlow.Tap("_SubmitButton", 2);
         }
 
-        // A signed-up user past the tutorial (its end flag sent as the client sends it), today's login bonus taken, at /Home.
+        // A signed-up user past the tutorial (its end flag sent as the client sends it), today's login bonus taken, the news read, at /Home.
         static void AtHome()
         {
             GameFlow.SignUp();
@@ -48,6 +48,7 @@ namespace Game.Tests
             Run(UserDataProxy.instance.userUnlock.TutoriaEnd());
             foreach (var b in Me.Data.user_login_bonuses) b.received_days = b.login_days;
             Run(Engine.Common.Singleton<Game.Network.RequestProcessor>.instance.Request(new UserDataGetRequest(), () => { }));
+            Prefs.Set(Constants.lastUpdatedInformation, (double)UserDataProxy.instance.user.information_updated_at);
             GameFlow.Goto("/Home");
         }
 
@@ -101,6 +102,8 @@ namespace Game.Tests
         public void NewsShowsTheInfoPageAndMarksItSeenOnClose()
         {
             AtHome();
+            Me.User.information_updated_at++; // news since the last read
+            Refresh();
             GameFlow.Goto("/Home/News");
             GameFlow.Run(1);
             Assert.EndsWith("/info.html", Object.FindObjectsOfType<UniWebView>().Last().Url);
@@ -157,7 +160,7 @@ namespace Game.Tests
             Assert.False(UserDataProxy.instance.userUnlock.tutorialLocked);
         }
 
-        // A user past the tutorial starts the game again (back at the name dialog leads to the title): Home hands
+        // A user past the tutorial starts the game again (the debug panel's way back to the title): Home hands
         // the arrival on to the unread news, and on the news' close to today's login bonus, which is received.
         [Fact]
         public void AStartPastTheTutorialArrivesHomeThenShowsTheNewsThenTheLoginBonus()
@@ -167,14 +170,13 @@ namespace Game.Tests
             var gold = Me.User.gold;
             var arrivals = new System.Collections.Generic.List<string>();
             SingletonBehaviour<SceneProcessor>.instance.onAfterProcess += () => arrivals.Add(GameFlow.Scene);
-            GameFlow.Run(1);
-            UnityEngine.Headless.HeadlessInput.Press(KeyCode.Escape);
+            Assert.True(Player.Program.DebugOption("GotoTitle"));
             GameFlow.WaitScene("/Title/");
             GameFlow.Tap("Title/_buttonHome");
             GameFlow.WaitScene("/Home/News/", 30);
             GameFlow.Tap("_closeButton", 1);
             GameFlow.WaitScene("/Home/LoginBonus/");
-            Assert.Equal(new[] { "/Title/", "/InitialLoad/", "/Home/", "/Home/News/", "/Home/", "/Home/LoginBonus/" }, arrivals.ToArray());
+            Assert.Equal(new[] { "/BackToTitle/", "/Title/", "/InitialLoad/", "/Home/", "/Home/News/", "/Home/", "/Home/LoginBonus/" }, arrivals.ToArray());
             Assert.Equal(gold + 1000, Me.User.gold); // day 1 of the daily bonus
             GameFlow.Tap("_tapListener", 2);
             GameFlow.WaitScene("/Home/");
