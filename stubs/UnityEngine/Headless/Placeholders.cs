@@ -67,7 +67,7 @@ namespace UnityEngine.Headless
 		{
 			if (path.Contains(c)) return;
 			path.Add(c);
-			try { FillObject(c, c.gameObject, c, new List<Type>()); }
+			try { FillObject(c, c.gameObject, c, new List<Type>()); PrefabData.Apply(c); }
 			finally { path.RemoveAt(path.Count - 1); }
 		}
 
