@@ -93,6 +93,25 @@ namespace Game.Tests
             finally { Game.Scene.InitialLoadScene.tutorialSkip = false; } // the picker's setting outlives the player
         }
 
+        // The server picker lists envData's environments but the production ones; a pick wipes the save and points the next sign-in there.
+        [Fact]
+        public void ServerPickerSwitchesTheNextSignInToThePickedEnvironment()
+        {
+            GameFlow.SignUp();
+            Assert.True(Player.Program.DebugOption("ServerSelect"));
+            GameFlow.Run(1);
+            var develop = global::Test.DebugConfig.ApplicationSettings.GetDevelopmentURL(Game.Constants.EnvironmentType.ENV_DEVELOP);
+            Assert.Single(Object.FindObjectsOfType<global::Test.DebugConfig.ServerListCell>().Where(c => c.name.EndsWith("(Clone)")));
+            Assert.DoesNotContain(Object.FindObjectsOfType<UILabel>(), l => l.text == "ENV_PRODUCTION");
+            GameFlow.Tap("ServerListCell(Clone)");
+            GameFlow.Tap("_titleButton");
+            GameFlow.WaitScene("/Title/");
+            Assert.Null(Object.FindObjectOfType<global::Test.DebugConfig.ServerListScene>());
+            Assert.Equal(develop, global::Network.Config.ApiEndPoint);
+            Assert.Equal("ENV_DEVELOP", PlayerPrefs.GetString(global::Test.DebugConfig.ApplicationSettings.serverTypeKey, ""));
+            Assert.Equal("", Engine.Platforms.Unity.Prefs.Get("auth_code", "")); // the next sign-in signs up anew there
+        }
+
         // A viewer started by name as Player starts it: the game's masters load, it signs in for master data.
         [Fact]
         public void SkillViewerStartsAndLoadsMasters()

@@ -46,6 +46,8 @@ namespace UnityEngine.Headless
 			new[] { "Game.Scene.UI.SelectListView", "_scroll", "_columnCount", "4" },
 			new[] { "Test.DebugConfig.UserSelectScene", "_list", "src", "Test.DebugConfig.UserSelectLabelView" },
 			new[] { "Test.DebugConfig.UserSelectScene", "_list", "_columnCount", "1" },
+			new[] { "Test.DebugConfig.ServerListScene", "_scroll", "src", "Test.DebugConfig.ServerListCell" },
+			new[] { "Test.DebugConfig.ServerListScene", "_scroll", "_columnCount", "1" },
 			new[] { "Game.Scene.PartyOrganizeScene", "", "child", "Game.Scene.PartyOrganize.PartySelectView" },
 		};
 
