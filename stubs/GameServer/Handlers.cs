@@ -160,8 +160,10 @@ namespace GameServer
                 var units = s.DeckBattlers(c.Acc, deck.user_unit_ids).ToList();
                 if (q.helper_user_id != 0 && s.Users.TryGetValue(q.helper_user_id, out var helper) && s.Profile(helper, c.Acc).unit != null) units.Add(s.Profile(helper, c.Acc).unit);
                 var drops = new List<RewardItem>();
-                foreach (var e in s.Rows("enemies").Where(e => S(e, "stage_id") == S(quest, "stage_id")))
+                var enemies = s.EnemyRows(S(quest, "stage_id"));
+                foreach (var e in enemies)
                 {
+                    if (e == null) { drops.Add(new RewardItem(0, 0, 0)); continue; }
                     var set = s.Row("unit_lottery_reward_sets", I(e, "lottery_reward_set_id"));
                     var pick = new List<(int w, RewardItem it)> { (I(set, "miss_weight"), null), (I(set, "gold_weight"), new RewardItem((int)ShopItemType.SC, 0, I(set, "gold"))), (I(set, "gem_weight"), new RewardItem((int)ShopItemType.HC, 0, I(set, "gem"))) };
                     for (int i = 1; i <= 5; i++)
@@ -177,7 +179,7 @@ namespace GameServer
                 d.user_battle = new UserBattle
                 {
                     battle_id = c.Acc.NextId(), quest_id = q.quest_id, drop_table = drops.ToArray(), drop_rare_flags = drops.Select(x => x.type == (int)ShopItemType.UNIT).ToArray(),
-                    units = units.ToArray(), enemies = s.Enemies(S(quest, "stage_id")), helper_user_id = q.helper_user_id, helper_index = q.helper_index, created_at = s.Now,
+                    units = units.ToArray(), enemies = s.Enemies(enemies), helper_user_id = q.helper_user_id, helper_index = q.helper_index, created_at = s.Now,
                 };
                 c.Acc.BattleDeck = q.deck_id;
             });
@@ -241,7 +243,7 @@ namespace GameServer
                 }
                 s.Progress(a, MissionRuleType.QUEST_CLEAR_COUNT, 1);
                 s.Progress(a, MissionRuleType.QUEST_TYPE_CLEAR_COUNT, 1);
-                s.Progress(a, MissionRuleType.ENEMY_KILL_COUNT, b.enemies.Length);
+                s.Progress(a, MissionRuleType.ENEMY_KILL_COUNT, b.enemies.Count(x => x != null));
                 OpenHunterTasks(s, a);
                 r.unit_evolution_results = c.Evolutions.ToArray();
                 r.unit_conversion_results = c.Conversions.ToArray();

@@ -455,9 +455,21 @@ namespace GameServer
             return (ids ?? new long[0]).Select(id => a.Data.user_units.FirstOrDefault(x => x.user_unit_id == id)).Where(x => x != null).Select(x => Battler(x.unit_id, x.level, x.user_unit_id)).ToArray();
         }
 
-        public BattleUnit[] Enemies(string stage)
+        public BattleUnit[] Enemies(string stage) => Enemies(EnemyRows(stage));
+
+        public BattleUnit[] Enemies(JsonObject[] rows) => rows.Select(e => e == null ? null : Battler(I(e, "unit_id"), Math.Max(1, I(e, "level")), 0, e)).ToArray();
+
+        // A stage's enemies at the places its layout names them by (the rows' index): one row a place, picked by rate; empty places stay null.
+        public JsonObject[] EnemyRows(string stage)
         {
-            return Rows("enemies").Where(e => S(e, "stage_id") == stage).Select(e => Battler(I(e, "unit_id"), Math.Max(1, I(e, "level")), 0, e)).ToArray();
+            var rows = Rows("enemies").Where(e => S(e, "stage_id") == stage).ToList();
+            var slots = new JsonObject[rows.Count == 0 ? 0 : rows.Max(e => I(e, "index")) + 1];
+            foreach (var g in rows.GroupBy(e => I(e, "index")))
+            {
+                int roll = Rng.Next(Math.Max(1, g.Sum(e => Math.Max(0, I(e, "rate")))));
+                slots[g.Key] = g.FirstOrDefault(e => (roll -= Math.Max(0, I(e, "rate"))) < 0) ?? g.First();
+            }
+            return slots;
         }
 
         public UserProfile Profile(Account of, Account viewer)

@@ -45,33 +45,59 @@ namespace Game.Tests
             return request;
         }
 
+        // The battle as the screen offers it: placement done, then auto, so the units' AI (the stage's Lua) plays both sides to the end.
+        static void PlayByAuto()
+        {
+            Fresh.RunUntil(() => UnityEngine.GameObject.Find("buttonBattleStart") != null, 30); // the placement step
+            GameFlow.Tap("buttonBattleStart");
+            Fresh.RunUntil(() => UnityEngine.GameObject.Find("buttonAction") != null, 30); // the party's turn
+            GameFlow.Tap("_autoButton");
+            GameFlow.WaitScene("/Battle/QuestResult/", 120);
+        }
+
+        static string Label(string path) => UnityEngine.GameObject.Find(path).GetComponent<UILabel>().text;
+
         [Fact]
-        public void QuestStartLoadsTheStageAndACLearedBattleEndsInTheResultWithTheServersRewards()
+        public void AQuestIsWonByTheUnitsAIAndTheResultShowsTheServersRewards()
         {
             var acc = Ready();
             var state = GameFlow.Server.State;
-            int stamina = state.Stamina(acc.User);
-            var start = Start(101);
-            Assert.False(start.IsError());
-            var battle = start.GetResponse().user_data.user_battle;
-            Assert.Equal(101, battle.quest_id);
+            int stamina = state.Stamina(acc.User), gem = acc.User.free_gem;
+            var battle = Start(101).GetResponse().user_data.user_battle;
             Assert.Equal(stamina - 5, state.Stamina(acc.User));
-            Assert.Equal(stamina - 5, UserDataProxy.instance.userProxy.currentStamina);
 
-            // as HelperSelectScene goes on: the stage loads its bundle, main.lua starts battle 1 with the Lua battle scripts
+            // as HelperSelectScene goes on: the stage loads its bundle, main.lua plays battle 1, then ends the quest
             SingletonBehaviour<SceneProcessor>.instance.Goto("/Battle/StageLoad", UserQuestsProxy.GetUserQuest(101), battle, false);
-            GameFlow.WaitScene("/Battle/Stage/", 30);
-            var stage = (StageInstance)typeof(Game.Scene.StageScene).GetField("_stage", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .GetValue(SingletonBehaviour<SceneProcessor>.instance.GetScene<Game.Scene.StageScene>("/Battle/Stage/"));
-            Assert.True(stage.history.isQuest);
-
-            // as StageScene.OnQuestClear goes on to the result, which sends QuestEnd
-            stage.history.battleStatus = QuestHistoryDescriptor.QuestBattleStatus.Cleared;
-            SingletonBehaviour<SceneProcessor>.instance.Goto("/Battle/QuestResult", stage.history);
-            Fresh.RunUntil(() => acc.Data.user_battle.battle_id == 0 && UserQuestsProxy.GetUserQuest(102) != null, 20);
+            PlayByAuto();
+            Assert.Equal(0, acc.Data.user_battle.battle_id); // quest_end took the clear the battle decided
             Assert.Equal(1, acc.Data.user_quests.First(q => q.quest_id == 101).clear_count);
-            Assert.Equal(1, UserQuestsProxy.GetUserQuest(101).userQuest.clear_count);
-            Assert.True(acc.User.exp >= 30);
+            Assert.Equal(gem + 50 + 10, acc.User.free_gem); // the first clear's reward and the no-continue trial's
+            Assert.NotNull(UserQuestsProxy.GetUserQuest(102));
+
+            // the result shows what the server granted: taps go through its views to the player's exp, counted up to it
+            for (int i = 0; i < 10 && Label("_playerResult/_addExp/_label") != "30"; i++) GameFlow.Tap("_tapListener", 1);
+            Assert.Equal("30", Label("_playerResult/_addExp/_label"));
+        }
+
+        [Fact]
+        public void TheTutorialsFirstBattleEndsInItsResultThenTheTutorialStartsItsNextQuest()
+        {
+            GameFlow.SignUp();
+            GameFlow.Run(1);
+            Assert.True(Player.Program.Type("_input Alto"));
+            GameFlow.Tap("_SubmitButton");
+            GameFlow.Tap("_SubmitButton", 2);
+            GameFlow.Tap("_SubmitButton"); // push notices: yes
+            PlayByAuto();
+            var acc = GameFlow.Server.State.Users[UserDataProxy.instance.user.user_id];
+            int first = GameFlow.Server.State.Const("TUTORIAL_QUEST_1_ID"), next = GameFlow.Server.State.Const("TUTORIAL_QUEST_3_ID");
+            Assert.Equal(1, acc.Data.user_quests.First(q => q.quest_id == first).clear_count);
+
+            // the result's end is sent back to the tutorial, which takes the second unit into the party and starts its next quest
+            for (int i = 0; i < 10 && GameFlow.Scene == "/Battle/QuestResult/"; i++) GameFlow.Tap("_tapListener", 1);
+            GameFlow.WaitScene("/Battle/Stage/", 30);
+            Assert.Equal(next, acc.Data.user_battle.quest_id);
+            Assert.NotEqual(0, acc.Data.user_decks[0].user_unit_ids[1]);
         }
 
         [Fact]

@@ -45,7 +45,8 @@ namespace SceneTree
 
         private void Enqueue(Entry entry)
         {
-            entry.path = SceneRequest.Overwrite(Resolve(isProcessing ? _targetPath : CurrentOrRoot(), entry.path));
+            var from = isProcessing ? _targetPath : CurrentOrRoot();
+            entry.path = SceneRequest.Overwrite(from, Resolve(from, entry.path));
             _targetPath = entry.path;
             _queue.Enqueue(entry);
             if (!isProcessing)

@@ -51,7 +51,8 @@ namespace SceneTree
         }
 
         /// <summary>
-        /// From now on a Goto to from_path goes to to_path instead, until ClearOverwrite.
+        /// From now on a Goto made from the scene at from_path (a result scene leaving) goes to
+        /// to_path instead, until ClearOverwrite.
         /// </summary>
         public static void GotoOverwrite(string from_path, string to_path)
         {
@@ -63,10 +64,10 @@ namespace SceneTree
             _overwrite.Clear();
         }
 
-        internal static string Overwrite(string path)
+        internal static string Overwrite(string from_path, string path)
         {
             string to;
-            return _overwrite.TryGetValue(path, out to) ? to : path;
+            return _overwrite.TryGetValue(from_path, out to) ? to : path;
         }
     }
 }

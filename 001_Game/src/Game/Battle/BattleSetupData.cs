@@ -64,15 +64,15 @@ namespace Game.Battle
 			_gridMaterial = gridMaterial;
 			_activeSkillMaterials = activeSkillMaterials;
 			_autoSkillMaterials = autoSkillMaterials;
-			_movementAreaMaterials = movementAreaMaterials;
+			_movementAreaMaterials = (Material[])movementAreaMaterials.Clone();
 			_outlineBuffMaterials = outlineBuffMaterials;
 			_outlineDebuffMaterials = outlineDebuffMaterials;
 			_warningMaterials = warningMaterials;
-			_areaMaterials = areaMaterials;
+			_areaMaterials = (Material[])areaMaterials.Clone();
 			_playerMarker = playerMarker;
 			_playerMarkerCurve = playerMarkerCurve;
 
-			// マテリアルを複製しておく
+			// マテリアルを複製しておく (into copies of the arrays: the scene's own arrays keep its materials for its next battle)
 			_movementAreaMaterials[0] = Object.Instantiate(_movementAreaMaterials[0]);
 			for (int i=0; i < _areaMaterials.Length; ++i)
 				_areaMaterials[i] = Object.Instantiate(_areaMaterials[i]);

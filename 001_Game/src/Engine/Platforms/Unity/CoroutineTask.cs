@@ -1,4 +1,4 @@
-// The game's own coroutine task (drives an IEnumerator, nested ones included, one step per Execute) and a sleep.
+// The game's own coroutine task (drives an IEnumerator, nested ones included, one step per Execute; yielded, it runs in the coroutine that yields it) and a sleep.
 using System.Collections;
 using System.Collections.Generic;
 using Engine.Common;
@@ -6,7 +6,7 @@ using UnityEngine;
 
 namespace Engine.Platforms.Unity
 {
-    public class CoroutineTask : ITask, IPoolable
+    public class CoroutineTask : ITask, IPoolable, IEnumerator
     {
         private readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
         private AsyncOperation _wait;
@@ -69,6 +69,17 @@ namespace Engine.Platforms.Unity
                 return;
             }
         }
+
+        // Yielded from a coroutine (Unity's or another task's), the task runs there to its end.
+        public object Current { get { return null; } }
+
+        public bool MoveNext()
+        {
+            Execute();
+            return TaskStatus.Execute == status;
+        }
+
+        public void Reset() { }
     }
 
     /// <summary>
