@@ -57,6 +57,13 @@ namespace Game.Tests
 
         static string Label(string path) => UnityEngine.GameObject.Find(path).GetComponent<UILabel>().text;
 
+        // Taps on the result screen, as a user goes on through it (a tap while a view plays is not taken).
+        static void TapResultUntil(System.Func<bool> done)
+        {
+            for (int i = 0; i < 15 && !done(); i++) { Player.Program.Tap("_tapListener"); GameFlow.Run(1); }
+            Assert.True(done());
+        }
+
         [Fact]
         public void AQuestIsWonByTheUnitsAIAndTheResultShowsTheServersRewards()
         {
@@ -75,8 +82,7 @@ namespace Game.Tests
             Assert.NotNull(UserQuestsProxy.GetUserQuest(102));
 
             // the result shows what the server granted: taps go through its views to the player's exp, counted up to it
-            for (int i = 0; i < 10 && Label("_playerResult/_addExp/_label") != "30"; i++) GameFlow.Tap("_tapListener", 1);
-            Assert.Equal("30", Label("_playerResult/_addExp/_label"));
+            TapResultUntil(() => Label("_playerResult/_addExp/_label") == "30");
         }
 
         [Fact]
@@ -94,7 +100,7 @@ namespace Game.Tests
             Assert.Equal(1, acc.Data.user_quests.First(q => q.quest_id == first).clear_count);
 
             // the result's end is sent back to the tutorial, which takes the second unit into the party and starts its next quest
-            for (int i = 0; i < 10 && GameFlow.Scene == "/Battle/QuestResult/"; i++) GameFlow.Tap("_tapListener", 1);
+            TapResultUntil(() => GameFlow.Scene != "/Battle/QuestResult/");
             GameFlow.WaitScene("/Battle/Stage/", 30);
             Assert.Equal(next, acc.Data.user_battle.quest_id);
             Assert.NotEqual(0, acc.Data.user_decks[0].user_unit_ids[1]);

@@ -47,6 +47,8 @@ namespace UnityEngine.Headless
 			new[] { "Test.DebugConfig.UserSelectScene", "_list", "src", "Test.DebugConfig.UserSelectLabelView" },
 			new[] { "Test.DebugConfig.UserSelectScene", "_list", "_columnCount", "1" },
 			new[] { "Game.Scene.PartyOrganizeScene", "", "child", "Game.Scene.PartyOrganize.PartySelectView" },
+			new[] { "Game.Scene.QuestResult.DropListView", "_scroll", "src", "Game.Scene.QuestResult.DropListCell" },
+			new[] { "Game.Scene.QuestResult.DropListView", "_scroll", "_columnCount", "5" },
 		};
 
 		const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
