@@ -70,12 +70,12 @@ namespace Game.Tests
             var acc = Ready();
             var state = GameFlow.Server.State;
             int stamina = state.Stamina(acc.User), gem = acc.User.free_gem;
-            var battle = Start(101).GetResponse().user_data.user_battle;
-            Assert.Equal(stamina - 5, state.Stamina(acc.User));
-
-            // as HelperSelectScene goes on: the stage loads its bundle, main.lua plays battle 1, then ends the quest
-            SingletonBehaviour<SceneProcessor>.instance.Goto("/Battle/StageLoad", UserQuestsProxy.GetUserQuest(101), battle, false);
+            GameFlow.Tap("_currentButton", 2); // the world map's current area: its quests
+            GameFlow.Tap("_questListView_QuestListCell_101", 2);
+            GameFlow.Tap("_buttonQuestStart"); // no helper
+            // the stage loads its bundle, main.lua plays battle 1, then ends the quest
             PlayByAuto();
+            Assert.Equal(stamina - 5, state.Stamina(acc.User));
             Assert.Equal(0, acc.Data.user_battle.battle_id); // quest_end took the clear the battle decided
             Assert.Equal(1, acc.Data.user_quests.First(q => q.quest_id == 101).clear_count);
             Assert.Equal(gem + 50 + 10, acc.User.free_gem); // the first clear's reward and the no-continue trial's
