@@ -61,6 +61,8 @@ namespace UnityEngine
 			foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
 				foreach (var rt in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
 					if (rt != null && !rt.IsAbstract && GetComponent(rt) == null) AddComponent(rt);
+			// a prefab's serialized strings load as empty text, never null
+			if (m_Placeholder) foreach (var f in SerializeRules.Fields(componentType)) if (f.FieldType == typeof(string) && f.GetValue(c) == null) f.SetValue(c, "");
 			if (m_Placeholder) Placeholders.Fill(c);
 			if (c is MonoBehaviour mb && activeInHierarchy) PlayerLoop.Activate(mb);
 			return c;

@@ -173,10 +173,6 @@ namespace Game.Scene
 			_si.onRetreat = OnQuestRetreat;
 
 			_stage = new StageInstance(_si);
-			// The serial queue is added now, while still empty; clear or retreat callbacks fill it
-			// later, and Update runs it each frame.
-			task.AddTask(_serialTasks);
-
 			// Steps through the stage's load coroutine by hand so its yields pass through this
 			// scene's loading.
 			IEnumerator start = _stage.Goto(_stageId);
@@ -238,8 +234,11 @@ namespace Game.Scene
 				_stage.OnBack();
 		}
 
+		// The serial queue is run here, not held in task: an executor drops a queue while it is
+		// empty, and clear or retreat callbacks fill it later.
 		void Update()
 		{
+			_serialTasks.Execute();
 			if (task != null) task.Execute();
 		}
 
