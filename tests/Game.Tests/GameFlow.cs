@@ -17,20 +17,26 @@ namespace Game.Tests
         // Boots to the title, signs up with the terms accepted, and waits for the tutorial's first scene.
         public static void SignUp()
         {
+            Boot(Path.Combine(Path.GetTempPath(), "game-tests-" + System.Guid.NewGuid().ToString("N")));
+            Tap("Title/_buttonHome");
+            Tap("_SubmitButton");
+            WaitScene("/Tutorial/");
+        }
+
+        // The game started on a device whose storage is the folder `data` (a new folder is a new install), to the title.
+        public static void Boot(string data)
+        {
             HeadlessPlayer.Reset();
-            // a fresh data folder is a fresh install: the game's saved settings (the last user) go too
+            // the game's saved settings are read anew from the data folder
             typeof(Engine.Platforms.Unity.Prefs).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
-            // and so does the rest of the last test's process: the game's plain singletons and scene overwrites
+            // and the rest of the last run's process goes: the game's plain singletons and scene overwrites
             foreach (var t in Singletons.Value) t.SetValue(null, null);
             SceneRequest.ClearOverwrite();
             Server = Fresh.Server();
             var url = "http://127.0.0.1:" + Server.Port + "/";
-            Player.Program.Setup(Path.Combine(Path.GetTempPath(), "game-tests-" + System.Guid.NewGuid().ToString("N")), url, true);
+            Player.Program.Setup(data, url, true);
             Player.Program.StartGame();
             WaitScene("/Title/");
-            Tap("Title/_buttonHome");
-            Tap("_SubmitButton");
-            WaitScene("/Tutorial/");
         }
 
         static readonly System.Lazy<System.Reflection.FieldInfo[]> Singletons = new System.Lazy<System.Reflection.FieldInfo[]>(() =>
