@@ -40,7 +40,7 @@ namespace Game.Tests
             GameFlow.Tap("_SubmitButton", 2);
         }
 
-        // A signed-up user past the tutorial (its end flag sent as the client sends it), today's login bonus taken, at /Home.
+        // A signed-up user past the tutorial (its end flag sent as the client sends it), today's login bonus taken, the news read, at /Home.
         static void AtHome()
         {
             GameFlow.SignUp();
@@ -48,6 +48,7 @@ namespace Game.Tests
             Run(UserDataProxy.instance.userUnlock.TutoriaEnd());
             foreach (var b in Me.Data.user_login_bonuses) b.received_days = b.login_days;
             Run(Engine.Common.Singleton<Game.Network.RequestProcessor>.instance.Request(new UserDataGetRequest(), () => { }));
+            Prefs.Set(Constants.lastUpdatedInformation, (double)UserDataProxy.instance.user.information_updated_at);
             GameFlow.Goto("/Home");
         }
 
@@ -62,10 +63,8 @@ namespace Game.Tests
             Refresh();
             var gems = Me.User.free_gem;
             GameFlow.Goto("/Home/Mission");
-            // the tabs' cells come from the dialog's cell template (not shipped), so the receive-all button's request is run as it would be
-            var view = Game.Scene.Mission.MissionDialogView.Create();
-            var cleared = UserDataProxy.instance.userMissions.Where(m => m.status == UserMissionStatusType.CLEAR).ToList();
-            Run((IEnumerator)typeof(Game.Scene.Mission.MissionDialogView).GetMethod("Recieve", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(view, new object[] { cleared }));
+            GameFlow.Tap("_buttons1");               // the second tab: normal missions
+            GameFlow.Tap("_recieveAllButton", 2);
             Assert.Equal(UserMissionStatusType.RECEIVED, Me.Data.user_missions.First(m => m.mission_id == 1).status);
             Assert.Equal(gems + 50, Me.User.free_gem);
             Assert.Equal(UserMissionStatusType.RECEIVED, UserDataProxy.instance.userMissions.First(m => m.mission_id == 1).status);
@@ -101,6 +100,8 @@ namespace Game.Tests
         public void NewsShowsTheInfoPageAndMarksItSeenOnClose()
         {
             AtHome();
+            Me.User.information_updated_at++; // news since the last read
+            Refresh();
             GameFlow.Goto("/Home/News");
             GameFlow.Run(1);
             Assert.EndsWith("/info.html", Object.FindObjectsOfType<UniWebView>().Last().Url);
@@ -157,19 +158,42 @@ namespace Game.Tests
             Assert.False(UserDataProxy.instance.userUnlock.tutorialLocked);
         }
 
+        // A user past the tutorial starts the game again (the debug panel's way back to the title): Home hands
+        // the arrival on to the unread news, and on the news' close to today's login bonus, which is received.
         [Fact]
-        public void LoginBonusIsShownOnArrivalAndReceived()
+        public void AStartPastTheTutorialArrivesHomeThenShowsTheNewsThenTheLoginBonus()
         {
             GameFlow.SignUp();
-            SingletonBehaviour<DialogStack>.instance.Wipe();
             Run(UserDataProxy.instance.userUnlock.TutoriaEnd());
             var gold = Me.User.gold;
-            GameFlow.Goto("/Home");
-            GameFlow.Goto("/Home/LoginBonus");
+            var arrivals = new System.Collections.Generic.List<string>();
+            SingletonBehaviour<SceneProcessor>.instance.onAfterProcess += () => arrivals.Add(GameFlow.Scene);
+            Assert.True(Player.Program.DebugOption("GotoTitle"));
+            GameFlow.WaitScene("/Title/");
+            GameFlow.Tap("Title/_buttonHome");
+            GameFlow.WaitScene("/Home/News/", 30);
+            GameFlow.Tap("_closeButton", 1);
+            GameFlow.WaitScene("/Home/LoginBonus/");
+            Assert.Equal(new[] { "/BackToTitle/", "/Title/", "/InitialLoad/", "/Home/", "/Home/News/", "/Home/", "/Home/LoginBonus/" }, arrivals.ToArray());
             Assert.Equal(gold + 1000, Me.User.gold); // day 1 of the daily bonus
-            Assert.All(Me.Data.user_login_bonuses, b => Assert.Equal(b.login_days, b.received_days));
             GameFlow.Tap("_tapListener", 2);
+            GameFlow.WaitScene("/Home/");
             Assert.False(UserDataProxy.instance.hasLoginBonus);
+        }
+
+        // The name dialog's submit is off, and takes no tap, until a name of 1 to 10 characters is typed.
+        [Fact]
+        public void TutorialNameSubmitTakesNoTapWithoutAValidName()
+        {
+            GameFlow.SignUp();
+            GameFlow.Run(1);
+            Assert.False(Player.Program.Tap("_SubmitButton"));
+            Assert.True(Player.Program.Type("_input ABCDEFGHIJK"));
+            Assert.False(Player.Program.Tap("_SubmitButton"));
+            Assert.IsType<Game.Scene.Tutorial.NameInputDialogView>(SingletonBehaviour<DialogStack>.instance.Peek());
+            Assert.True(Player.Program.Type("_input Cid"));
+            GameFlow.Tap("_SubmitButton");
+            Fresh.RunUntil(() => SingletonBehaviour<DialogStack>.instance.Peek() is Game.Scene.Tutorial.NameCheckDialogView);
         }
 
         [Fact]
@@ -178,10 +202,7 @@ namespace Game.Tests
             AtHome();
             var gems = Me.User.free_gem;
             GameFlow.Goto("/Home/PresentBox");
-            // the box's cells come from its prefab's cell template (not shipped), so the take-all button's handler is called as it would be
-            var box = Object.FindObjectsOfType<Game.Scene.PresentBoxScene>().First();
-            typeof(Game.Scene.PresentBoxScene).GetMethod("ReceiveAllPresent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(box, null);
-            GameFlow.Run(2);
+            GameFlow.Tap("_allReceiveButton", 2);
             Assert.Empty(Me.Data.user_presents);
             Assert.Equal(gems + 300, Me.User.free_gem);
             Assert.Empty(UserDataProxy.instance.userPresents);

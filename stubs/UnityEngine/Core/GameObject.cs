@@ -65,6 +65,7 @@ namespace UnityEngine
 				foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
 					foreach (var rt in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
 						if (rt != null && !rt.IsAbstract && GetComponent(rt) == null) AddComponent(rt);
+				if (m_Placeholder) Placeholders.AddCompanions(this, componentType);
 			});
 		}
 
