@@ -15,6 +15,7 @@ namespace UnityEngine.Headless
 		{
 			new[] { "Game.Scene.Quest.QuestListView", "_scroll", "src", "Game.Scene.Quest.QuestListCell" },
 			new[] { "Game.Scene.Quest.QuestListView", "_scroll", "_columnCount", "1" },
+			new[] { "Game.Scene.Quest.QuestListView", "_scroll", "_displayMargin", "600" }, // rows as many as its view shows (a blank panel has no size)
 			new[] { "Game.Scene.HelperSelectScene", "_scroll", "src", "Game.Scene.PartyOrganize.HelperBannerView" },
 			new[] { "Game.Scene.HelperSelectScene", "_scroll", "_columnCount", "1" },
 			new[] { "Game.Scene.PresentBox.PresentBoxView", "_scroll", "src", "Game.Scene.PresentBox.PresentBoxCell" },

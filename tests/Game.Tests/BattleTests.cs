@@ -1,0 +1,149 @@
+using System.Collections;
+using System.Linq;
+using Engine.Platforms.Unity;
+using Game.Model.Proxy;
+using SceneTree;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Battles from their scenes: a story quest's cutscene, a lost battle continued or retired, an interrupted
+    // battle resumed from Home, the dungeon floor and arena battles to their result scenes.
+    public class BattleTests
+    {
+        static GameServer.Account Me => GameFlow.Server.State.Users[UserDataProxy.instance.user.user_id];
+
+        static SceneProcessor Scenes => SingletonBehaviour<SceneProcessor>.instance;
+
+        static void Run(IEnumerator e)
+        {
+            var done = false;
+            Scenes.StartCoroutine(Then(e, () => done = true));
+            Fresh.RunUntil(() => done);
+        }
+
+        static IEnumerator Then(IEnumerator e, System.Action after)
+        {
+            yield return e;
+            after();
+        }
+
+        // Signed up and past the tutorial (its end sent as the client sends it), with the quests up to `cleared`
+        // cleared on the server and the assets a returning user loads at start.
+        static void Ready(int cleared)
+        {
+            GameFlow.SignUp();
+            Run(UserDataProxy.instance.userUnlock.TutoriaEnd());
+            SceneRequest.ClearOverwrite();
+            var state = GameFlow.Server.State;
+            lock (state)
+            {
+                Me.User.latest_main_quest_id = cleared;
+                foreach (var q in state.Rows("quests").Where(q => GameServer.State.I(q, "id") <= cleared))
+                {
+                    state.OpenQuest(Me, GameServer.State.I(q, "id"));
+                    Me.Data.user_quests.First(x => x.quest_id == GameServer.State.I(q, "id")).clear_count = 1;
+                    state.OpenQuest(Me, GameServer.State.I(q, "open_quest_1_id"));
+                }
+            }
+            Run(Engine.Common.Singleton<Game.Network.RequestProcessor>.instance.Request(new global::Network.Api.UserDataGetRequest(), () => { }));
+            Run(Game.Scene.InitialLoadScene.LoadPersistentAsset());
+            GameFlow.Goto("/WorldMap");
+        }
+
+        static T Field<T>(object o, string name) =>
+            (T)o.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(o);
+
+        // From the world map's current quest button to the quest's start screen: the quest's group (its master data
+        // puts the chapter's quests in one), then the quest in the group's list.
+        static void PickQuest(int questId)
+        {
+            GameFlow.Tap("_currentButton");
+            GameFlow.WaitScene("/WorldMap/AreaMap/QuestSelect/");
+            GameFlow.Tap("_questListView_QuestListCell_" + questId, 1);
+            GameFlow.Tap("_questListView_QuestListCell_" + questId);
+            GameFlow.WaitScene("/WorldMap/AreaMap/QuestSelect/HelperSelect/");
+        }
+
+        // The labels of the dialogue lines shown so far, oldest first.
+        static string[] Lines() => UnityEngine.Object.FindObjectsOfType<UILabel>().Where(l => l.name == "_message").Select(l => l.text).ToArray();
+
+        [Fact]
+        public void AStoryQuestPlaysItsCutsceneWithItsLinesThenTheQuestEndsInTheResult()
+        {
+            Ready(102);
+            PickQuest(103);
+            GameFlow.Tap("_buttonQuestStart");
+            GameFlow.WaitScene("/Battle/Stage/", 30);
+            // the stage's script plays the cutscene q103 from the cutscene bundle, and it plays its line script:
+            // the first line shows, auto brings the next, and the lines wait for a tap to close
+            Fresh.RunUntil(() => Lines().Length == 1);
+            Assert.Equal("The\ngate\nis\nopen.", Lines()[0]);
+            GameFlow.Tap("_AutoButton");
+            Fresh.RunUntil(() => Lines().Length == 2);
+            Assert.Equal("Onward!", Lines()[1]);
+            GameFlow.Run(2);
+            Assert.Equal("/Battle/Stage/", GameFlow.Scene);
+            Assert.NotEqual(0, Me.Data.user_battle.battle_id);
+            GameFlow.Tap("_NextIcon");
+            GameFlow.WaitScene("/Battle/QuestResult/", 30);
+            Fresh.RunUntil(() => Me.Data.user_battle.battle_id == 0);
+            Assert.Equal(1, Me.Data.user_quests.First(q => q.quest_id == 103).clear_count);
+        }
+
+        [Fact]
+        public void ABattleInterruptedByQuittingIsOfferedFromHomeAndResumes()
+        {
+            Ready(101);
+            PickQuest(102);
+            GameFlow.Tap("_buttonQuestStart");
+            GameFlow.WaitScene("/Battle/Stage/", 30);
+            GameFlow.Run(3);
+            var battle = Me.Data.user_battle.battle_id;
+            Assert.NotEqual(0, battle);
+            // the game quits mid-battle and starts again on the same device
+            GameFlow.Boot(UnityEngine.Application.dataPath);
+            GameFlow.Tap("Title/_buttonHome");
+            // the day's news and login bonus first, then Home offers the battle
+            GameFlow.WaitScene("/Home/News/", 30);
+            GameFlow.Tap("_closeButton", 1);
+            GameFlow.WaitScene("/Home/LoginBonus/");
+            GameFlow.Tap("_tapListener", 2);
+            GameFlow.WaitScene("/Home/");
+            GameFlow.Run(2);
+            GameFlow.Tap("_yesButton");
+            GameFlow.WaitScene("/Battle/Stage/", 30);
+            Assert.Equal(battle, Me.Data.user_battle.battle_id);
+        }
+
+        [Fact(Skip = "the battle plays to its end with helper A's battle work (issue 13), not yet in main")]
+        public void AnArenaBattleRunsFromTheTopThroughItsStartAndEndToTheResult()
+        {
+            GameFlow.SignUp();
+            GameFlow.Goto("/Arena");
+            Fresh.RunUntil(() => UnityEngine.Object.FindObjectOfType<Game.Scene.Arena.ArenaTopView>() != null && UserDataProxy.instance.userArena.status == global::Network.Api.ArenaStatusType.STARTED);
+            GameFlow.Tap("_buttonStartBattle");
+            GameFlow.Tap("_okButton");
+            GameFlow.WaitScene("/Battle/Stage/", 30);
+            GameFlow.WaitScene("/Arena/ArenaResult/", 60);
+            Assert.Equal(1, Me.Data.user_arena.battle_count);
+        }
+
+        [Fact(Skip = "the battle plays to its end with helper A's battle work (issue 13), not yet in main")]
+        public void ADungeonFloorBattleRunsFromTheFloorSelectThroughItsStartAndEndToTheFloorResult()
+        {
+            GameFlow.SignUp();
+            GameFlow.Goto("/Dungeon");
+            GameFlow.Tap("_submitButton");
+            GameFlow.Tap("_SubmitButton");
+            GameFlow.WaitScene("/Dungeon/DungeonFloorSelect/");
+            GameFlow.Run(1);
+            GameFlow.Tap("DungeonFloorBannerView(Clone)");
+            GameFlow.Tap("_SubmitButton");
+            GameFlow.WaitScene("/Battle/Stage/", 30);
+            Assert.Single(Me.Data.user_dungeon.battles);
+            GameFlow.WaitScene("/Battle/DungeonFloorResult/", 60);
+            Fresh.RunUntil(() => Me.Data.user_dungeon.past_floors.Length == 1);
+        }
+    }
+}
