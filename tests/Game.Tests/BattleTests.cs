@@ -65,6 +65,16 @@ namespace Game.Tests
             GameFlow.WaitScene("/WorldMap/AreaMap/QuestSelect/HelperSelect/");
         }
 
+        // The battle as the screen offers it: the placement done, then auto, so the units' AI plays both sides to the end.
+        static void PlayByAuto(string result)
+        {
+            Fresh.RunUntil(() => UnityEngine.GameObject.Find("buttonBattleStart") != null, 30);
+            GameFlow.Tap("buttonBattleStart");
+            Fresh.RunUntil(() => UnityEngine.GameObject.Find("buttonAction") != null || GameFlow.Scene == result, 30);
+            if (GameFlow.Scene != result) GameFlow.Tap("_autoButton"); // the party's turn came before the end
+            GameFlow.WaitScene(result, 120);
+        }
+
         // The labels of the dialogue lines shown so far, oldest first.
         static string[] Lines() => UnityEngine.Object.FindObjectsOfType<UILabel>().Where(l => l.name == "_message").Select(l => l.text).ToArray();
 
@@ -98,7 +108,7 @@ namespace Game.Tests
             PickQuest(102);
             GameFlow.Tap("_buttonQuestStart");
             GameFlow.WaitScene("/Battle/Stage/", 30);
-            GameFlow.Run(3);
+            Fresh.RunUntil(() => UnityEngine.GameObject.Find("buttonBattleStart") != null, 30); // the battle is on, at its placement
             var battle = Me.Data.user_battle.battle_id;
             Assert.NotEqual(0, battle);
             // the game quits mid-battle and starts again on the same device
@@ -114,25 +124,28 @@ namespace Game.Tests
             GameFlow.Tap("_yesButton");
             GameFlow.WaitScene("/Battle/Stage/", 30);
             Assert.Equal(battle, Me.Data.user_battle.battle_id);
+            PlayByAuto("/Battle/QuestResult/");
+            Fresh.RunUntil(() => Me.Data.user_battle.battle_id == 0);
+            Assert.Equal(1, Me.Data.user_quests.First(q => q.quest_id == 102).clear_count);
         }
 
-        [Fact(Skip = "the battle plays to its end with helper A's battle work (issue 13), not yet in main")]
+        [Fact]
         public void AnArenaBattleRunsFromTheTopThroughItsStartAndEndToTheResult()
         {
-            GameFlow.SignUp();
+            Ready(102);
             GameFlow.Goto("/Arena");
             Fresh.RunUntil(() => UnityEngine.Object.FindObjectOfType<Game.Scene.Arena.ArenaTopView>() != null && UserDataProxy.instance.userArena.status == global::Network.Api.ArenaStatusType.STARTED);
             GameFlow.Tap("_buttonStartBattle");
             GameFlow.Tap("_okButton");
             GameFlow.WaitScene("/Battle/Stage/", 30);
-            GameFlow.WaitScene("/Arena/ArenaResult/", 60);
+            PlayByAuto("/Arena/ArenaResult/");
             Assert.Equal(1, Me.Data.user_arena.battle_count);
         }
 
-        [Fact(Skip = "the battle plays to its end with helper A's battle work (issue 13), not yet in main")]
+        [Fact]
         public void ADungeonFloorBattleRunsFromTheFloorSelectThroughItsStartAndEndToTheFloorResult()
         {
-            GameFlow.SignUp();
+            Ready(102);
             GameFlow.Goto("/Dungeon");
             GameFlow.Tap("_submitButton");
             GameFlow.Tap("_SubmitButton");
@@ -142,7 +155,7 @@ namespace Game.Tests
             GameFlow.Tap("_SubmitButton");
             GameFlow.WaitScene("/Battle/Stage/", 30);
             Assert.Single(Me.Data.user_dungeon.battles);
-            GameFlow.WaitScene("/Battle/DungeonFloorResult/", 60);
+            PlayByAuto("/Battle/DungeonFloorResult/");
             Fresh.RunUntil(() => Me.Data.user_dungeon.past_floors.Length == 1);
         }
     }
