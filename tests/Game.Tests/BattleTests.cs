@@ -46,21 +46,24 @@ namespace Game.Tests
                     state.OpenQuest(Me, GameServer.State.I(q, "open_quest_1_id"));
                 }
             }
-            Run(Engine.Common.Singleton<Game.Network.RequestProcessor>.instance.Request(new global::Network.Api.UserDataGetRequest(), () => { }));
+            Refresh();
             Run(Game.Scene.InitialLoadScene.LoadPersistentAsset());
             GameFlow.Goto("/WorldMap");
         }
 
+        // The client's user data fetched anew after a test changes the server's state.
+        static void Refresh() => Run(Engine.Common.Singleton<Game.Network.RequestProcessor>.instance.Request(new global::Network.Api.UserDataGetRequest(), () => { }));
+
         static T Field<T>(object o, string name) =>
             (T)o.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(o);
 
-        // From the world map's current quest button to the quest's start screen: the quest's group (its master data
-        // puts the chapter's quests in one), then the quest in the group's list.
-        static void PickQuest(int questId)
+        // From the world map's current quest button to the quest's start screen: a grouped quest's group first (the
+        // master data puts the chapter's first quests in one), then the quest in the group's list.
+        static void PickQuest(int questId, bool grouped = true)
         {
             GameFlow.Tap("_currentButton");
             GameFlow.WaitScene("/WorldMap/AreaMap/QuestSelect/");
-            GameFlow.Tap("_questListView_QuestListCell_" + questId, 1);
+            if (grouped) GameFlow.Tap("_questListView_QuestListCell_" + questId, 1);
             GameFlow.Tap("_questListView_QuestListCell_" + questId);
             GameFlow.WaitScene("/WorldMap/AreaMap/QuestSelect/HelperSelect/");
         }
@@ -157,6 +160,36 @@ namespace Game.Tests
             Assert.Single(Me.Data.user_dungeon.battles);
             PlayByAuto("/Battle/DungeonFloorResult/");
             Fresh.RunUntil(() => Me.Data.user_dungeon.past_floors.Length == 1);
+        }
+    
+        // The continue dialog, when the party is wiped out.
+        static void WaitContinue() =>
+            Fresh.RunUntil(() => UnityEngine.Object.FindObjectOfType<Game.Scene.Battle.ContinueDialogView>() != null, 120);
+
+        // Quest 1-5's ogre wipes the party out: the continue dialog offers a revival for gems, which the server takes and
+        // the battle goes on.
+        [Fact]
+        public void ALostBattleIsContinuedForGems()
+        {
+            Ready(103);
+            lock (GameFlow.Server.State)
+            {
+                GameFlow.Server.State.OpenQuest(Me, 105);
+                Me.User.free_gem = 120;
+            }
+            Refresh();
+            PickQuest(105, false);
+            GameFlow.Tap("_buttonQuestStart");
+            GameFlow.WaitScene("/Battle/Stage/", 30);
+            Fresh.RunUntil(() => UnityEngine.GameObject.Find("buttonBattleStart") != null, 30);
+            GameFlow.Tap("buttonBattleStart");
+            Fresh.RunUntil(() => UnityEngine.GameObject.Find("buttonAction") != null, 30);
+            GameFlow.Tap("_autoButton");
+            WaitContinue();
+            GameFlow.Tap("_buttonOK", 2);
+            Fresh.RunUntil(() => Me.Data.user_battle.continue_count == 1);
+            Assert.Equal(70, Me.User.free_gem);
+            Assert.Equal("/Battle/Stage/", GameFlow.Scene); // the party revived, the battle goes on
         }
     }
 }
