@@ -1,0 +1,195 @@
+using System.Collections;
+using System.Linq;
+using Engine.Platforms.Unity;
+using Game.Model.Proxy;
+using SceneTree;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Battles from their scenes: a story quest's cutscene, a lost battle continued or retired, an interrupted
+    // battle resumed from Home, the dungeon floor and arena battles to their result scenes.
+    public class BattleTests
+    {
+        static GameServer.Account Me => GameFlow.Server.State.Users[UserDataProxy.instance.user.user_id];
+
+        static SceneProcessor Scenes => SingletonBehaviour<SceneProcessor>.instance;
+
+        static void Run(IEnumerator e)
+        {
+            var done = false;
+            Scenes.StartCoroutine(Then(e, () => done = true));
+            Fresh.RunUntil(() => done);
+        }
+
+        static IEnumerator Then(IEnumerator e, System.Action after)
+        {
+            yield return e;
+            after();
+        }
+
+        // Signed up and past the tutorial (its end sent as the client sends it), with the quests up to `cleared`
+        // cleared on the server and the assets a returning user loads at start.
+        static void Ready(int cleared)
+        {
+            GameFlow.SignUp();
+            Run(UserDataProxy.instance.userUnlock.TutoriaEnd());
+            SceneRequest.ClearOverwrite();
+            var state = GameFlow.Server.State;
+            lock (state)
+            {
+                Me.User.latest_main_quest_id = cleared;
+                foreach (var q in state.Rows("quests").Where(q => GameServer.State.I(q, "id") <= cleared))
+                {
+                    state.OpenQuest(Me, GameServer.State.I(q, "id"));
+                    Me.Data.user_quests.First(x => x.quest_id == GameServer.State.I(q, "id")).clear_count = 1;
+                    state.OpenQuest(Me, GameServer.State.I(q, "open_quest_1_id"));
+                }
+            }
+            Refresh();
+            Run(Game.Scene.InitialLoadScene.LoadPersistentAsset());
+            GameFlow.Goto("/WorldMap");
+        }
+
+        // The client's user data fetched anew after a test changes the server's state.
+        static void Refresh() => Run(Engine.Common.Singleton<Game.Network.RequestProcessor>.instance.Request(new global::Network.Api.UserDataGetRequest(), () => { }));
+
+        static T Field<T>(object o, string name) =>
+            (T)o.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(o);
+
+        // From the world map's current quest button to the quest's start screen: a grouped quest's group first (the
+        // master data puts the chapter's first quests in one), then the quest in the group's list.
+        static void PickQuest(int questId, bool grouped = true)
+        {
+            GameFlow.Tap("_currentButton");
+            GameFlow.WaitScene("/WorldMap/AreaMap/QuestSelect/");
+            if (grouped) GameFlow.Tap("_questListView_QuestListCell_" + questId, 1);
+            GameFlow.Tap("_questListView_QuestListCell_" + questId);
+            GameFlow.WaitScene("/WorldMap/AreaMap/QuestSelect/HelperSelect/");
+        }
+
+        // The battle as the screen offers it: the placement done, then auto, so the units' AI plays both sides to the end.
+        static void PlayByAuto(string result)
+        {
+            Fresh.RunUntil(() => UnityEngine.GameObject.Find("buttonBattleStart") != null, 30);
+            GameFlow.Tap("buttonBattleStart");
+            Fresh.RunUntil(() => UnityEngine.GameObject.Find("buttonAction") != null || GameFlow.Scene == result, 30);
+            if (GameFlow.Scene != result) GameFlow.Tap("_autoButton"); // the party's turn came before the end
+            GameFlow.WaitScene(result, 120);
+        }
+
+        // The labels of the dialogue lines shown so far, oldest first.
+        static string[] Lines() => UnityEngine.Object.FindObjectsOfType<UILabel>().Where(l => l.name == "_message").Select(l => l.text).ToArray();
+
+        [Fact]
+        public void AStoryQuestPlaysItsCutsceneWithItsLinesThenTheQuestEndsInTheResult()
+        {
+            Ready(102);
+            PickQuest(103);
+            GameFlow.Tap("_buttonQuestStart");
+            GameFlow.WaitScene("/Battle/Stage/", 30);
+            // the stage's script plays the cutscene q103 from the cutscene bundle, and it plays its line script:
+            // the first line shows, auto brings the next, and the lines wait for a tap to close
+            Fresh.RunUntil(() => Lines().Length == 1);
+            Assert.Equal("The\ngate\nis\nopen.", Lines()[0]);
+            GameFlow.Tap("_AutoButton");
+            Fresh.RunUntil(() => Lines().Length == 2);
+            Assert.Equal("Onward!", Lines()[1]);
+            GameFlow.Run(2);
+            Assert.Equal("/Battle/Stage/", GameFlow.Scene);
+            Assert.NotEqual(0, Me.Data.user_battle.battle_id);
+            GameFlow.Tap("_NextIcon");
+            GameFlow.WaitScene("/Battle/QuestResult/", 30);
+            Fresh.RunUntil(() => Me.Data.user_battle.battle_id == 0);
+            Assert.Equal(1, Me.Data.user_quests.First(q => q.quest_id == 103).clear_count);
+        }
+
+        [Fact]
+        public void ABattleInterruptedByQuittingIsOfferedFromHomeAndResumes()
+        {
+            Ready(101);
+            PickQuest(102);
+            GameFlow.Tap("_buttonQuestStart");
+            GameFlow.WaitScene("/Battle/Stage/", 30);
+            Fresh.RunUntil(() => UnityEngine.GameObject.Find("buttonBattleStart") != null, 30); // the battle is on, at its placement
+            var battle = Me.Data.user_battle.battle_id;
+            Assert.NotEqual(0, battle);
+            // the game quits mid-battle and starts again on the same device
+            GameFlow.Boot(UnityEngine.Application.dataPath);
+            GameFlow.Tap("Title/_buttonHome");
+            // the day's news and login bonus first, then Home offers the battle
+            GameFlow.WaitScene("/Home/News/", 30);
+            GameFlow.Tap("_closeButton", 1);
+            GameFlow.WaitScene("/Home/LoginBonus/");
+            GameFlow.Tap("_tapListener", 2);
+            GameFlow.WaitScene("/Home/");
+            GameFlow.Run(2);
+            GameFlow.Tap("_yesButton");
+            GameFlow.WaitScene("/Battle/Stage/", 30);
+            Assert.Equal(battle, Me.Data.user_battle.battle_id);
+            PlayByAuto("/Battle/QuestResult/");
+            Fresh.RunUntil(() => Me.Data.user_battle.battle_id == 0);
+            Assert.Equal(1, Me.Data.user_quests.First(q => q.quest_id == 102).clear_count);
+        }
+
+        [Fact]
+        public void AnArenaBattleRunsFromTheTopThroughItsStartAndEndToTheResult()
+        {
+            Ready(102);
+            GameFlow.Goto("/Arena");
+            Fresh.RunUntil(() => UnityEngine.Object.FindObjectOfType<Game.Scene.Arena.ArenaTopView>() != null && UserDataProxy.instance.userArena.status == global::Network.Api.ArenaStatusType.STARTED);
+            GameFlow.Tap("_buttonStartBattle");
+            GameFlow.Tap("_okButton");
+            GameFlow.WaitScene("/Battle/Stage/", 30);
+            PlayByAuto("/Arena/ArenaResult/");
+            Assert.Equal(1, Me.Data.user_arena.battle_count);
+        }
+
+        [Fact]
+        public void ADungeonFloorBattleRunsFromTheFloorSelectThroughItsStartAndEndToTheFloorResult()
+        {
+            Ready(102);
+            GameFlow.Goto("/Dungeon");
+            GameFlow.Tap("_submitButton");
+            GameFlow.Tap("_SubmitButton");
+            GameFlow.WaitScene("/Dungeon/DungeonFloorSelect/");
+            GameFlow.Run(1);
+            GameFlow.Tap("DungeonFloorBannerView(Clone)");
+            GameFlow.Tap("_SubmitButton");
+            GameFlow.WaitScene("/Battle/Stage/", 30);
+            Assert.Single(Me.Data.user_dungeon.battles);
+            PlayByAuto("/Battle/DungeonFloorResult/");
+            Fresh.RunUntil(() => Me.Data.user_dungeon.past_floors.Length == 1);
+        }
+    
+        // The continue dialog, when the party is wiped out.
+        static void WaitContinue() =>
+            Fresh.RunUntil(() => UnityEngine.Object.FindObjectOfType<Game.Scene.Battle.ContinueDialogView>() != null, 120);
+
+        // Quest 1-5's ogre wipes the party out: the continue dialog offers a revival for gems, which the server takes and
+        // the battle goes on.
+        [Fact]
+        public void ALostBattleIsContinuedForGems()
+        {
+            Ready(103);
+            lock (GameFlow.Server.State)
+            {
+                GameFlow.Server.State.OpenQuest(Me, 105);
+                Me.User.free_gem = 120;
+            }
+            Refresh();
+            PickQuest(105, false);
+            GameFlow.Tap("_buttonQuestStart");
+            GameFlow.WaitScene("/Battle/Stage/", 30);
+            Fresh.RunUntil(() => UnityEngine.GameObject.Find("buttonBattleStart") != null, 30);
+            GameFlow.Tap("buttonBattleStart");
+            Fresh.RunUntil(() => UnityEngine.GameObject.Find("buttonAction") != null, 30);
+            GameFlow.Tap("_autoButton");
+            WaitContinue();
+            GameFlow.Tap("_buttonOK", 2);
+            Fresh.RunUntil(() => Me.Data.user_battle.continue_count == 1);
+            Assert.Equal(70, Me.User.free_gem);
+            Assert.Equal("/Battle/Stage/", GameFlow.Scene); // the party revived, the battle goes on
+        }
+    }
+}
