@@ -63,8 +63,8 @@ namespace Game.Tests
         {
             GameFlow.Tap("_currentButton");
             GameFlow.WaitScene("/WorldMap/AreaMap/QuestSelect/");
-            if (grouped) GameFlow.Tap("_questListView_QuestListCell_" + questId, 1);
-            GameFlow.Tap("_questListView_QuestListCell_" + questId);
+            if (grouped) GameFlow.Tap("QuestListView_QuestListCell_" + questId, 1);
+            GameFlow.Tap("QuestListView_QuestListCell_" + questId);
             GameFlow.WaitScene("/WorldMap/AreaMap/QuestSelect/HelperSelect/");
         }
 
@@ -86,7 +86,7 @@ namespace Game.Tests
         {
             Ready(102);
             PickQuest(103);
-            GameFlow.Tap("_buttonQuestStart");
+            GameFlow.Tap("BattleButton");
             GameFlow.WaitScene("/Battle/Stage/", 30);
             // the stage's script plays the cutscene q103 from the cutscene bundle, and it plays its line script:
             // the first line shows, auto brings the next, and the lines wait for a tap to close
@@ -109,7 +109,7 @@ namespace Game.Tests
         {
             Ready(101);
             PickQuest(102);
-            GameFlow.Tap("_buttonQuestStart");
+            GameFlow.Tap("BattleButton");
             GameFlow.WaitScene("/Battle/Stage/", 30);
             Fresh.RunUntil(() => UnityEngine.GameObject.Find("buttonBattleStart") != null, 30); // the battle is on, at its placement
             var battle = Me.Data.user_battle.battle_id;
@@ -179,7 +179,7 @@ namespace Game.Tests
             }
             Refresh();
             PickQuest(105, false);
-            GameFlow.Tap("_buttonQuestStart");
+            GameFlow.Tap("BattleButton");
             GameFlow.WaitScene("/Battle/Stage/", 30);
             Fresh.RunUntil(() => UnityEngine.GameObject.Find("buttonBattleStart") != null, 30);
             GameFlow.Tap("buttonBattleStart");

@@ -56,7 +56,7 @@ namespace Game.Tests
             int units = Me.Data.user_units.Length;
             GameFlow.Goto("/Gacha");
             GameFlow.Tap("gacha_cource_4");      // the free course, once per user
-            GameFlow.Tap("_SubmitButton", 3);     // confirm: draw; the performance plays on arrival
+            GameFlow.Tap("btn_02", 3);            // confirm: draw; the performance plays on arrival
             Assert.Equal("/Gacha/GachaPerformance/", GameFlow.Scene);
             GameFlow.Tap("_skip", 1);
             GameFlow.WaitScene("/Gacha/GachaResult/");
@@ -196,7 +196,7 @@ namespace Game.Tests
         {
             GameFlow.SignUp();
             GameFlow.Goto("/CharacterMenu");
-            GameFlow.Tap("_btnPartyOrganize", 2);
+            GameFlow.Tap("ButtonOrganization", 2);
             Assert.Equal("/CharacterMenu/PartyOrganize/", GameFlow.Scene);
             foreach (var u in Me.Data.user_units) Assert.True(Player.Program.Tap("party_organize_cell_" + u.user_unit_id));
             var client = UserDataProxy.instance.userDecks.Select(d => string.Join(",", d.user_unit_ids)).ToArray();

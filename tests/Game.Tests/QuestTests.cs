@@ -71,8 +71,8 @@ namespace Game.Tests
             var state = GameFlow.Server.State;
             int stamina = state.Stamina(acc.User), gem = acc.User.free_gem;
             GameFlow.Tap("_currentButton", 2); // the world map's current area: its quests
-            GameFlow.Tap("_questListView_QuestListCell_101", 2);
-            GameFlow.Tap("_buttonQuestStart"); // no helper
+            GameFlow.Tap("QuestListView_QuestListCell_101", 2);
+            GameFlow.Tap("BattleButton"); // no helper
             // the stage loads its bundle, main.lua plays battle 1, then ends the quest
             PlayByAuto();
             Assert.Equal(stamina - 5, state.Stamina(acc.User));

@@ -9,7 +9,8 @@ namespace UnityEngine.Headless
 	public static class PrefabData
 	{
 		// class, its field (a dotted path, or empty for the object itself), the member of the object there, the value: a class
-		// name stands for a prefab of that class; the member "child" is a child object of that class that the scene holds
+		// name stands for a prefab of that class; the member "child" is a child object of that class that the scene holds;
+		// the member "name" is the name that the object there has in the scene (the tap tutorial finds its targets by name)
 		static readonly string[][] Table =
 		{
 			new[] { "Game.Scene.Quest.QuestListView", "_scroll", "src", "Game.Scene.Quest.QuestListCell" },
@@ -53,6 +54,19 @@ namespace UnityEngine.Headless
 			new[] { "Game.Scene.PartyOrganizeScene", "", "child", "Game.Scene.PartyOrganize.PartySelectView" },
 			new[] { "Game.Scene.QuestResult.DropListView", "_scroll", "src", "Game.Scene.QuestResult.DropListCell" },
 			new[] { "Game.Scene.QuestResult.DropListView", "_scroll", "_columnCount", "5" },
+			new[] { "Game.Scene.FooterView", "_buttonHome", "name", "bt_menu_home" },
+			new[] { "Game.Scene.FooterView", "_buttonBattle", "name", "bt_menu_battle" },
+			new[] { "Game.Scene.FooterView", "_buttonCharaMenu", "name", "bt_menu_chara" },
+			new[] { "Game.Scene.FooterView", "_buttonGacha", "name", "bt_menu_gacha" },
+			new[] { "Game.Scene.HomeScene", "_buttonTutorialNavigator", "name", "bt_t_navi" },
+			new[] { "Game.Scene.World.WorldMapView", "_flagIcon", "name", "FlagIcon" },
+			new[] { "Game.Scene.Area.AreaMapView", "_areaSpotIcon", "name", "AreaSpotIcon" },
+			new[] { "Game.Scene.Quest.QuestSelectView", "_questListView", "name", "QuestListView" },
+			new[] { "Game.Scene.HelperSelectScene", "_buttonQuestStart", "name", "BattleButton" },
+			new[] { "Game.Scene.CharacterMenuScene", "_btnPartyOrganize", "name", "ButtonOrganization" },
+			new[] { "Game.Scene.Gacha.GachaCheck1DialogView", "_SubmitButton", "name", "btn_02" },
+			new[] { "Game.Scene.Mission.TutorialNavigatorDialogView", "_list", "src", "Game.Scene.Mission.MissionBannerView" },
+			new[] { "Game.Scene.Mission.TutorialNavigatorDialogView", "_list", "_columnCount", "1" },
 		};
 
 		const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
@@ -68,6 +82,7 @@ namespace UnityEngine.Headless
 					foreach (var step in e[1].Split('.', StringSplitOptions.RemoveEmptyEntries)) target = target == null ? null : Field(target.GetType(), step)?.GetValue(target);
 					if (!(target is Component tc && tc != null && (tc == c || tc.gameObject.m_Placeholder))) continue;
 					if (e[2] == "child") { Child(tc, e[3]); continue; }
+					if (e[2] == "name") { tc.gameObject.name = e[3]; continue; }
 					var m = Field(target.GetType(), e[2]);
 					if (m == null) { Debug.LogWarning("prefab data: no " + e[1] + "." + e[2] + " in " + e[0]); continue; }
 					var old = m.GetValue(target);
