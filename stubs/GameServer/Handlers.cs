@@ -205,6 +205,8 @@ namespace GameServer
                 r.deck_id = a.BattleDeck;
                 d.user_battle = NoBattle();
                 if (b.helper_user_id != 0 && s.Users.TryGetValue(b.helper_user_id, out var helper)) r.helper_profile = s.Profile(helper, a);
+                r.drop_rewards = new RewardItem[0]; // a failed quest drops nothing
+                r.trial_rewards = new RewardItems[0];
                 if (!q.clear) return;
                 bool first = uq.clear_count == 0;
                 uq.clear_count++;
@@ -576,7 +578,8 @@ namespace GameServer
                 d.user_arena_battle = new UserArenaBattle
                 {
                     arena_battle_id = c.Acc.NextId(), arena_spec_id = q.arena_spec_id, stage_id = S(spec, "stage_1_id"), units = s.DeckBattlers(c.Acc, mine),
-                    enemies = other != null ? s.DeckBattlers(other, other.Data.user_arena_deck.user_unit_ids) : Enumerable.Range(1, 5).Select(i => s.Row("enemies", I(dummy, "enemy_id_" + i))).Where(e => e != null).Select(e => s.Battler(I(e, "unit_id"), I(e, "level"), 0, e)).ToArray(),
+                    // the opponent's party by slot, the index the arena's layout places each by (an empty slot stays null)
+                    enemies = other != null ? other.Data.user_arena_deck.user_unit_ids.Select(id => s.DeckBattlers(other, new[] { id }).FirstOrDefault()).ToArray() : s.Enemies(Enumerable.Range(1, 5).Select(i => s.Row("enemies", I(dummy, "enemy_id_" + i))).ToArray()),
                     opponents_user_id = other?.Id ?? 0, opponents_name = other != null ? other.User.user_name : S(dummy, "name"), opponents_follow = other != null && d.user_follows.Any(f => f.user_id == other.Id),
                     opponents_arena_info = other != null ? other.Data.user_arena : new UserArena { rank = I(dummy, "rank"), tier = I(dummy, "tier"), point = I(dummy, "point") },
                 };
@@ -831,7 +834,7 @@ namespace GameServer
             H<DebugAddPresentRequest, DebugAddPresentResponse>("debug_add_present", (c, q, r) => c.State.AddPresent(c.Acc, 0, q.flavor, new RewardItem(q.item_type, q.item_id, q.item_value), (uint)(Math.Max(1, q.life) * 86400)));
             H<DebugGetLuckyBoxRequest, DebugGetLuckyBoxResponse>("debug_get_lucky_box", (c, q, r) => c.Acc.Data.user_lucky_boxes = State.Add(c.Acc.Data.user_lucky_boxes, new UserLuckyBox { lucky_box_id = q.lucky_box_id, login_days = 1, expire_at = c.State.Now + 30u * 86400 }));
             H<DebugGetBattleUnitRequest, DebugGetBattleUnitResponse>("debug_get_battle_unit", (c, q, r) => r.battle_unit = c.State.DeckBattlers(c.Acc, new[] { q.user_unit_id }).FirstOrDefault());
-            H<DebugOpenQuestsRequest, DebugOpenQuestsResponse>("debug_open_quests", (c, q, r) => { foreach (var id in q.quest_ids ?? c.State.Rows("quests").Select(x => I(x, "id")).ToArray()) c.State.OpenQuest(c.Acc, id); });
+            H<DebugOpenQuestsRequest, DebugOpenQuestsResponse>("debug_open_quests", (c, q, r) => { foreach (var id in q.quest_ids?.Length > 0 ? q.quest_ids : c.State.Rows("quests").Select(x => I(x, "id")).ToArray()) c.State.OpenQuest(c.Acc, id); });
             H<DebugTargetQuestOpenRequest, DebugTargetQuestOpenResponse>("debug_target_quest_open", (c, q, r) =>
             {
                 for (var row = c.State.Row("quests", q.target_quest_id); row != null; row = c.State.Row("quests", I(row, "premise_quest_id")))

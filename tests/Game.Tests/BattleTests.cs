@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Battles from their scenes: a story quest's cutscene, a lost battle continued or retired, an interrupted
+    // Battles from their scenes: a story quest's cutscene, a lost battle continued then retired, an interrupted
     // battle resumed from Home, the dungeon floor and arena battles to their result scenes.
     public class BattleTests
     {
@@ -166,10 +166,11 @@ namespace Game.Tests
         static void WaitContinue() =>
             Fresh.RunUntil(() => UnityEngine.Object.FindObjectOfType<Game.Scene.Battle.ContinueDialogView>() != null, 120);
 
-        // Quest 1-5's ogre wipes the party out: the continue dialog offers a revival for gems, which the server takes and
-        // the battle goes on.
+        // Quest 1-5's ogre wipes the party out: the continue dialog's yes spends the gems on the server and the party
+        // revives; wiped out again, the dialog's cancel retires: the quest ends failed on the server, granting nothing,
+        // and the game goes back to the quest select.
         [Fact]
-        public void ALostBattleIsContinuedForGems()
+        public void ALostBattleIsContinuedForGemsThenRetired()
         {
             Ready(103);
             lock (GameFlow.Server.State)
@@ -186,10 +187,17 @@ namespace Game.Tests
             Fresh.RunUntil(() => UnityEngine.GameObject.Find("buttonAction") != null, 30);
             GameFlow.Tap("_autoButton");
             WaitContinue();
-            GameFlow.Tap("_buttonOK", 2);
+            GameFlow.Tap("_buttonOK");
             Fresh.RunUntil(() => Me.Data.user_battle.continue_count == 1);
             Assert.Equal(70, Me.User.free_gem);
+            Fresh.RunUntil(() => UnityEngine.Object.FindObjectOfType<Game.Scene.Battle.ContinueDialogView>() == null);
             Assert.Equal("/Battle/Stage/", GameFlow.Scene); // the party revived, the battle goes on
+            WaitContinue();
+            GameFlow.Tap("_buttonCancel");
+            GameFlow.WaitScene("/WorldMap/AreaMap/QuestSelect/", 60);
+            Assert.Equal(0, Me.Data.user_battle.battle_id); // quest_end took the failure
+            Assert.Equal(0, Me.Data.user_quests.First(q => q.quest_id == 105).clear_count);
+            Assert.Equal(70, Me.User.free_gem);
         }
     }
 }

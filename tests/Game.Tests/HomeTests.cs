@@ -133,19 +133,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TutorialTakesTheNameThenTheMovieAndPushDialogThenStartsTheFirstQuest()
-        {
-            GameFlow.SignUp();
-            EnterName("Alto");
-            GameFlow.Tap("_SubmitButton"); // push notices: yes
-            Fresh.RunUntil(() => GameFlow.Scene.StartsWith("/Battle/"), 20);
-            Assert.Equal("Alto", Me.User.user_name);
-            Assert.Equal(GameFlow.Server.State.Const("TUTORIAL_QUEST_1_ID"), Me.Data.user_battle.quest_id);
-            Assert.Equal(0, Me.Data.user_decks[0].user_unit_ids[1]); // the first quest is fought alone
-            Assert.Equal(0, Prefs.Get(Constants.pushNotifyKeyInformation, -1));
-        }
-
-        [Fact]
         public void TutorialSkipClearsTheTutorialQuestsAndGoesHome()
         {
             GameFlow.SignUp();

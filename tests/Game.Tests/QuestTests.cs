@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Quests and battle: quest start, stage load, the battle's Lua, continue and retire, the result.
+    // Quests and battle: quest start, stage load, the battle's Lua, the result, the server's refusals.
     public class QuestTests
     {
         static System.Collections.IEnumerator Then(System.Collections.IEnumerator e, System.Action then)
@@ -85,8 +85,9 @@ namespace Game.Tests
             TapResultUntil(() => Label("_playerResult/_addExp/_label") == "30");
         }
 
+        // The tutorial takes the name, then the movie and the push notice dialog, then starts its first quest.
         [Fact]
-        public void TheTutorialsFirstBattleEndsInItsResultThenTheTutorialStartsItsNextQuest()
+        public void TheTutorialTakesTheNameThenItsFirstBattleEndsInItsResultThenItStartsItsNextQuest()
         {
             GameFlow.SignUp();
             GameFlow.Run(1);
@@ -94,9 +95,14 @@ namespace Game.Tests
             GameFlow.Tap("_SubmitButton");
             GameFlow.Tap("_SubmitButton", 2);
             GameFlow.Tap("_SubmitButton"); // push notices: yes
-            PlayByAuto();
+            Fresh.RunUntil(() => GameFlow.Scene.StartsWith("/Battle/"), 20);
             var acc = GameFlow.Server.State.Users[UserDataProxy.instance.user.user_id];
             int first = GameFlow.Server.State.Const("TUTORIAL_QUEST_1_ID"), next = GameFlow.Server.State.Const("TUTORIAL_QUEST_3_ID");
+            Assert.Equal("Alto", acc.User.user_name);
+            Assert.Equal(first, acc.Data.user_battle.quest_id);
+            Assert.Equal(0, acc.Data.user_decks[0].user_unit_ids[1]); // the first quest is fought alone
+            Assert.Equal(0, Prefs.Get(Game.Constants.pushNotifyKeyInformation, -1));
+            PlayByAuto();
             Assert.Equal(1, acc.Data.user_quests.First(q => q.quest_id == first).clear_count);
 
             // the result's end is sent back to the tutorial, which takes the second unit into the party and starts its next quest
@@ -106,8 +112,10 @@ namespace Game.Tests
             Assert.NotEqual(0, acc.Data.user_decks[0].user_unit_ids[1]);
         }
 
+        // The server's refusals that no tap reaches (the game checks first): a quest start without the stamina, a continue
+        // with no battle, a continue without the gems it costs.
         [Fact]
-        public void ALostBattleContinuesForGemsUpToTheLimitAndARetireGrantsNothing()
+        public void AQuestStartWithoutStaminaAndAContinueWithoutItsGemsAreRefused()
         {
             var acc = Ready();
             var state = GameFlow.Server.State;
@@ -118,23 +126,11 @@ namespace Game.Tests
             Assert.Equal(0, acc.Data.user_quests.First(q => q.quest_id == 101).play_count);
             Assert.True(Fresh.Send(new QuestBattleContinueRequest()).IsError()); // no battle to continue
 
-            lock (state) { acc.User.stamina_recover_time = 0; acc.User.free_gem = 120; }
+            lock (state) { acc.User.stamina_recover_time = 0; acc.User.free_gem = 20; }
             Assert.False(Start(101).IsError());
-            Assert.False(Fresh.Send(new QuestBattleContinueRequest()).IsError());
-            Assert.Equal(70, acc.User.free_gem);
-            Assert.Equal(1, acc.Data.user_battle.continue_count);
-            Assert.False(Fresh.Send(new QuestBattleContinueRequest()).IsError());
-            Assert.True(Fresh.Send(new QuestBattleContinueRequest()).IsError()); // 20 gems left, the cost is 50
+            Assert.True(Fresh.Send(new QuestBattleContinueRequest()).IsError()); // 20 gems, the cost is 50
             Assert.Equal(20, acc.User.free_gem);
-
-            var history = new QuestHistoryDescriptor();
-            history.Build(acc.Data.user_battle);
-            history.battleStatus = QuestHistoryDescriptor.QuestBattleStatus.Failed;
-            var end = Fresh.Send(history.CreateQuestEndRequest());
-            Assert.False(end.IsError());
-            Assert.Equal(0, acc.Data.user_battle.battle_id);
-            Assert.Equal(0, acc.Data.user_quests.First(q => q.quest_id == 101).clear_count);
-            Assert.Null(end.GetResponse().clear_rewards);
+            Assert.Equal(0, acc.Data.user_battle.continue_count);
         }
 
         // A plain CLR battler as the Lua scripts see one.

@@ -9,7 +9,8 @@ namespace UnityEngine.Headless
 	public static class PrefabData
 	{
 		// class, its field (a dotted path, or empty for the object itself), the member of the object there, the value: a class
-		// name stands for a prefab of that class; the member "child" is a child object of that class that the scene holds
+		// name stands for a prefab of that class; the member "child" is a child object of that class that the scene holds,
+		// the member "active" whether the object there starts active
 		static readonly string[][] Table =
 		{
 			new[] { "Game.Scene.Quest.QuestListView", "_scroll", "src", "Game.Scene.Quest.QuestListCell" },
@@ -53,6 +54,7 @@ namespace UnityEngine.Headless
 			new[] { "Game.Scene.PartyOrganizeScene", "", "child", "Game.Scene.PartyOrganize.PartySelectView" },
 			new[] { "Game.Scene.QuestResult.DropListView", "_scroll", "src", "Game.Scene.QuestResult.DropListCell" },
 			new[] { "Game.Scene.QuestResult.DropListView", "_scroll", "_columnCount", "5" },
+			new[] { "Game.Scene.Battle.BattleView", "invisibleButton", "active", "false" }, // shown only while a tutorial asks for a cell tap
 		};
 
 		const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
@@ -68,6 +70,7 @@ namespace UnityEngine.Headless
 					foreach (var step in e[1].Split('.', StringSplitOptions.RemoveEmptyEntries)) target = target == null ? null : Field(target.GetType(), step)?.GetValue(target);
 					if (!(target is Component tc && tc != null && (tc == c || tc.gameObject.m_Placeholder))) continue;
 					if (e[2] == "child") { Child(tc, e[3]); continue; }
+					if (e[2] == "active") { tc.gameObject.m_ActiveSelf = bool.Parse(e[3]); continue; } // as loaded, before anything wakes
 					var m = Field(target.GetType(), e[2]);
 					if (m == null) { Debug.LogWarning("prefab data: no " + e[1] + "." + e[2] + " in " + e[0]); continue; }
 					var old = m.GetValue(target);
