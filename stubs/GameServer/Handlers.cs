@@ -234,11 +234,9 @@ namespace GameServer
                     uq.clear_trials[i] |= r.trials[i];
                 }
                 r.trial_rewards = trialRewards.ToArray();
-                foreach (var t in d.user_hunter_tasks.Where(t => t.status == UserHunterTaskStatusType.ACTIVE && Enumerable.Range(1, 8).Any(i => I(s.Row("hunter_tasks", t.hunter_task_id), "quest_" + i + "_id") == b.quest_id)))
-                {
+                // a task stays ACTIVE when its quests are cleared: the board offers the complete button to a done task still ACTIVE
+                foreach (var t in d.user_hunter_tasks.Where(t => t.status == UserHunterTaskStatusType.ACTIVE && t.quest_clear_count < t.quest_count && Enumerable.Range(1, 8).Any(i => I(s.Row("hunter_tasks", t.hunter_task_id), "quest_" + i + "_id") == b.quest_id)))
                     t.quest_clear_count++;
-                    if (t.quest_clear_count >= t.quest_count) t.status = UserHunterTaskStatusType.COMPLETED;
-                }
                 s.Progress(a, MissionRuleType.QUEST_CLEAR_COUNT, 1);
                 s.Progress(a, MissionRuleType.QUEST_TYPE_CLEAR_COUNT, 1);
                 s.Progress(a, MissionRuleType.ENEMY_KILL_COUNT, b.enemies.Length);
@@ -622,12 +620,12 @@ namespace GameServer
                 var d = c.Acc.Data;
                 var dungeon = s.Rows("dungeons").FirstOrDefault(x => Active(new JsonObject { ["start_date"] = I(x, "opened_at"), ["end_date"] = I(x, "closed_at") }, s.Now));
                 Check(dungeon != null, "no dungeon open");
-                Find(d.user_decks, x => x.deck_id == q.deck_id, "deck");
+                var deck = Find(d.user_decks, x => x.deck_id == q.deck_id, "deck");
                 Check(d.user.dungeon_stamina > 0, "no dungeon stamina");
                 d.user.dungeon_stamina--;
                 d.user_dungeon = new UserDungeon
                 {
-                    dungeon_id = I(dungeon, "id"), deck_id = q.deck_id, past_floors = new Floor[0], next_floors = Floors(s, I(dungeon, "id"), 1), battles = new DungeonBattle[0], retires = new bool[0],
+                    dungeon_id = I(dungeon, "id"), deck_id = q.deck_id, past_floors = new Floor[0], next_floors = Floors(s, I(dungeon, "id"), 1), battles = new DungeonBattle[0], retires = new bool[deck.user_unit_ids.Length], // one a party slot
                     treasure_total = new TreasureResultSummary(), drop_rewards = new RewardItem[0], treasure_rewards = new TreasureRewardItem[0],
                 };
             });
@@ -686,7 +684,7 @@ namespace GameServer
             H<HunterTaskCompleteRequest, HunterTaskCompleteResponse>("hunter_task_complete", (c, q, r) =>
             {
                 var t = Find(c.Acc.Data.user_hunter_tasks, x => x.hunter_task_id == q.hunter_task_id, "hunter task");
-                Check(t.status == UserHunterTaskStatusType.COMPLETED, "task not completed");
+                Check(t.status == UserHunterTaskStatusType.ACTIVE && t.quest_clear_count == t.quest_count, "task not done");
                 c.State.GiveSlots(c, c.State.Row("hunter_tasks", t.hunter_task_id), 3);
                 c.Acc.Data.user_hunter_tasks = c.Acc.Data.user_hunter_tasks.Where(x => x != t).ToArray();
                 c.Acc.DoneTasks.Add(t.hunter_task_id);

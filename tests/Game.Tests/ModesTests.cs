@@ -72,6 +72,8 @@ namespace Game.Tests
             GameFlow.Tap("_submitButton");
             GameFlow.Tap("_SubmitButton");
             GameFlow.WaitScene("/Dungeon/DungeonFloorSelect/");
+            // the party under the floors, each slot looked up in the run's retires
+            Assert.Contains(Scenes.GetScene<Game.Scene.DungeonFloorSelectScene>("/Dungeon/DungeonFloorSelect/").GetComponentsInChildren<UILabel>(true), l => l.text == UserDataProxy.instance.currentDeck.name);
             Assert.Equal(4, Me.User.dungeon_stamina);
             Assert.Equal(1, UserDataProxy.instance.userDungeon.dungeon_id);
             Assert.Equal(1, UserDataProxy.instance.userDungeon.next_floors.Single().floor_id);
@@ -122,15 +124,11 @@ namespace Game.Tests
             // the task's quest, cleared
             Assert.True(Send(new QuestStartRequest { quest_id = 201, deck_id = UserDataProxy.instance.currentDeck.id }));
             Assert.True(Send(new QuestEndRequest { clear = true, retires = new bool[5], active_skill_counts = new int[5] }));
-            Assert.Equal(UserHunterTaskStatusType.COMPLETED, Task().status);
+            Assert.Equal(UserHunterTaskStatusType.ACTIVE, Task().status);   // done, still ACTIVE: the board offers its complete button
             Assert.False(UserDataProxy.instance.canHunterRankUp);
             int gold = Me.User.gold;
-            // the board shows its complete button only for a done task still ACTIVE, and the server stand-in marks it COMPLETED,
-            // so no tap reaches the completion: the scene's own routine is run
             Entrance();
-            var scene = Scenes.GetScene<Game.Scene.HuntersGuildEntranceScene>("/HuntersGuild/HuntersGuildSelect/HuntersGuildEntrance/");
-            scene.StartCoroutine((System.Collections.IEnumerator)typeof(Game.Scene.HuntersGuildEntranceScene).GetMethod("CompleteHunterTask", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                .Invoke(scene, new object[] { new UserHunterTaskProxy(Me.Data.user_hunter_tasks.Single(t => t.hunter_task_id == 1)) }));
+            GameFlow.Tap("_currentHunterTaskCellContainer/_currentHunterTaskCell/_completeButton", 1);
             Fresh.RunUntil(() => UserDataProxy.instance.userHunterTasks.All(t => t.hunter_task_id != 1));
             Assert.Equal(gold + 500, Me.User.gold);
             Assert.Equal(100, Me.Data.user_items.Single(i => i.item_id == 8).num);
