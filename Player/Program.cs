@@ -43,7 +43,7 @@ namespace Player
                     Console.WriteLine("> " + line.Trim());
                     switch (word[0])
                     {
-                        case "quit": return 0;
+                        case "quit": Application.Quit(); return 0;   // as the player quits: OnApplicationQuit (the game saves its prefs)
                         case "back": HeadlessInput.Press(KeyCode.Escape); break;
                         case "wait": busyUntil = Time.realtimeSinceStartup + float.Parse(word[1]); break;
                         case "tap": Tap(word.Length > 1 ? word[1] : ""); break;
