@@ -192,6 +192,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AwakeOpensABoardCellForGoldAndASoulStone()
+        {
+            SignUpAndLoad();
+            GameFlow.Server.State.Give(new GameServer.Call(GameFlow.Server.State, Me, null, null), ShopItemType.ITEM, 3, 1);
+            Steps.Request(new UserDataGetRequest());
+            int gold = Me.User.gold;
+            GameFlow.Goto("/CharacterMenu/Awake");
+            var alto = Active<Game.Scene.Chara.CharacterIconCell>(c => c.model?.master.id == 1001).model.userUnitId;
+            TapObject(Active<Game.Scene.Chara.CharacterIconCell>(c => c.model?.master.id == 1001), 2);
+            Assert.Equal("/CharacterMenu/Awake/AwakeBase/", GameFlow.Scene);
+            GameFlow.Tap("1_s/_smallSrc", 1);           // the board's first cell: its details
+            GameFlow.Tap("_mainResrouce/_button", 2);   // open it with the soul stone
+            Assert.Equal(new[] { 1 }, Me.Data.user_unit_awaking_boards.Single(b => b.user_unit_id == alto).open_indexes);
+            Assert.Equal(gold - 100, Me.User.gold);
+            Assert.Equal(0, Me.Data.user_items.First(x => x.item_id == 3).num);
+        }
+
+        [Fact]
         public void PartyOrganizeSavesTheDecksOnLeaving()
         {
             GameFlow.SignUp();

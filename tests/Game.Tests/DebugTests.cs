@@ -93,6 +93,25 @@ namespace Game.Tests
             finally { Game.Scene.InitialLoadScene.tutorialSkip = false; } // the picker's setting outlives the player
         }
 
+        // The character picker lists the units by name and rarity; a unit picked, a level typed and submitted changes it on the server.
+        [Fact]
+        public void CharacterPickerSetsThePickedUnitsLevel()
+        {
+            GameFlow.SignUp();
+            try
+            {
+                Assert.True(Player.Program.DebugOption("UnitUpdate"));
+                GameFlow.WaitScene("/Debug/CharacterSelect/");
+                var labels = Object.FindObjectsOfType<UILabel>().Select(l => l.text).ToArray();
+                Assert.All(Me.Data.user_units, u => Assert.Contains(u.unitMaster.name + "★" + u.unitMaster.rarity, labels));
+                GameFlow.Tap("InteractionView(Clone)");
+                Assert.True(Player.Program.Type("_label/_label 7"));   // the level box
+                GameFlow.Tap("_buttonSubmit");
+                Fresh.RunUntil(() => Me.Data.user_units.Any(u => u.level == 7));
+            }
+            finally { Game.Scene.InitialLoadScene.tutorialSkip = false; } // the picker's setting outlives the player
+        }
+
         // The server picker lists envData's environments but the production ones; a pick wipes the save and points the next sign-in there.
         [Fact]
         public void ServerPickerSwitchesTheNextSignInToThePickedEnvironment()

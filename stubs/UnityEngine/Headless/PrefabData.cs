@@ -9,7 +9,8 @@ namespace UnityEngine.Headless
 	public static class PrefabData
 	{
 		// class, its field (a dotted path, or empty for the object itself), the member of the object there, the value: a class
-		// name stands for a prefab of that class; the member "child" is a child object of that class that the scene holds
+		// name stands for a prefab of that class; the member "child" is a child object of that class that the scene holds; a list of
+		// transforms holds the scene's child objects of the names given (comma-separated)
 		static readonly string[][] Table =
 		{
 			new[] { "Game.Scene.Quest.QuestListView", "_scroll", "src", "Game.Scene.Quest.QuestListCell" },
@@ -49,7 +50,11 @@ namespace UnityEngine.Headless
 			new[] { "Test.DebugConfig.ServerListScene", "_scroll", "_columnCount", "1" },
 			new[] { "Test.DebugConfig.QuestSelectScene", "_list", "src", "Test.DebugConfig.QuestSelectLabelView" },
 			new[] { "Test.DebugConfig.QuestSelectScene", "_list", "_columnCount", "1" },
+			new[] { "Test.DebugConfig.CharacterSelectScene", "_scroll", "src", "Engine.Platforms.Unity.NGUI.InteractionView" },
+			new[] { "Test.DebugConfig.CharacterSelectScene", "_scroll.src", "child", "UILabel" },
+			new[] { "Test.DebugConfig.CharacterSelectScene", "_scroll", "_columnCount", "1" },
 			new[] { "Game.Scene.PartyOrganizeScene", "", "child", "Game.Scene.PartyOrganize.PartySelectView" },
+			new[] { "Game.Scene.CharacterAwakeBaseScene", "_boardRare3", "_nodeList", "1_s,2_s" },
 		};
 
 		const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
@@ -69,7 +74,7 @@ namespace UnityEngine.Headless
 					if (m == null) { Debug.LogWarning("prefab data: no " + e[1] + "." + e[2] + " in " + e[0]); continue; }
 					var old = m.GetValue(target);
 					if (!Blank(old, m.FieldType)) continue;
-					m.SetValue(target, Value(m.FieldType, e[3]));
+					m.SetValue(target, Value(m.FieldType, e[3], tc));
 					if (old is Component oc && oc != null) Object.DestroyImmediate(oc.gameObject); // the blank that stood in its place
 				}
 		}
@@ -92,14 +97,16 @@ namespace UnityEngine.Headless
 		// still what a blank placeholder holds: nothing, a blank object of another class, a default number, an empty string
 		static bool Blank(object v, Type ft) =>
 			v == null || v is Object o && (o == null || o is Component bc && bc.gameObject.m_Placeholder && bc.GetType() == ft)
-			|| v is string s && s.Length == 0 || ft.IsValueType && v.Equals(Activator.CreateInstance(ft));
+			|| v is string s && s.Length == 0 || v is System.Collections.IList l && l.Count == 0 || ft.IsValueType && v.Equals(Activator.CreateInstance(ft));
 
 		static Type Class(string name) =>
 			AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(x => x != null) ?? throw new ArgumentException("prefab data: no class " + name);
 
-		static object Value(Type ft, string text)
+		static object Value(Type ft, string text, Component host)
 		{
 			if (ft == typeof(string)) return text;
+			if (ft == typeof(System.Collections.Generic.List<Transform>))
+				return text.Split(',').Select(n => { var a = new GameObject(n, host.gameObject.m_IsAsset) { m_Placeholder = true }; a.transform.SetParent(host.transform, false); return a.transform; }).ToList();
 			if (ft.IsPrimitive) return Convert.ChangeType(text, ft, System.Globalization.CultureInfo.InvariantCulture);
 			var type = Class(text);
 			var prefab = Placeholders.Prefab(type.Name);
