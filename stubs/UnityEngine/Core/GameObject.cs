@@ -58,6 +58,8 @@ namespace UnityEngine
 			if (componentType == typeof(Transform)) return m_Transform;
 			var c = (Component)Activator.CreateInstance(componentType, true);
 			c.m_GameObject = this; m_Components.Add(c);
+			// a prefab's serialized strings load as empty text, never null
+			if (m_Placeholder) foreach (var f in SerializeRules.Fields(componentType)) if (f.FieldType == typeof(string) && f.GetValue(c) == null) f.SetValue(c, "");
 			return Placeholders.Added(c, m_Placeholder, () =>
 			{
 				foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))

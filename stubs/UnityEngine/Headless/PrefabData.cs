@@ -15,6 +15,7 @@ namespace UnityEngine.Headless
 		{
 			new[] { "Game.Scene.Quest.QuestListView", "_scroll", "src", "Game.Scene.Quest.QuestListCell" },
 			new[] { "Game.Scene.Quest.QuestListView", "_scroll", "_columnCount", "1" },
+			new[] { "Game.Scene.Quest.QuestListView", "_scroll", "_displayMargin", "600" }, // rows as many as its view shows (a blank panel has no size)
 			new[] { "Game.Scene.HelperSelectScene", "_scroll", "src", "Game.Scene.PartyOrganize.HelperBannerView" },
 			new[] { "Game.Scene.HelperSelectScene", "_scroll", "_columnCount", "1" },
 			new[] { "Game.Scene.PresentBox.PresentBoxView", "_scroll", "src", "Game.Scene.PresentBox.PresentBoxCell" },
@@ -55,6 +56,8 @@ namespace UnityEngine.Headless
 			new[] { "Test.DebugConfig.CharacterSelectScene", "_scroll", "_columnCount", "1" },
 			new[] { "Game.Scene.PartyOrganizeScene", "", "child", "Game.Scene.PartyOrganize.PartySelectView" },
 			new[] { "Game.Scene.CharacterAwakeBaseScene", "_boardRare3", "_nodeList", "1_s,2_s" },
+			new[] { "Game.Scene.QuestResult.DropListView", "_scroll", "src", "Game.Scene.QuestResult.DropListCell" },
+			new[] { "Game.Scene.QuestResult.DropListView", "_scroll", "_columnCount", "5" },
 		};
 
 		const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
