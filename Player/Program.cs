@@ -195,8 +195,9 @@ namespace Player
             g.GetComponents<MonoBehaviour>().Any(c => c is InteractionView v ? Listened(v) : c is UIButton || c is UIEventListener || c is UIToggle
                 || c.GetType().GetMethod("OnClick", Any) != null || c.GetType().GetMethod("OnPress", Any) != null);
 
-        // the game's touch views (buttons, list cells) take a tap where the scene listens to their press or tap
-        static bool Listened(InteractionView v) => new[] { "pressedAction", "tappedAction", "longTappedAction" }.Any(e => typeof(InteractionView).GetField(e, Any).GetValue(v) != null);
+        // the game's touch views (buttons, list cells) take a tap where the scene listens to their press or tap, or the view handles its own
+        static bool Listened(InteractionView v) => new[] { "pressedAction", "tappedAction", "longTappedAction" }.Any(e => typeof(InteractionView).GetField(e, Any).GetValue(v) != null)
+            || new[] { "OnTapped", "OnPressed", "OnLongTapped" }.Any(m => v.GetType().GetMethod(m, Any).DeclaringType != typeof(InteractionView));
 
         const System.Reflection.BindingFlags Any = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
 
