@@ -119,6 +119,8 @@ namespace Game.Tests
             GameFlow.SignUp();
             Assert.True(Player.Program.DebugOption("ServerSelect"));
             GameFlow.Run(1);
+            // the listed environment's setting points at this test's own server stand-in (envData names 18080), by another address
+            foreach (var env in global::Test.DebugConfig.ApplicationSettings.GetEnvList()) env.developmentURL = "http://localhost:" + GameFlow.Server.Port;
             var develop = global::Test.DebugConfig.ApplicationSettings.GetDevelopmentURL(Game.Constants.EnvironmentType.ENV_DEVELOP);
             Assert.Single(Object.FindObjectsOfType<global::Test.DebugConfig.ServerListCell>().Where(c => c.name.EndsWith("(Clone)")));
             Assert.DoesNotContain(Object.FindObjectsOfType<UILabel>(), l => l.text == "ENV_PRODUCTION");
