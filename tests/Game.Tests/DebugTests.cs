@@ -93,6 +93,25 @@ namespace Game.Tests
             finally { Game.Scene.InitialLoadScene.tutorialSkip = false; } // the picker's setting outlives the player
         }
 
+        // The character picker lists the units by name and rarity; a unit picked, a level typed and submitted changes it on the server.
+        [Fact]
+        public void CharacterPickerSetsThePickedUnitsLevel()
+        {
+            GameFlow.SignUp();
+            try
+            {
+                Assert.True(Player.Program.DebugOption("UnitUpdate"));
+                GameFlow.WaitScene("/Debug/CharacterSelect/");
+                var labels = Object.FindObjectsOfType<UILabel>().Select(l => l.text).ToArray();
+                Assert.All(Me.Data.user_units, u => Assert.Contains(u.unitMaster.name + "★" + u.unitMaster.rarity, labels));
+                GameFlow.Tap("InteractionView(Clone)");
+                Assert.True(Player.Program.Type("_label/_label 7"));   // the level box
+                GameFlow.Tap("_buttonSubmit");
+                Fresh.RunUntil(() => Me.Data.user_units.Any(u => u.level == 7));
+            }
+            finally { Game.Scene.InitialLoadScene.tutorialSkip = false; } // the picker's setting outlives the player
+        }
+
         // The server picker lists envData's environments but the production ones; a pick wipes the save and points the next sign-in there.
         [Fact]
         public void ServerPickerSwitchesTheNextSignInToThePickedEnvironment()
@@ -100,6 +119,8 @@ namespace Game.Tests
             GameFlow.SignUp();
             Assert.True(Player.Program.DebugOption("ServerSelect"));
             GameFlow.Run(1);
+            // the listed environment's setting points at this test's own server stand-in (envData names 18080), by another address
+            foreach (var env in global::Test.DebugConfig.ApplicationSettings.GetEnvList()) env.developmentURL = "http://localhost:" + GameFlow.Server.Port;
             var develop = global::Test.DebugConfig.ApplicationSettings.GetDevelopmentURL(Game.Constants.EnvironmentType.ENV_DEVELOP);
             Assert.Single(Object.FindObjectsOfType<global::Test.DebugConfig.ServerListCell>().Where(c => c.name.EndsWith("(Clone)")));
             Assert.DoesNotContain(Object.FindObjectsOfType<UILabel>(), l => l.text == "ENV_PRODUCTION");
