@@ -85,9 +85,25 @@ namespace Game.Tests
             TapResultUntil(() => Label("_playerResult/_addExp/_label") == "30");
         }
 
-        // The tutorial takes the name, then the movie and the push notice dialog, then starts its first quest.
+        // A tap where the tap tutorial points: on its transfer, laid over the object it found by name (after a moment to find it).
+        static void TapFocus(string next = null)
+        {
+            GameFlow.Run(1);
+            GameFlow.Tap("_transfer");
+            if (next != null) GameFlow.WaitScene(next, 30);
+        }
+
+        static void EndBattle()
+        {
+            PlayByAuto();
+            TapResultUntil(() => GameFlow.Scene != "/Battle/QuestResult/");
+        }
+
+        // The whole tutorial as a new user goes through it: the name, the movie and the push notice dialog, its quests (the
+        // first fought alone, the third a story), the tap tutorials at home (to the fourth quest, the navigator), the fifth
+        // and sixth quests picked by the user, the tutorial gacha, the party organize step, and its end on the server.
         [Fact]
-        public void TheTutorialTakesTheNameThenItsFirstBattleEndsInItsResultThenItStartsItsNextQuest()
+        public void TheTutorialGoesFromTheNameThroughItsQuestsGachaAndPartyToItsEndOnTheServer()
         {
             GameFlow.SignUp();
             GameFlow.Run(1);
@@ -97,19 +113,64 @@ namespace Game.Tests
             GameFlow.Tap("_SubmitButton"); // push notices: yes
             Fresh.RunUntil(() => GameFlow.Scene.StartsWith("/Battle/"), 20);
             var acc = GameFlow.Server.State.Users[UserDataProxy.instance.user.user_id];
-            int first = GameFlow.Server.State.Const("TUTORIAL_QUEST_1_ID"), next = GameFlow.Server.State.Const("TUTORIAL_QUEST_3_ID");
+            int Quest(int n) => GameFlow.Server.State.Const("TUTORIAL_QUEST_" + n + "_ID");
             Assert.Equal("Alto", acc.User.user_name);
-            Assert.Equal(first, acc.Data.user_battle.quest_id);
+            Assert.Equal(Quest(1), acc.Data.user_battle.quest_id);
             Assert.Equal(0, acc.Data.user_decks[0].user_unit_ids[1]); // the first quest is fought alone
             Assert.Equal(0, Prefs.Get(Game.Constants.pushNotifyKeyInformation, -1));
-            PlayByAuto();
-            Assert.Equal(1, acc.Data.user_quests.First(q => q.quest_id == first).clear_count);
-
-            // the result's end is sent back to the tutorial, which takes the second unit into the party and starts its next quest
-            TapResultUntil(() => GameFlow.Scene != "/Battle/QuestResult/");
+            EndBattle(); // the result's end is sent back to the tutorial, which starts its next quest
             GameFlow.WaitScene("/Battle/Stage/", 30);
-            Assert.Equal(next, acc.Data.user_battle.quest_id);
+            Assert.Equal(1, acc.Data.user_quests.First(q => q.quest_id == Quest(1)).clear_count);
+            Assert.Equal(Quest(2), acc.Data.user_battle.quest_id);
+            EndBattle();
+            GameFlow.WaitScene("/Battle/Stage/", 30); // the story quest, the second unit taken into the party
+            Assert.Equal(Quest(3), acc.Data.user_battle.quest_id);
             Assert.NotEqual(0, acc.Data.user_decks[0].user_unit_ids[1]);
+            Fresh.RunUntil(() => UnityEngine.GameObject.Find("_AutoButton") != null, 30);
+            GameFlow.Tap("_AutoButton", 6);
+            GameFlow.Tap("_NextIcon");
+            GameFlow.WaitScene("/Battle/QuestResult/", 30);
+            TapResultUntil(() => GameFlow.Scene != "/Battle/QuestResult/");
+
+            // at home the tutorial points the way to its fourth quest
+            GameFlow.WaitScene("/Home/", 30);
+            foreach (var scene in new[] { "/WorldMap/", "/WorldMap/AreaMap/", "/WorldMap/AreaMap/QuestSelect/", "/WorldMap/AreaMap/QuestSelect/HelperSelect/", "/Battle/Stage/" })
+                TapFocus(scene);
+            Assert.Equal(Quest(4), acc.Data.user_battle.quest_id);
+            EndBattle();
+            GameFlow.WaitScene("/Home/", 30); // then to the tutorial navigator, whose mission opens the world map
+            TapFocus("/Home/TutorialNavigator/");
+            TapFocus("/WorldMap/");
+            foreach (var n in new[] { 5, 6 })
+            {
+                if (n == 6) GameFlow.Tap("bt_menu_battle", 2);
+                GameFlow.Tap("_currentButton", 2);
+                GameFlow.Tap("QuestListView_QuestListCell_" + Quest(n), 2);
+                GameFlow.Tap("BattleButton");
+                GameFlow.WaitScene("/Battle/Stage/", 30);
+                EndBattle();
+                GameFlow.WaitScene("/Home/", 30);
+            }
+
+            // the tutorial gacha's free course, then the party organize step with the unit drawn
+            TapFocus("/Gacha/");
+            TapFocus();
+            TapFocus();
+            Fresh.RunUntil(() => GameFlow.Scene == "/Gacha/GachaPerformance/", 30);
+            GameFlow.Tap("_skip");
+            GameFlow.WaitScene("/Gacha/GachaResult/");
+            GameFlow.Tap("_SubmitButton");
+            GameFlow.WaitScene("/Gacha/", 30);
+            Assert.Equal(3, acc.Data.user_units.Length);
+            TapFocus("/CharacterMenu/");
+            TapFocus("/CharacterMenu/PartyOrganize/");
+            TapFocus(); // the new unit
+            TapFocus(); // to the party's third place
+            GameFlow.Tap("_yesButton");
+            Assert.DoesNotContain((int)Master.Entity.LockType.TutorialEnd, acc.Data.user_lock.flags);
+            TapFocus("/Home/");
+            Fresh.RunUntil(() => acc.Data.user_lock.flags.Contains((int)Master.Entity.LockType.TutorialEnd));
+            Assert.Equal(acc.Data.user_units[2].user_unit_id, acc.Data.user_decks[0].user_unit_ids[2]);
         }
 
         // The server's refusals that no tap reaches (the game checks first): a quest start without the stamina, a continue
