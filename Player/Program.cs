@@ -83,6 +83,7 @@ namespace Player
             var tree = SceneTreeBuilder.Build();
             var processor = tree.AddComponent<SceneTree.SceneProcessor>();
             processor.onAfterProcess += () => Console.WriteLine("scene: " + processor.currentScenePath);
+            processor.onAfterProcess += SceneTreeBuilder.Unloader(processor);
             tree.SetActive(true);
             tree.transform.SetParent(Views().transform, false); // scenes find their UI Root and camera above them
             var main = new GameObject("GameMain");

@@ -85,6 +85,31 @@ namespace Player
             return root;
         }
 
+        // A scene left is unloaded as Unity unloads a scene's objects: its next visit finds it built anew, its references
+        // filled and none of the handlers that its last visit added (the scenes add theirs as they load).
+        public static Action Unloader(SceneTree.SceneProcessor processor)
+        {
+            var last = new string[0];
+            return () =>
+            {
+                var now = processor.currentScenePath.Split('/', StringSplitOptions.RemoveEmptyEntries);
+                for (int d = last.Length; d > 0; d--)
+                    if (d > now.Length || !now.Take(d).SequenceEqual(last.Take(d))) Rebuild(processor.transform.Find(string.Join("/", last.Take(d))));
+                last = now;
+            };
+        }
+
+        static void Rebuild(Transform node)
+        {
+            var old = node == null ? null : node.GetComponent<SceneTree.SceneObject>();
+            if (old == null || node.gameObject.activeSelf) return;
+            var type = old.GetType();
+            for (int i = node.childCount - 1; i >= 0; i--)
+                if (node.GetChild(i).GetComponent<SceneTree.SceneObject>() == null) UnityEngine.Object.DestroyImmediate(node.GetChild(i).gameObject);
+            foreach (var c in node.GetComponents<Component>()) if (!(c is Transform)) UnityEngine.Object.DestroyImmediate(c);
+            Placeholders.Fill(node.gameObject.AddComponent(type));
+        }
+
         // root: the class at "/" (a test scene's own SceneObject), else the game's root scene.
         public static GameObject Build(string rootClass = null)
         {

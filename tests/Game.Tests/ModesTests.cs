@@ -135,7 +135,7 @@ namespace Game.Tests
             Assert.True(UserDataProxy.instance.canHunterRankUp);
 
             GameFlow.Goto("/HuntersGuild/HuntersGuildRankUp");
-            GameFlow.Tap("_rankUpButton");
+            GameFlow.Tap("HuntersGuildRankUp/_rankUpButton");
             GameFlow.Tap("_okButton");
             Fresh.RunUntil(() => UserDataProxy.instance.user.hunter_rank == 2);
             Assert.Equal(2, Me.User.hunter_rank);
