@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Linq;
 using Engine.Platforms.Unity;
 using Game.Model.Proxy;
@@ -15,25 +14,12 @@ namespace Game.Tests
 
         static SceneProcessor Scenes => SingletonBehaviour<SceneProcessor>.instance;
 
-        static void Run(IEnumerator e)
-        {
-            var done = false;
-            Scenes.StartCoroutine(Then(e, () => done = true));
-            Fresh.RunUntil(() => done);
-        }
-
-        static IEnumerator Then(IEnumerator e, System.Action after)
-        {
-            yield return e;
-            after();
-        }
-
         // Signed up and past the tutorial (its end sent as the client sends it), with the quests up to `cleared`
         // cleared on the server and the assets a returning user loads at start.
         static void Ready(int cleared)
         {
             GameFlow.SignUp();
-            Run(UserDataProxy.instance.userUnlock.TutoriaEnd());
+            GameFlow.Run(UserDataProxy.instance.userUnlock.TutoriaEnd());
             SceneRequest.ClearOverwrite();
             var state = GameFlow.Server.State;
             lock (state)
@@ -47,12 +33,12 @@ namespace Game.Tests
                 }
             }
             Refresh();
-            Run(Game.Scene.InitialLoadScene.LoadPersistentAsset());
+            GameFlow.Run(Game.Scene.InitialLoadScene.LoadPersistentAsset());
             GameFlow.Goto("/WorldMap");
         }
 
         // The client's user data fetched anew after a test changes the server's state.
-        static void Refresh() => Run(Engine.Common.Singleton<Game.Network.RequestProcessor>.instance.Request(new global::Network.Api.UserDataGetRequest(), () => { }));
+        static void Refresh() => GameFlow.Run(Engine.Common.Singleton<Game.Network.RequestProcessor>.instance.Request(new global::Network.Api.UserDataGetRequest(), () => { }));
 
         static T Field<T>(object o, string name) =>
             (T)o.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(o);

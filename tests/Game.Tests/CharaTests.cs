@@ -27,15 +27,7 @@ namespace Game.Tests
         static void SignUpAndLoad()
         {
             GameFlow.SignUp();
-            var done = false;
-            SingletonBehaviour<SceneProcessor>.instance.StartCoroutine(Then(Game.Scene.InitialLoadScene.LoadPersistentAsset(), () => done = true));
-            Fresh.RunUntil(() => done);
-        }
-
-        static System.Collections.IEnumerator Then(System.Collections.IEnumerator e, System.Action after)
-        {
-            yield return e;
-            after();
+            GameFlow.Run(Game.Scene.InitialLoadScene.LoadPersistentAsset());
         }
 
         static void TapObject(Component c, double seconds = 0.5)

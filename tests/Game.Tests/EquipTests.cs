@@ -14,12 +14,8 @@ namespace Game.Tests
         // A request through the game's RequestProcessor, which also refreshes the client's user data.
         public static void Request<Q, R>(global::Network.RequestBase<Q, R> request) where R : global::Network.MessageBase
         {
-            var done = false;
-            SceneTree.SceneProcessor.instance.StartCoroutine(Wrap(Game.Network.RequestProcessor.instance.Request(request), () => done = true));
-            Fresh.RunUntil(() => done);
+            GameFlow.Run(Game.Network.RequestProcessor.instance.Request(request));
         }
-
-        static System.Collections.IEnumerator Wrap(System.Collections.IEnumerator e, System.Action then) { yield return e; then(); }
 
         // What the touch screen delivers through NGUI for one object, where several share a name.
         public static void Tap(GameObject go)

@@ -59,6 +59,20 @@ namespace Game.Tests
             Run(seconds);
         }
 
+        // Runs one of the game's coroutines (a request through RequestProcessor, a load) on the frame loop to its end.
+        public static void Run(System.Collections.IEnumerator e)
+        {
+            var done = false;
+            SingletonBehaviour<SceneProcessor>.instance.StartCoroutine(Then(e, () => done = true));
+            Fresh.RunUntil(() => done);
+        }
+
+        static System.Collections.IEnumerator Then(System.Collections.IEnumerator e, System.Action after)
+        {
+            yield return e;
+            after();
+        }
+
         public static void Run(double seconds)
         {
             var end = System.DateTime.UtcNow.AddSeconds(seconds);

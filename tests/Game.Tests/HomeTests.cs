@@ -1,4 +1,3 @@
-using System.Collections;
 using System.IO;
 using System.Linq;
 using Engine.Platforms.Unity;
@@ -17,20 +16,6 @@ namespace Game.Tests
     {
         static GameServer.Account Me => GameFlow.Server.State.Users[UserDataProxy.instance.user.user_id];
 
-        // Runs one of the game's coroutines (a request through RequestProcessor) to its end.
-        static void Run(IEnumerator e)
-        {
-            var done = false;
-            SingletonBehaviour<SceneProcessor>.instance.StartCoroutine(Then(e, () => done = true));
-            Fresh.RunUntil(() => done);
-        }
-
-        static IEnumerator Then(IEnumerator e, System.Action after)
-        {
-            yield return e;
-            after();
-        }
-
         // Name input and its check dialog, as the tutorial asks.
         static void EnterName(string name)
         {
@@ -45,15 +30,15 @@ namespace Game.Tests
         {
             GameFlow.SignUp();
             SingletonBehaviour<DialogStack>.instance.Wipe();
-            Run(UserDataProxy.instance.userUnlock.TutoriaEnd());
+            GameFlow.Run(UserDataProxy.instance.userUnlock.TutoriaEnd());
             foreach (var b in Me.Data.user_login_bonuses) b.received_days = b.login_days;
-            Run(Engine.Common.Singleton<Game.Network.RequestProcessor>.instance.Request(new UserDataGetRequest(), () => { }));
+            Refresh();
             Prefs.Set(Constants.lastUpdatedInformation, (double)UserDataProxy.instance.user.information_updated_at);
             GameFlow.Goto("/Home");
         }
 
         // Refreshes the client's user data from the server's state after a test changes it.
-        static void Refresh() => Run(Engine.Common.Singleton<Game.Network.RequestProcessor>.instance.Request(new UserDataGetRequest(), () => { }));
+        static void Refresh() => GameFlow.Run(Engine.Common.Singleton<Game.Network.RequestProcessor>.instance.Request(new UserDataGetRequest(), () => { }));
 
         [Fact]
         public void MissionRewardsAreReceivedAll()
@@ -151,7 +136,7 @@ namespace Game.Tests
         public void AStartPastTheTutorialArrivesHomeThenShowsTheNewsThenTheLoginBonus()
         {
             GameFlow.SignUp();
-            Run(UserDataProxy.instance.userUnlock.TutoriaEnd());
+            GameFlow.Run(UserDataProxy.instance.userUnlock.TutoriaEnd());
             var gold = Me.User.gold;
             var arrivals = new System.Collections.Generic.List<string>();
             SingletonBehaviour<SceneProcessor>.instance.onAfterProcess += () => arrivals.Add(GameFlow.Scene);

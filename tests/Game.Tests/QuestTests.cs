@@ -12,27 +12,14 @@ namespace Game.Tests
     // Quests and battle: quest start, stage load, the battle's Lua, the result, the server's refusals.
     public class QuestTests
     {
-        static System.Collections.IEnumerator Then(System.Collections.IEnumerator e, System.Action then)
-        {
-            yield return e;
-            then();
-        }
-
-        static void Wait(System.Collections.IEnumerator e)
-        {
-            var done = false;
-            Game.GameMain.instance.StartCoroutine(Then(e, () => done = true));
-            Fresh.RunUntil(() => done);
-        }
-
         // Signed up, past the tutorial's end (its unlock sent, its result redirect dropped), with the assets
         // a returning user loads at start (battle scripts, legacy masters), on the world map.
         static GameServer.Account Ready()
         {
             GameFlow.SignUp();
-            Wait(UserDataProxy.instance.userUnlock.TutoriaEnd());
+            GameFlow.Run(UserDataProxy.instance.userUnlock.TutoriaEnd());
             SceneRequest.ClearOverwrite();
-            Wait(Game.Scene.InitialLoadScene.LoadPersistentAsset());
+            GameFlow.Run(Game.Scene.InitialLoadScene.LoadPersistentAsset());
             GameFlow.Goto("/WorldMap");
             return GameFlow.Server.State.Users[UserDataProxy.instance.user.user_id];
         }
@@ -41,7 +28,7 @@ namespace Game.Tests
         static QuestStartRequest Start(int questId)
         {
             var request = new QuestStartRequest { quest_id = questId, deck_id = UserDataProxy.instance.currentDeck.id };
-            Wait(Game.Network.RequestProcessor.instance.Request(request));
+            GameFlow.Run(Game.Network.RequestProcessor.instance.Request(request));
             return request;
         }
 
