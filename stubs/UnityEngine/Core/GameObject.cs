@@ -105,11 +105,17 @@ namespace UnityEngine
 		// a placeholder invents what is asked for in its children on a child of its own, so code that destroys what it found keeps the placeholder
 		Component Child(Type type)
 		{
-			var child = new GameObject(type.Name, m_IsAsset) { m_Placeholder = true };
-			child.m_Transform.SetParent(m_Transform, false);
+			var child = BlankChild(type.Name).gameObject;
 			var c = child.Own(type);
 			if (c == null) Object.DestroyImmediate(child);
 			return c;
+		}
+		// a blank placeholder child of this object, of the name given
+		internal Transform BlankChild(string name)
+		{
+			var child = new GameObject(name, m_IsAsset) { m_Placeholder = true };
+			child.m_Transform.SetParent(m_Transform, false);
+			return child.m_Transform;
 		}
 		public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
 		public T GetComponentInParent<T>(bool includeInactive) => (T)(object)InParent(typeof(T), includeInactive).FirstOrDefault();

@@ -113,11 +113,7 @@ namespace UnityEngine
 				if (part.Length == 0) continue;
 				Transform next = null; foreach (var c in t.m_Children) if (c.name == part && !c.m_Destroyed) { next = c; break; }
 				// a placeholder holds the child its code finds by name (a prefab's anchor), blank
-				if (next == null && t.gameObject.m_Placeholder && !t.gameObject.m_Destroyed)
-				{
-					var go = new GameObject(part, t.gameObject.m_IsAsset) { m_Placeholder = true };
-					next = go.transform; next.SetParent(t, false);
-				}
+				if (next == null && t.gameObject.m_Placeholder && !t.gameObject.m_Destroyed) next = t.gameObject.BlankChild(part);
 				if (next == null) return null; t = next;
 			}
 			return t;

@@ -104,9 +104,7 @@ namespace UnityEngine.Headless
 		{
 			var type = Class(className);
 			if (host.GetComponentInChildren(type, true) != null) return;
-			var child = new GameObject(type.Name, host.gameObject.m_IsAsset) { m_Placeholder = true };
-			child.transform.SetParent(host.transform, false);
-			child.AddComponent(type);
+			host.gameObject.BlankChild(type.Name).gameObject.AddComponent(type);
 		}
 
 		static FieldInfo Field(Type t, string name)
@@ -127,7 +125,7 @@ namespace UnityEngine.Headless
 		{
 			if (ft == typeof(string)) return text;
 			if (ft == typeof(System.Collections.Generic.List<Transform>))
-				return text.Split(',').Select(n => { var a = new GameObject(n, host.gameObject.m_IsAsset) { m_Placeholder = true }; a.transform.SetParent(host.transform, false); return a.transform; }).ToList();
+				return text.Split(',').Select(host.gameObject.BlankChild).ToList();
 			if (ft.IsPrimitive) return Convert.ChangeType(text, ft, System.Globalization.CultureInfo.InvariantCulture);
 			var type = Class(text);
 			var prefab = Placeholders.Prefab(type.Name);
