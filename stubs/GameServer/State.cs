@@ -172,7 +172,7 @@ namespace GameServer
             d.user_gachas = Rows("gacha_courses").Select(r => new UserGacha { gacha_course_id = I(r, "id"), gacha_spec_id = I(r, "gacha_spec_id") }).ToArray();
             d.user_shop_items = Rows("shop_items").Select(r => new UserShopItem { shop_item_id = I(r, "id") }).ToArray();
             d.user_hc_shop_items = Rows("hc_shop_items").Select(r => new UserHcShopItem { hc_shop_item_id = I(r, "id"), price_apple = 120, price_google = 120, pricing_code_apple = "JPY", pricing_code_google = "JPY", product_id_apple = S(r, "item_code_apple"), product_id_google = S(r, "item_code_google"), enable = true }).ToArray();
-            d.user_banners = Rows("gacha_specs").Select(r => new UserBanner { id = I(r, "id"), sort = I(r, "sort"), asset_id = S(r, "banner_id"), end_date = (uint)I(r, "end_date"), param_1 = "/Gacha", param_4 = "1" }).ToArray();
+            d.user_banners = Rows("gacha_specs").Select(r => new UserBanner { id = I(r, "id"), sort = I(r, "sort"), asset_id = S(r, "banner_id"), end_date = (uint)I(r, "end_date"), param_1 = "SCENE_PATH", param_2 = "/Gacha", param_4 = "1" }).ToArray();
             d.user_arena = new UserArena { arena_spec_id = I(Rows("arena_specs").FirstOrDefault(), "id"), rank = 1, tier = 1, status = ArenaStatusType.OPENED };
             SendPresent(a, 1);
             Users[a.Id] = a;

@@ -93,6 +93,8 @@ namespace Game.Tests
             GameFlow.Tap("_closeButton", 1);
             GameFlow.WaitScene("/Home/");
             Assert.Equal((double)UserDataProxy.instance.user.information_updated_at, Prefs.Get(Constants.lastUpdatedInformation, -1.0));
+            GameFlow.Tap("1"); // Home's first banner (named by its asset) goes to its scene
+            GameFlow.WaitScene("/Gacha/");
         }
 
         [Fact]
