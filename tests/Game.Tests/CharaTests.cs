@@ -74,6 +74,26 @@ namespace Game.Tests
             Assert.Equal(1, Me.Data.user_shop_items.First(x => x.shop_item_id == 1).num);
         }
 
+        // A gem pack for money: its confirm dialog's yes, the age asked, the store stand-in answers unpaid; the game shows the
+        // store's failure and the server grants nothing.
+        [Fact]
+        public void GemPackThatTheStoreRefusesGrantsNothing()
+        {
+            SignUpAndLoad();
+            GameFlow.Run(Game.Scene.Home.HomeService.PurchaseInitialize()); // the store set up, as Home does past the tutorial
+            int gems = Me.User.gem, boxes = Me.Data.user_lucky_boxes.Length;
+            GameFlow.Goto("/Shop");
+            GameFlow.Tap("_shopSpecViewSrc(Clone)", 1); // the Gem Shop, the last tab
+            GameFlow.Tap("_buyButton", 1);              // its last pack
+            GameFlow.Tap("_SubmitButton", 1);           // confirm: buy
+            GameFlow.Tap("_age3Button", 3);             // the age, then the store
+            Assert.Contains(Object.FindObjectsOfType<UILabel>(), l => l.gameObject.activeInHierarchy && l.text == Master.Consts.GetStringByName("ERROR_PURCHASE_OS_MESSAGE"));
+            GameFlow.Tap("_yesButton");
+            Assert.Equal(gems, Me.User.gem);
+            Assert.Equal(boxes, Me.Data.user_lucky_boxes.Length);
+            Assert.All(Me.Data.user_hc_shop_items, x => Assert.Equal(0, x.num));
+        }
+
         [Fact]
         public void GachaChargesTheFirstDrawPriceThenTheFullOneAndRefusesWhenShort()
         {

@@ -32,6 +32,7 @@ namespace Game.Tests
             // and the rest of the last run's process goes: the game's plain singletons and scene overwrites
             foreach (var t in Singletons.Value) t.SetValue(null, null);
             SceneRequest.ClearOverwrite();
+            Game.Scene.Home.HomeService.Reset();
             Server = Fresh.Server();
             var url = "http://127.0.0.1:" + Server.Port + "/";
             Player.Program.Setup(data, url, true);

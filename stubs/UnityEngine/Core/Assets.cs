@@ -72,7 +72,7 @@ namespace UnityEngine
 			var file = FindFile(path);
 			if (file != null && (type == typeof(Object) || type == typeof(TextAsset))) asset = new TextAsset(File.ReadAllBytes(file), name);
 			else if (file != null && typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract) { asset = ScriptableObject.CreateInstance(type); JsonUtility.FromJsonOverwrite(File.ReadAllText(file), asset); }
-			else if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) asset = Placeholders.Prefab(name);
+			else if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) asset = Placeholders.Prefab(name, path);
 			else if (type == typeof(TextAsset)) return null;
 			else if (typeof(ScriptableObject).IsAssignableFrom(type)) asset = ScriptableObject.CreateInstance(type);
 			else if (!type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null) try { asset = (Object)Activator.CreateInstance(type); } catch (Exception) { }

@@ -10,6 +10,7 @@ namespace UnityEngine
 	{
 		internal readonly List<Component> m_Components = new List<Component>();
 		internal bool m_ActiveSelf = true, m_IsAsset, m_Placeholder, m_DontDestroy;
+		internal string m_ResourcePath; // a prefab loaded from Resources: its path there (the prefab data's rows for one prefab)
 		readonly Transform m_Transform;
 		string m_Tag = "Untagged";
 

@@ -27,7 +27,7 @@ namespace UnityEngine.Headless
 				if (rule(added) is Type t && go.GetComponents(t).Length == 0) go.AddComponent(t);
 		}
 
-		public static GameObject Prefab(string name) => new GameObject(name, true) { m_Placeholder = true };
+		public static GameObject Prefab(string name, string path = null) => new GameObject(name, true) { m_Placeholder = true, m_ResourcePath = path };
 
 		public static bool IsDontDestroyOnLoad(GameObject go) => go != null && go.transform.root.gameObject.m_DontDestroy;
 

@@ -12,7 +12,8 @@ namespace UnityEngine.Headless
 		// name stands for a prefab of that class; the member "child" is a child object of that class that the scene holds; a list of
 		// transforms holds the scene's child objects of the names given (comma-separated); the member "active" is whether the
 		// object there starts active; the member "name" is the name that the object there has in the scene (the tap tutorial
-		// finds its targets by name)
+		// finds its targets by name); the value "none": the prefab holds no object there (the field stays null); a fifth column,
+		// a prefab's Resources path: the row holds for that prefab only (a class that two prefabs hold)
 		static readonly string[][] Table =
 		{
 			new[] { "Game.Scene.Quest.QuestListView", "_scroll", "src", "Game.Scene.Quest.QuestListCell" },
@@ -74,6 +75,7 @@ namespace UnityEngine.Headless
 			new[] { "Game.Scene.Gacha.GachaCheck1DialogView", "_SubmitButton", "name", "btn_02" },
 			new[] { "Game.Scene.Mission.TutorialNavigatorDialogView", "_list", "src", "Game.Scene.Mission.MissionBannerView" },
 			new[] { "Game.Scene.Mission.TutorialNavigatorDialogView", "_list", "_columnCount", "1" },
+			new[] { "Game.Scene.Shop.SingleShopItemCheckDialog", "", "_flavor", "none", "Scene/Shop/HcShopItemCheckDialog" }, // a money item has no reward to tell of
 		};
 
 		const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
@@ -85,6 +87,7 @@ namespace UnityEngine.Headless
 			for (var t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
 				foreach (var e in byClass[t.FullName])
 				{
+					if (e.Length > 4 && e[4] != c.gameObject.m_ResourcePath) continue;
 					object target = c;
 					foreach (var step in e[1].Split('.', StringSplitOptions.RemoveEmptyEntries)) target = target == null ? null : Field(target.GetType(), step)?.GetValue(target);
 					if (!(target is Component tc && tc != null && (tc == c || tc.gameObject.m_Placeholder))) continue;
@@ -127,6 +130,7 @@ namespace UnityEngine.Headless
 			if (ft == typeof(System.Collections.Generic.List<Transform>))
 				return text.Split(',').Select(host.gameObject.BlankChild).ToList();
 			if (ft.IsPrimitive) return Convert.ChangeType(text, ft, System.Globalization.CultureInfo.InvariantCulture);
+			if (text == "none") return null;
 			var type = Class(text);
 			var prefab = Placeholders.Prefab(type.Name);
 			return ft == typeof(GameObject) ? prefab : (object)prefab.AddComponent(type);
