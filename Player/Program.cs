@@ -142,10 +142,15 @@ namespace Player
         static GameObject[] Active() =>
             UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.activeInHierarchy).ToArray();
 
-        // NAME, or the end of its path (Title/_buttonHome) where several share a name; the newest wins
+        // NAME, or the end of its path (Title/_buttonHome) where several share a name; the newest wins.
+        // NAME#K (a handle that list prints): the K-th of that name among the objects that take a tap, in list's order
         static GameObject Find(string name)
         {
+            var hash = name.LastIndexOf('#');
+            var place = hash > 0 && int.TryParse(name.Substring(hash + 1), out var k) ? k : 0;
+            if (place > 0) name = name.Substring(0, hash);
             bool Named(GameObject g) => ("/" + PathOf(g.transform)).EndsWith("/" + name);
+            if (place > 0) return Active().Where(g => Named(g) && TakesTap(g)).ElementAtOrDefault(place - 1);
             return Active().LastOrDefault(g => Named(g) && Tappable(g)) ?? Active().LastOrDefault(Named);
         }
 
@@ -153,8 +158,7 @@ namespace Player
         {
             var go = Find(name);
             if (go == null) { Console.WriteLine("player: nothing active named " + name); return false; }
-            // NGUI's camera raycast finds only enabled colliders: an object with none, or with its collider off, takes no touch
-            if (!go.GetComponents<Collider>().Any(c => c.enabled)) { Console.WriteLine("player: " + name + " takes no tap"); return false; }
+            if (!Collided(go)) { Console.WriteLine("player: " + name + " takes no tap"); return false; }
             // what NGUI delivers for a tap on the touch screen: press, release, click
             UICamera.Notify(go, "OnPress", true);
             UICamera.Notify(go, "OnPress", false);
@@ -200,11 +204,22 @@ namespace Player
         static bool Listened(InteractionView v) => new[] { "pressedAction", "tappedAction", "longTappedAction" }.Any(e => typeof(InteractionView).GetField(e, Any).GetValue(v) != null)
             || new[] { "OnTapped", "OnPressed", "OnLongTapped" }.Any(m => v.GetType().GetMethod(m, Any).DeclaringType != typeof(InteractionView));
 
+        // NGUI's camera raycast finds only enabled colliders: an object with none, or with its collider off, takes no touch
+        static bool Collided(GameObject g) => g.GetComponents<Collider>().Any(c => c.enabled);
+        static bool TakesTap(GameObject g) => Tappable(g) && Collided(g);
+
         const System.Reflection.BindingFlags Any = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
 
+        // one line an object that takes a tap; where a plain NAME finds several, each is NAME#K, K its place among those listed here
         static void List()
         {
-            foreach (var n in Active().Where(Tappable).Select(g => g.name).Where(n => n != "_inputTransfer").Distinct()) Console.WriteLine("  " + n);
+            var named = Active().Where(g => Tappable(g) && g.name != "_inputTransfer").ToArray();
+            var listed = named.Where(Collided).ToArray();
+            for (int i = 0; i < listed.Length; i++)
+            {
+                var n = listed[i].name;
+                Console.WriteLine("  " + n + (named.Count(g => g.name == n) > 1 ? "#" + listed.Take(i + 1).Count(g => g.name == n) : ""));
+            }
         }
     }
 }

@@ -13,14 +13,6 @@ namespace Game.Tests
     // Gacha, shop and characters: each job through its scene, then the rules they rest on.
     public class CharaTests
     {
-        const System.Reflection.BindingFlags Any = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
-
-        static object Field(object o, string name)
-        {
-            for (var t = o.GetType(); t != null; t = t.BaseType) if (t.GetField(name, Any) is System.Reflection.FieldInfo f) return f.GetValue(o);
-            return null;
-        }
-
         static GameServer.Account Me => GameFlow.Server.State.Users[UserDataProxy.instance.user.user_id];
 
         // Signs up, then loads what the tutorial loads before it first leaves for other scenes (voice manifest, icons).
@@ -65,8 +57,7 @@ namespace Game.Tests
             SignUpAndLoad();
             Me.User.free_gem = 100;
             GameFlow.Goto("/Shop");
-            var potion = Active<Game.Scene.Shop.ShopItemView>(v => (Field(v, "_shopItem") as ShopItemProxy)?.shopItem?.id == 1);
-            TapObject((Component)Field(potion, "_buyButton"), 1);
+            GameFlow.Tap("_buyButton#1", 1);     // the Item Shop, shown first: its first row's first item, the stamina potion
             GameFlow.Tap("_SubmitButton", 2);     // confirm: buy
             GameFlow.Tap("_SubmitButton", 1);     // purchased notice
             Assert.Equal(50, Me.User.free_gem);

@@ -36,6 +36,9 @@ namespace UnityEngine.Headless
 			new[] { "Game.Scene.HuntersGuild.HunterTaskHistoryView", "_scroll", "_columnCount", "1" },
 			new[] { "Game.Scene.Shop.ShopContentsView", "_itemList", "src", "Game.Scene.Shop.ShopItemRowView" },
 			new[] { "Game.Scene.Shop.ShopContentsView", "_itemList", "_columnCount", "1" },
+			new[] { "Game.Scene.Shop.ShopItemRowView", "_fullSrc", "active", "false" }, // a row's item templates: only their clones show
+			new[] { "Game.Scene.Shop.ShopItemRowView", "_unitSrc", "active", "false" },
+			new[] { "Game.Scene.Shop.ShopItemRowView", "_halfSrc", "active", "false" },
 			new[] { "Game.Scene.Equipment.EquipmentRecipeSelectView", "_scroll", "src", "Game.Scene.Equipment.RecipeBannerView" },
 			new[] { "Game.Scene.Equipment.EquipmentRecipeSelectView", "_scroll", "_columnCount", "1" },
 			new[] { "Game.Scene.Equipment.RecipeBannerView", "_bnr", "mSpriteName", "banner_01" },
