@@ -65,26 +65,6 @@ namespace Game.Tests
             Assert.Equal(1, Me.Data.user_shop_items.First(x => x.shop_item_id == 1).num);
         }
 
-        // A gem pack for money: its confirm dialog's yes, the age asked, the store stand-in answers unpaid; the game shows the
-        // store's failure and the server grants nothing.
-        [Fact]
-        public void GemPackThatTheStoreRefusesGrantsNothing()
-        {
-            SignUpAndLoad();
-            GameFlow.Run(Game.Scene.Home.HomeService.PurchaseInitialize()); // the store set up, as Home does past the tutorial
-            int gems = Me.User.gem, boxes = Me.Data.user_lucky_boxes.Length;
-            GameFlow.Goto("/Shop");
-            GameFlow.Tap("_shopSpecViewSrc(Clone)", 1); // the Gem Shop, the last tab
-            GameFlow.Tap("_buyButton", 1);              // its last pack
-            GameFlow.Tap("_SubmitButton", 1);           // confirm: buy
-            GameFlow.Tap("_age3Button", 3);             // the age, then the store
-            Assert.Contains(Object.FindObjectsOfType<UILabel>(), l => l.gameObject.activeInHierarchy && l.text == Master.Consts.GetStringByName("ERROR_PURCHASE_OS_MESSAGE"));
-            GameFlow.Tap("_yesButton");
-            Assert.Equal(gems, Me.User.gem);
-            Assert.Equal(boxes, Me.Data.user_lucky_boxes.Length);
-            Assert.All(Me.Data.user_hc_shop_items, x => Assert.Equal(0, x.num));
-        }
-
         [Fact]
         public void GachaChargesTheFirstDrawPriceThenTheFullOneAndRefusesWhenShort()
         {
@@ -152,7 +132,7 @@ namespace Game.Tests
             var unit = Active<Game.Scene.Chara.CharacterIconCell>(c => c.model != null).model.userUnitId;
             TapObject(Active<Game.Scene.Chara.CharacterIconCell>(c => c.model != null), 2);
             Assert.Equal("/CharacterMenu/Enhance/EnhanceBase/", GameFlow.Scene);
-            Assert.NotNull(Field(Active<Game.Scene.Chara.CharacterView>(), "_actor"));   // the unit's model (its model_name) is shown
+            Assert.NotNull(typeof(Game.Scene.Chara.CharacterView).GetField("_actor", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(Active<Game.Scene.Chara.CharacterView>()));   // the unit's model (its model_name) is shown
             TapObject(Active<Game.Scene.Chara.EnhancerTapIconCell>(), 2);   // an empty slot: pick enhancers
             Assert.Equal("/CharacterMenu/Enhance/EnhanceBase/EnhancerSelect/", GameFlow.Scene);
             TapObject(Active<Game.Scene.Chara.EnhancerIconCell>(), 1);      // one Training Book

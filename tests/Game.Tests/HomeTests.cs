@@ -81,6 +81,26 @@ namespace Game.Tests
             Fresh.RunUntil(() => GameFlow.Scene.StartsWith("/Home/") && !GameFlow.Scene.StartsWith("/Home/LuckyBox/")); // home (which may hand on to the news)
         }
 
+        // A gem pack for money from Home's shop button: its confirm dialog's yes, the age asked, the store (set up by Home past
+        // the tutorial) answers unpaid; the game shows the store's failure and the server grants nothing.
+        [Fact]
+        public void GemPackThatTheStoreRefusesGrantsNothing()
+        {
+            AtHome();
+            int gems = Me.User.gem, boxes = Me.Data.user_lucky_boxes.Length;
+            GameFlow.Tap("_buttonShop", 1);
+            GameFlow.WaitScene("/Shop/");
+            GameFlow.Tap("_shopSpecViewSrc(Clone)#2", 1); // the Gem Shop tab
+            GameFlow.Tap("_buyButton#1", 1);              // its first pack
+            GameFlow.Tap("_SubmitButton", 1);             // confirm: buy
+            GameFlow.Tap("_age3Button", 3);               // the age, then the store
+            Assert.Contains(Object.FindObjectsOfType<UILabel>(), l => l.gameObject.activeInHierarchy && l.text == Master.Consts.GetStringByName("ERROR_PURCHASE_OS_MESSAGE"));
+            GameFlow.Tap("_yesButton");
+            Assert.Equal(gems, Me.User.gem);
+            Assert.Equal(boxes, Me.Data.user_lucky_boxes.Length);
+            Assert.All(Me.Data.user_hc_shop_items, x => Assert.Equal(0, x.num));
+        }
+
         [Fact]
         public void NewsShowsTheInfoPageAndMarksItSeenOnClose()
         {
