@@ -105,7 +105,7 @@ namespace Player
             if (old == null || node.gameObject.activeSelf) return;
             var type = old.GetType();
             for (int i = node.childCount - 1; i >= 0; i--)
-                if (node.GetChild(i).GetComponent<SceneTree.SceneObject>() == null) UnityEngine.Object.DestroyImmediate(node.GetChild(i).gameObject);
+                if (node.GetChild(i).GetComponents<SceneTree.SceneObject>().Length == 0) UnityEngine.Object.DestroyImmediate(node.GetChild(i).gameObject); // (a blank child answers GetComponent with a new one)
             foreach (var c in node.GetComponents<Component>()) if (!(c is Transform)) UnityEngine.Object.DestroyImmediate(c);
             Placeholders.Fill(node.gameObject.AddComponent(type));
         }
