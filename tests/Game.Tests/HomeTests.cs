@@ -180,6 +180,27 @@ namespace Game.Tests
             Assert.Empty(UserDataProxy.instance.userPresents);
             Assert.Equal(2, Me.Data.user_present_histories.Length);
         }
+
+        // The welcome gift's gacha ticket: its draw, the performance (skipped), the result and the list of what the unit drawn
+        // (one already held) turned into, then back to the present box.
+        [Fact]
+        public void PresentBoxGachaTicketDrawsThroughThePerformanceAndResultBackToTheBox()
+        {
+            AtHome();
+            GameFlow.Run(Game.Scene.InitialLoadScene.LoadPersistentAsset()); // the voices, as a start loads them
+            GameFlow.Tap("_buttonPresentBox");
+            GameFlow.WaitScene("/Home/PresentBox/");
+            GameFlow.Tap("PresentBoxCell(Clone)", 1); // the ticket
+            GameFlow.Tap("_yesButton", 3);             // draw
+            Assert.Equal("/Home/PresentBox/GachaPerformance/", GameFlow.Scene);
+            GameFlow.Tap("_skip", 1);
+            GameFlow.WaitScene("/Home/PresentBox/GachaResult/");
+            GameFlow.Tap("_SubmitButton", 1);
+            GameFlow.Tap("_SubmitButton", 1);          // the unit's soul stones
+            GameFlow.WaitScene("/Home/PresentBox/");
+            Assert.Equal(10, Me.Data.user_items.Single(i => i.item_id == 3).num);
+            Assert.DoesNotContain(Me.Data.user_presents, p => p.item.id == 4);
+        }
         [Fact]
         public void FriendsFoundByCodeAreFollowedUntilTheFollowCapThenTheServerErrorIsShown()
         {

@@ -72,6 +72,21 @@ namespace Game.Tests
             TapResultUntil(() => Label("_playerResult/_addExp/_label") == "30");
         }
 
+        // The quest select's edit opens the party organize over it; a member taken out there is saved on the way back.
+        [Fact]
+        public void ThePartyEditedFromTheQuestSelectIsSavedOnItsWayBack()
+        {
+            var acc = Ready();
+            GameFlow.Tap("_currentButton", 2);
+            GameFlow.Tap("_editButton");
+            GameFlow.WaitScene("/WorldMap/AreaMap/QuestSelect/PartyOrganize/");
+            GameFlow.Tap("party_character_view_1"); // the second place,
+            GameFlow.Tap("party_organize_cell_0");  // emptied
+            GameFlow.Tap("_btn_return_circle");
+            GameFlow.WaitScene("/WorldMap/AreaMap/QuestSelect/");
+            Assert.Equal(0, acc.Data.user_decks[0].user_unit_ids[1]);
+        }
+
         // A tap where the tap tutorial points: on its transfer, laid over the object it found by name (after a moment to find it).
         static void TapFocus(string next = null)
         {

@@ -72,6 +72,8 @@ namespace UnityEngine.Headless
 			new[] { "Game.Scene.HelperSelectScene", "_buttonQuestStart", "name", "BattleButton" },
 			new[] { "Game.Scene.CharacterMenuScene", "_btnPartyOrganize", "name", "ButtonOrganization" },
 			new[] { "Game.Scene.Gacha.GachaCheck1DialogView", "_SubmitButton", "name", "btn_02" },
+			new[] { "Game.Scene.Gacha.GachaExchangeDialogView", "_scroll", "src", "Game.Scene.Gacha.GachaExchangeItemView" },
+			new[] { "Game.Scene.Gacha.GachaExchangeDialogView", "_scroll", "_columnCount", "1" },
 			new[] { "Game.Scene.Mission.TutorialNavigatorDialogView", "_list", "src", "Game.Scene.Mission.MissionBannerView" },
 			new[] { "Game.Scene.Mission.TutorialNavigatorDialogView", "_list", "_columnCount", "1" },
 		};
