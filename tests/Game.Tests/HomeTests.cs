@@ -34,6 +34,7 @@ namespace Game.Tests
             foreach (var b in Me.Data.user_login_bonuses) b.received_days = b.login_days;
             Refresh();
             Prefs.Set(Constants.lastUpdatedInformation, (double)UserDataProxy.instance.user.information_updated_at);
+            GameFlow.Run(Game.Scene.InitialLoadScene.LoadPersistentAsset()); // the voices, as a start loads them
             GameFlow.Goto("/Home");
         }
 
@@ -209,7 +210,6 @@ namespace Game.Tests
         public void PresentBoxGachaTicketDrawsThroughThePerformanceAndResultBackToTheBox()
         {
             AtHome();
-            GameFlow.Run(Game.Scene.InitialLoadScene.LoadPersistentAsset()); // the voices, as a start loads them
             GameFlow.Tap("_buttonPresentBox");
             GameFlow.WaitScene("/Home/PresentBox/");
             GameFlow.Tap("PresentBoxCell(Clone)", 1); // the ticket
