@@ -42,7 +42,8 @@ namespace Game.Tests
             GameFlow.Tap("gacha_cource_4");      // the free course, once per user
             GameFlow.Tap("btn_02", 3);            // confirm: draw; the performance plays on arrival
             Assert.Equal("/Gacha/GachaPerformance/", GameFlow.Scene);
-            GameFlow.Tap("_skip", 1);
+            GameFlow.Run(6);                      // the board, the corridor and the drawn hunter play by themselves,
+            GameFlow.Tap("_tap");                 // then wait for a tap on the screen
             GameFlow.WaitScene("/Gacha/GachaResult/");
             GameFlow.Tap("_SubmitButton", 1);     // result dialog closes
             GameFlow.WaitScene("/Gacha/");

@@ -4,6 +4,9 @@ using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
+	[RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.BeforeSceneLoad)]
+	static void PlaceholderType() { UnityEngine.Headless.Placeholders.Concrete[typeof(UITweener)] = typeof(TweenAlpha); } // a tween field of the base class holds one of the tweens: a blank alpha tween
+
 	public enum Method { Linear, EaseIn, EaseOut, EaseInOut, BounceIn, BounceOut }
 	public enum Style { Once, Loop, PingPong }
 

@@ -101,7 +101,7 @@ namespace UnityEngine.Headless
 			lock (narrowed) return narrowed[(ft, owner)] = found ?? ft;
 		}
 
-		static bool IsReference(Type t) => t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface;
+		static bool IsReference(Type t) => t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t) && (!t.IsAbstract && !t.IsInterface || Concrete.ContainsKey(t));
 
 		// classes: the plain serializable classes being filled on this path (a class that holds itself stays null at its repeat)
 		static void FillObject(object target, GameObject host, Component owner, List<Type> classes)

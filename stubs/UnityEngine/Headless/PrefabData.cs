@@ -10,7 +10,8 @@ namespace UnityEngine.Headless
 	{
 		// class, its field (a dotted path, or empty for the object itself), the member of the object there, the value: a class
 		// name stands for a prefab of that class; the member "child" is a child object of that class that the scene holds; a list of
-		// transforms holds the scene's child objects of the names given (comma-separated); the member "active" is whether the
+		// transforms holds the scene's child objects of the names given (comma-separated), a list of sprites blank sprites of those
+		// names; the member "component" is a component of that class that the object there holds; the member "active" is whether the
 		// object there starts active; the member "name" is the name that the object there has in the scene (the tap tutorial
 		// finds its targets by name); the value "none": the prefab holds no object there (the field stays null); a fifth column,
 		// a prefab's Resources path: the row holds for that prefab only (a class that two prefabs hold)
@@ -80,6 +81,9 @@ namespace UnityEngine.Headless
 			new[] { "Game.Scene.Gacha.GachaExchangeDialogView", "_scroll", "_columnCount", "1" },
 			new[] { "Game.Scene.Mission.TutorialNavigatorDialogView", "_list", "src", "Game.Scene.Mission.MissionBannerView" },
 			new[] { "Game.Scene.Mission.TutorialNavigatorDialogView", "_list", "_columnCount", "1" },
+			new[] { "Game.Scene.Gacha.GachaCorridorView", "", "_doorLeftSrcList", "door_left1,door_left2,door_left3" }, // a door each grade
+			new[] { "Game.Scene.Gacha.GachaCorridorView", "", "_doorRightSrcList", "door_right1,door_right2,door_right3" },
+			new[] { "Game.Scene.Gacha.GachaAnimationController", "", "component", "UIPanel" }, // the panel whose render queue its particles take
 			new[] { "Game.Scene.Shop.SingleShopItemCheckDialog", "", "_flavor", "none", "Scene/Shop/HcShopItemCheckDialog" }, // a money item has no reward to tell of
 		};
 
@@ -97,6 +101,7 @@ namespace UnityEngine.Headless
 					foreach (var step in e[1].Split('.', StringSplitOptions.RemoveEmptyEntries)) target = target == null ? null : Field(target.GetType(), step)?.GetValue(target);
 					if (!(target is Component tc && tc != null && (tc == c || tc.gameObject.m_Placeholder))) continue;
 					if (e[2] == "child") { Child(tc, e[3]); continue; }
+					if (e[2] == "component") { if (tc.GetComponent(Class(e[3])) == null) tc.gameObject.AddComponent(Class(e[3])); continue; }
 					if (e[2] == "name") { tc.gameObject.name = e[3]; continue; }
 					if (e[2] == "active") { tc.gameObject.m_ActiveSelf = bool.Parse(e[3]); continue; } // as loaded, before anything wakes
 					var m = Field(target.GetType(), e[2]);
@@ -134,6 +139,8 @@ namespace UnityEngine.Headless
 			if (ft == typeof(string)) return text;
 			if (ft == typeof(System.Collections.Generic.List<Transform>))
 				return text.Split(',').Select(host.gameObject.BlankChild).ToList();
+			if (ft == typeof(System.Collections.Generic.List<Sprite>))
+				return text.Split(',').Select(n => new Sprite { name = n }).ToList();
 			if (ft.IsPrimitive) return Convert.ChangeType(text, ft, System.Globalization.CultureInfo.InvariantCulture);
 			if (text == "none") return null;
 			var type = Class(text);
