@@ -42,9 +42,8 @@ namespace Game.Tests
             GameFlow.Tap("gacha_cource_4");      // the free course, once per user
             GameFlow.Tap("btn_02", 3);            // confirm: draw; the performance plays on arrival
             Assert.Equal("/Gacha/GachaPerformance/", GameFlow.Scene);
-            GameFlow.Run(6);                      // the board, the corridor and the drawn hunter play by themselves,
-            GameFlow.Tap("_tap");                 // then wait for a tap on the screen
-            GameFlow.WaitScene("/Gacha/GachaResult/");
+            // the board, the corridor and the drawn hunter play by themselves, then wait for a tap on the screen: a tap a second
+            Fresh.RunUntil(() => { Player.Program.Tap("_tap#1"); GameFlow.Run(1); return GameFlow.Scene == "/Gacha/GachaResult/"; }, 30);
             GameFlow.Tap("_SubmitButton", 1);     // result dialog closes
             GameFlow.WaitScene("/Gacha/");
             Assert.Equal(units + 1, Me.Data.user_units.Length);
