@@ -10,7 +10,7 @@ namespace UnityEngine.Headless
 	{
 		// class, its field (a dotted path, or empty for the object itself), the member of the object there, the value: a class
 		// name stands for a prefab of that class; the member "child" is a child object of that class that the scene holds; a list of
-		// transforms holds the scene's child objects of the names given (comma-separated), a list of sprites blank sprites of those
+		// components (transforms, widgets) holds the scene's child objects of the names given (comma-separated), a list of sprites blank sprites of those
 		// names; the member "component" is a component of that class that the object there holds; the member "active" is whether the
 		// object there starts active; the member "name" is the name that the object there has in the scene (the tap tutorial
 		// finds its targets by name); the value "none": the prefab holds no object there (the field stays null); a fifth column,
@@ -84,6 +84,8 @@ namespace UnityEngine.Headless
 			new[] { "Game.Scene.Gacha.GachaCorridorView", "", "_doorLeftSrcList", "door_left1,door_left2,door_left3" }, // a door each grade
 			new[] { "Game.Scene.Gacha.GachaCorridorView", "", "_doorRightSrcList", "door_right1,door_right2,door_right3" },
 			new[] { "Game.Scene.Gacha.GachaAnimationController", "", "component", "UIPanel" }, // the panel whose render queue its particles take
+			new[] { "Game.Scene.Gacha.GachaBoardView", "", "_ren10bg", "bg1,bg2,bg3,bg4,bg5,bg6,bg7,bg8,bg9,bg10" }, // the ten draw's ten envelopes
+			new[] { "Game.Scene.Gacha.GachaBoardView", "", "_ren10fg", "fg1,fg2,fg3,fg4,fg5,fg6,fg7,fg8,fg9,fg10" },
 			new[] { "Game.Scene.Shop.SingleShopItemCheckDialog", "", "_flavor", "none", "Scene/Shop/HcShopItemCheckDialog" }, // a money item has no reward to tell of
 		};
 
@@ -109,7 +111,7 @@ namespace UnityEngine.Headless
 					var old = m.GetValue(target);
 					if (!Blank(old, m.FieldType)) continue;
 					m.SetValue(target, Value(m.FieldType, e[3], tc));
-					if (old is Component oc && oc != null) Object.DestroyImmediate(oc.gameObject); // the blank that stood in its place
+					foreach (var b in old is System.Collections.IList ol ? ol.Cast<object>() : new[] { old }) if (b is Component oc && oc != null) Object.DestroyImmediate(oc.gameObject); // the blanks that stood in its place
 				}
 		}
 
@@ -129,7 +131,7 @@ namespace UnityEngine.Headless
 		// still what a blank placeholder holds: nothing, a blank object of another class, a default number, an empty string
 		static bool Blank(object v, Type ft) =>
 			v == null || v is Object o && (o == null || o is Component bc && bc.gameObject.m_Placeholder && bc.GetType() == ft)
-			|| v is string s && s.Length == 0 || v is System.Collections.IList l && l.Count == 0 || ft.IsValueType && v.Equals(Activator.CreateInstance(ft));
+			|| v is string s && s.Length == 0 || v is System.Collections.IList l && l.Cast<object>().All(x => Blank(x, x?.GetType())) || ft.IsValueType && v.Equals(Activator.CreateInstance(ft));
 
 		static Type Class(string name) =>
 			AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(x => x != null) ?? throw new ArgumentException("prefab data: no class " + name);
@@ -137,8 +139,12 @@ namespace UnityEngine.Headless
 		static object Value(Type ft, string text, Component host)
 		{
 			if (ft == typeof(string)) return text;
-			if (ft == typeof(System.Collections.Generic.List<Transform>))
-				return text.Split(',').Select(host.gameObject.BlankChild).ToList();
+			if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>) && typeof(Component).IsAssignableFrom(ft.GetGenericArguments()[0]))
+			{
+				var list = (System.Collections.IList)Activator.CreateInstance(ft);
+				foreach (var n in text.Split(',')) list.Add(host.gameObject.BlankChild(n).GetComponent(ft.GetGenericArguments()[0]));
+				return list;
+			}
 			if (ft == typeof(System.Collections.Generic.List<Sprite>))
 				return text.Split(',').Select(n => new Sprite { name = n }).ToList();
 			if (ft.IsPrimitive) return Convert.ChangeType(text, ft, System.Globalization.CultureInfo.InvariantCulture);
