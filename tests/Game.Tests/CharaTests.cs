@@ -132,7 +132,7 @@ namespace Game.Tests
             var unit = Active<Game.Scene.Chara.CharacterIconCell>(c => c.model != null).model.userUnitId;
             TapObject(Active<Game.Scene.Chara.CharacterIconCell>(c => c.model != null), 2);
             Assert.Equal("/CharacterMenu/Enhance/EnhanceBase/", GameFlow.Scene);
-            Assert.NotNull(typeof(Game.Scene.Chara.CharacterView).GetField("_actor", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(Active<Game.Scene.Chara.CharacterView>()));   // the unit's model (its model_name) is shown
+            Assert.NotNull(Steps.Field<Game.Studio.Actor>(Active<Game.Scene.Chara.CharacterView>(), "_actor"));   // the unit's model (its model_name) is shown
             TapObject(Active<Game.Scene.Chara.EnhancerTapIconCell>(), 2);   // an empty slot: pick enhancers
             Assert.Equal("/CharacterMenu/Enhance/EnhanceBase/EnhancerSelect/", GameFlow.Scene);
             TapObject(Active<Game.Scene.Chara.EnhancerIconCell>(), 1);      // one Training Book
