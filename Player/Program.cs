@@ -49,6 +49,7 @@ namespace Player
                         case "tap": Tap(word.Length > 1 ? word[1] : ""); break;
                         case "type": Type(word.Length > 1 ? word[1] : ""); break;
                         case "list": List(); break;
+                        case "show": Show(); break;
                         case "debug": DebugOption(word.Length > 1 ? word[1] : ""); break;
                         case "": break;
                         default: Console.WriteLine("player: say tap NAME (or PARENT/NAME), type NAME TEXT, debug OPTION [VALUE], back, wait SECONDS, list or quit"); break;
@@ -209,6 +210,16 @@ namespace Player
         static bool TakesTap(GameObject g) => Tappable(g) && Collided(g);
 
         const System.Reflection.BindingFlags Any = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+
+        // what the screen says: the texts of the open dialogs' active labels, the top one's first (where none is open, the screen's), one line each with the label's name
+        public static string[] Show()
+        {
+            var dialogs = UnityEngine.Object.FindObjectsOfType<Engine.Platforms.Unity.NGUI.Dialog.DialogView>().Reverse().ToArray();
+            var lines = (dialogs.Length > 0 ? dialogs.SelectMany(d => d.GetComponentsInChildren<UILabel>()).Distinct() : UnityEngine.Object.FindObjectsOfType<UILabel>())
+                .Where(l => l.gameObject.activeInHierarchy && l.enabled && l.text != "").Select(l => l.name + ": " + l.text).ToArray();
+            foreach (var l in lines) Console.WriteLine("  " + l);
+            return lines;
+        }
 
         // one line an object that takes a tap; where a plain NAME finds several, each is NAME#K, K its place among those listed here
         static void List()

@@ -49,8 +49,7 @@ namespace Game.Tests
             Assert.True(Player.Program.Type("_input pass1234"));
             Assert.True(Player.Program.Type("_verifyInput pass1234"));
             GameFlow.Tap("_SubmitButton", 2);
-            Assert.NotNull(me.TransferCode);
-            var code = me.TransferCode;
+            var code = Player.Program.Show().Single(l => l.StartsWith("_code: ")).Substring("_code: ".Length); // as the user reads it
 
             // a new device: a fresh data folder, the title's support menu, code and password
             UnityEngine.Headless.HeadlessPlayer.Reset();
@@ -59,6 +58,12 @@ namespace Game.Tests
             Player.Program.StartGame();
             GameFlow.WaitScene("/Title/");
             GameFlow.Goto("/Title/Support");
+            GameFlow.Tap("_btnDataTranslate", 1);
+            Assert.True(Player.Program.Type("_passwordInput pass1234"));
+            Assert.True(Player.Program.Type("_codeInput FFFFFFFF"));
+            GameFlow.Tap("_SubmitButton", 3);
+            Assert.Contains("_body: The transfer code is wrong.", Player.Program.Show()); // the server's error, as its dialog says it
+            GameFlow.Tap("_yesButton", 1);
             GameFlow.Tap("_btnDataTranslate", 1);
             Assert.True(Player.Program.Type("_passwordInput pass1234"));
             Assert.True(Player.Program.Type("_codeInput " + code));
