@@ -154,15 +154,28 @@ namespace Player
             return Active().LastOrDefault(g => Named(g) && Tappable(g)) ?? Active().LastOrDefault(Named);
         }
 
+        // NAME@X: the touch lands at X of the object's width (0 its left end, 1 its right end), else at its centre
         public static bool Tap(string name)
         {
+            var at = name.LastIndexOf('@');
+            float x = 0.5f;
+            if (at > 0 && float.TryParse(name.Substring(at + 1), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out x)) name = name.Substring(0, at); else x = 0.5f;
             var go = Find(name);
             if (go == null) { Console.WriteLine("player: nothing active named " + name); return false; }
             if (!Collided(go)) { Console.WriteLine("player: " + name + " takes no tap"); return false; }
+            // the touch's screen point: where the camera that draws the object (its UI Root's, else the scene's) sees that place
+            // of its widget (halfway up), or of its collider; NGUI sends the touch with that camera current
+            var w = go.GetComponent<UIWidget>();
+            var b = go.GetComponents<Collider>().First(c => c.enabled).bounds;
+            var spot = w == null ? new Vector3(Mathf.Lerp(b.min.x, b.max.x, x), b.center.y, b.center.z)
+                : go.transform.TransformPoint(new Vector3((x - w.pivotOffset.x) * w.width, (0.5f - w.pivotOffset.y) * w.height, 0f));
+            UICamera.current = go.GetComponentInParent<UIRoot>()?.GetComponentInChildren<UICamera>() ?? SceneTreeBuilder.UiCamera;
+            if (UICamera.current != null) HeadlessInput.mousePosition = UICamera.current.cachedCamera.WorldToScreenPoint(spot); // none where a test plays no scene
             // what NGUI delivers for a tap on the touch screen: press, release, click
             UICamera.Notify(go, "OnPress", true);
             UICamera.Notify(go, "OnPress", false);
             UICamera.Notify(go, "OnClick", null);
+            UICamera.current = null;
             return true;
         }
 

@@ -77,15 +77,20 @@ namespace Player
         static bool IsSingletonBehaviour(Type t) =>
             t != null && (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(Engine.Platforms.Unity.SingletonBehaviour<>) || IsSingletonBehaviour(t.BaseType));
 
+        public static UICamera UiCamera; // the last UI Root's: it draws the dialogs at the scene's root too
+
         // The NGUI root that the scene's views stand under, with its camera: "UI", the name the game fetches it by (CameraSet.Fetch("UI")).
         public static GameObject UIRoot()
         {
             var root = new GameObject("UI Root");
-            root.AddComponent<global::UIRoot>();
+            var ui = root.AddComponent<global::UIRoot>();
             var camera = new GameObject("UI");
             camera.transform.SetParent(root.transform, false);
-            camera.AddComponent<Camera>();
-            camera.AddComponent<UICamera>();
+            // orthographic, as NGUI's camera: the screen's height shows the root's height in its units (the root keeps scale 1)
+            var lens = camera.AddComponent<Camera>();
+            lens.orthographic = true;
+            lens.orthographicSize = ui.activeHeight / 2f;
+            UiCamera = camera.AddComponent<UICamera>();
             return root;
         }
 

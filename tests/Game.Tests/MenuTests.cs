@@ -118,15 +118,29 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ConfigOpensItsDialogAndClosingReturnsToTheMenu()
+        public void ConfigSlidersSetTheVolumesWhereTappedAndTheyOutlastARestart()
         {
             GameFlow.SignUp();
             GameFlow.Goto("/Menu");
             GameFlow.Tap("_configButton", 1);
             Assert.Equal("/Menu/Config/", GameFlow.Scene);
+            GameFlow.Tap("_bgm@1");
+            GameFlow.Tap("_se@0.5");
+            GameFlow.Tap("_voice@0");
             GameFlow.Tap("ConfigDialog(Clone)/_SubmitButton", 2);
             Assert.Equal("/Menu/", GameFlow.Scene);
             Assert.DoesNotContain(Object.FindObjectsOfType<Game.Scene.Config.ConfigDialogView>(), d => d.gameObject.activeInHierarchy);
+            // the game quits and starts again on the same device
+            Application.Quit();
+            GameFlow.Boot(Application.dataPath);
+            var sound = Engine.Common.Singleton<Engine.Sound.SoundPlayer>.instance;
+            Assert.Equal(new[] { 1f, 0.5f, 0f }, new[] { sound.MasterVolumeBgm, sound.MasterVolumeSe, sound.MasterVolumeVoice });
+            GameFlow.Tap("Title/_buttonHome");
+            GameFlow.WaitScene("/Tutorial/");
+            GameFlow.Goto("/Menu");
+            GameFlow.Tap("_configButton", 1);
+            GameFlow.Tap("_bgm@0");
+            Assert.Equal(0f, sound.MasterVolumeBgm);
         }
 
         [Fact]

@@ -11,7 +11,8 @@ namespace UnityEngine.Headless
 		// class, its field (a dotted path, or empty for the object itself), the member of the object there, the value: a class
 		// name stands for a prefab of that class; the member "child" is a child object of that class that the scene holds; a list of
 		// components (transforms, widgets) holds the scene's child objects of the names given (comma-separated), a list of sprites blank sprites of those
-		// names; the member "component" is a component of that class that the object there holds; the member "active" is whether the
+		// names; the member "component" is a component of that class that the object there holds; the member "position" is the
+		// object's place in its parent (x,y); the member "active" is whether the
 		// object there starts active; the member "name" is the name that the object there has in the scene (the tap tutorial
 		// finds its targets by name); the value "none": the prefab holds no object there (the field stays null); a fifth column,
 		// a prefab's Resources path: the row holds for that prefab only (a class that two prefabs hold)
@@ -87,6 +88,8 @@ namespace UnityEngine.Headless
 			new[] { "Game.Scene.Gacha.GachaBoardView", "", "_ren10bg", "bg1,bg2,bg3,bg4,bg5,bg6,bg7,bg8,bg9,bg10" }, // the ten draw's ten envelopes
 			new[] { "Game.Scene.Gacha.GachaBoardView", "", "_ren10fg", "fg1,fg2,fg3,fg4,fg5,fg6,fg7,fg8,fg9,fg10" },
 			new[] { "Game.Scene.Shop.SingleShopItemCheckDialog", "", "_flavor", "none", "Scene/Shop/HcShopItemCheckDialog" }, // a money item has no reward to tell of
+			new[] { "Game.Scene.Config.SnapSliderView", "", "_divide", "5" }, // the volume's ticks: 0, .25, .5, .75, 1
+			new[] { "Game.Scene.Config.SnapSliderView", "_backgroundGauge", "position", "-50,0" }, // the ticks count from the gauge's x: the slider's left end (both 100 wide)
 		};
 
 		const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
@@ -105,6 +108,7 @@ namespace UnityEngine.Headless
 					if (e[2] == "child") { Child(tc, e[3]); continue; }
 					if (e[2] == "component") { if (tc.GetComponent(Class(e[3])) == null) tc.gameObject.AddComponent(Class(e[3])); continue; }
 					if (e[2] == "name") { tc.gameObject.name = e[3]; continue; }
+					if (e[2] == "position") { var p = e[3].Split(',').Select(n => float.Parse(n, System.Globalization.CultureInfo.InvariantCulture)).ToArray(); tc.transform.localPosition = new Vector3(p[0], p[1], 0f); continue; }
 					if (e[2] == "active") { tc.gameObject.m_ActiveSelf = bool.Parse(e[3]); continue; } // as loaded, before anything wakes
 					var m = Field(target.GetType(), e[2]);
 					if (m == null) { Debug.LogWarning("prefab data: no " + e[1] + "." + e[2] + " in " + e[0]); continue; }

@@ -1,4 +1,4 @@
-// Stands in for Unity's Input (no device: no touches, no mouse) plus a headless hook that presses keys for one frame.
+// Stands in for Unity's Input (no device: no touches; the mouse position is where the last tap landed) plus a headless hook that presses keys for one frame.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -14,7 +14,7 @@ namespace UnityEngine
 
     public static class Input
     {
-        public static Vector3 mousePosition => Vector3.zero;
+        public static Vector3 mousePosition => Headless.HeadlessInput.mousePosition;
         public static int touchCount => 0;
         public static Touch[] touches => new Touch[0];
         public static Touch GetTouch(int index) => throw new System.ArgumentException("Index out of bounds.");
@@ -31,8 +31,9 @@ namespace UnityEngine.Headless
     public static class HeadlessInput
     {
         static readonly Dictionary<KeyCode, int> pressed = new Dictionary<KeyCode, int>();
+        public static Vector3 mousePosition; // the screen point of the last touch, which stays there after it
         public static void Press(KeyCode key) { lock (pressed) pressed[key] = Time.frameCount + 1; }
         internal static bool IsPressed(KeyCode key) { lock (pressed) return pressed.TryGetValue(key, out int f) && f == Time.frameCount; }
-        internal static void Reset() { lock (pressed) pressed.Clear(); } // a new player takes no key pressed in the last one
+        internal static void Reset() { lock (pressed) pressed.Clear(); mousePosition = Vector3.zero; } // a new player takes no key pressed (or touch) in the last one
     }
 }

@@ -53,6 +53,7 @@ namespace UnityEngine
             return transform.position + transform.rotation * l;
         }
         public Vector3 ScreenToWorldPoint(Vector3 s) => ViewportToWorldPoint(new Vector3(s.x / pixelWidth, s.y / pixelHeight, s.z));
+        public Vector3 WorldToScreenPoint(Vector3 p) { var v = WorldToViewportPoint(p); return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z); }
         public Ray ViewportPointToRay(Vector3 v)
         {
             var far = ViewportToWorldPoint(new Vector3(v.x, v.y, 1f));
