@@ -12,7 +12,7 @@ namespace Player
     // The start: creates what the first scene holds (GameMain and the scene tree), or one test
     // scene's MonoBehaviour, runs the frame loop in real time, and turns lines of standard input
     // into taps (tap NAME), the back key (back), waits (wait SECONDS), a list of tappable
-    // objects (list) or the end (quit).
+    // objects (list), the screen's texts (show) or the end (quit).
     public static class Program
     {
         static readonly ConcurrentQueue<string> Lines = new ConcurrentQueue<string>();
@@ -52,7 +52,7 @@ namespace Player
                         case "show": Show(); break;
                         case "debug": DebugOption(word.Length > 1 ? word[1] : ""); break;
                         case "": break;
-                        default: Console.WriteLine("player: say tap NAME (or PARENT/NAME), type NAME TEXT, debug OPTION [VALUE], back, wait SECONDS, list or quit"); break;
+                        default: Console.WriteLine("player: say tap NAME (or PARENT/NAME, NAME@X), type NAME TEXT, debug OPTION [VALUE], back, wait SECONDS, list, show or quit"); break;
                     }
                     busyUntil = Math.Max(busyUntil, Time.realtimeSinceStartup + 0.5);
                 }
