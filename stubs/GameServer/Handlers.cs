@@ -435,6 +435,7 @@ namespace GameServer
                 int lib = I(s.Row("units", uu.unit_id), "library");   // collections are keyed by the unit's library number
                 var col = c.Acc.Data.user_unit_collections.FirstOrDefault(x => x.index == lib);
                 if (col == null) c.Acc.Data.user_unit_collections = State.Add(c.Acc.Data.user_unit_collections, new UserUnitCollection { index = lib, status = CollectionStatusType.Owned });
+                s.OpenCharacterQuests(c.Acc, uu);
             });
             H<UnitAwakeRequest, UnitAwakeResponse>("unit_awake", (c, q, r) =>
             {
@@ -821,6 +822,7 @@ namespace GameServer
                     var uu = new UserUnit { user_unit_id = c.Acc.NextId(), unit_id = id, level = Math.Max(1, q.level), exp = q.exp };
                     c.Acc.Data.user_units = State.Add(c.Acc.Data.user_units, uu);
                     c.Acc.Data.user_unit_equipments = State.Add(c.Acc.Data.user_unit_equipments, new UserUnitEquipment { user_unit_id = uu.user_unit_id });
+                    c.State.OpenCharacterQuests(c.Acc, uu);
                 }
             });
             H<DebugAddEquipmentsRequest, DebugAddEquipmentsResponse>("debug_add_equipments", (c, q, r) =>
@@ -871,6 +873,7 @@ namespace GameServer
                 var uu = Find(c.Acc.Data.user_units, x => x.user_unit_id == q.user_unit_id, "unit");
                 uu.level = q.level > 0 ? q.level : uu.level;
                 uu.unit_id = q.unit_id > 0 ? q.unit_id : uu.unit_id;
+                c.State.OpenCharacterQuests(c.Acc, uu);
             });
             H<DebugServerTimeOffsetSetRequest, DebugServerTimeOffsetSetResponse>("debug_server_time_offset_set", (c, q, r) => c.State.TimeOffset = q.offset_seconds);
             H<DebugServerTimeSetRequest, DebugServerTimeSetResponse>("debug_server_time_set", (c, q, r) =>

@@ -215,6 +215,13 @@ namespace GameServer
             OpenSpot(a, Row("area_spots", I(q, "area_spot_id")));
         }
 
+        // A unit's character quests open when the user holds it at the quest's level.
+        public void OpenCharacterQuests(Account a, UserUnit uu)
+        {
+            var unit = Row("units", uu.unit_id);
+            for (int i = 1; i <= 3; i++) if (I(unit, "character_quest_" + i + "_id") != 0 && uu.level >= I(unit, "character_quest_" + i + "_level")) OpenQuest(a, I(unit, "character_quest_" + i + "_id"));
+        }
+
         void OpenSpot(Account a, JsonObject spot)
         {
             if (spot == null) return;
@@ -306,6 +313,7 @@ namespace GameServer
                         var uu = new UserUnit { user_unit_id = a.NextId(), unit_id = id, level = 1 };
                         d.user_units = Add(d.user_units, uu);
                         d.user_unit_equipments = Add(d.user_unit_equipments, new UserUnitEquipment { user_unit_id = uu.user_unit_id });
+                        OpenCharacterQuests(a, uu);
                     }
                     var col = d.user_unit_collections.FirstOrDefault(x => x.index == I(unit, "library"));
                     if (col == null) d.user_unit_collections = Add(d.user_unit_collections, col = new UserUnitCollection { index = I(unit, "library") });
@@ -424,6 +432,7 @@ namespace GameServer
             uu.level = Math.Max(uu.level, table.Where(x => I(x, "exp") <= total && (cap == 0 || I(x, "level") <= cap)).Select(x => I(x, "level")).DefaultIfEmpty(1).Max());
             uu.exp = total - Base(uu.level);
             Progress(a, MissionRuleType.UNIT_LEVEL, uu.level, true);
+            OpenCharacterQuests(a, uu);
             r.after_lv = uu.level;
             r.after_exp = uu.exp;
             return r;
