@@ -25,12 +25,14 @@ namespace Game.Tests
             GameFlow.Tap("_SubmitButton", 2);
         }
 
-        // A signed-up user past the tutorial (its end flag sent as the client sends it), today's login bonus taken, the news read, at /Home.
+        // A signed-up user past the tutorial (its end flag sent as the client sends it, its result redirect dropped), today's login bonus
+        // taken, the news read, at /Home.
         static void AtHome()
         {
             GameFlow.SignUp();
             SingletonBehaviour<DialogStack>.instance.Wipe();
             GameFlow.Run(UserDataProxy.instance.userUnlock.TutoriaEnd());
+            SceneRequest.ClearOverwrite();
             foreach (var b in Me.Data.user_login_bonuses) b.received_days = b.login_days;
             Refresh();
             Prefs.Set(Constants.lastUpdatedInformation, (double)UserDataProxy.instance.user.information_updated_at);
@@ -118,26 +120,36 @@ namespace Game.Tests
             GameFlow.WaitScene("/Gacha/");
         }
 
+        // Alto's character quest, opened by the server as the user holds him at its level: Home's character quests, a tap on him and on
+        // his quest go on through the quest select to the helper select, the story plays to its result (the first clear's reward), then
+        // back to the quest select; the collection's page of him lists the same quest and its tap goes on the same way.
         [Fact]
-        public void CharacterQuestListLeadsToTheQuestSelect()
+        public void ACharacterQuestPlaysFromHomeToItsResultAndOpensFromTheCollection()
         {
             AtHome();
-            GameFlow.Server.State.OpenQuest(Me, 301); // the leader's story quest
-            Refresh();
-            GameFlow.Goto("/Home/CharacterQuest");
-            // the unit icons come from the list's cell template (not shipped): the list is entered as a tap on the leader's icon enters it
-            var unit = UserDataProxy.instance.GetUserCharacterProxyList().First(u => u.hasCharacterQuest);
-            SingletonBehaviour<SceneProcessor>.instance.Goto("CharacterQuestList", unit.master.variation);
-            GameFlow.WaitScene("/Home/CharacterQuest/CharacterQuestList/");
-            var list = Object.FindObjectsOfType<Game.Scene.CharacterQuestListScene>().First();
-            var quests = (System.Collections.Generic.List<UserQuestProxy>)typeof(Game.Scene.CharacterQuestListScene).GetField("_userQuestList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(list);
-            Assert.Equal(new[] { 301 }, quests.Select(q => q.questId).ToArray());
-            SingletonBehaviour<SceneProcessor>.instance.Goto("QuestSelect/HelperSelect", new Game.Scene.TargetMapData(quests[0]));
-            // the quest select's own quest list stops at its cell template (not shipped), so the walk ends there, with the tapped quest as its target
-            Game.Scene.TargetMapData target = null;
-            Fresh.RunUntil(() => GameFlow.Scene == "/Home/CharacterQuest/CharacterQuestList/QuestSelect/" && (target = (Game.Scene.TargetMapData)typeof(Game.Scene.QuestSelectScene).GetField("_targetMapData", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Object.FindObjectsOfType<Game.Scene.QuestSelectScene>().First())) != null);
-            Assert.Equal(301, target.quest.questId);
-            Assert.Equal(5, target.areaSpot.areaSpot.id);
+            var gem = Me.User.free_gem;
+            GameFlow.Tap("_buttonCharacterQuest", 2);
+            GameFlow.Tap("CharacterIconCell(Clone)(Clone)#1", 2);
+            GameFlow.Tap("_list_QuestListCell_30101");
+            GameFlow.WaitScene("/Home/CharacterQuest/CharacterQuestList/QuestSelect/HelperSelect/");
+            GameFlow.Tap("BattleButton");
+            Fresh.RunUntil(() => GameObject.Find("_AutoButton") != null, 30); // the story's dialogue
+            GameFlow.Tap("_AutoButton", 6);
+            GameFlow.Tap("_NextIcon");
+            GameFlow.WaitScene("/Battle/QuestResult/", 30);
+            Assert.Equal("Memories", GameObject.Find("_clearResultViewSimple/_title").GetComponent<UILabel>().text);
+            Assert.Equal(1, Me.Data.user_quests.Single(q => q.quest_id == 30101).clear_count);
+            Assert.Equal(gem + 50, Me.User.free_gem);
+            for (int i = 0; i < 15 && GameFlow.Scene == "/Battle/QuestResult/"; i++) { Player.Program.Tap("_tapListener"); GameFlow.Run(1); } // on through the result
+            GameFlow.WaitScene("/WorldMap/AreaMap/QuestSelect/");
+
+            GameFlow.Tap("_buttonMenu", 2);
+            GameFlow.Tap("_collectionButton", 2);
+            GameFlow.Tap("_cell(Clone)#1", 1);
+            GameFlow.Tap("_questButton");
+            GameFlow.WaitScene("/Menu/Collection/CharacterQuestList/");
+            GameFlow.Tap("_list_QuestListCell_30101");
+            GameFlow.WaitScene("/Menu/Collection/CharacterQuestList/QuestSelect/HelperSelect/");
         }
 
         [Fact]
