@@ -222,6 +222,8 @@ namespace Game.Tests
         public void PresentBoxGachaTicketDrawsThroughThePerformanceAndResultBackToTheBox()
         {
             AtHome();
+            Assert.True(Player.Program.DebugOption("UnitId 1003") && Player.Program.DebugOption("AddUnit")); // every unit the ticket draws is held: it turns to soul stones
+            GameFlow.Run(2);
             GameFlow.Tap("_buttonPresentBox");
             GameFlow.WaitScene("/Home/PresentBox/");
             GameFlow.Tap("PresentBoxCell(Clone)", 1); // the ticket
