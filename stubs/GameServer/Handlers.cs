@@ -558,7 +558,7 @@ namespace GameServer
             });
             H<ArenaDeckSaveRequest, ArenaDeckSaveResponse>("arena_deck_save", (c, q, r) =>
             {
-                Check((q.user_unit_ids ?? new long[0]).All(id => c.Acc.Data.user_units.Any(u => u.user_unit_id == id)), "unit not owned");
+                Check((q.user_unit_ids ?? new long[0]).All(id => id == 0 || c.Acc.Data.user_units.Any(u => u.user_unit_id == id)), "unit not owned"); // 0: an empty slot
                 c.Acc.Data.user_arena_deck = new UserArenaDeck { user_unit_ids = q.user_unit_ids ?? new long[0] };
             });
             H<ArenaBattleStartRequest, ArenaBattleStartResponse>("arena_battle_start", (c, q, r) =>

@@ -57,11 +57,13 @@ namespace Game.Tests
         {
             GameFlow.SignUp();
             GameFlow.Goto("/Arena/ArenaPartyOrganize");
-            var ids = UserDataProxy.instance.userData.user_units.Take(2).Select(u => u.user_unit_id).ToArray();
+            var ids = UserDataProxy.instance.userData.user_units.Take(2).Select(u => u.user_unit_id).Append(0).ToArray(); // 0: an empty slot
             UserDataProxy.instance.userData.user_arena_deck.user_unit_ids = ids;
             GameFlow.Goto("/Arena");
             Fresh.RunUntil(() => Me.Data.user_arena_deck.user_unit_ids.Length == ids.Length);
             Assert.Equal(ids, Me.Data.user_arena_deck.user_unit_ids);
+            GameFlow.Goto("/Arena/ArenaReward");
+            Assert.Equal(2, Object.FindObjectsOfType<Game.Scene.Arena.ArenaTierRewardListCell>().Count(c => c.gameObject.activeInHierarchy)); // the reward list: a row a tier
         }
 
         [Fact]

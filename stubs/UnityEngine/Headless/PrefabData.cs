@@ -64,6 +64,9 @@ namespace UnityEngine.Headless
 			new[] { "Test.DebugConfig.CharacterSelectScene", "_scroll", "_columnCount", "1" },
 			new[] { "Game.Scene.PartyOrganizeScene", "", "child", "Game.Scene.PartyOrganize.PartySelectView" },
 			new[] { "Game.Scene.CharacterAwakeBaseScene", "_boardRare3", "_nodeList", "1_s,2_s" },
+			new[] { "Game.Scene.ArenaRewardScene", "_arenaRewardView", "component", "Game.Scene.UI.UITransitioner" }, // hidden on wake: its transitioner's prepare shows it
+			new[] { "Game.Scene.Arena.ArenaTierRewardListView", "_scroll", "src", "Game.Scene.Arena.ArenaTierRewardListCell" }, // a row a tier
+			new[] { "Game.Scene.Arena.ArenaTierRewardListView", "_scroll", "_columnCount", "1" },
 			new[] { "Game.Scene.QuestResult.DropListView", "_scroll", "src", "Game.Scene.QuestResult.DropListCell" },
 			new[] { "Game.Scene.QuestResult.DropListView", "_scroll", "_columnCount", "5" },
 			new[] { "Game.Scene.Battle.BattleView", "invisibleButton", "active", "false" }, // shown only while a tutorial asks for a cell tap
