@@ -100,6 +100,10 @@ namespace Game.Tests
             Assert.Equal(gems, Me.User.gem);
             Assert.Equal(boxes, Me.Data.user_lucky_boxes.Length);
             Assert.All(Me.Data.user_hc_shop_items, x => Assert.Equal(0, x.num));
+            GameFlow.Tap("_buttonMenu", 1);
+            GameFlow.Tap("_HcOwnButton", 1);
+            GameFlow.Tap("_buttons1", 1); // the gem history's spent tab: nothing spent, its header row only
+            Assert.Single(Object.FindObjectsOfType<Game.Scene.Menu.HcHistoryRowView>(), r => r.gameObject.activeInHierarchy);
         }
 
         [Fact]

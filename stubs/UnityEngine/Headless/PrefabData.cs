@@ -42,6 +42,10 @@ namespace UnityEngine.Headless
 			new[] { "Game.Scene.Shop.ShopItemRowView", "_fullSrc", "active", "false" }, // a row's item templates: only their clones show
 			new[] { "Game.Scene.Shop.ShopItemRowView", "_unitSrc", "active", "false" },
 			new[] { "Game.Scene.Shop.ShopItemRowView", "_halfSrc", "active", "false" },
+			new[] { "Game.Scene.Menu.HcOwnDialogView", "_list", "src", "Game.Scene.Menu.HcHistoryRowView" }, // the gem history's rows
+			new[] { "Game.Scene.Menu.HcOwnDialogView", "_list", "_columnCount", "1" },
+			new[] { "Game.Scene.Menu.HcOwnDialogView", "_list", "_displayMargin", "600" }, // rows as many as its view shows
+			new[] { "Game.Scene.Menu.HcHistoryRowView", "", "_element", "_date,_type,_use,_amount" }, // a row's four columns, as its data's four values
 			new[] { "Game.Scene.Equipment.EquipmentRecipeSelectView", "_scroll", "src", "Game.Scene.Equipment.RecipeBannerView" },
 			new[] { "Game.Scene.Equipment.EquipmentRecipeSelectView", "_scroll", "_columnCount", "1" },
 			new[] { "Game.Scene.Equipment.RecipeBannerView", "_bnr", "mSpriteName", "banner_01" },
