@@ -97,6 +97,8 @@ namespace UnityEngine.Headless
 			new[] { "Game.Scene.Shop.SingleShopItemCheckDialog", "", "_flavor", "none", "Scene/Shop/HcShopItemCheckDialog" }, // a money item has no reward to tell of
 			new[] { "Game.Scene.Config.SnapSliderView", "", "_divide", "5" }, // the volume's ticks: 0, .25, .5, .75, 1
 			new[] { "Game.Scene.Config.SnapSliderView", "_backgroundGauge", "position", "-50,0" }, // the ticks count from the gauge's x: the slider's left end (both 100 wide)
+			new[] { "Game.Scene.Config.OptionView", "_speed", "active", "false" }, // a toggle the code neither sets up nor handles: held hidden
+			new[] { "Game.Scene.Menu.PushNotifySettingDialogView", "_arenaToggle", "active", "false" }, // likewise (no arena push key)
 		};
 
 		const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
