@@ -42,6 +42,10 @@ namespace UnityEngine.Headless
 			new[] { "Game.Scene.Shop.ShopItemRowView", "_fullSrc", "active", "false" }, // a row's item templates: only their clones show
 			new[] { "Game.Scene.Shop.ShopItemRowView", "_unitSrc", "active", "false" },
 			new[] { "Game.Scene.Shop.ShopItemRowView", "_halfSrc", "active", "false" },
+			new[] { "Game.Scene.Menu.HcOwnDialogView", "_list", "src", "Game.Scene.Menu.HcHistoryRowView" }, // the gem history's rows
+			new[] { "Game.Scene.Menu.HcOwnDialogView", "_list", "_columnCount", "1" },
+			new[] { "Game.Scene.Menu.HcOwnDialogView", "_list", "_displayMargin", "600" }, // rows as many as its view shows
+			new[] { "Game.Scene.Menu.HcHistoryRowView", "", "_element", "_date,_type,_use,_amount" }, // a row's four columns, as its data's four values
 			new[] { "Game.Scene.Equipment.EquipmentRecipeSelectView", "_scroll", "src", "Game.Scene.Equipment.RecipeBannerView" },
 			new[] { "Game.Scene.Equipment.EquipmentRecipeSelectView", "_scroll", "_columnCount", "1" },
 			new[] { "Game.Scene.Equipment.RecipeBannerView", "_bnr", "mSpriteName", "banner_01" },
@@ -64,6 +68,9 @@ namespace UnityEngine.Headless
 			new[] { "Test.DebugConfig.CharacterSelectScene", "_scroll", "_columnCount", "1" },
 			new[] { "Game.Scene.PartyOrganizeScene", "", "child", "Game.Scene.PartyOrganize.PartySelectView" },
 			new[] { "Game.Scene.CharacterAwakeBaseScene", "_boardRare3", "_nodeList", "1_s,2_s" },
+			new[] { "Game.Scene.ArenaRewardScene", "_arenaRewardView", "component", "Game.Scene.UI.UITransitioner" }, // hidden on wake: its transitioner's prepare shows it
+			new[] { "Game.Scene.Arena.ArenaTierRewardListView", "_scroll", "src", "Game.Scene.Arena.ArenaTierRewardListCell" }, // a row a tier
+			new[] { "Game.Scene.Arena.ArenaTierRewardListView", "_scroll", "_columnCount", "1" },
 			new[] { "Game.Scene.QuestResult.DropListView", "_scroll", "src", "Game.Scene.QuestResult.DropListCell" },
 			new[] { "Game.Scene.QuestResult.DropListView", "_scroll", "_columnCount", "5" },
 			new[] { "Game.Scene.Battle.BattleView", "invisibleButton", "active", "false" }, // shown only while a tutorial asks for a cell tap
@@ -90,6 +97,8 @@ namespace UnityEngine.Headless
 			new[] { "Game.Scene.Shop.SingleShopItemCheckDialog", "", "_flavor", "none", "Scene/Shop/HcShopItemCheckDialog" }, // a money item has no reward to tell of
 			new[] { "Game.Scene.Config.SnapSliderView", "", "_divide", "5" }, // the volume's ticks: 0, .25, .5, .75, 1
 			new[] { "Game.Scene.Config.SnapSliderView", "_backgroundGauge", "position", "-50,0" }, // the ticks count from the gauge's x: the slider's left end (both 100 wide)
+			new[] { "Game.Scene.Config.OptionView", "_speed", "active", "false" }, // a toggle the code neither sets up nor handles: held hidden
+			new[] { "Game.Scene.Menu.PushNotifySettingDialogView", "_arenaToggle", "active", "false" }, // likewise (no arena push key)
 		};
 
 		const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
