@@ -149,6 +149,26 @@ namespace Game.Tests
             Assert.NotEmpty(Master.Units.List);
         }
 
+        // The quest launcher lists the quests; a tap plays the quest's stage with its fixed test units (their master rows)
+        // to the battle's end, and the game goes on to the title.
+        [Fact]
+        public void QuestLauncherPlaysTheTappedQuestsBattleToItsEnd()
+        {
+            GameFlow.SignUp();
+            GameFlow.Run(Game.Scene.InitialLoadScene.LoadPersistentAsset()); // the masters a start loads (the battle map's floors)
+            try
+            {
+                Assert.True(Player.Program.DebugOption("QuestSelect"));
+                GameFlow.WaitScene("/Debug/QuestSelect/");
+                GameFlow.Tap("QuestSelectLabelView(Clone)#1");
+                GameFlow.WaitScene("/Battle/Stage/", 30);
+                Fresh.RunUntil(() => GameObject.Find("buttonBattleStart") != null, 30);
+                GameFlow.Tap("buttonBattleStart");
+                GameFlow.WaitScene("/Title/", 60);
+            }
+            finally { Game.Scene.InitialLoadScene.tutorialSkip = false; } // the launcher's setting outlives the player
+        }
+
         // The debug panel's TextBoxes (Test2 scene) and its return button to the root.
         [Fact]
         public void Test2SceneShowsDebugValuesAndReturns()
