@@ -133,7 +133,8 @@ namespace Game.Tests
             Assert.Equal("", Engine.Platforms.Unity.Prefs.Get("auth_code", "")); // the next sign-in signs up anew there
         }
 
-        // A viewer started by name as Player starts it: the game's masters load, it signs in for master data.
+        // A viewer started by name as Player starts it: the game's masters load, it signs in for master data,
+        // then loads the stage it names ("3") and its background, and its controls are ready; no exception is logged.
         [Fact]
         public void SkillViewerStartsAndLoadsMasters()
         {
@@ -141,12 +142,23 @@ namespace Game.Tests
             var server = Fresh.Server();
             Game.MasterLegacy.ViewerBootstrap.loaded = false;
             Master.Units.List = null;
-            Player.Program.Setup(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests-" + System.Guid.NewGuid().ToString("N")), "http://127.0.0.1:" + server.Port + "/", true);
-            Player.Program.StartScene("SkillViewer");
-            Fresh.RunUntil(() => Game.MasterLegacy.ViewerBootstrap.loaded, 20);
-            Assert.NotNull(Object.FindObjectOfType<TORREZO.Viewer.SkillViewer.SkillViewer>());
-            Assert.NotNull(Game.MasterLegacy.MasterHolder.instance.floorAttributes);
-            Assert.NotEmpty(Master.Units.List);
+            var exceptions = new System.Collections.Generic.List<string>();
+            Application.LogCallback log = (text, stack, type) => { if (type == LogType.Exception) exceptions.Add(text); };
+            Application.logMessageReceived += log;
+            try
+            {
+                Player.Program.Setup(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests-" + System.Guid.NewGuid().ToString("N")), "http://127.0.0.1:" + server.Port + "/", true);
+                Player.Program.StartScene("SkillViewer");
+                Fresh.RunUntil(() => Game.MasterLegacy.ViewerBootstrap.loaded, 20);
+                var viewer = Object.FindObjectOfType<TORREZO.Viewer.SkillViewer.SkillViewer>();
+                Assert.NotNull(viewer);
+                Assert.NotNull(Game.MasterLegacy.MasterHolder.instance.floorAttributes);
+                Assert.NotEmpty(Master.Units.List);
+                var ready = viewer.GetType().GetField("_ready", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                Fresh.RunUntil(() => (bool)ready.GetValue(viewer) || exceptions.Count > 0, 20);
+                Assert.Empty(exceptions);
+            }
+            finally { Application.logMessageReceived -= log; }
         }
 
         // The quest launcher lists the quests; a tap plays the quest's stage with its fixed test units (their master rows)
