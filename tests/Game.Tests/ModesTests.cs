@@ -93,10 +93,13 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void HunterTaskIsReceivedStoppedCompletedAndTheRankRises()
+        public void HunterTaskIsReceivedStoppedItsQuestPlayedCompletedAndTheRankRises()
         {
             GameFlow.SignUp();
             Assert.True(Send(new TutorialQuestSkipRequest()));
+            GameFlow.Run(UserDataProxy.instance.userUnlock.TutoriaEnd());   // past the tutorial, with the battle's assets
+            SceneRequest.ClearOverwrite();
+            GameFlow.Run(Game.Scene.InitialLoadScene.LoadPersistentAsset());
             void Entrance()   // the guild's task board, as the guild's menu leads to it
             {
                 GameFlow.Goto("/HuntersGuild");
@@ -121,13 +124,25 @@ namespace Game.Tests
             Fresh.RunUntil(() => Task().status == UserHunterTaskStatusType.ACTIVE);
             GameFlow.Tap("_yesButton", 1);
 
-            // the task's quest, cleared
-            Assert.True(Send(new QuestStartRequest { quest_id = 201, deck_id = UserDataProxy.instance.currentDeck.id }));
-            Assert.True(Send(new QuestEndRequest { clear = true, retires = new bool[5], active_skill_counts = new int[5] }));
+            // the task's quest, on its area's quest spot: the area map, the spot's quest select, the battle played by auto
+            GameFlow.WaitScene("/WorldMap/AreaMap/");
+            GameFlow.Tap("AreaSpotIcon_1", 1);
+            GameFlow.Tap("QuestListView_QuestListCell_201", 1);
+            GameFlow.Tap("BattleButton");
+            Fresh.RunUntil(() => UnityEngine.GameObject.Find("buttonBattleStart") != null, 30);
+            GameFlow.Tap("buttonBattleStart");
+            Fresh.RunUntil(() => UnityEngine.GameObject.Find("buttonAction") != null, 30);
+            GameFlow.Tap("_autoButton");
+            GameFlow.WaitScene("/Battle/QuestResult/", 120);
+            for (int i = 0; i < 15 && GameFlow.Scene != "/WorldMap/AreaMap/"; i++) { Player.Program.Tap("_tapListener"); GameFlow.Run(1); }   // through the result
+            GameFlow.WaitScene("/WorldMap/AreaMap/");
+            Assert.Equal(1, Task().quest_clear_count);
             Assert.Equal(UserHunterTaskStatusType.ACTIVE, Task().status);   // done, still ACTIVE: the board offers its complete button
             Assert.False(UserDataProxy.instance.canHunterRankUp);
             int gold = Me.User.gold;
-            Entrance();
+            GameFlow.Tap("AreaSpotIcon_2", 1);                               // the area's guild: its board
+            GameFlow.WaitScene("/WorldMap/AreaMap/HuntersGuildEntrance/");
+            Assert.Equal("ハンターランク 1", Scenes.GetScene<Game.Scene.HuntersGuildEntranceScene>("/WorldMap/AreaMap/HuntersGuildEntrance/").GetComponentInChildren<Game.Scene.HuntersGuild.HunterRankView>().GetComponentInChildren<UILabel>().text); // its own rank view
             GameFlow.Tap("_currentHunterTaskCellContainer/_currentHunterTaskCell/_completeButton", 1);
             Fresh.RunUntil(() => UserDataProxy.instance.userHunterTasks.All(t => t.hunter_task_id != 1));
             Assert.Equal(gold + 500, Me.User.gold);

@@ -37,6 +37,7 @@ namespace UnityEngine.Headless
 			new[] { "Game.Scene.HuntersGuild.HunterTaskListView", "_scroll", "_columnCount", "1" },
 			new[] { "Game.Scene.HuntersGuild.HunterTaskHistoryView", "_scroll", "src", "Game.Scene.HuntersGuild.HunterTaskHistoryCell" },
 			new[] { "Game.Scene.HuntersGuild.HunterTaskHistoryView", "_scroll", "_columnCount", "1" },
+			new[] { "Game.Scene.HuntersGuildEntranceScene", "", "child", "Game.Scene.HuntersGuild.HunterRankView" }, // its own rank view, shown when the area map leads in
 			new[] { "Game.Scene.Shop.ShopContentsView", "_itemList", "src", "Game.Scene.Shop.ShopItemRowView" },
 			new[] { "Game.Scene.Shop.ShopContentsView", "_itemList", "_columnCount", "1" },
 			new[] { "Game.Scene.Shop.ShopItemRowView", "_fullSrc", "active", "false" }, // a row's item templates: only their clones show
