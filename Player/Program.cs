@@ -68,6 +68,8 @@ namespace Player
         public static void Setup(string data, string server, bool verbose)
         {
             HeadlessPlayer.Initialize(data);
+            // the device: a phone held upright, as the game lays out its UI (Constants.uiWidth x uiHeight, 9:16)
+            Screen.width = Game.Constants.uiWidth; Screen.height = Game.Constants.uiHeight; Screen.orientation = ScreenOrientation.Portrait;
             HeadlessPlayer.AddResourcesRoot(Path.Combine(AppContext.BaseDirectory, "Resources"));
             UnityEngine.SceneManagement.SceneManager.sceneBuilder = BuildScene;
             // a dialog field of the base type holds the plainest dialog that answers: yes / no
@@ -152,7 +154,7 @@ namespace Player
             if (place > 0) name = name.Substring(0, hash);
             bool Named(GameObject g) => ("/" + PathOf(g.transform)).EndsWith("/" + name);
             if (place > 0) return Active().Where(g => Named(g) && TakesTap(g)).ElementAtOrDefault(place - 1);
-            return Active().LastOrDefault(g => Named(g) && Tappable(g)) ?? Active().LastOrDefault(Named);
+            return Active().LastOrDefault(g => Named(g) && TakesTap(g)) ?? Active().LastOrDefault(g => Named(g) && Tappable(g)) ?? Active().LastOrDefault(Named);
         }
 
         // NAME@X: the touch lands at X of the object's width (0 its left end, 1 its right end), else at its centre
@@ -163,15 +165,10 @@ namespace Player
             if (at > 0 && float.TryParse(name.Substring(at + 1), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out x)) name = name.Substring(0, at); else x = 0.5f;
             var go = Find(name);
             if (go == null) { Console.WriteLine("player: nothing active named " + name); return false; }
-            if (!Collided(go)) { Console.WriteLine("player: " + name + " takes no tap"); return false; }
-            // the touch's screen point: where the camera that draws the object (its UI Root's, else the scene's) sees that place
-            // of its widget (halfway up), or of its collider; NGUI sends the touch with that camera current
-            var w = go.GetComponent<UIWidget>();
-            var b = go.GetComponents<Collider>().First(c => c.enabled).bounds;
-            var spot = w == null ? new Vector3(Mathf.Lerp(b.min.x, b.max.x, x), b.center.y, b.center.z)
-                : go.transform.TransformPoint(new Vector3((x - w.pivotOffset.x) * w.width, (0.5f - w.pivotOffset.y) * w.height, 0f));
-            UICamera.current = go.GetComponentInParent<UIRoot>()?.GetComponentInChildren<UICamera>() ?? SceneTreeBuilder.UiCamera;
-            if (UICamera.current != null) HeadlessInput.mousePosition = UICamera.current.cachedCamera.WorldToScreenPoint(spot); // none where a test plays no scene
+            if (!Reaches(go, x)) { Console.WriteLine("player: " + name + " takes no tap"); return false; }
+            // NGUI sends the touch with the camera that saw it current, Input.mousePosition its screen point
+            UICamera.current = Aim(go, x, out _, out var screen);
+            if (UICamera.current != null) HeadlessInput.mousePosition = screen; // none where a test plays no scene
             // what NGUI delivers for a tap on the touch screen: press, release, click
             UICamera.Notify(go, "OnPress", true);
             UICamera.Notify(go, "OnPress", false);
@@ -220,7 +217,33 @@ namespace Player
 
         // NGUI's camera raycast finds only enabled colliders: an object with none, or with its collider off, takes no touch
         static bool Collided(GameObject g) => g.GetComponents<Collider>().Any(c => c.enabled);
-        static bool TakesTap(GameObject g) => Tappable(g) && Collided(g);
+        static bool TakesTap(GameObject g) => Tappable(g) && Reaches(g);
+
+        // and that through an enabled UI camera (UICameraSet.EnableUI(false) turns it off), at a point on the screen and inside each
+        // clipping panel above it, on a widget (else under a rect) whose final alpha, its own times its panels', is not ~0 (UICamera.Raycast)
+        static bool Reaches(GameObject g, float x = 0.5f)
+        {
+            if (!Collided(g)) return false;
+            var cam = Aim(g, x, out var spot, out var p);
+            if (cam == null) return true;
+            var w = g.GetComponents<UIWidget>().FirstOrDefault();
+            var rect = g.GetComponentInParent<UIRect>();
+            return cam.enabled && cam.gameObject.activeInHierarchy && (w != null ? w.isVisible : rect == null || rect.finalAlpha >= 0.001f)
+                && p.x >= 0f && p.x <= Screen.width && p.y >= 0f && p.y <= Screen.height && g.GetComponentsInParent<UIPanel>().All(panel => panel.IsVisible(spot));
+        }
+
+        // a touch at X of the object's width: the camera that draws it (its UI Root's, else the scene's) and the screen point where
+        // it sees that place of its widget (halfway up), or of its collider
+        static UICamera Aim(GameObject go, float x, out Vector3 spot, out Vector3 screen)
+        {
+            var w = go.GetComponents<UIWidget>().FirstOrDefault();
+            var b = go.GetComponents<Collider>().First(c => c.enabled).bounds;
+            spot = w == null ? new Vector3(Mathf.Lerp(b.min.x, b.max.x, x), b.center.y, b.center.z)
+                : go.transform.TransformPoint(new Vector3((x - w.pivotOffset.x) * w.width, (0.5f - w.pivotOffset.y) * w.height, 0f));
+            var cam = go.GetComponentInParent<UIRoot>()?.GetComponentInChildren<UICamera>() ?? SceneTreeBuilder.UiCamera;
+            screen = cam != null ? cam.cachedCamera.WorldToScreenPoint(spot) : Vector3.zero;
+            return cam;
+        }
 
         const System.Reflection.BindingFlags Any = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
 
@@ -238,7 +261,7 @@ namespace Player
         static void List()
         {
             var named = Active().Where(g => Tappable(g) && g.name != "_inputTransfer").ToArray();
-            var listed = named.Where(Collided).ToArray();
+            var listed = named.Where(g => Reaches(g)).ToArray();
             for (int i = 0; i < listed.Length; i++)
             {
                 var n = listed[i].name;

@@ -84,6 +84,7 @@ namespace Player
         {
             var root = new GameObject("UI Root");
             var ui = root.AddComponent<global::UIRoot>();
+            ui.manualWidth = Game.Constants.uiWidth; ui.manualHeight = Game.Constants.uiHeight; // the game's UI size
             var camera = new GameObject("UI");
             camera.transform.SetParent(root.transform, false);
             // orthographic, as NGUI's camera: the screen's height shows the root's height in its units (the root keeps scale 1)

@@ -198,6 +198,7 @@ namespace Game.Tests
         {
             GameFlow.SignUp();
             GameFlow.Goto("/CharacterMenu");
+            GameFlow.Run(0.5);                      // the menu slides in
             GameFlow.Tap("ButtonOrganization", 2);
             Assert.Equal("/CharacterMenu/PartyOrganize/", GameFlow.Scene);
             foreach (var u in Me.Data.user_units) Assert.True(Player.Program.Tap("party_organize_cell_" + u.user_unit_id));

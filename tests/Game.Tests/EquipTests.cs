@@ -49,7 +49,7 @@ namespace Game.Tests
         [Fact]
         public void AttachPutsAWeaponOnACharacter()
         {
-            GameFlow.SignUp();
+            GameFlow.SignUpAndLoad();
             GameFlow.Goto("/Equipment/EquipmentAttach");
             GameFlow.Tap("CharacterIconCell(Clone)(Clone)", 2);
             GameFlow.Tap("_weapon1", 1);
@@ -63,7 +63,7 @@ namespace Game.Tests
         [Fact]
         public void CraftMakesTheRecipesEquipmentFromItsMaterials()
         {
-            GameFlow.SignUp();
+            GameFlow.SignUpAndLoad();
             var gold = UserDataProxy.instance.user.gold;
             GameFlow.Goto("/Equipment/EquipmentCraft");
             GameFlow.Tap("RecipeBannerView(Clone)", 1);
@@ -76,7 +76,7 @@ namespace Game.Tests
         [Fact]
         public void EnhanceFeedsOnePieceToAnother()
         {
-            GameFlow.SignUp();
+            GameFlow.SignUpAndLoad();
             GameFlow.Goto("/Equipment/EquipmentEnhance");
             GameFlow.Tap("EquipmentEnhance/SelectList(Clone)/_scroll/_container/UserEquipmentIconLarge(Clone)(Clone)", 1);
             GameFlow.Tap("_cell1", 1);

@@ -23,6 +23,14 @@ namespace Game.Tests
             WaitScene("/Tutorial/");
         }
 
+        // Signs up, then loads what the tutorial loads before it first leaves for other scenes (the masters, voices, icons):
+        // a user comes to the other screens only after that (their first-view tutorials read the masters)
+        public static void SignUpAndLoad()
+        {
+            SignUp();
+            Run(Game.Scene.InitialLoadScene.LoadPersistentAsset());
+        }
+
         // The game started on a device whose storage is the folder `data` (a new folder is a new install), to the title.
         public static void Boot(string data)
         {
@@ -31,6 +39,8 @@ namespace Game.Tests
             typeof(Engine.Platforms.Unity.Prefs).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
             // and the rest of the last run's process goes: the game's plain singletons and scene overwrites
             foreach (var t in Singletons.Value) t.SetValue(null, null);
+            // the input locks (UICameraSet.EnableUI(false)) that a last run left open: a new process has none
+            typeof(UICameraSet).GetField("_uiStack", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0);
             SceneRequest.ClearOverwrite();
             Game.Scene.Home.HomeService.Reset();
             Server = Fresh.Server();

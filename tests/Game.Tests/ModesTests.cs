@@ -40,7 +40,7 @@ namespace Game.Tests
         [Fact]
         public void ArenaBattleStartsFromTheTopThroughTheLoadIntoTheBattle()
         {
-            GameFlow.SignUp();
+            GameFlow.SignUpAndLoad();
             GameFlow.Goto("/Arena");
             Fresh.RunUntil(() => Object.FindObjectOfType<Game.Scene.Arena.ArenaTopView>() != null && UserDataProxy.instance.userArena.status == ArenaStatusType.STARTED);
             int stamina = Me.User.arena_stamina;
@@ -67,7 +67,7 @@ namespace Game.Tests
         [Fact]
         public void DungeonStartsFloorBattleStartsAndTheFloorResultIsSent()
         {
-            GameFlow.SignUp();
+            GameFlow.SignUpAndLoad();
             GameFlow.Goto("/Dungeon");
             GameFlow.Tap("_submitButton");
             GameFlow.Tap("_SubmitButton");
@@ -95,7 +95,7 @@ namespace Game.Tests
         [Fact]
         public void HunterTaskIsReceivedStoppedCompletedAndTheRankRises()
         {
-            GameFlow.SignUp();
+            GameFlow.SignUpAndLoad();
             Assert.True(Send(new TutorialQuestSkipRequest()));
             void Entrance()   // the guild's task board, as the guild's menu leads to it
             {

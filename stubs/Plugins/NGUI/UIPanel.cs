@@ -26,6 +26,15 @@ public class UIPanel : UIRect
 		return new Vector2(Screen.height > 0 ? h * Screen.width / Screen.height : h, h);
 	}
 
+	// NGUI: a point is seen where the panel is not transparent and, if it clips, inside its clip region
+	public bool IsVisible(Vector3 worldPos)
+	{
+		if (mAlpha < 0.001f) return false;
+		if (!mClipped) return true;
+		var p = transform.InverseTransformPoint(worldPos);
+		return Mathf.Abs(p.x - mClipRange.x) <= mClipRange.z * 0.5f && Mathf.Abs(p.y - mClipRange.y) <= mClipRange.w * 0.5f;
+	}
+
 	public void AddWidget(UIWidget w) { if (w != null && !widgets.Contains(w)) widgets.Add(w); }
 	public void RemoveWidget(UIWidget w) { widgets.Remove(w); }
 }

@@ -20,6 +20,8 @@ public abstract class UIRect : MonoBehaviour
 	public AnchorPoint topAnchor = new AnchorPoint(1f);
 
 	public abstract float alpha { get; set; }
+	// NGUI's final alpha: its own times its parent rect's (a widget's, a panel's), as it is drawn
+	public float finalAlpha { get { var p = parent; return p != null ? p.finalAlpha * alpha : alpha; } }
 	public UIRect parent { get { var p = transform.parent; return p != null ? p.GetComponentInParent<UIRect>() : null; } }
 	public void UpdateAnchors() { }
 	public void ResetAnchors() { }
@@ -45,6 +47,7 @@ public class UIWidget : UIRect
 	public Color color { get { return mColor; } set { if (mColor != value) { mColor = value; mChanged = true; } } }
 	public override float alpha { get { return mColor.a; } set { var c = mColor; c.a = value; color = c; } }
 	public int depth { get { return mDepth; } set { mDepth = value; } }
+	public bool isVisible { get { return finalAlpha > 0.001f && enabled && gameObject.activeInHierarchy; } }
 	public int width { get { return mWidth; } set { SetDimensions(Mathf.Max(value, 2), mHeight); } }
 	public int height { get { return mHeight; } set { SetDimensions(mWidth, Mathf.Max(value, 2)); } }
 	public Vector2 pivotOffset { get { return GetPivotOffset(mPivot); } }

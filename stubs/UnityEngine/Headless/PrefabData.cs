@@ -12,7 +12,8 @@ namespace UnityEngine.Headless
 		// name stands for a prefab of that class; the member "child" is a child object of that class that the scene holds; a list of
 		// components (transforms, widgets) holds the scene's child objects of the names given (comma-separated), a list of sprites blank sprites of those
 		// names; the member "component" is a component of that class that the object there holds; the member "position" is the
-		// object's place in its parent (x,y); the member "active" is whether the
+		// object's place in its parent (x,y); the member "holds" names the class's fields (comma-separated) whose objects stand under the
+		// object there (a view's panel or sliding part holds its buttons: they fade or slide with it); the member "active" is whether the
 		// object there starts active; the member "name" is the name that the object there has in the scene (the tap tutorial
 		// finds its targets by name); the value "none": the prefab holds no object there (the field stays null); a fifth column,
 		// a prefab's Resources path: the row holds for that prefab only (a class that two prefabs hold)
@@ -66,11 +67,22 @@ namespace UnityEngine.Headless
 			new[] { "Game.Scene.CharacterAwakeBaseScene", "_boardRare3", "_nodeList", "1_s,2_s" },
 			new[] { "Game.Scene.QuestResult.DropListView", "_scroll", "src", "Game.Scene.QuestResult.DropListCell" },
 			new[] { "Game.Scene.QuestResult.DropListView", "_scroll", "_columnCount", "5" },
+			new[] { "Game.Scene.TutorialScene", "_pushDialog", "active", "false" }, // a dialog prefab that the tutorial pushes a copy of
 			new[] { "Game.Scene.Battle.BattleView", "invisibleButton", "active", "false" }, // shown only while a tutorial asks for a cell tap
 			new[] { "Game.Scene.FooterView", "_buttonHome", "name", "bt_menu_home" },
 			new[] { "Game.Scene.FooterView", "_buttonBattle", "name", "bt_menu_battle" },
 			new[] { "Game.Scene.FooterView", "_buttonCharaMenu", "name", "bt_menu_chara" },
 			new[] { "Game.Scene.FooterView", "_buttonGacha", "name", "bt_menu_gacha" },
+			new[] { "Game.Scene.FooterView", "_content", "holds", "_buttonHome,_buttonBattle,_buttonCharaMenu,_buttonEquipment,_buttonGacha,_buttonShop" }, // faded out with its panel
+			new[] { "Game.Scene.HeaderView", "_content", "holds", "_buttonMenu,_staminaButton,_hcButton" },
+			new[] { "Game.Scene.Tutorial.TapTutorialView", "_panel", "holds", "_transfer" }, // off while the tutorial points at nothing
+			new[] { "Game.Scene.CharacterMenuScene", "_transitioner", "holds", "_btnPartyOrganize,_btnEnhance,_btnEvolve,_btnAwake,_btnDressUp,_btnCollection" }, // slid off while a child scene shows
+			new[] { "Game.Scene.EquipmentScene", "_menu", "component", "Game.Scene.UI.AlphaTransitioner" }, // a view's show and hide (ContentsView), faded out while a child scene shows
+			new[] { "Game.Scene.GachaScene", "_gachaView", "component", "Game.Scene.UI.AlphaTransitioner" },
+			new[] { "Game.Scene.Gacha.GachaContentsView", "_grid", "maxPerLine", "2" }, // the course buttons two a row, on the upright screen
+			new[] { "Game.Scene.HuntersGuildScene", "_container", "component", "Game.Scene.UI.AlphaTransitioner" },
+			new[] { "Game.Scene.HuntersGuildScene", "_container", "holds", "_hunterTaskButton,_rankUpButton,_tresureHuntButton,_eventButton" },
+			new[] { "Game.Scene.UI.FirstViewTutorialButtonView", "", "position", "750,0" }, // off the screen until a screen with a first-view tutorial slides it in
 			new[] { "Game.Scene.HomeScene", "_buttonTutorialNavigator", "name", "bt_t_navi" },
 			new[] { "Game.Scene.World.WorldMapView", "_flagIcon", "name", "FlagIcon" },
 			new[] { "Game.Scene.Area.AreaMapView", "_areaSpotIcon", "name", "AreaSpotIcon" },
@@ -108,6 +120,7 @@ namespace UnityEngine.Headless
 					if (e[2] == "child") { Child(tc, e[3]); continue; }
 					if (e[2] == "component") { if (tc.GetComponent(Class(e[3])) == null) tc.gameObject.AddComponent(Class(e[3])); continue; }
 					if (e[2] == "name") { tc.gameObject.name = e[3]; continue; }
+					if (e[2] == "holds") { foreach (var f in e[3].Split(',')) if (Field(c.GetType(), f)?.GetValue(c) is Component h && h != null && h.gameObject.m_Placeholder) h.transform.SetParent(tc.transform, false); continue; }
 					if (e[2] == "position") { var p = e[3].Split(',').Select(n => float.Parse(n, System.Globalization.CultureInfo.InvariantCulture)).ToArray(); tc.transform.localPosition = new Vector3(p[0], p[1], 0f); continue; }
 					if (e[2] == "active") { tc.gameObject.m_ActiveSelf = bool.Parse(e[3]); continue; } // as loaded, before anything wakes
 					var m = Field(target.GetType(), e[2]);
