@@ -40,7 +40,7 @@ namespace Game.Tests
         [Fact]
         public void ArenaBattleStartsFromTheTopThroughTheLoadIntoTheBattle()
         {
-            GameFlow.SignUp();
+            GameFlow.SignUpAndLoad();
             GameFlow.Goto("/Arena");
             Fresh.RunUntil(() => Object.FindObjectOfType<Game.Scene.Arena.ArenaTopView>() != null && UserDataProxy.instance.userArena.status == ArenaStatusType.STARTED);
             int stamina = Me.User.arena_stamina;
@@ -69,7 +69,7 @@ namespace Game.Tests
         [Fact]
         public void DungeonStartsFloorBattleStartsAndTheFloorResultIsSent()
         {
-            GameFlow.SignUp();
+            GameFlow.SignUpAndLoad();
             GameFlow.Goto("/Dungeon");
             GameFlow.Tap("_submitButton");
             GameFlow.Tap("_SubmitButton");
@@ -97,7 +97,7 @@ namespace Game.Tests
         [Fact]
         public void HunterTaskIsReceivedStoppedItsQuestPlayedCompletedAndTheRankRises()
         {
-            GameFlow.SignUp();
+            GameFlow.SignUpAndLoad();
             Assert.True(Send(new TutorialQuestSkipRequest()));
             GameFlow.Run(UserDataProxy.instance.userUnlock.TutoriaEnd());   // past the tutorial, with the battle's assets
             SceneRequest.ClearOverwrite();
