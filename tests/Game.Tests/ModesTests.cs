@@ -128,6 +128,7 @@ namespace Game.Tests
 
             // the task's quest, on its area's quest spot: the area map, the spot's quest select, the battle played by auto
             GameFlow.WaitScene("/WorldMap/AreaMap/");
+            GameFlow.Run(0.5);                                            // the map fades in
             GameFlow.Tap("AreaSpotIcon_1", 1);
             GameFlow.Tap("QuestListView_QuestListCell_201", 1);
             GameFlow.Tap("BattleButton");
@@ -142,6 +143,7 @@ namespace Game.Tests
             Assert.Equal(UserHunterTaskStatusType.ACTIVE, Task().status);   // done, still ACTIVE: the board offers its complete button
             Assert.False(UserDataProxy.instance.canHunterRankUp);
             int gold = Me.User.gold;
+            GameFlow.Run(0.5);                                            // the map fades in
             GameFlow.Tap("AreaSpotIcon_2", 1);                               // the area's guild: its board
             GameFlow.WaitScene("/WorldMap/AreaMap/HuntersGuildEntrance/");
             Assert.Equal("ハンターランク 1", Scenes.GetScene<Game.Scene.HuntersGuildEntranceScene>("/WorldMap/AreaMap/HuntersGuildEntrance/").GetComponentInChildren<Game.Scene.HuntersGuild.HunterRankView>().GetComponentInChildren<UILabel>().text); // its own rank view
