@@ -161,8 +161,8 @@ namespace Player
         public static bool Tap(string name)
         {
             var at = name.LastIndexOf('@');
-            float x = 0.5f;
-            if (at > 0 && float.TryParse(name.Substring(at + 1), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out x)) name = name.Substring(0, at); else x = 0.5f;
+            var x = 0.5f;
+            if (at > 0 && float.TryParse(name.Substring(at + 1), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var f)) { x = f; name = name.Substring(0, at); }
             var go = Find(name);
             if (go == null) { Console.WriteLine("player: nothing active named " + name); return false; }
             if (!Reaches(go, x)) { Console.WriteLine("player: " + name + " takes no tap"); return false; }

@@ -70,6 +70,13 @@ namespace Game.Tests
             Run(seconds);
         }
 
+        // Taps on the result screen, as a user goes on through it (a tap while a view plays is not taken).
+        public static void TapResultUntil(System.Func<bool> done)
+        {
+            for (int i = 0; i < 15 && !done(); i++) { Player.Program.Tap("_tapListener"); Run(1); }
+            Assert.True(done());
+        }
+
         // Runs one of the game's coroutines (a request through RequestProcessor, a load) on the frame loop to its end.
         public static void Run(System.Collections.IEnumerator e)
         {

@@ -144,7 +144,7 @@ namespace Game.Tests
             Assert.Equal("Memories", GameObject.Find("_clearResultViewSimple/_title").GetComponent<UILabel>().text);
             Assert.Equal(1, Me.Data.user_quests.Single(q => q.quest_id == 30101).clear_count);
             Assert.Equal(gem + 50, Me.User.free_gem);
-            for (int i = 0; i < 15 && GameFlow.Scene == "/Battle/QuestResult/"; i++) { Player.Program.Tap("_tapListener"); GameFlow.Run(1); } // on through the result
+            GameFlow.TapResultUntil(() => GameFlow.Scene != "/Battle/QuestResult/"); // on through the result
             GameFlow.WaitScene("/WorldMap/AreaMap/QuestSelect/");
 
             GameFlow.Tap("_buttonMenu", 2);

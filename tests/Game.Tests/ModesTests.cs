@@ -97,7 +97,7 @@ namespace Game.Tests
         [Fact]
         public void HunterTaskIsReceivedStoppedItsQuestPlayedCompletedAndTheRankRises()
         {
-            GameFlow.SignUpAndLoad();
+            GameFlow.SignUp();
             Assert.True(Send(new TutorialQuestSkipRequest()));
             GameFlow.Run(UserDataProxy.instance.userUnlock.TutoriaEnd());   // past the tutorial, with the battle's assets
             SceneRequest.ClearOverwrite();
@@ -137,7 +137,7 @@ namespace Game.Tests
             Fresh.RunUntil(() => UnityEngine.GameObject.Find("buttonAction") != null, 30);
             GameFlow.Tap("_autoButton");
             GameFlow.WaitScene("/Battle/QuestResult/", 120);
-            for (int i = 0; i < 15 && GameFlow.Scene != "/WorldMap/AreaMap/"; i++) { Player.Program.Tap("_tapListener"); GameFlow.Run(1); }   // through the result
+            GameFlow.TapResultUntil(() => GameFlow.Scene == "/WorldMap/AreaMap/");   // through the result
             GameFlow.WaitScene("/WorldMap/AreaMap/");
             Assert.Equal(1, Task().quest_clear_count);
             Assert.Equal(UserHunterTaskStatusType.ACTIVE, Task().status);   // done, still ACTIVE: the board offers its complete button

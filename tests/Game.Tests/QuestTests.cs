@@ -44,13 +44,6 @@ namespace Game.Tests
 
         static string Label(string path) => UnityEngine.GameObject.Find(path).GetComponent<UILabel>().text;
 
-        // Taps on the result screen, as a user goes on through it (a tap while a view plays is not taken).
-        static void TapResultUntil(System.Func<bool> done)
-        {
-            for (int i = 0; i < 15 && !done(); i++) { Player.Program.Tap("_tapListener"); GameFlow.Run(1); }
-            Assert.True(done());
-        }
-
         [Fact]
         public void AQuestIsWonByTheUnitsAIAndTheResultShowsTheServersRewards()
         {
@@ -69,7 +62,7 @@ namespace Game.Tests
             Assert.NotNull(UserQuestsProxy.GetUserQuest(102));
 
             // the result shows what the server granted: taps go through its views to the player's exp, counted up to it
-            TapResultUntil(() => Label("_playerResult/_addExp/_label") == "30");
+            GameFlow.TapResultUntil(() => Label("_playerResult/_addExp/_label") == "30");
         }
 
         // The quest select's edit opens the party organize over it; a member taken out there is saved on the way back.
@@ -98,7 +91,7 @@ namespace Game.Tests
         static void EndBattle()
         {
             PlayByAuto();
-            TapResultUntil(() => GameFlow.Scene != "/Battle/QuestResult/");
+            GameFlow.TapResultUntil(() => GameFlow.Scene != "/Battle/QuestResult/");
         }
 
         // The whole tutorial as a new user goes through it: the name, the movie and the push notice dialog, its quests (the
@@ -132,7 +125,7 @@ namespace Game.Tests
             GameFlow.Tap("_AutoButton", 6);
             GameFlow.Tap("_NextIcon");
             GameFlow.WaitScene("/Battle/QuestResult/", 30);
-            TapResultUntil(() => GameFlow.Scene != "/Battle/QuestResult/");
+            GameFlow.TapResultUntil(() => GameFlow.Scene != "/Battle/QuestResult/");
 
             // at home the tutorial points the way to its fourth quest
             GameFlow.WaitScene("/Home/", 30);
