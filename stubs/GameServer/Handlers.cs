@@ -846,8 +846,9 @@ namespace GameServer
             H<DebugPlayerLevelSetRequest, DebugPlayerLevelSetResponse>("debug_player_level_set", (c, q, r) =>
             {
                 var row = c.State.Rows("player_exp_tables").Where(x => I(x, "level") <= q.level).OrderBy(x => I(x, "level")).LastOrDefault();
-                if (row != null) c.State.PlayerExp(c.Acc, Math.Max(0, I(row, "exp") - c.Acc.User.exp));
+                if (row != null) c.State.PlayerExp(c.Acc, Math.Max(0, I(row, "exp") - c.State.PlayerTotalExp(c.Acc.User)));
                 c.Acc.User.level = q.level;
+                c.Acc.User.exp = 0; // the level's start
             });
             H<DebugSaveLogRequest, DebugSaveLogResponse>("debug_save_log", (c, q, r) => r.log_ids = (q.jsons ?? new string[0]).Select(j => c.Acc.NextId().ToString()).ToArray());
             H<DebugUnitAwakeRequest, DebugUnitAwakeResponse>("debug_unit_awake", (c, q, r) =>

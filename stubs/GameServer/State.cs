@@ -403,8 +403,9 @@ namespace GameServer
         {
             var u = a.User;
             var r = new ExpResult { before_lv = u.level, before_exp = u.exp, amount_exp = amount };
-            u.exp += amount;
-            foreach (var row in Rows("player_exp_tables").Where(x => I(x, "level") > u.level && I(x, "exp") <= u.exp).OrderBy(x => I(x, "level")))
+            // the table holds totals; the player's exp is what it holds toward its next level (UserProxy.currentLevelEarnedExp)
+            int total = Math.Min(PlayerTotalExp(u) + amount, Rows("player_exp_tables").Select(x => I(x, "exp")).DefaultIfEmpty(int.MaxValue).Max());
+            foreach (var row in Rows("player_exp_tables").Where(x => I(x, "level") > u.level && I(x, "exp") <= total).OrderBy(x => I(x, "level")))
             {
                 // a level up fills stamina and raises its cap
                 int st = Stamina(u);
@@ -413,11 +414,16 @@ namespace GameServer
                 u.follow_max = I(row, "follow_max");
                 SetStamina(u, Math.Max(st, u.stamina_max));
             }
+            u.exp = total - PlayerBase(u.level);
             Progress(a, MissionRuleType.PLAYER_LEVEL, u.level, true);
             r.after_lv = u.level;
             r.after_exp = u.exp;
             return r;
         }
+
+        int PlayerBase(int level) => Rows("player_exp_tables").Where(x => I(x, "level") == level).Select(x => I(x, "exp")).FirstOrDefault();
+
+        public int PlayerTotalExp(User u) => PlayerBase(u.level) + u.exp;
 
         public ExpResult UnitExp(Account a, UserUnit uu, int amount)
         {

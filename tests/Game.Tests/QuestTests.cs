@@ -132,7 +132,9 @@ namespace Game.Tests
             foreach (var scene in new[] { "/WorldMap/", "/WorldMap/AreaMap/", "/WorldMap/AreaMap/QuestSelect/", "/WorldMap/AreaMap/QuestSelect/HelperSelect/", "/Battle/Stage/" })
                 TapFocus(scene);
             Assert.Equal(Quest(4), acc.Data.user_battle.quest_id);
-            EndBattle();
+            PlayByAuto(); // 120 exp earned in all: Lv. 2 (at 50 of the table's 0 / 50 / 150), 70 held, 30 to go
+            Assert.Equal("30", Label("_playerResult/_exp"));
+            GameFlow.TapResultUntil(() => GameFlow.Scene != "/Battle/QuestResult/");
             GameFlow.WaitScene("/Home/", 30); // then to the tutorial navigator, whose mission opens the world map
             TapFocus("/Home/TutorialNavigator/");
             TapFocus("/WorldMap/");
