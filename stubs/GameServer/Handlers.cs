@@ -55,11 +55,7 @@ namespace GameServer
             int cap = I(s.Row("equipment_rarities", I(m, "rarity")), "level_max");
             var table = s.Rows("equipment_exp_tables").Where(x => I(x, "grow_type_id") == I(m, "grow_type_id") && (cap == 0 || I(x, "level") <= cap)).ToList();
             var r = new ExpResult { before_lv = e.level, before_exp = e.exp, amount_exp = amount };
-            // the table holds totals; a piece's exp is what it holds toward its next level (EquipmentProxy.Upgrade)
-            int Base(int lv) => table.Where(x => I(x, "level") == lv).Select(x => I(x, "exp")).FirstOrDefault();
-            int total = Math.Min(Base(e.level) + e.exp + amount, table.Select(x => I(x, "exp")).DefaultIfEmpty(int.MaxValue).Max());
-            e.level = Math.Max(e.level, table.Where(x => I(x, "exp") <= total).Select(x => I(x, "level")).DefaultIfEmpty(1).Max());
-            e.exp = total - Base(e.level);
+            (e.level, e.exp) = State.Grow(table, 0, e.level, e.exp, amount);
             r.after_lv = e.level;
             r.after_exp = e.exp;
             return r;

@@ -403,9 +403,9 @@ namespace GameServer
         {
             var u = a.User;
             var r = new ExpResult { before_lv = u.level, before_exp = u.exp, amount_exp = amount };
-            // the table holds totals; the player's exp is what it holds toward its next level (UserProxy.currentLevelEarnedExp)
-            int total = Math.Min(PlayerTotalExp(u) + amount, Rows("player_exp_tables").Select(x => I(x, "exp")).DefaultIfEmpty(int.MaxValue).Max());
-            foreach (var row in Rows("player_exp_tables").Where(x => I(x, "level") > u.level && I(x, "exp") <= total).OrderBy(x => I(x, "level")))
+            var table = Rows("player_exp_tables").ToList();
+            var (level, exp) = Grow(table, 0, u.level, u.exp, amount);
+            foreach (var row in table.Where(x => I(x, "level") > u.level && I(x, "level") <= level).OrderBy(x => I(x, "level")))
             {
                 // a level up fills stamina and raises its cap
                 int st = Stamina(u);
@@ -414,16 +414,27 @@ namespace GameServer
                 u.follow_max = I(row, "follow_max");
                 SetStamina(u, Math.Max(st, u.stamina_max));
             }
-            u.exp = total - PlayerBase(u.level);
+            u.exp = exp;
             Progress(a, MissionRuleType.PLAYER_LEVEL, u.level, true);
             r.after_lv = u.level;
             r.after_exp = u.exp;
             return r;
         }
 
-        int PlayerBase(int level) => Rows("player_exp_tables").Where(x => I(x, "level") == level).Select(x => I(x, "exp")).FirstOrDefault();
+        public int PlayerTotalExp(User u) => LevelExp(Rows("player_exp_tables"), u.level) + u.exp;
 
-        public int PlayerTotalExp(User u) => PlayerBase(u.level) + u.exp;
+        static int LevelExp(IEnumerable<JsonObject> table, int level) => table.Where(x => I(x, "level") == level).Select(x => I(x, "exp")).FirstOrDefault();
+
+        // An exp table holds totals; a player's, unit's or equipment piece's exp is what it holds toward its next level
+        // (UserProxy.currentLevelEarnedExp, UserCharacterProxy.Upgrade, EquipmentProxy.Upgrade). Adds amount, up to the
+        // table's top at the level cap (0: none), and gives the level and exp it comes to.
+        public static (int level, int exp) Grow(List<JsonObject> table, int cap, int level, int exp, int amount)
+        {
+            var open = table.Where(x => cap == 0 || I(x, "level") <= cap).ToList();
+            int total = Math.Min(LevelExp(table, level) + exp + amount, open.Select(x => I(x, "exp")).DefaultIfEmpty(int.MaxValue).Max());
+            level = Math.Max(level, open.Where(x => I(x, "exp") <= total).Select(x => I(x, "level")).DefaultIfEmpty(1).Max());
+            return (level, total - LevelExp(table, level));
+        }
 
         public ExpResult UnitExp(Account a, UserUnit uu, int amount)
         {
@@ -431,12 +442,7 @@ namespace GameServer
             int cap = I(Row("unit_rarities", I(unit, "rarity")), "level_max");
             var table = Rows("unit_exp_tables").Where(x => I(x, "grow_type_id") == I(unit, "grow_type_id")).ToList();
             var r = new ExpResult { before_lv = uu.level, before_exp = uu.exp, amount_exp = amount };
-            int top = table.Where(x => cap == 0 || I(x, "level") <= cap).Select(x => I(x, "exp")).DefaultIfEmpty(int.MaxValue).Max();
-            // the table holds totals; a unit's exp is what it holds toward its next level (UserCharacterProxy.Upgrade)
-            int Base(int lv) => table.Where(x => I(x, "level") == lv).Select(x => I(x, "exp")).FirstOrDefault();
-            int total = Math.Min(Base(uu.level) + uu.exp + amount, top);
-            uu.level = Math.Max(uu.level, table.Where(x => I(x, "exp") <= total && (cap == 0 || I(x, "level") <= cap)).Select(x => I(x, "level")).DefaultIfEmpty(1).Max());
-            uu.exp = total - Base(uu.level);
+            (uu.level, uu.exp) = Grow(table, cap, uu.level, uu.exp, amount);
             Progress(a, MissionRuleType.UNIT_LEVEL, uu.level, true);
             OpenCharacterQuests(a, uu);
             r.after_lv = uu.level;
