@@ -104,6 +104,7 @@ namespace Engine.Platforms.Unity
             {
                 _anim.Play(_clipName, 0, 0f);
                 _started = true;
+                return;
             }
 
             if (!_completed)
