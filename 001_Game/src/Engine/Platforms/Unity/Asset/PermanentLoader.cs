@@ -166,11 +166,11 @@ namespace Engine.Platforms.Unity.Asset {
 
             // 内部アセット取得状態
             if(1 <= _req.progress) {
-                // Keys are asset names; Dictionary.Add throws if two assets in the bundle share a
-                // name.
+                // Keys are asset names; an asset whose name is already present is kept under a
+                // fresh GUID key, as the other loaders do.
                 Dictionary<string, object> data = new Dictionary<string, object>();
                 foreach(var it in _req.allAssets) {
-                    data.Add(it.name, it);
+                    data.Add(data.ContainsKey(it.name) ? System.Guid.NewGuid().ToString() : it.name, it);
                 }
                 _finished = true;
                 // The WWW is handed to the asset here rather than disposed, unlike every failure
