@@ -379,6 +379,7 @@ namespace Engine.Platforms.Unity.Asset
                     continue;
                 }
                 while (!success) {
+                    _exception = null;
                     _currentRequest = UnityWebRequest.Get(Path.Combine(remote_baseurl, info.name));
                     FileDownloadHandler handler = new FileDownloadHandler(save_path, buffer, obj => {
                         _exception = obj;
@@ -527,11 +528,16 @@ namespace Engine.Platforms.Unity.Asset
                 www_path = "file://" + Path.Combine(installTargetPath, name);
                 if (find == null) {
                     // The missing asset is downloaded on demand. If that download fails, find
-                    // stays null and the encrypt check below dereferences it.
+                    // stays null and null is delivered to on_load.
                     Prepare(new List<string> { name });
                     yield return Download(Game.Constants.assetBundlePath + Game.Constants.platform);
                     Debug.LogWarning("RemoteResourceDownloade : アセットバンドル " + name + " が無いので、こっそりダウンロードしておきました");
                     find = _downloadedList.Find(name);
+                    if (find == null) {
+                        on_progress(1f);
+                        on_load(null);
+                        yield break;
+                    }
                 }
             }
             EncryptType encrypt_type = EncryptType.None;
