@@ -288,6 +288,8 @@ namespace Engine.Platforms.Unity.CrossPlatformInput
             _posStart = Vector3.zero;
 			// Clearing _position here zeroes the output at once, before the next DisplayTask pass.
 			_position = Vector3.zero;
+			_delta = Vector2.zero;
+			_vec = Vector2.zero;
 
 			if (_onReleasedAction != null)
         	{
