@@ -134,10 +134,9 @@ namespace Engine.Platforms.Unity
 				//遷移中でも今遷移しようとしてる先のモーションを優先的に使い時間をずらす
 				AnimatorStateInfo nsi;
 				nsi = new AnimatorStateInfo();
-				nsi = _anim.GetCurrentAnimatorStateInfo(0);
-				// Jumps the current state's hash on layer 1 rather than 0, so layer 0 must be
-				// playing what layer 1 should use.
-				_anim.Play(nsi.fullPathHash, 1, normalized_time);
+				nsi = _anim.IsInTransition(0) ? _anim.GetNextAnimatorStateInfo(0) : _anim.GetCurrentAnimatorStateInfo(0);
+				// Jumps the target state's hash on layer 0 to the given time.
+				_anim.Play(nsi.fullPathHash, 0, normalized_time);
 			}
 		}
 
