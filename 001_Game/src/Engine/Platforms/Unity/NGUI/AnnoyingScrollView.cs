@@ -203,12 +203,12 @@ namespace Engine.Platforms.Unity.NGUI
 			}
 			if (_horizontalScroll)
 			{
-				if (transform.localPosition.x + contentsRect.x < _bounds.x)
+				if (_bounds.x < transform.localPosition.x + contentsRect.x)
 				{
 					// 左に出ていたら
 					transform.localPosition += new Vector3(delta.x, 0f, 0f) / 2f;
 				}
-				else if (_bounds.x - _bounds.width < transform.localPosition.x + contentsRect.x - contentsRect.width)
+				else if (transform.localPosition.x + contentsRect.x + contentsRect.width < _bounds.x + _bounds.width)
 				{
 					// 右に出ていたら
 					transform.localPosition += new Vector3(delta.x, 0f, 0f) / 2f;
@@ -245,15 +245,15 @@ namespace Engine.Platforms.Unity.NGUI
 			}
 			if (_horizontalScroll)
 			{
-				if (transform.localPosition.x + contentsRect.x < _bounds.x)
+				if (_bounds.x < transform.localPosition.x + contentsRect.x)
 				{
 					// 左に出ていたら
 					outside_dst_pos.x = _bounds.x - contentsRect.x;
 				}
-				else if (_bounds.x - _bounds.width < transform.localPosition.x + contentsRect.x - contentsRect.width)
+				else if (transform.localPosition.x + contentsRect.x + contentsRect.width < _bounds.x + _bounds.width)
 				{
 					// 右に出ていたら
-					outside_dst_pos.x = _bounds.x - _bounds.width + contentsRect.width - contentsRect.x;
+					outside_dst_pos.x = _bounds.x + _bounds.width - contentsRect.width - contentsRect.x;
 				}
 			}
 			// Springs back over 0.333 s when over an edge, otherwise glides on with the last drag
@@ -272,9 +272,11 @@ namespace Engine.Platforms.Unity.NGUI
 					// clamped so the glide never passes an edge.
 					Vector2 v = Vector2.Lerp(delta, Vector2.zero, pNewValue);
 					Vector3 p = transform.localPosition;
-					p += new Vector3(v.x, v.y, 0f);
-					p.x = Mathf.Clamp(p.x, _bounds.x - contentsRect.x, _bounds.x - _bounds.width + contentsRect.width - contentsRect.x);
-					p.y = Mathf.Clamp(p.y, _bounds.y - contentsRect.y, _bounds.y - _bounds.height + contentsRect.height - contentsRect.y);
+					p += new Vector3(_horizontalScroll ? v.x : 0f, _verticalScroll ? v.y : 0f, 0f);
+					if (_horizontalScroll)
+						p.x = Mathf.Clamp(p.x, _bounds.x + _bounds.width - contentsRect.width - contentsRect.x, _bounds.x - contentsRect.x);
+					if (_verticalScroll)
+						p.y = Mathf.Clamp(p.y, _bounds.y - contentsRect.y, _bounds.y - _bounds.height + contentsRect.height - contentsRect.y);
 					transform.localPosition = p;
 				}, 0f, 1f, 0.1f * Mathf.Sqrt(delta.magnitude)).SetEase(Ease.Linear);
 			}
