@@ -143,8 +143,8 @@ namespace Engine.Platforms.Unity.NGUI
 
 		/// <summary>
 		/// The old key's offset is saved before the key is replaced, otherwise reinitializing with
-		/// a new key would lose the previous list's position. Old item views are destroyed and the
-		/// previous handler's transfers are overwritten.
+		/// a new key would lose the previous list's position. The previous handler is disposed, which
+		/// destroys its item views and its cached ones, and its transfers are overwritten.
 		/// </summary>
 		public ICachedListHandler<INITIALIZER> Initialize<INITIALIZER>(List<INITIALIZER> initializer, Action<InteractionView, INITIALIZER> initialize_action, string default_scroll_pos_key = "")
 		{
@@ -165,6 +165,11 @@ namespace Engine.Platforms.Unity.NGUI
 			{
 				_scrollTween.Kill();
 				_scrollTween = null;
+			}
+
+			if (null != _handlerPressedTransfer)
+			{
+				(_handlerPressedTransfer.Target as IDisposable)?.Dispose();
 			}
 
 			if (null != _itemInstanceList)
@@ -432,13 +437,13 @@ namespace Engine.Platforms.Unity.NGUI
 
 			public void Reorder(List<INITIALIZER> initializer)
 			{
-				_initializer = initializer;
 				var keyList = new List<int>(_itemInstanceList.Keys);
 
 				for (int i=0; i<keyList.Count; ++i)
 				{
 					RemoveItem(keyList[i]);
 				}
+				_initializer = initializer;
 
 				// The slider has to be resized because the new list can have a different row
 				// count.
