@@ -257,7 +257,7 @@ namespace Engine.Platforms.Unity.NGUI
                     var value = _itemInstanceList.First.Value;
                     _itemInstanceList.RemoveFirst();
                     _itemInstanceList.AddLast(value);
-                    value.transform.localPosition = Vector3.Scale(_nextPosition, Vector3.left);
+                    value.transform.localPosition = _itemOffset - _nextPosition;
                 }
             }
             else
@@ -274,7 +274,7 @@ namespace Engine.Platforms.Unity.NGUI
                     var value = _itemInstanceList.Last.Value;
                     _itemInstanceList.RemoveLast();
                     _itemInstanceList.AddFirst(value);
-                    value.transform.localPosition = Vector3.Scale(_nextPosition, Vector3.left);
+                    value.transform.localPosition = _itemOffset - _nextPosition;
                 }
             }
 
