@@ -243,6 +243,7 @@ namespace Engine.Platforms.Unity.NGUI
                 return;
 
             var toItem = _itemInstanceList[to_index];
+            _currentItem = toItem;
             if (null != _onItemFocus && null != toItem)
                 _onItemFocus(toItem);
             var fromItem = from_index < 0 ? null : _itemInstanceList[from_index];
