@@ -54,6 +54,7 @@ namespace Engine.Platforms.Unity.NGUI
             {
                 foreach( var wi in _itemInstanceList )
                 {
+                    wi.gameObject.SetActive( false );
                     GameObject.Destroy( wi.gameObject );
                 }
             }
