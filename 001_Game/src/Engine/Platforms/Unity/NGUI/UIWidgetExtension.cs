@@ -25,7 +25,7 @@ namespace Engine.Platforms.Unity.NGUI
             var duration = (1.0f - widget.alpha) / speed_scale;
             DOTween.To( ( float alpla ) => 
             {
-                if( null == widget.gameObject ) 
+                if( null == widget ) 
                 {
                     return;
                 }
@@ -55,7 +55,7 @@ namespace Engine.Platforms.Unity.NGUI
 
             DOTween.To( ( float alpla ) => 
             {
-                if( null == widget.gameObject ) 
+                if( null == widget ) 
                 {
                     return;
                 }
