@@ -16,6 +16,13 @@ namespace Engine.Platforms.Unity.NotificationService
 		{
 			// The continuation may run off the main thread, so only fields are set here.
 			Firebase.FirebaseApp.CheckAndFixDependenciesAsync().ContinueWith(task => {
+                if (task.IsFaulted || task.IsCanceled)
+                {
+                    Debug.LogWarning( "dependency check failed : " + task.Exception );
+                    _deviceToken = string.Empty;
+                    _tokenReceived = true;
+                    return;
+                }
                 var dependencyStatus = task.Result;
                 Debug.Log( "status : " + dependencyStatus );
                 if (dependencyStatus == Firebase.DependencyStatus.Available) 
