@@ -217,6 +217,11 @@ namespace Engine.Sound
             // 既に同じ音楽の場合は音量だけ変更する
             if (_bgmHandler != null && (_bgmHandler.name == bgm_cue_name))
             {
+                if (_bgmTween != null)
+                {
+                    _bgmTween.Kill();
+                    _bgmTween = null;
+                }
                 _bgmHandler.volume = volume01;
                 yield break;
             }
