@@ -31,9 +31,10 @@ namespace Engine.Threading
 
 			for (int i = 0; i < processorCount; i++)
 			{
-				// These threads loop forever and are not background threads, and nothing shown
-				// ends them.
+				// These threads loop forever as background threads, so they do not keep the
+				// process alive.
 				_threads[i] = new Thread(Run);
+				_threads[i].IsBackground = true;
 				_threads[i].Start();
 			}
 		}
@@ -65,8 +66,8 @@ namespace Engine.Threading
 		}
 
 		/// <summary>
-		/// The count drops when a job is taken, before it runs, so true can show while the last
-		/// jobs are still running.
+		/// The count drops only after a job has run, so true shows once all queued jobs have
+		/// finished.
 		/// </summary>
 		public static bool IsAllJobDone
 		{
@@ -124,9 +125,14 @@ namespace Engine.Threading
 				int jobIndex   = GetJobIndexSafe();
 				Job job        = _jobs[jobIndex];
 
-				Interlocked.Decrement(ref _jobCount);
-
-				job.callback(job.args);
+				try
+				{
+					job.callback(job.args);
+				}
+				finally
+				{
+					Interlocked.Decrement(ref _jobCount);
+				}
 			}
 		}
 
