@@ -522,9 +522,11 @@ namespace Game.Battle.Controller
             if (_battler.property.curDir != nextDir)
             {
                 _battler.property.curDir = nextDir;
-                // Called without a null check, so onChangeDirection must be set when the facing
-                // changes here.
-                onChangeDirection(_battler);
+                // Notifies listeners, if any, that the facing changed here.
+                if (onChangeDirection != null)
+                {
+                    onChangeDirection(_battler);
+                }
             }
 
             // アクティブスキルの方向をアップデート
