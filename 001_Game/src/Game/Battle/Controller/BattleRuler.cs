@@ -545,7 +545,7 @@ namespace Game.Battle.Controller
 			var isEndMove   = _moveTasks.status == TaskStatus.End;
 			if( isFreeCameraMode )
 			{
-				if( !isActing && !isEndMove )
+				if( !isActing && isEndMove )
 				{
 					_player.selector.UpdateSelection ();
 				}
