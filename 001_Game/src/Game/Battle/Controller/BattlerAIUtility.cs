@@ -186,7 +186,7 @@ namespace Game.Battle.Controller
 
             // Both battlers are compared with the same fixed damageEstimate arguments.
             if (current.property.combatParameters.damageEstimate(true, false, false, 0, 100, 0)
-                > next.property.combatParameters.damageEstimate(true, false, false, 0, 100, 0))
+                < next.property.combatParameters.damageEstimate(true, false, false, 0, 100, 0))
             {
                 return true;
             }
