@@ -254,7 +254,7 @@ namespace Game.Battle.Controller
 			get {
 				// Flat bonus is applied before the ratio: (100 + 20) * 1.5 = 180 with StrUp 20 and
 				// StrUpRatio 50.
-				return (owner.battleUnit.strength + values [(int)Values.StrUp]) * (1.0f + (values [(int)Values.StrUpRatio] * 0.01f));
+				return (owner.battleUnit.strength + values [(int)Values.StrUp] - values [(int)Values.StrDown]) * (1.0f + (values [(int)Values.StrUpRatio] * 0.01f));
 			}
 		}
 		public float strengthValue {
@@ -466,6 +466,7 @@ namespace Game.Battle.Controller
         public void Serialize (Stream stream)
 		{
 			var formatter = new BinaryFormatter ();
+			OnBeforeSerialize ();
 			formatter.Serialize (stream, this);
 		}
 
@@ -474,7 +475,14 @@ namespace Game.Battle.Controller
 			var formatter = new BinaryFormatter ();
 			// The binder restricts deserialization to the listed types.
 			formatter.Binder = new CombatParametersBinder ();
-			return (CombatParameters)formatter.Deserialize (stream);
+			var parameters = (CombatParameters)formatter.Deserialize (stream);
+			if (parameters.stRgstKy != null && parameters.stRgstVl != null && parameters.dmgSclKy != null && parameters.dmgSclVal != null) {
+				parameters.OnAfterDeserialize ();
+			} else {
+				parameters.dictStateTypeRegist = new Dictionary<int, int> ();
+				parameters.dictDamageScaleGoodRelations = new Dictionary<int, float> ();
+			}
+			return parameters;
 		}
 		#endregion
 	}
