@@ -217,8 +217,8 @@ namespace Game.Battle.Map
 		/// <returns></returns>
 		public bool IsWarning( int holder )
 		{
-			// IsWarning treats only indices below 32 as set, while SetWarning accepts up to 63.
-			if( holder >= 32 )
+			// Indices at or above MAX_HOLDER_COUNT are never set.
+			if( holder >= MAX_HOLDER_COUNT )
             {
 				return false;
             }
