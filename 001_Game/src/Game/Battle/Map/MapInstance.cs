@@ -351,7 +351,7 @@ namespace Game.Battle.Map
 						{
 							continue;
 						}
-						int num7 = this.EvalPos(new IntVector2(j, k), source, target);
+						int num7 = (target != null) ? this.EvalPos(new IntVector2(j, k), source, target) : 0;
 						// Strictly greater, so among equal scores the first cell in scan order
 						// wins.
 						if (num7 > num5)
