@@ -55,7 +55,7 @@ namespace Game.Battle.Map.Path
             if (isMainCell)
             {
                 // 経路探索の結果上書きされて上限超えてるから無理
-                if (_map.cells[nowX, nowY].costForPath > cost)
+                if (_map.cells[nowX, nowY].costForPath >= cost - requireCost)
                     return false;
             }
 
