@@ -409,7 +409,7 @@ namespace Game.Battle.Script
 
         public void GetShootablePointsInAutoSkillRange(LuaTable table, BattlerLuaInterface source, int activeSkillIndex, int autoSkillIndex)
         {
-            if (source.owner.autoSkills[autoSkillIndex] == null)
+            if (source.owner.autoSkills[autoSkillIndex] == null || source.owner.autoSkills[autoSkillIndex][0] == null)
                 return;
 
             // Collects map points in the auto skill's range that are shootable for the given
