@@ -126,7 +126,7 @@ namespace Game.Battle.Script
 			}
 		}
 
-		public bool is_wakeup => _battler.property.isStatusOn(BattlerProperty.BattlerStatus.Battler_SleepGambit);
+		public bool is_wakeup => !_battler.property.isStatusOn(BattlerProperty.BattlerStatus.Battler_SleepGambit);
 
 		public string behaviour_name
 		{
