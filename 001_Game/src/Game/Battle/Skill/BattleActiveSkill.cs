@@ -208,7 +208,7 @@ namespace Game.Battle.Skill
 		{
 			get
 			{
-				if (_luaHandles.Length <= 0)
+				if (_luaHandles.Length <= 0 || _scripts[0] == null)
 				{
 					return 0;
 				}
