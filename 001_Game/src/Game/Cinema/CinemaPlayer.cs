@@ -315,9 +315,12 @@ namespace Game.Cinema
                 foreach (var str in srcs) {
                     // Expects lines of the form wait(x) with nothing after the paren: Substring
                     // takes from index 5 and drops the last character, so "wait(1.5)" adds 1.5.
-                    // Any other shape that starts with "wait" makes float.Parse throw.
-                    if (str.StartsWith ("wait", StringComparison.Ordinal) == true) {
-                        wait_count += float.Parse (str.Substring (5, str.Length - 5 - 1), System.Globalization.CultureInfo.InvariantCulture);
+                    // Any other shape that starts with "wait" is skipped.
+                    if (str.StartsWith ("wait", StringComparison.Ordinal) == true && str.Length > 5) {
+                        float wait_value;
+                        if (float.TryParse (str.Substring (5, str.Length - 5 - 1), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out wait_value)) {
+                            wait_count += wait_value;
+                        }
                     }
                 }
                 _endScriptLength = wait_count;
@@ -376,8 +379,7 @@ namespace Game.Cinema
             var actor = _luaInterface.GetActor (parent_object_name);
             var active_camera = _luaInterface.GetActiveCamera ();
             if (active_camera == null) {
-                // With no active camera, null is returned, and PushBalloon would then throw on
-                // tappedAction.
+                // With no active camera, null is returned, and PushBalloon then shows nothing.
                 return null;
             }
             GameObject follow_object = null;
@@ -396,6 +398,9 @@ namespace Game.Cinema
         void PushBalloon (string actor_name, string message, string parent_object_name, float height, bool auto_close, bool all_close, Vector2 offset, bool is_down, bool separate, int type)
         {
             var mv = CreateBalloon (actor_name, message, parent_object_name, height, offset, is_down, separate, type);
+            if (mv == null) {
+                return;
+            }
             mv.tappedAction += PopBalloon;
 
             var mvp = new MessageBalloonProperty (mv, auto_close, all_close);
