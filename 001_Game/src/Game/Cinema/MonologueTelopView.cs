@@ -173,7 +173,7 @@ namespace Game.Cinema
 					// 取りうる可能性の最大数を初期値にしておく
 					float after_plus_wait = default_nextline_duration;
 					// A number that fails to parse falls back to the default gap instead of 0.
-					if ( float.TryParse( after_plus, out after_plus_wait ) )
+					if ( float.TryParse( after_plus, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out after_plus_wait ) )
 					{
 						wait = after_plus_wait;
 					}
@@ -295,8 +295,12 @@ namespace Game.Cinema
 			}
 		}
 
-		void OnDestory()
+		void OnDestroy()
 		{
+			if ( _te == null )
+			{
+				return;
+			}
 			_te.RemoveTask( _showTask );
 			_te.RemoveTask( _hideTask );
 		}
