@@ -85,7 +85,7 @@ namespace Game.Cinema.TheaterAnimation
 			}
 	   		
 			// With the default 4×4 grid each cell is 0.25 of the texture.
-			size = new Vector2 (1.0f / uvTileY, 1.0f / uvTileX);
+			size = new Vector2 (1.0f / uvTileX, 1.0f / uvTileY);
 			
 			int index = _itr % uvTileX ;
 			int index2 = _itr / uvTileX ;
