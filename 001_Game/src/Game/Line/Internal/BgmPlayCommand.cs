@@ -8,7 +8,7 @@ using UnityEngine;
 namespace Game.Line.Internal {
 
 	/// <summary>
-	/// Script command "#bgm_play"; Execute and Prepare use args[1] while Cleanup unloads args[0].
+	/// Script command "#bgm_play"; Execute and Prepare use args[1] and Cleanup unloads args[1].
 	/// </summary>
 	internal class BgmPlayCommand : CommandSentence {
 
@@ -18,7 +18,7 @@ namespace Game.Line.Internal {
 
 		public override void Execute() {
 
-			Singleton<SoundPlayer>.instance.PlayBgm( _args[1], _args[1], float.Parse( _args[2] ), 0.0f );
+			Singleton<SoundPlayer>.instance.PlayBgm( _args[1], _args[1], float.Parse( _args[2], System.Globalization.CultureInfo.InvariantCulture ), 0.0f );
 		}
 
 		public override IEnumerator Prepare() {
@@ -28,7 +28,7 @@ namespace Game.Line.Internal {
 
 		public override void Cleanup() { 
 
-			Singleton<CriLoader>.instance.UnloadCueSheet( _args[0], false );
+			Singleton<CriLoader>.instance.UnloadCueSheet( _args[1], false );
 		}
 	}
 }
