@@ -28,8 +28,10 @@ namespace Game.Line {
 				// The emote name maps to a prefab "Cinema/emo_<emote>"; Resources.Load returns
 				// null for unknown names.
 				var prefab = Resources.Load<GameObject>( "Cinema/emo_" + emote );
-				var emo = GameObject.Instantiate( prefab );
-				emo.transform.ResetTo( _emoteAnchor );
+				if( prefab != null ) {
+					var emo = GameObject.Instantiate( prefab );
+					emo.transform.ResetTo( _emoteAnchor );
+				}
 			}
 
 			if( !is_left )
