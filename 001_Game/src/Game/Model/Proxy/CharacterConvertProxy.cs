@@ -59,7 +59,7 @@ namespace Game.Model.Proxy {
 
 					// A conversion matches a unit reward only when both its item id and its count
 					// equal the unit's spirit item id and spirit item value.
-					var rcResult = list.Find(obj => (obj.after_item_id == unit.spirit_item_id && obj.num == unit.spirit_item_value));
+					var rcResult = list.Find(obj => (obj != null && obj.after_item_id == unit.spirit_item_id && obj.num == unit.spirit_item_value));
 					if (rcResult != null) {
 						conversionResultListRaw.Add(rcResult);
 						// Each matched conversion is removed from the working copy, so one
