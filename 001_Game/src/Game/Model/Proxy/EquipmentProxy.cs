@@ -159,14 +159,14 @@ namespace Game.Model.Proxy {
 		public int hp {
 			get {
 				// Linear from level-1 value to max-level value. Example: level 5 of 9 is t = 0.5.
-				// When _maxLevel is 1 the divisor is zero.
-				return (int)(Mathf.Lerp(_model.param_hp_level_1, _model.param_hp_level_max, (float)(_currentLevelRow.level - 1) / (_maxLevel - 1)) * _masteryBonus);
+				// When _maxLevel is 1 the divisor is held at one, so the level-1 value is used.
+				return (int)(Mathf.Lerp(_model.param_hp_level_1, _model.param_hp_level_max, (float)(_currentLevelRow.level - 1) / Mathf.Max(_maxLevel - 1, 1)) * _masteryBonus);
 			}
 		}
 
 		public int strength {
 			get {
-				return (int)(Mathf.Lerp(_model.param_str_level_1, _model.param_str_level_max, (float)(_currentLevelRow.level - 1) / (_maxLevel - 1)) * _masteryBonus);
+				return (int)(Mathf.Lerp(_model.param_str_level_1, _model.param_str_level_max, (float)(_currentLevelRow.level - 1) / Mathf.Max(_maxLevel - 1, 1)) * _masteryBonus);
 			}
 		}
 
