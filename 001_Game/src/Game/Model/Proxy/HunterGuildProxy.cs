@@ -149,7 +149,7 @@ namespace Game.Model.Proxy
 
         public bool existsActiveHunterTask
         {
-            get { return (activeHunterTask == null); }
+            get { return (activeHunterTask != null); }
         }
 
         public string activeHunterTaskName
