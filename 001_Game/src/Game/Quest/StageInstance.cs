@@ -198,7 +198,7 @@ namespace Game.Quest
 
 		private IEnumerator SetupBackground() {
 			// Background.Load reports completion through the callback, so _bg stays null until it
-			// fires. Goto should only be called while _bg is null, or this loop ends at once.
+			// fires. Dispose clears _bg, so a later Goto waits for its own new background.
 			Background.Load(_model.mapBundleName, _model.skyboxMaterialName, (float)_model.height, _model.mapList, _model.propsList, (Background obj) => { _bg = obj; });
 			while(_bg == null) {
 				yield return null;
@@ -213,6 +213,7 @@ namespace Game.Quest
 			if(_bg != null) {
 				Background.Fetch().Destroy();
 				Background.Unload();
+				_bg = null;
 			}
 			if (_factory != null)
 			{
