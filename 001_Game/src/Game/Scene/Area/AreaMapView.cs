@@ -172,8 +172,8 @@ namespace Game.Scene.Area
 				var area_spot = _areaSpots[index];
 				if(UserDataProxy.instance.userUnlock.IsNew(area_spot.areaSpotProxy.userAreaSpot)) {
 					UserDataProxy.instance.userUnlock.MarkAsShow(area_spot.areaSpotProxy.userAreaSpot);
-					// Open is called here without StartCoroutine, unlike in ArriveTransition.
-					area_spot.Open();
+					// Open is started as a coroutine here, as in ArriveTransition.
+					StartCoroutine(area_spot.Open());
 				}
 			}
 		}
