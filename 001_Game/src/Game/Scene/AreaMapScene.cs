@@ -310,6 +310,13 @@ namespace Game.Scene
 			};
 			yield return DownloadView.Download(assets);
 
+			if (AssetInstaller.instance.error)
+			{
+				AssetInstaller.instance.OnError();
+				UICameraSet.EnableUI(true);
+				yield break;
+			}
+
 			yield return _areaMapView.LoadImage(_targetMapData.area.areaId);
 			UpdateAreaMap();
 			pe.AddTask(new Engine.Platforms.Unity.CoroutineTask(_areaMapView.ShowTransition()));
