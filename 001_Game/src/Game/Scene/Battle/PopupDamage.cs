@@ -153,9 +153,9 @@ namespace Game.Scene.Battle
 			_te = new TaskExecutor();
 			base.transform.parent = parent;
 			base.transform.localScale = Vector3.one;
-			// Positions from the constraint's localPosition plus offset, the same formula Update
+			// Positions from the constraint's world position plus offset, the same formula Update
 			// uses every frame.
-			base.transform.localPosition = WorldToScreenPosition(camera, _constraint.localPosition + offset);
+			base.transform.localPosition = WorldToScreenPosition(camera, _constraint.position + offset);
 			_number.enabled = false;
 			_number.fontSize = fontSize;
 			_numberBase.gameObject.SetActive(value: false);
@@ -333,7 +333,7 @@ namespace Game.Scene.Battle
 			_curTime += Time.deltaTime;
 			// Re-projects every frame using the active camera, so the popup follows the target as
 			// it or the camera moves.
-			base.transform.localPosition = WorldToScreenPosition(Singleton<CameraResourceFactory>.instance.FetchActiveCamera().camera, _constraint.localPosition + _offset) + _offset2d;
+			base.transform.localPosition = WorldToScreenPosition(Singleton<CameraResourceFactory>.instance.FetchActiveCamera().camera, _constraint.position + _offset) + _offset2d;
 			_te.Execute();
 		}
 	}
