@@ -236,6 +236,12 @@ namespace Game.Scene
 				// Waits until the whole file has been read from the bundled data before writing.
 				yield return www;
 
+				// A file that cannot be read is not written, so a later launch copies it again.
+				if (!string.IsNullOrEmpty(www.error))
+				{
+					continue;
+				}
+
 				yield return Save(www, outputFilePath, on_error);
 
 				yield return new WaitForEndOfFrame();
@@ -246,12 +252,12 @@ namespace Game.Scene
 
 		/// <summary>
 		/// Writes the file on a background thread so the main thread keeps rendering. If the write
-		/// throws, write never becomes true and this coroutine waits forever; on_error is then
-		/// called from the worker thread.
+		/// throws, the exception is passed to on_error on the main thread.
 		/// </summary>
 		IEnumerator Save(WWW www, string outputPath, System.Action<System.Exception> on_error)
 		{
 			bool write = false;
+			System.Exception error = null;
 			byte[] buff = www.bytes;
 			System.Threading.Thread thread = new System.Threading.Thread(delegate(object obj)
 			{
@@ -259,12 +265,18 @@ namespace Game.Scene
 					File.WriteAllBytes(outputPath,buff);
 					write = true;
 				}catch(System.Exception e){
-					on_error(e);
+					error = e;
 				}
 			});
 			thread.Start();
 
-			while(!write){ yield return null; }
+			while(!write && error == null){ yield return null; }
+
+			if (error != null)
+			{
+				on_error(error);
+				yield break;
+			}
 
 			if (File.Exists(outputPath))
 			{
