@@ -87,11 +87,15 @@ namespace Game.Scene.Chara
 				yield break;
 			}
 
+			bool beforeDone = false;
+			bool afterDone = false;
+
 			Singleton<ContentsManager>.instance.BuildActor(before.master.model_name, (obj) =>{
+				beforeDone = true;
 				// The dialog can be destroyed before the actor finishes building; Unity's null
-				// check then catches the destroyed object, and the actor is released instead of
-				// being used.
-				if (null == gameObject)
+				// check on the component then catches the destroyed dialog, and the actor is
+				// released instead of being used.
+				if (this == null)
 				{
 					Singleton<ContentsManager>.instance.Release(obj);
 					return;
@@ -116,7 +120,8 @@ namespace Game.Scene.Chara
 			});
 
 			Singleton<ContentsManager>.instance.BuildActor(after.master.model_name, (obj) =>{
-				if (null == gameObject)
+				afterDone = true;
+				if (this == null)
 				{
 					Singleton<ContentsManager>.instance.Release(obj);
 					return;
@@ -144,7 +149,7 @@ namespace Game.Scene.Chara
 			
 			// The actor build callbacks can arrive in any order, so this waits for both before
 			// turning UI input back on.
-			while (_beforeActor == null || _afterActor == null)
+			while (!beforeDone || !afterDone)
 			{
 				yield return null;
 			}
