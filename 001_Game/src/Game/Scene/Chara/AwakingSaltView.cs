@@ -363,6 +363,10 @@ namespace Game.Scene.Chara
                     _soul = new UserItemProxy(0, 0);
                 }
             }
+            else
+            {
+                _soul = new UserItemProxy(0, 0);
+            }
 
             // The substitute soul matches if either of its two params equals the character's role.
             var subSoul = subSouls.Find(obj => obj.param_1 == _character.role_id || obj.param_2 == _character.role_id);
@@ -416,8 +420,7 @@ namespace Game.Scene.Chara
 
         public void UpdateView()
         {
-            // If no board was found above, _soul keeps its previous value, which is null on the
-            // first call and throws here.
+            // If no board was found above, _soul is a zero-count stand-in, so the count shows 0.
             _soulQuantity.text = _soul.userItem.num.ToString();
             _itemQuantity.text = _item.userItem.num.ToString();
             _goldQuantity.text = Singleton<UserDataProxy>.instance.user.gold.ToString("N0");
