@@ -354,7 +354,7 @@ namespace Game.Scene.Chara
             Singleton<ContentsManager>.instance.BuildActor(_model.modelName, delegate (Actor obj) {
                 // The actor may arrive after this view is gone; it is then handed straight back to
                 // be released.
-                if (null == this.gameObject)
+                if (this == null)
                 {
                     // HACK: Actorをリリースするとキャンセルがかかる
                     // Actor生成時にViewがいなくなったら何もしない
