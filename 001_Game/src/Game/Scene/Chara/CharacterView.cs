@@ -178,6 +178,7 @@ namespace Game.Scene.Chara
                 // The old actor's task is removed before the field is overwritten, because nothing
                 // else can reach that old task afterwards.
                 _te.RemoveTask(_actor);
+                Clear();
 
                 _actor = newActor;
 
@@ -225,6 +226,7 @@ namespace Game.Scene.Chara
                 {
                     t.gameObject.layer = 0;
                 }
+                _actor = null;
             }
         }
 
