@@ -105,10 +105,9 @@ namespace Game.Scene.Chara
                 var isModified = false;
 
                 var tmpExp = newList[0].singleExp;
-                // The loop checks desc.selectionList, not newList, so it only stops on the exp
-                // test; newList[0] after a removal assumes something still fits or remains.
+                // The loop stops on the exp test or once newList has no items left.
                 while (consumedExp + tmpExp <= overExp
-                    && 0 < desc.selectionList.Count)
+                    && 0 < newList.Count)
                 {
                     consumedExp += newList[0].singleExp;
                     newList[0].Decrease();
@@ -116,7 +115,7 @@ namespace Game.Scene.Chara
                     if (newList[0].quantity == 0)
                     {
                         newList.RemoveAt(0);
-                        tmpExp = newList[0].singleExp;
+                        tmpExp = 0 < newList.Count ? newList[0].singleExp : 0;
                     }
                     isModified = true;
                 }
