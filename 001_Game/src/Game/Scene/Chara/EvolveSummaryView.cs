@@ -11,10 +11,17 @@ namespace Game.Scene.Chara
 		private RaritySummaryView _before;
 		[SerializeField]
 		private RaritySummaryView _after;
+		private Vector3 _beforePosition;
+		private bool _beforePositionSaved;
 		#endregion
 		#region functions
 		public void Set(Master.Entity.Unit unit)
         {
+			if(!_beforePositionSaved)
+			{
+				_beforePosition = _before.transform.localPosition;
+				_beforePositionSaved = true;
+			}
 			_before.Set(unit);
 			// With no evolved unit, or one missing from the master data, only the before panel is
 			// shown, moved to the centre.
@@ -28,6 +35,7 @@ namespace Game.Scene.Chara
 			else
             {
 				_after.gameObject.SetActive(true);
+				_before.transform.localPosition = _beforePosition;
 				_after.Set(Master.Units.Dictionary[unit.evolved_unit_id]);
 			}
 
