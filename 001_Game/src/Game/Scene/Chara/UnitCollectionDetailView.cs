@@ -182,7 +182,7 @@ namespace Game.Scene.Chara
             }
             var userProxy = new UserCharacterProxy(obj.unit, 1);
             //name
-            if (_model.isUnknown)
+            if (obj.isUnknown)
             {
                 _characterNameLabel.text = "？？？";
             }
