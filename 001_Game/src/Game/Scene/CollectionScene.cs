@@ -148,6 +148,7 @@ namespace Game.Scene
 				{
                     if (u.representUnit.id == id)
                     {
+						_index = _modelList.IndexOf(u);
 						ShowCharacter(u);
 						yield break;
                     }
