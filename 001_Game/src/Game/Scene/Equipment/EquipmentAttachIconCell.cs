@@ -51,8 +51,8 @@ namespace Game.Scene.Equipment
       }
       else
       {
-        // For an empty slot the stored id is not cleared, so model keeps returning the earlier
-        // equipment.
+        // For an empty slot the stored id is cleared, so model returns null.
+        _userEquipmentId = 0L;
         _instance = UnityEngine.Object.Instantiate(_emplySrc);
       }
 
