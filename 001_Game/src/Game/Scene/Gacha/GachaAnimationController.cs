@@ -68,13 +68,18 @@ namespace Game.Scene.Gacha
 
 		/// <summary>
 		/// Waits until no portrait or voice load is in flight, then releases what the current unit
-		/// holds. Clearing _animation releases Play, but _Play itself is not stopped here.
+		/// holds. _Play is stopped first, and clearing _animation releases Play.
 		/// </summary>
 		IEnumerator SkipObserve()
 		{
 			while (_skipWait)
 			{
 				yield return null;
+			}
+
+			if (_animation != null)
+			{
+				StopCoroutine(_animation);
 			}
 
 			if (_vp != null)
