@@ -80,8 +80,8 @@ namespace Game.Scene.Gacha
 			};
 		/// <summary>
 		/// Holds one entry per reward, in the same order as rewardList. Null means no paper change.
-		/// Entries are never cleared, so a second play on the same view appends after the first
-		/// play's entries.
+		/// Entries are cleared at the start of each play, so a second play on the same view starts
+		/// empty.
 		/// </summary>
 		List<PaperUpgrade> _upgradeResult = new List<PaperUpgrade>();
 
@@ -144,6 +144,7 @@ namespace Game.Scene.Gacha
 
 		IEnumerator Animation(CharacterConvertProxy gacha_draw)
 		{
+			_upgradeResult.Clear();
 			foreach(var it in gacha_draw.rewardList)
 			{
 				// 魔法石など余計なものは飛ばす
