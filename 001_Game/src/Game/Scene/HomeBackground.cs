@@ -416,6 +416,7 @@ namespace Game.Scene
             _animator   = null;
             _camera     = null;
             _posList    = null;
+            _actors     = null;
             _tasks.Clear();
         }
 
