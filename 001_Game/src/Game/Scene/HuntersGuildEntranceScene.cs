@@ -90,7 +90,7 @@ namespace Game.Scene
             _hunterTasksProxyList = hunterGuildProxy.GetUserHunterTasksProxyList();
 
             var areaId = targetMapData.area.areaId;
-            // Can be -1 if the area has no task entry. GotoAreaMap would then index out of range,
+            // Can be -1 if the area has no task entry. GotoAreaMap then uses the view's proxy,
             // and a swipe left from -1 goes to 0.
             _currentAreaIndex = _hunterTasksProxyList.FindIndex(obj => obj.areaId == areaId);
             var userHunterTasksProxy = hunterGuildProxy.GetUserHunterTasksProxyByAreaId(areaId);
@@ -367,8 +367,9 @@ namespace Game.Scene
 
         private void GotoAreaMap()
         {
-	        // Needs a valid _currentAreaIndex. See OnLoad for the -1 case.
-	        QuestService.GotoAreaMap(_hunterTasksProxyList[_currentAreaIndex].userAreaProxy);
+	        // Falls back to the view's proxy when _currentAreaIndex is -1. See OnLoad for that case.
+	        var proxy = _currentAreaIndex >= 0 ? _hunterTasksProxyList[_currentAreaIndex] : _entranceView.userHunterTasksProxy;
+	        QuestService.GotoAreaMap(proxy.userAreaProxy);
         }
     }
 }
