@@ -92,6 +92,10 @@ namespace Game.Scene.PartyOrganize
 				// 送信ボタン有効化
 				submitEnable = true;
 			}
+			else
+			{
+				return;
+			}
 			
 			_cursor.enabled = true;
 			_cursor.transform.position = view.transform.position;
