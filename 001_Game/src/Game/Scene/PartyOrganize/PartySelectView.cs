@@ -108,8 +108,10 @@ namespace Game.Scene.PartyOrganize
                 _nextButton.gameObject.SetActive(true);
                 _prevButton.gameObject.SetActive(true);
                 _dots.gameObject.SetActive(true);
-                // Handlers are added on every Init with more than one deck, so calling Init again
-                // stacks them and one tap moves several decks.
+                // Handlers are removed before being added, so calling Init again does not
+                // stack them.
+                _nextButton.tappedAction -= OnNextParty;
+                _prevButton.tappedAction -= OnPrevParty;
                 _nextButton.tappedAction += OnNextParty;
                 _prevButton.tappedAction += OnPrevParty;
                 _dots.SetOn(currentDeckIndex);
