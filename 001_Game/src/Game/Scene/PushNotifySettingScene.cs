@@ -18,6 +18,8 @@ namespace Game.Scene
 {
     public class PushNotifySettingScene : SceneObject
     {
+        private bool _dialogPopped;
+
         // Use this for initialization
         private void Start()
         {
@@ -29,8 +31,10 @@ namespace Game.Scene
         /// </summary>
         public override IEnumerator OnLoad(SceneRequest scene_request)
         {
+            _dialogPopped = false;
             SingletonBehaviour<DialogStack>.instance.PushInstance(PushNotifySettingDialogView.Create(), result =>
             {
+                _dialogPopped = true;
                 SingletonBehaviour<DialogStack>.instance.Pop();
                 SingletonBehaviour<SceneProcessor>.instance.Goto("../");
             });
@@ -44,11 +48,12 @@ namespace Game.Scene
         }
 
         /// <summary>
-        /// Pops again when leaving; this runs after the close callback has already popped once.
+        /// Pops the dialog when leaving, unless the close callback has already popped it.
         /// </summary>
         public override IEnumerator OnLeave(SceneRequest scene_request)
         {
-            SingletonBehaviour<DialogStack>.instance.Pop();
+            if (!_dialogPopped)
+                SingletonBehaviour<DialogStack>.instance.Pop();
             return base.OnLeave(scene_request);
         }
 
