@@ -127,15 +127,16 @@ namespace Game.Scene.Quest
                     }
                 }
             }
-            // This runs after the branch above, so as written the reward view always ends up
-            // hidden.
-            _reward.SetActive(false);
 
             // A zero value hides the whole badge, so quests with no level, stamina cost or rank
             // requirement show no "0".
             _levelContainer.SetActive(_userQuestProxy.quest.level != 0);
             _staminaContainer.SetActive(_userQuestProxy.quest.cost_stamina != 0);
             _hunterRankContainer.SetActive(_userQuestProxy.quest.necessary_hunter_rank != 0);
+            if (_detailButton != null)
+            {
+                _detailButton.SetActive(true);
+            }
 
             _next.SetActive(userQuestProxy.isNext);
             // "Next" wins over "new", so at most one of the two markers shows.
