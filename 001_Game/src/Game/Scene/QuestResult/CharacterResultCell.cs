@@ -71,7 +71,7 @@ namespace Game.Scene.QuestResult
         public Tween Play()
         {
             // Returns an empty sequence so that callers can always Insert the result.
-            if (_gauge == null)
+            if (_gauge == null || _characterStatus == null)
                 return DOTween.Sequence();
 
             UserCharacterProxy before = _characterStatus.before;
