@@ -25,6 +25,8 @@ public class ScreenFade : SingletonBehaviour<ScreenFade> {
 
 	private bool _fadeDone;
 
+	private int _fadeId;
+
 	private int _defaultDepth = 5000;
 
 	private int _currentDepth = 5000;
@@ -58,7 +60,7 @@ public class ScreenFade : SingletonBehaviour<ScreenFade> {
 		// takes over.
 		if(isComplete == false) {
 			_tween.Complete();
-			OnFadeComplete();
+			if (_tween != null) OnFadeComplete();
 		}
 		if (depth == _defaultDepth) {
 			_currentDepth = _defaultDepth;
@@ -71,6 +73,7 @@ public class ScreenFade : SingletonBehaviour<ScreenFade> {
 		ApplyDepth(depth);
 
 		_fadeDone = false;
+		int fadeId = ++_fadeId;
 		EventOnFadeComplete = onFadeComplete;
 
 		float startVal = _fader.alpha;
@@ -78,6 +81,7 @@ public class ScreenFade : SingletonBehaviour<ScreenFade> {
 
 		// A negative duration jumps to the end value at once and still runs the callback.
 		if (duration < 0) {
+			if (!isFadeIn) _fader.gameObject.SetActive(true);
 			_fader.alpha = endVal;
 			_fadeDone = true;
 			OnFadeComplete();
@@ -97,7 +101,7 @@ public class ScreenFade : SingletonBehaviour<ScreenFade> {
 			yield return null;
 		}
 
-		if (isFadeIn) _fader.gameObject.SetActive(false);
+		if (isFadeIn && fadeId == _fadeId) _fader.gameObject.SetActive(false);
 	}
 
 	private void OnFadeComplete() {
