@@ -180,11 +180,11 @@ namespace Game.Scene.Shop
 			{
 				itemBuffer.Add(shop.items[i]);
 				// Special shops, items priced in money and unit items always take a whole row.
-				// Such an item is always index 0 of the buffer, because any buffered half item has
-				// already been flushed as a pair.
+				// A half item still waiting in the buffer first gets a row of its own.
 				if (isFull || shop.items[i].priceItemTypeIsMoney || shop.items[i].hasUnit)
 				{
-					rowPairList.Add(new ShopItemRowView.RowPair(itemBuffer[0], null, true));
+					if (1 < itemBuffer.Count) rowPairList.Add(new ShopItemRowView.RowPair(itemBuffer[0], null, false));
+					rowPairList.Add(new ShopItemRowView.RowPair(shop.items[i], null, true));
 					itemBuffer.Clear();
 				}
 				else if (2 <= itemBuffer.Count)
