@@ -122,7 +122,7 @@ namespace Game.Scene.Shop
 			this._detailButton.tappedAction -= OnDetail;
 
 			//	画像
-			if (null != _portraitTex.material)
+			if (null != this._unit)
 			{
 				// Releases the reference taken by Load in Initialze.
 				Singleton<AssetPool>.instance.Unload(this._unit.portraitAssetName);
