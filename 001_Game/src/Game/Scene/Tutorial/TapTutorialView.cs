@@ -53,7 +53,7 @@ namespace Game.Scene.Tutorial
 			{ "DoAction" , new FocusDescription(null, null, true, "ButtonAction", new Vector3(210.0f, -30.0f, 0f))},
 			{ "EndAction" , new FocusDescription(null, null, true, "btn_member_next", new Vector3(70.0f, -30.0f, 0f))},
 			{ "ActiveSkill1" , new FocusDescription(null, null, true, "ActiveSkillButton1", new Vector3(70.0f, -30.0f, 0f))},
-			{ "ActiveSkill2" , new FocusDescription(null, null, true, "ActiveSkillButton1", new Vector3(70.0f, -30.0f, 0f))},
+			{ "ActiveSkill2" , new FocusDescription(null, null, true, "ActiveSkillButton2", new Vector3(70.0f, -30.0f, 0f))},
 			{ "Invisible" , new FocusDescription(null, null, true, "InvisibleButton", new Vector3(70.0f, -60.0f, 0f))}
 		};
 		static Dictionary<string, FocusDescription> tutorialText;
