@@ -167,6 +167,8 @@ namespace Game.Scene
 
                 ScreenFade.instance.Fade(true, Constants.screenTransitDuration, null, 5100);
                 SingletonBehaviour<SceneTree.SceneProcessor>.instance.Goto("/Home");
+
+                yield break;
             }
 
             // Results of tutorial battles are redirected back to this scene, so Process runs again
