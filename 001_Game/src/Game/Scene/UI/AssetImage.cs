@@ -56,6 +56,7 @@ namespace Game.Scene.UI
 
 			if (null != _loadingIcon)
 			{
+				_loadingIcon.SetActive(true);
 				foreach (var tween in _tweens)
 				{
 					tween.ResetToBeginning();
@@ -69,6 +70,10 @@ namespace Game.Scene.UI
 			{
 				if (_onFail != null)
 				{
+					if (null != _loadingIcon)
+					{
+						_loadingIcon.SetActive(false);
+					}
 					_onFail();
 					yield break;
 				}
