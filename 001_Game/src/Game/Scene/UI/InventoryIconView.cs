@@ -106,9 +106,9 @@ namespace Game.Scene.UI
 					_roleIconView.UpdateIcon (_inventoryProxy.GetRoleProxy());
 				}
 			} 
-			else 
+			else if (_roleIconContainer != null)
 			{
-				// This branch also runs when the container is null.
+				// Hides the role icon for other inventory types.
 				_roleIconContainer.SetActive (false);
 			}
 				
@@ -116,11 +116,10 @@ namespace Game.Scene.UI
 			// Rarity icon
 			int rarity = _inventoryProxy.GetRarity();
 
-			// Runs before the null check below, so a missing rarity container throws here.
-			_rarityIconContainer.SetActive (rarity != 0);
-
 			if (_rarityIconContainer != null) 
 			{
+				_rarityIconContainer.SetActive (rarity != 0);
+
 				if (_rarityIconView == null) 
 				{
 					// Units build their rarity badge from the unit entity; other types use the
