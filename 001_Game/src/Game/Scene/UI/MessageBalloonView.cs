@@ -57,8 +57,8 @@ namespace Game.Scene.UI
         public static void Caching(int count)
         {
             MessageBalloonView baseMessageBalloonView = Resources.Load<MessageBalloonView>("Cinema/MessageBalloon");
-            // Wipe destroys pooled objects but does not clear or null the queue, so the fresh
-            // queue must replace it before anything is enqueued.
+            // Wipe destroys pooled objects and empties the queue, then a fresh queue replaces it
+            // before anything is enqueued.
             Wipe();
             _cache = new Queue<MessageBalloonView>();
 
@@ -78,6 +78,7 @@ namespace Game.Scene.UI
                 {
                     MessageBalloonView.Destroy(view.gameObject);
                 }
+                _cache.Clear();
             }
         }
 
