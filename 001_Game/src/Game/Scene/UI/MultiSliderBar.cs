@@ -104,7 +104,7 @@ namespace Game.Scene.UI {
             // on_overflow.
             _tween = DOTween.To(delegate (float progress)
             {
-                SetUpdated(progress, overflow_count);
+                SetUpdated(progress, 0);
 
                 if (null != on_overflow && progress % 1f < recent)
                 {
