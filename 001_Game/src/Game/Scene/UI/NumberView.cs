@@ -55,7 +55,10 @@ namespace Game.Scene.UI
             if (!isComplete)
             {
                 _tween.Complete();
-                OnComplete();
+                if (null != _tween)
+                {
+                    OnComplete();
+                }
             }
 
             this.EventOnComplete = onComplete;
