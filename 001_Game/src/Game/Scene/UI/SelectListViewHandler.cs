@@ -20,6 +20,10 @@ namespace Game.Scene.UI
 		/// </summary>
 		private List<MODEL> _src;
 		/// <summary>
+		/// Unfiltered source data
+		/// </summary>
+		private List<MODEL> _originalSrc;
+		/// <summary>
 		/// グリッドハンドラ
 		/// </summary>
 		private ICachedListHandler<MODEL> _handler;
@@ -127,14 +131,15 @@ namespace Game.Scene.UI
 		/// </summary>
 		public ICachedListHandler<MODEL> Init(TaskExecutor te, List<MODEL> src, Action<VIEW> onCellInitialize, Action<VIEW> onTap) {
 			_src = src;
+			_originalSrc = src;
 			if(null != _sortDialogPrefab) {
 				// The sort and filter saved under _sortKey are applied before the first display,
 				// so the list opens in the remembered order.
 				_src = _src.Sort(true, _sortDialogPrefab.FilterCommand(_sortKey).method, _sortDialogPrefab.SortCommand(_sortKey).method);
 				_view.SetSortLabel(_sortDialogPrefab.SortCommand(_sortKey).shortName);
 			}
-			// The list is built from the src argument, while the empty label below checks _src.
-			_handler = _view.Init<MODEL, VIEW>(te, src, onCellInitialize, onTap);
+			// The list is built from _src, which the empty label below also checks.
+			_handler = _view.Init<MODEL, VIEW>(te, _src, onCellInitialize, onTap);
 
 			if (null != _view.emptyLabel) {
 				// The empty label shows only when _src has no items after the filter is applied.
@@ -165,7 +170,7 @@ namespace Game.Scene.UI
 				//正常に実行
 				if((obj as Engine.Platforms.Unity.NGUI.Dialog.ConfirmDialogResult).isYes) {
 					// Only a confirmed result re-sorts; either way the dialog is popped below.
-					_src = _src.Sort(true, (obj as SortDialogResult<MODEL>).filter.method, (obj as SortDialogResult<MODEL>).sort.method);
+					_src = _originalSrc.Sort(true, (obj as SortDialogResult<MODEL>).filter.method, (obj as SortDialogResult<MODEL>).sort.method);
 					_view.SetSortLabel((obj as SortDialogResult<MODEL>).sort.shortName);
 					//リストの更新
 					_handler.Reorder(_src);
