@@ -124,6 +124,10 @@ namespace Game.Scene.UI
 
 			// レイヤーを決定する
 			this.gameObject.layer = (int)GetLayer(_model);
+			if(null != _camera)
+			{
+				_camera.cullingMask = 1 << this.gameObject.layer;
+			}
 			
 			_model.gameObject.layer = this.gameObject.layer;
 			// Sets the layer on the root and on all children, so the whole model falls within this
