@@ -25,6 +25,7 @@ namespace Game.Scene.UI
             _root = new GameObject();
 
             var age = new GameObject();
+            age.layer = 2;
             age.transform.parent = _root.gameObject.transform;
 
             _camera = age.AddComponent<Camera>();
@@ -45,8 +46,7 @@ namespace Game.Scene.UI
             // destroyed.
             _defaultLayer = go.layer;
             _model = go;
-            // The model takes the camera object's layer, which is the default layer for a new
-            // GameObject.
+            // The model takes the camera object's layer, which is the layer the camera renders.
             _model.layer = _camera.gameObject.layer;
 		}
 
