@@ -87,6 +87,7 @@ namespace Game.Scene.Web
                 // changed value.
                 string localUrl = UniWebViewHelper.StreamingAssetURLForPath(_url);
                 _url = localUrl;
+                _loadFromLocal = false;
                 Debug.Log("local Url:" + localUrl);
             }
 
