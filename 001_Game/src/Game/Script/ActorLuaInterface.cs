@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Engine.Common;
@@ -105,7 +106,7 @@ namespace Game.Script
     static Converter<string, float> parse_float_function;
 
     /// <summary>
-    /// Parses a comma-separated string with float.Parse, which uses the current culture; any token
+    /// Parses a comma-separated string with float.Parse, which uses the invariant culture; any token
     /// that does not parse throws.
     /// </summary>
     public void curve(string too_many_args)
@@ -113,7 +114,7 @@ namespace Game.Script
       var str_array = too_many_args.Split(',');
       var list = new List<string>(str_array);
       if(null == parse_float_function) {
-        parse_float_function = float.Parse;
+        parse_float_function = s => float.Parse(s, CultureInfo.InvariantCulture);
       }
       var floats = list.ConvertAll<float>(parse_float_function);
       this.curve(floats.ToArray());
