@@ -96,7 +96,7 @@ namespace Game.Script
       var str_array = too_many_args.Split(',');
       var list = new List<string>(str_array);
       if(null == parse_float_function) {
-        parse_float_function = float.Parse;
+        parse_float_function = s => float.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
       }
       var floats = list.ConvertAll<float>(parse_float_function);
       this.curve(floats.ToArray());
