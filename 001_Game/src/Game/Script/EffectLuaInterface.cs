@@ -2,6 +2,7 @@ using DG.Tweening;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using Game.Studio;
 using MsgPack.Serialization;
 using UnityEngine;
@@ -84,14 +85,14 @@ namespace Game.Script {
 		}
 		/// <summary>
 		/// Takes the same numbers as the float overload, written as one comma-separated string.
-		/// float.Parse uses the current culture and throws on any entry that is empty or not a
+		/// float.Parse uses the invariant culture and throws on any entry that is empty or not a
 		/// number.
 		/// </summary>
 		public void curve(string too_many_args)
 		{
 			string[] strArray = too_many_args.Split(',');
 			List<string> stringList = new List<string>((IEnumerable<string>) strArray);
-			Converter<string, float> fArray = new Converter<string, float>(float.Parse);
+			Converter<string, float> fArray = new Converter<string, float>(s => float.Parse(s, CultureInfo.InvariantCulture));
 			List<float> floatList = stringList.ConvertAll<float>(fArray);
 			curve(floatList.ToArray());
 		}
