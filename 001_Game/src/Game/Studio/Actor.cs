@@ -489,7 +489,7 @@ namespace Game.Studio
                 _animCompleteObserveTask = null;
             }
 
-            int remain = _animTaskDict.Count;
+            int remain = 1;
 
             // The override controller cycles through state slots 1..3 (and -1 only before the
             // first motion): the sequence from a reset is 0, 1, 2, 3, 1, 2, 3, so a new clip is
@@ -519,9 +519,8 @@ namespace Game.Studio
 
             if (on_complete != null && clip.isLooping == false)
             {
-                // Completion is counted down from the number of animation tasks, but only one
-                // observer is registered, so on_complete reaches zero only when a single task
-                // exists; looping clips never register an observer.
+                // Completion is counted down from one, matching the single observer registered
+                // on the root task; looping clips never register an observer.
                 _animCompleteObserveTask = new AnimationCompleteObserveTask(rootAnimTask.animator, _currentState, delegate ()
                 {
                     remain--;
