@@ -130,6 +130,7 @@ namespace Game.Studio
 			public Timeline(Timeline src)
 			{
 				name = src.name;
+				loop = src.loop;
 				face = new List<TimelineItem>();
 				foreach (var item in src.face)
 				{
