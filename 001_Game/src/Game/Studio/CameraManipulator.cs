@@ -242,12 +242,12 @@ namespace Game.Studio{
 		
 		public void Focus(Vector3 dst_root_world_pos, Vector3 dst_camera_world_pos, float spin=0.0f, float duration=0.0f, Ease ease=Ease.Linear){
 
-			Vector3 src_root_world_pos = _cr.root.transform.position;
-			Vector3 src_camera_world_pos = _cr.camera.transform.position;
+			Vector3 src_root_world_pos = Quaternion.Euler(0,-_offsetRotation,0) * (_cr.root.transform.position - _offsetPosition);
+			Vector3 src_camera_world_pos = Quaternion.Euler(0,-_offsetRotation,0) * (_cr.camera.transform.position - _offsetPosition);
 
 			Vector3 dst_root_to_cam = dst_camera_world_pos - dst_root_world_pos;
 
-			Quaternion src_root_rot = _rootRot;
+			Quaternion src_root_rot = Quaternion.Euler(0,-_offsetRotation,0) * _rootRot;
 			Quaternion dst_root_rot = Quaternion.identity;
 			// When the camera and target points coincide, the direction is zero and has no look
 			// rotation, so the root keeps identity.
@@ -299,13 +299,13 @@ namespace Game.Studio{
 		public void Spin(float spin, float duration=0.0f, Ease ease=Ease.Linear){
 			
 			if(duration <= 0.0f){
-				_cameraRot = Quaternion.Euler(_cameraRot.x, _cameraRot.y + _offsetRotation, spin);
+				_cameraRot = Quaternion.Euler(_cameraRot.eulerAngles.x, _cameraRot.eulerAngles.y + _offsetRotation, spin);
 				Apply();
 				return;
 			}
 
 			Quaternion src_rot = _cameraRot;
-			Quaternion to_rot = Quaternion.Euler(new Vector3(src_rot.x, src_rot.y + _offsetRotation, spin));
+			Quaternion to_rot = Quaternion.Euler(new Vector3(src_rot.eulerAngles.x, src_rot.eulerAngles.y + _offsetRotation, spin));
 			Tweener tempTween = DOTween.To(
 				delegate(float p) {
 					_cameraRot = Quaternion.Slerp(src_rot, to_rot, p);
@@ -352,6 +352,7 @@ namespace Game.Studio{
 			_cr.camera.transform.parent = _cr.root.transform.parent;
 			Quaternion rot = Quaternion.LookRotation(target_pos - _cr.camera.gameObject.transform.position, Vector3.up);
 			_cr.root.transform.localRotation = rot;
+			_rootRot = rot;
 			_cr.camera.transform.parent = _cr.root.transform;
 
 			Quaternion reparented_cam_rot = _cr.camera.transform.localRotation;
@@ -379,7 +380,7 @@ namespace Game.Studio{
 				return;
 			}
 			Vector3 src_pos = _cameraPos;
-			Vector3 target_pos = Vector3.forward*distant;
+			Vector3 target_pos = new Vector3(src_pos.x, src_pos.y, -distant);
 
 			Tweener tempTween = DOTween.To(
 				delegate(float pNewValue) {
@@ -437,7 +438,7 @@ namespace Game.Studio{
 
 		public void ObjectiveRotation(float orientation, float elevation, float spin, float duration=0.0f, Ease ease=Ease.Linear){
 
-			elevation += _offsetRotation;
+			orientation += _offsetRotation;
 			Quaternion dst_rot = Quaternion.Euler(elevation, orientation, spin);
 
 			if(duration <= 0.0f){
