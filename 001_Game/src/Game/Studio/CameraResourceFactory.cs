@@ -91,6 +91,7 @@ namespace Game.Studio
 				{
 					return	cameraResource;
 				}
+				OffScreenHolder.instance.OnFlip -= cameraResource.OnFlipOffScreen;
 				_cameraDict.Remove( name );
 			}
 
