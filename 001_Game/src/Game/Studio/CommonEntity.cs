@@ -131,6 +131,7 @@ namespace Game.Studio
 			// The travel direction is measured after the offset, so any facing follows the real
 			// path.
 			var wayToGo = notCurvedDestination - transform.localPosition;
+			var headingOffset = ( null == transform.parent ) ? _offsetRotation.Peek() : 0f;
 
 			//durationが0以下の場合直列消化する
 			if( duration <= 0 )
@@ -140,7 +141,7 @@ namespace Game.Studio
 				if( tweenRotation && 0 < wayToGo.magnitude )
 				{
 					var	quaternion = Quaternion.LookRotation( wayToGo.normalized, Vector3.up );
-					Rotate( quaternion.eulerAngles.y, elev, twist, 0, true, Ease.Linear );
+					Rotate( quaternion.eulerAngles.y - headingOffset, elev, twist, 0, true, Ease.Linear );
 				}
 				return;
 			}
@@ -151,7 +152,7 @@ namespace Game.Studio
 			if( tweenRotation )
 			{
 				var	lookRotate = Quaternion.LookRotation( wayToGo.normalized, Vector3.up );
-				Rotate( lookRotate.eulerAngles.y, elev, twist, Mathf.Sqrt(duration / 2), true, Ease.Linear );
+				Rotate( lookRotate.eulerAngles.y - headingOffset, elev, twist, Mathf.Sqrt(duration / 2), true, Ease.Linear );
 			}
 		}
 
