@@ -21,10 +21,11 @@ namespace Game.Studio.Effect
 
         public IEnumerator LoadEffect(string path)
         {
-            // A path that is already registered returns at once, even if its load is still
-            // running, so Generate can run before the asset is ready.
+            // A path that is already registered waits until its load has finished, so Generate
+            // does not run before the asset is ready.
             if (_pool.ContainsKey(path))
             {
+                yield return _pool[path].LoadResource(path);
                 yield break;
             }
             var src = new EffectSource(10);
@@ -50,6 +51,8 @@ namespace Game.Studio.Effect
         {
             private string _path;
             private IAsset _asset;
+            private bool _loading;
+            private bool _loaded;
             private GameObjectPool _pool;
 
             public EffectSource(int maxEffect)
@@ -89,6 +92,15 @@ namespace Game.Studio.Effect
                 {
                     yield break;
                 }
+                if (_loading)
+                {
+                    while (!_loaded)
+                    {
+                        yield return null;
+                    }
+                    yield break;
+                }
+                _loading = true;
                 _path = path;
 
                 bool isend = false;
@@ -98,6 +110,7 @@ namespace Game.Studio.Effect
                     (asset) =>
                     {
                         _asset = asset;
+                        _loaded = true;
                         isend = true;
                     }
                 );
