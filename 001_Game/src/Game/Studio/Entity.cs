@@ -228,6 +228,9 @@ namespace Game.Studio
 		public void SetColorTween( Color from_color, Color to_color, float interval, bool ping_pong )
 		{
 			// Only the latest task is kept for SetColorTweenEnd to remove.
+			if( null != _colorTweenTask ){
+				_te.RemoveTask( _colorTweenTask );
+			}
 			_colorTweenTask = new CoroutineTask( ColorTweenCoroutine( from_color, to_color, interval, ping_pong ), 0 );
 			_te.AddTask( _colorTweenTask );
 		}
