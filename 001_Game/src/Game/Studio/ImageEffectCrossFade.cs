@@ -67,6 +67,10 @@ namespace Game.Studio
 			}
 			enable = true;
 
+			if (_tweener != null)
+			{
+				_tweener.Kill();
+			}
 			_intensity = start;
 			_tweener = DOTween.To(val =>
 				{
