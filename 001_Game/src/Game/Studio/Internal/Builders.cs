@@ -369,7 +369,7 @@ namespace Game.Studio.Internal
                             if (assetName.StartsWith("eff_", StringComparison.CurrentCulture))
                             {
                                 // eff_animsearch_0017_eff_min_01 -> effect_animsearch_0017_eff_min_01
-                                assetName = assetName.Replace("eff_", "effect_");
+                                assetName = "effect_" + assetName.Substring("eff_".Length);
                             }
                             else if (!assetName.StartsWith("effect_", StringComparison.CurrentCulture))
                             {
@@ -383,10 +383,12 @@ namespace Game.Studio.Internal
                                 {
                                     Debug.LogError( "null effect unit : "+ assetName+" of "+id );
                                 }
+                                else
+                                {
+                                    var go = obj.assets[assetName] as GameObject;
 
-                                var go = obj.assets[assetName] as GameObject;
-
-                                clip.effPrefab = go;
+                                    clip.effPrefab = go;
+                                }
                                 hasFinished = true;
                             });
                             
