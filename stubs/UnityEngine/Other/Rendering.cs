@@ -143,6 +143,7 @@ namespace UnityEngine
         public RenderBuffer depthBuffer => default;
         public static RenderTexture active { get; set; }
         public bool Create() => true;
+        public void Release() { }
     }
 
     public class Sprite : Object { }

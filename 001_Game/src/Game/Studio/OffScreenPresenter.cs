@@ -38,13 +38,21 @@ namespace Game.Studio
 
         /// <summary>
         /// Rebuilds the presenter and the buffers, and drops every OnFlip listener. The old render
-        /// textures are replaced without being released.
+        /// textures are released before being replaced.
         /// </summary>
         public void Setup()
         {
             if (null != _presenter)
             {
                 UnityEngine.Object.DestroyImmediate(_presenter);
+            }
+
+            foreach (var rt in new[] { _screenCurrent, _screenPrev, _screenWork, _depth, _screen1_2, _screen1_4, _screen1_4_2, _savedImage })
+            {
+                if (null != rt)
+                {
+                    rt.Release();
+                }
             }
 
             this.OnFlip = null;
