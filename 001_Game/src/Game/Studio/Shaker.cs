@@ -37,9 +37,11 @@ namespace Game.Studio
 			public void Set(int x, int y, int z)
 			{
 				var nrm = Vector3.zero;
+				_xOct.Clear();
+				_yOct.Clear();
+				_zOct.Clear();
 				// The amplitudes of each axis are divided by their sum so the octaves together
-				// peak near 1. Calling Set again appends octaves to the existing lists instead of
-				// replacing them.
+				// peak near 1. Calling Set again replaces the existing octaves.
 				nrm.x = _Set(_xOct, x);
 				nrm.y = _Set(_yOct, y);
 				nrm.z = _Set(_zOct, z);
