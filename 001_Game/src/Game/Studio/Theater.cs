@@ -138,9 +138,10 @@ namespace Game.Studio
 
 		public override void Destroy()
 		{
-			// The static reference is cleared before the asset is unloaded, so Fetch no longer
-			// returns this instance.
-			_entity = null;
+			// The static reference, if it points to this instance, is cleared before the asset is
+			// unloaded, so Fetch no longer returns this instance.
+			if (ReferenceEquals(_entity, this))
+				_entity = null;
 			AssetPool.instance.Unload(_assetName);
 
 			base.Destroy();
