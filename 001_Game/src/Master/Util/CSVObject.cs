@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 using UnityEngine;
 
@@ -19,7 +20,7 @@ namespace Master.Util
 		{
 			// CR is stripped so CRLF files split cleanly on LF. The appended LF guarantees a final
 			// empty line, which ParseLine skips, so it never adds a row.
-			string data = csvText.Trim().Replace("\r", string.Empty) + "\n";
+			string data = csvText.Trim(' ', '\r', '\n').Replace("\r", string.Empty) + "\n";
 
 			// All double quotes are removed, so quoting cannot protect a comma or tab inside a
 			// value. Such a row gains a column and is rejected by the count check.
@@ -148,12 +149,12 @@ namespace Master.Util
 				else if (type == typeof(double))
 				{
 					// Unlike int, these Parse calls throw on bad text, aborting the whole table.
-					// They also follow the current culture's number format.
-					field.SetValue(_item, double.Parse(value));
+					// Decimals are read with a point separator whatever the current culture.
+					field.SetValue(_item, double.Parse(value, CultureInfo.InvariantCulture));
 				}
 				else if (type == typeof(float))
 				{
-					field.SetValue(_item, float.Parse(value));
+					field.SetValue(_item, float.Parse(value, CultureInfo.InvariantCulture));
 				}
 				else if (type == typeof(uint))
 				{
@@ -186,7 +187,7 @@ namespace Master.Util
 				else if (type == typeof(List<float>))
 				{
 					var list = field.GetValue(_item) as List<float>;
-					list.Add(float.Parse(value));
+					list.Add(float.Parse(value, CultureInfo.InvariantCulture));
 				}
 				else if (type.IsEnum)
 				{
