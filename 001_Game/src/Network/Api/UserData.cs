@@ -1084,6 +1084,7 @@ namespace Network.Api
 			if (userData.user_gachas != null)
 			{
 				user_gachas = userData.user_gachas;
+				_userGachaDictionary = null;
 			}
 
 			if (userData.user_login_bonuses != null)
@@ -1101,7 +1102,7 @@ namespace Network.Api
 
 			if (userData.user_shop_items != null)
 			{
-				user_shop_items = userData.user_shop_items;
+				user_shop_items = userShopItemDictionary.Values.ToArray();
 			}
 
 			if (userData.user_lock != null)
@@ -1112,6 +1113,7 @@ namespace Network.Api
 			if (userData.user_banners != null)
 			{
 				user_banners = userData.user_banners;
+				_userBannerDictionary = null;
 			}
 
 			if (userData.user_lucky_boxes != null)
