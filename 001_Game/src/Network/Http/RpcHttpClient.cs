@@ -239,7 +239,7 @@ namespace Network.Http
                     // Without yield, the loop below polls progress every frame until the download
                     // ends.
                     www.Send(); // progressCallbackが指定されている場合はyield return はしない
-                    while (!www.downloadHandler.isDone)
+                    while (!www.isDone)
                     {
                         progressCallback(www.downloadProgress);
                         yield return null;
