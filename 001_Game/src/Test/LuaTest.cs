@@ -32,6 +32,7 @@ namespace Test
 
 		void Update()
 		{
+			_executor.Execute ();
 		}
 
 		void OnLoadScripts()
