@@ -76,8 +76,8 @@ namespace TORREZO.Viewer.ModelViewer
 				// "anim_abc"; that name is later passed to AssetPool as a bundle key.
 				string dirPath = Regex.Replace(Path.GetDirectoryName(f), @".+\"+Path.DirectorySeparatorChar+"(.+)", "$1");
 				// Event clip names are grouped by their first 8 characters; a .anim file whose
-				// name is shorter than 8 characters throws here and stops the load coroutine.
-				string id = filename.Substring(0, 8);
+				// name is shorter than 8 characters is grouped under its whole name.
+				string id = filename.Substring(0, Math.Min(8, filename.Length));
 				if(!_evAnimDirDict.ContainsKey(id))
 				{
 					_evAnimDirDict.Add(id, new List<string>());
