@@ -155,6 +155,7 @@ namespace TORREZO.Viewer.SkillViewer
                 // for this frame now that _player is null.
                 if (GUILayout.Button("x"))
                 {
+                    _taskExecutor.RemoveTask(_playerActor);
                     Singleton<ContentsManager>.instance.Release(_playerActor);
                     Singleton<ContentsManager>.instance.Dispose();
                     _playerActor = null;
