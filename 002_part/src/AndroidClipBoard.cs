@@ -23,6 +23,7 @@ public static class AndroidClipBoard
         AndroidJavaObject systemService = curActivity.Call<AndroidJavaObject>("getSystemService", "clipboard");
 
         AndroidJavaObject primaryClip = systemService.Call<AndroidJavaObject>("getPrimaryClip");
+        if (primaryClip == null) return string.Empty;
 
         // Only the first item of the primary clip is read.
         AndroidJavaObject item = primaryClip.Call<AndroidJavaObject>("getItemAt", 0);
