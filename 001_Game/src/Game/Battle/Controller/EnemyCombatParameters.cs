@@ -29,9 +29,8 @@ namespace Game.Battle.Controller
 		/// </summary>
 		public static new EnemyCombatParameters Deserialize (Stream stream)
 		{
-			var formatter = new BinaryFormatter ();
-			formatter.Binder = new CombatParametersBinder ();
-			return (EnemyCombatParameters)formatter.Deserialize (stream);
+			// The base rebuilds the non-serialized dictionaries that the formatter leaves null.
+			return (EnemyCombatParameters)CombatParameters.Deserialize (stream);
 		}
 		#endregion
 	}
