@@ -164,5 +164,21 @@ namespace Game.Tests
             var detail = Object.FindObjectsOfType<Game.Scene.Chara.UnitCollectionDetailView>().Single();
             Assert.Same(alto.model, Steps.Field<Game.Scene.UI.UnitCollectionCellView.UnitCollectionDesc>(detail, "_model"));
         }
+
+        // Alto's page also holds Alto+, whom the user has never met: his icon's tap shows his name masked, as his flavor is.
+        [Fact]
+        public void CollectionMasksTheNameOfAnUnknownUnitOnAnOwnedPage()
+        {
+            GameFlow.SignUp();
+            GameFlow.Goto("/Menu");
+            GameFlow.Tap("_collectionButton", 2);
+            var alto = Object.FindObjectsOfType<Game.Scene.UI.UnitCollectionCellView>().First(c => c.gameObject.activeInHierarchy && c.model != null && c.model.representUnit.id == 1001);
+            Steps.Tap(alto.gameObject);
+            GameFlow.Run(1);
+            var detail = Object.FindObjectsOfType<Game.Scene.Chara.UnitCollectionDetailView>().Single();
+            var altoPlus = alto.model.collectionList.FindIndex(x => x.unit.id == 1004);
+            Steps.Tap(Steps.Field<UIGrid>(detail, "_grid").GetChildList()[altoPlus].gameObject);
+            Assert.Equal("？？？", Steps.Field<UILabel>(detail, "_characterNameLabel").text);
+        }
     }
 }
