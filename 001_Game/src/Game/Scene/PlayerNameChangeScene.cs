@@ -16,6 +16,8 @@ namespace Game.Scene
 	/// </summary>
 	public class PlayerNameChangeScene : SceneTree.SceneObject
 	{
+		private bool _dialogPopped;
+
 		public override IEnumerator OnLoad(SceneRequest scene_request)
 		{
 			Input();
@@ -29,7 +31,8 @@ namespace Game.Scene
 
 		public override IEnumerator OnLeave(SceneRequest scene_request)
 		{
-			SingletonBehaviour<DialogStack>.instance.Pop();
+			if (!_dialogPopped)
+				SingletonBehaviour<DialogStack>.instance.Pop();
 			return base.OnLeave(scene_request);
 		}
 
@@ -46,9 +49,11 @@ namespace Game.Scene
 		void Input()
 		{
 			// 新規入力画面へ移動
+			_dialogPopped = false;
 			SingletonBehaviour<DialogStack>.instance.PushInstance(PlayerNameChangeDialogView.Create(), (result) =>
 			{
 				// ダイアログを閉じる
+				_dialogPopped = true;
 				SingletonBehaviour<DialogStack>.instance.Pop();
 
 				// Anything other than a NameChangeResult counts as cancel and leaves the scene.
@@ -83,8 +88,10 @@ namespace Game.Scene
 			else
 			{
 				// A title of string.Empty gives the notice no heading.
+				_dialogPopped = false;
 				SingletonBehaviour<DialogStack>.instance.PushGenericNotify(string.Empty, "名前を変更しました", (obj) =>
 				{
+					_dialogPopped = true;
 					SingletonBehaviour<DialogStack>.instance.Pop();
 					// 別シーンから飛ばされるので、戻る瞬間
 					SingletonBehaviour<SceneProcessor>.instance.Goto("../");
