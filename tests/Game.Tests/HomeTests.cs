@@ -169,6 +169,26 @@ namespace Game.Tests
             Assert.False(UserDataProxy.instance.userUnlock.tutorialLocked);
         }
 
+        // A user who left after the tutorial's party step (three in the party, its end not yet sent) starts again:
+        // the tutorial hands on to Home, and to nothing after it.
+        [Fact]
+        public void ATutorialResumedWithAFullPartyGoesHomeOnly()
+        {
+            GameFlow.SignUp();
+            Assert.True(Player.Program.DebugOption("UnitId 1003") && Player.Program.DebugOption("AddUnit"));
+            GameFlow.Run(2);
+            Me.Data.user_decks[0].user_unit_ids = Me.Data.user_units.Select(u => u.user_unit_id).Concat(new long[5]).Take(5).ToArray();
+            var arrivals = new System.Collections.Generic.List<string>();
+            SingletonBehaviour<SceneProcessor>.instance.onAfterProcess += () => arrivals.Add(GameFlow.Scene);
+            Assert.True(Player.Program.DebugOption("GotoTitle"));
+            GameFlow.WaitScene("/Title/");
+            GameFlow.Tap("Title/_buttonHome");
+            Fresh.RunUntil(() => arrivals.Contains("/Home/"), 30);
+            GameFlow.Run(3);
+            Assert.Equal("/Home/", GameFlow.Scene);
+            Assert.DoesNotContain("/Gacha/", arrivals);
+        }
+
         // A user past the tutorial starts the game again (the debug panel's way back to the title): Home hands
         // the arrival on to the unread news, and on the news' close to today's login bonus, which is received.
         [Fact]
