@@ -65,6 +65,16 @@ namespace Game.Tests
             GameFlow.TapResultUntil(() => Label("_playerResult/_addExp/_label") == "30");
         }
 
+        // A quest's cell shows its reward: before the first clear, the first-clear reward.
+        [Fact]
+        public void AQuestCellShowsItsFirstClearReward()
+        {
+            Ready();
+            GameFlow.Tap("_currentButton", 2);
+            var cell = UnityEngine.GameObject.Find("QuestListView_QuestListCell_101");
+            Assert.True(cell.GetComponentInChildren<Game.Scene.Quest.QuestRewardView>(true).gameObject.activeInHierarchy);
+        }
+
         // The quest select's edit opens the party organize over it; a member taken out there is saved on the way back.
         [Fact]
         public void ThePartyEditedFromTheQuestSelectIsSavedOnItsWayBack()
