@@ -2,6 +2,7 @@ using DG.Tweening;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using Game.Studio;
 using UnityEngine;
 
@@ -102,7 +103,7 @@ namespace Game.Script {
 		{
 			string[] strArray = too_many_args.Split(',');
 			List<string> stringList = new List<string>((IEnumerable<string>) strArray);
-			Converter<string, float> fArray = new Converter<string, float>(float.Parse);
+			Converter<string, float> fArray = new Converter<string, float>(s => float.Parse(s, CultureInfo.InvariantCulture));
 			List<float> floatList = stringList.ConvertAll<float>(fArray);
 			curve(floatList.ToArray());
 		}
