@@ -18,8 +18,8 @@ namespace Game.Line.Internal {
 
 		public override void Execute() {
 
-			// float.Parse uses the current culture and throws on missing or malformed args.
-			Singleton<SoundPlayer>.instance.PlaySe( _args[0], _args[1], float.Parse( _args[2] ) );
+			// float.Parse uses the invariant culture and throws on missing or malformed args.
+			Singleton<SoundPlayer>.instance.PlaySe( _args[0], _args[1], float.Parse( _args[2], System.Globalization.CultureInfo.InvariantCulture ) );
 		}
 
 		public override IEnumerator Prepare() {
