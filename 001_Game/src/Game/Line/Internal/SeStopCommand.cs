@@ -15,7 +15,7 @@ namespace Game.Line.Internal {
 
 		public override void Execute() {
 
-			Singleton<SoundPlayer>.instance.StopSe( _args[0], _args[1], float.Parse( _args[2] ) );
+			Singleton<SoundPlayer>.instance.StopSe( _args[0], _args[1], float.Parse( _args[2], System.Globalization.CultureInfo.InvariantCulture ) );
 		}
 	}
 }
