@@ -15,7 +15,7 @@ namespace Game.Line.Internal {
 
 		public override void Execute() {
 
-			Singleton<SoundPlayer>.instance.StopBgm( float.Parse( _args[0] ) );
+			Singleton<SoundPlayer>.instance.StopBgm( float.Parse( _args[0], System.Globalization.CultureInfo.InvariantCulture ) );
 		}
 	}
 }
