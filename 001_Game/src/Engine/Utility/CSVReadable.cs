@@ -22,7 +22,7 @@ namespace Engine.Utility
         public virtual void Parse(string csvText)
         {
             // ２重引用符やCR、最後の改行をトリム
-            string read = csvText.Trim().Replace("\r", string.Empty).Replace("\"", string.Empty) + "\n";
+            string read = csvText.Trim(' ', '\r', '\n').Replace("\r", string.Empty).Replace("\"", string.Empty) + "\n";
 
             // The added "\n" always leaves an empty last element, which ParseLine skips.
             var rowList = read.Split('\n');
@@ -121,9 +121,9 @@ namespace Engine.Utility
             }
             else if (type == typeof(double))
             {
-                // double.Parse and the list parsers below use the current culture and throw on bad
-                // input; float uses the invariant culture.
-                info.SetValue(this, double.Parse(value), null);
+                // double.Parse and the list parsers below throw on bad input; decimals are read
+                // with the invariant culture.
+                info.SetValue(this, double.Parse(value, System.Globalization.CultureInfo.InvariantCulture), null);
             }
             else if (type == typeof(float))
             {
@@ -166,7 +166,7 @@ namespace Engine.Utility
             else if (type == typeof(List<float>))
             {
                 List<float> genericList = info.GetValue(this, null) as List<float>;
-                genericList.Add(float.Parse(value));
+                genericList.Add(float.Parse(value, System.Globalization.CultureInfo.InvariantCulture));
             }
             else
             {
