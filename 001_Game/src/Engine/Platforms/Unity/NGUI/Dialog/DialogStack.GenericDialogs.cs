@@ -1,4 +1,4 @@
-// The game's own dialog stack, second half: the generic notify and confirm dialogs.
+// The game's own dialog stack: the generic notify and confirm dialogs.
 using System;
 
 namespace Engine.Platforms.Unity.NGUI.Dialog
