@@ -23,7 +23,7 @@ namespace Game.Scene.Tutorial
     int _current = 0;
     List<FirstViewTutorialMasterRow> _rows;
 
-    public static bool IsUnseen(string key)
+    public static bool IsSeen(string key)
     {
       return Prefs.Get("first_view_turorial_" + key, false);
     }

@@ -50,9 +50,9 @@ namespace Game.Scene.UI
             SingletonBehaviour<FirstViewTutorialButtonView>.instance._key = key;
             // Slides the button to x = 0 over the shared transition duration.
             SingletonBehaviour<FirstViewTutorialButtonView>.instance.transform.DOLocalMoveX(0, Constants.viewTransitDuration).SetEase(Ease.InQuad);
-            // When the key is not unseen, the tap handler runs at once and opens the dialog
+            // When the key is not yet seen, the tap handler runs at once and opens the dialog
             // without a tap.
-            if (!FirstViewTutorialDialogView.IsUnseen(key))
+            if (!FirstViewTutorialDialogView.IsSeen(key))
             {
                 SingletonBehaviour<FirstViewTutorialButtonView>.instance._button_TappedAction(null);
             }
