@@ -30,7 +30,7 @@ namespace Test
 			cm = new CameraManipulator(camera);
 			te.AddTask(cm);
 
-			StartCoroutine(hogehoge());
+			StartCoroutine(FocusAtRandom());
 		}
 
 		private void OnGUI()
@@ -46,7 +46,7 @@ namespace Test
 			te.Execute();
 		}
 
-		private System.Collections.IEnumerator hogehoge()
+		private System.Collections.IEnumerator FocusAtRandom()
 		{
 			//パラメーターがランダムに移行するためのタイミング用
 			float swt = Random.Range(1.0f, 2.0f);

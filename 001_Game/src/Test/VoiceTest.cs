@@ -95,13 +95,13 @@ namespace Test
         {
             // A column is drawn for a player only once it exists, so nothing shows while loading.
             GUILayout.BeginHorizontal();
-            if(null!=vp1){GUILayout.BeginVertical();hoge(vp1);GUILayout.EndVertical();}
-            if(null!=vp1){GUILayout.BeginVertical();hoge(vp2);GUILayout.EndVertical();}
-            if(null!=vp3){GUILayout.BeginVertical();hoge(vp3);GUILayout.EndVertical();}
+            if(null!=vp1){GUILayout.BeginVertical();DrawVoiceButtons(vp1);GUILayout.EndVertical();}
+            if(null!=vp1){GUILayout.BeginVertical();DrawVoiceButtons(vp2);GUILayout.EndVertical();}
+            if(null!=vp3){GUILayout.BeginVertical();DrawVoiceButtons(vp3);GUILayout.EndVertical();}
             GUILayout.EndHorizontal();
         }
 
-        private void hoge(VoicePlayer vp)
+        private void DrawVoiceButtons(VoicePlayer vp)
         {
             if (GUILayout.Button("OnBattleStart")) { vp.OnBattleStart(); }
             if (GUILayout.Button("OnActionStart")) { vp.OnActionStart(); }

@@ -67,13 +67,13 @@ namespace Game.Scene.Equipment
             for (; ii < list.Count && ii < _statNameLabelList.Count; ++ii)
             {
                 var row = list[ii];
-                var hoge = row.Value(eq);
-                if (hoge == 0)
+                var value = row.Value(eq);
+                if (value == 0)
                 {
                     continue;
                 }
                 _statNameLabelList[j].text = row.Key;
-                _statValueLabelList[j].text = hoge.ToString();
+                _statValueLabelList[j].text = value.ToString();
                 ++j;
             }
         }
