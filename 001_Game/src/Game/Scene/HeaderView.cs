@@ -177,14 +177,10 @@ namespace Game.Scene
 		private void UpdateStamina(int currentStamina, int staminaMax)
 		{
 			_gaugeStamina.Init(transform, currentStamina, staminaMax);
-			_gaugeStamina.SetValue((int)currentStamina, staminaMax);
-			var string_1 = ((int)currentStamina).ToString();
-			var string_2 = "/";
+			_gaugeStamina.SetValue(currentStamina, staminaMax);
 			// The max is concatenated as a float, so its text depends on float formatting, e.g. 50
 			// gives "30/50".
-			var string_3 = (float)staminaMax;
-			var string_all = string_1 + string_2 + string_3;
-			_gaugeStamina.SetText(string_all);
+			_gaugeStamina.SetText(currentStamina.ToString() + "/" + (float)staminaMax);
 
 			int countSecond = Singleton<UserDataProxy>.instance.userProxy.staminaGainSec;
 
