@@ -189,17 +189,17 @@ namespace Game.Scene.PartyOrganize
 				{
 					// When the list character is already in the party, the two slots swap their
 					// unit ids.
-					int param_1 = userDeckProxy.FindUserUnitIdIndex(_currentFocusPartyCharacter.userCharacterProxy.userUnitId);
-					int num2 = userDeckProxy.FindUserUnitIdIndex(_currentFocusListCharacter.model.userUnitId);
-					long num3 = userDeckProxy.model.user_unit_ids[param_1];
-					userDeckProxy.model.user_unit_ids[param_1] = userDeckProxy.model.user_unit_ids[num2];
-					userDeckProxy.model.user_unit_ids[num2] = num3;
+					int partyIndex = userDeckProxy.FindUserUnitIdIndex(_currentFocusPartyCharacter.userCharacterProxy.userUnitId);
+					int listIndex = userDeckProxy.FindUserUnitIdIndex(_currentFocusListCharacter.model.userUnitId);
+					long partyUnitId = userDeckProxy.model.user_unit_ids[partyIndex];
+					userDeckProxy.model.user_unit_ids[partyIndex] = userDeckProxy.model.user_unit_ids[listIndex];
+					userDeckProxy.model.user_unit_ids[listIndex] = partyUnitId;
 				}
 				else
 				{
 					// A character not in the party replaces the focused slot's character.
-					int param_2 = userDeckProxy.FindUserUnitIdIndex(_currentFocusPartyCharacter.userCharacterProxy.userUnitId);
-					userDeckProxy.model.user_unit_ids[param_2] = _currentFocusListCharacter.model.userUnitId;
+					int partyIndex = userDeckProxy.FindUserUnitIdIndex(_currentFocusPartyCharacter.userCharacterProxy.userUnitId);
+					userDeckProxy.model.user_unit_ids[partyIndex] = _currentFocusListCharacter.model.userUnitId;
 				}
 			}
 			else if (_currentFocusListCharacter.model != null)
@@ -208,8 +208,8 @@ namespace Game.Scene.PartyOrganize
 				{
 					// Moving a party member into an empty slot clears its old slot first so it
 					// appears only once.
-					int num4 = userDeckProxy.FindUserUnitIdIndex(_currentFocusListCharacter.model.userUnitId);
-					userDeckProxy.model.user_unit_ids[num4] = 0L;
+					int listIndex = userDeckProxy.FindUserUnitIdIndex(_currentFocusListCharacter.model.userUnitId);
+					userDeckProxy.model.user_unit_ids[listIndex] = 0L;
 					userDeckProxy.model.user_unit_ids[_currentFocusPartyCharacter.index] = _currentFocusListCharacter.model.userUnitId;
 				}
 				else
