@@ -34,14 +34,14 @@ namespace Game.Scene.UI
 		/// </summary>
 		static InventoryIconView Create(UIWidget parent, string prefabPath)
 		{
-			InventoryIconView instance = (UnityEngine.Resources.Load(prefabPath) as GameObject).GetComponent<InventoryIconView> ();
-			InventoryIconView instance2 = InventoryIconView.Instantiate<InventoryIconView>(instance, parent.transform) as InventoryIconView;
-			instance2.transform.ResetTo (parent);
+			InventoryIconView prefab = (UnityEngine.Resources.Load(prefabPath) as GameObject).GetComponent<InventoryIconView> ();
+			InventoryIconView instance = InventoryIconView.Instantiate<InventoryIconView>(prefab, parent.transform);
+			instance.transform.ResetTo (parent);
 			// Depths are added, not assigned, so calling SetDepth again, or Init after Create,
 			// offsets twice.
-			instance2.SetDepth (parent.depth);
+			instance.SetDepth (parent.depth);
 
-			return instance2;
+			return instance;
 		}
 
 		public static InventoryIconView Create(UIWidget parent)
