@@ -38,7 +38,7 @@ public class i_disk {
 				if (API_VERSION < 18) {
 					// Widen to long before multiplying: 1,000,000 blocks of 4096 bytes is
 					// 4,096,000,000 bytes, past int range, giving 3906 MB.
-					return (int)(((long)stat.Call<int>("getAvailableBlocks") * stat.Call<int>("getBlockSize")) / 1024 / 1024);
+					return (int)(((long)stat.Call<int>("getAvailableBlocks") * stat.Call<int>("getBlockSize")) / Kb / Kb);
 				} else { 
 					long availableBlocks = stat.Call<long>("getAvailableBlocksLong");            
 					long blockSize = stat.Call<long>("getBlockSizeLong");
@@ -48,7 +48,7 @@ public class i_disk {
 			else if (mode == 1)
 			{
 				if (API_VERSION < 18) {
-					return (int)(((long)stat.Call<int>("getFreeBlocks") * stat.Call<int>("getBlockSize")) / 1024 / 1024);
+					return (int)(((long)stat.Call<int>("getFreeBlocks") * stat.Call<int>("getBlockSize")) / Kb / Kb);
 				} else { 
 					long freeBlocks = stat.Call<long>("getFreeBlocksLong");            
 					long blockSize = stat.Call<long>("getBlockSizeLong");
@@ -58,7 +58,7 @@ public class i_disk {
 			else if (mode == 2)
 			{
 				if (API_VERSION < 18) {
-					return (int)(((long)stat.Call<int>("getBlockCount") * stat.Call<int>("getBlockSize")) / 1024 / 1024);
+					return (int)(((long)stat.Call<int>("getBlockCount") * stat.Call<int>("getBlockSize")) / Kb / Kb);
 				} else { 
 					long blockCount = stat.Call<long>("getBlockCountLong");            
 					long blockSize = stat.Call<long>("getBlockSizeLong");

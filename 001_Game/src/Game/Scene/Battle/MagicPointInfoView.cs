@@ -100,7 +100,7 @@ namespace Game.Scene.Battle
 					}
 					else
 					{
-						mpIcons[i].SetAlpha(Mathf.Abs(Mathf.Sin(_animWait * 3.14159274f)));
+						mpIcons[i].SetAlpha(Mathf.Abs(Mathf.Sin(_animWait * Mathf.PI)));
 					}
 				}
 				// _animWait runs from 1 down to 0 in half a second, so the sine gives one fade-out

@@ -285,14 +285,14 @@ namespace Game.Scene.Battle
 				t += Time.deltaTime;
 				// The first half rises and falls by the full height, the second bounces at half
 				// height.
-				go.transform.localPosition = new Vector3(go.transform.localPosition.x, Mathf.Sin(t / half * 3.14159274f) * height, go.transform.localPosition.z);
+				go.transform.localPosition = new Vector3(go.transform.localPosition.x, Mathf.Sin(t / half * Mathf.PI) * height, go.transform.localPosition.z);
 				yield return null;
 			}
 			t = 0f;
 			while (t < half)
 			{
 				t += Time.deltaTime;
-				go.transform.localPosition = new Vector3(go.transform.localPosition.x, Mathf.Sin(t / half * 3.14159274f) * height * 0.5f, go.transform.localPosition.z);
+				go.transform.localPosition = new Vector3(go.transform.localPosition.x, Mathf.Sin(t / half * Mathf.PI) * height * 0.5f, go.transform.localPosition.z);
 				yield return null;
 			}
 		}
