@@ -28,25 +28,25 @@ namespace Game.Battle.Map.Path.AStar
 		}
 		private void BubbleUp(int number)
 		{
-			IntVector2 item = this.positions[number];
-			float item2 = this.scores[number];
-			int item3 = this.dirs[number];
+			IntVector2 position = this.positions[number];
+			float score = this.scores[number];
+			int dir = this.dirs[number];
 			while (number > 0)
 			{
 				// Parent index: (n+1)/2-1, e.g. n = 4 gives 1 and n = 5 gives 2.
-				int num = Mathf.FloorToInt((float)((number + 1) / 2)) - 1;
-				IntVector2 item4 = this.positions[num];
-				float item5 = this.scores[num];
-				int item6 = this.dirs[num];
-				if (item2 < item5)
+				int parent = Mathf.FloorToInt((float)((number + 1) / 2)) - 1;
+				IntVector2 parentPosition = this.positions[parent];
+				float parentScore = this.scores[parent];
+				int parentDir = this.dirs[parent];
+				if (score < parentScore)
 				{
-					this.positions[num] = item;
-					this.scores[num] = item2;
-					this.dirs[num] = item3;
-					this.positions[number] = item4;
-					this.scores[number] = item5;
-					this.dirs[number] = item6;
-					number = num;
+					this.positions[parent] = position;
+					this.scores[parent] = score;
+					this.dirs[parent] = dir;
+					this.positions[number] = parentPosition;
+					this.scores[number] = parentScore;
+					this.dirs[number] = parentDir;
+					number = parent;
 				}
 				else
 				{
@@ -56,47 +56,47 @@ namespace Game.Battle.Map.Path.AStar
 		}
 		private void SinkDown(int number)
 		{
-			IntVector2 item = this.positions[number];
-			float item2 = this.scores[number];
-			int item3 = this.dirs[number];
+			IntVector2 position = this.positions[number];
+			float score = this.scores[number];
+			int dir = this.dirs[number];
 			while (true)
 			{
 				// Children of n are 2n+1 and 2n+2; the right child is taken only when it is
-				// smaller than both the left child and the item.
-				int num = (number + 1) * 2;
-				int num2 = num - 1;
-				bool flag = false;
-				int num3 = 0;
-				float num4 = 0f;
-				if (num2 < this.positions.Count)
+				// smaller than both the left child and the entry.
+				int rightChild = (number + 1) * 2;
+				int leftChild = rightChild - 1;
+				bool swap = false;
+				int swapIndex = 0;
+				float leftScore = 0f;
+				if (leftChild < this.positions.Count)
 				{
-					num4 = this.scores[num2];
-					if (num4 < item2)
+					leftScore = this.scores[leftChild];
+					if (leftScore < score)
 					{
-						flag = true;
-						num3 = num2;
+						swap = true;
+						swapIndex = leftChild;
 					}
 				}
-				if (num < this.positions.Count)
+				if (rightChild < this.positions.Count)
 				{
-					float num5 = this.scores[num];
-					if (num5 < (flag ? num4 : item2))
+					float rightScore = this.scores[rightChild];
+					if (rightScore < (swap ? leftScore : score))
 					{
-						flag = true;
-						num3 = num;
+						swap = true;
+						swapIndex = rightChild;
 					}
 				}
-				if (!flag)
+				if (!swap)
 				{
 					break;
 				}
-				this.positions[number] = this.positions[num3];
-				this.scores[number] = this.scores[num3];
-				this.dirs[number] = this.dirs[num3];
-				this.positions[num3] = item;
-				this.scores[num3] = item2;
-				this.dirs[num3] = item3;
-				number = num3;
+				this.positions[number] = this.positions[swapIndex];
+				this.scores[number] = this.scores[swapIndex];
+				this.dirs[number] = this.dirs[swapIndex];
+				this.positions[swapIndex] = position;
+				this.scores[swapIndex] = score;
+				this.dirs[swapIndex] = dir;
+				number = swapIndex;
 			}
 		}
 		/// <summary>
@@ -106,22 +106,22 @@ namespace Game.Battle.Map.Path.AStar
 		public IntVector2 Pop(out int dir)
 		{
 			IntVector2 result = this.positions[0];
-			int num = this.dirs[0];
-			int index = this.positions.Count - 1;
-			IntVector2 item = this.positions[index];
-			float item2 = this.scores[index];
-			int item3 = this.dirs[index];
-			this.positions.RemoveAt(index);
-			this.scores.RemoveAt(index);
-			this.dirs.RemoveAt(index);
-			if (index - 1 >= 0)
+			int rootDir = this.dirs[0];
+			int lastIndex = this.positions.Count - 1;
+			IntVector2 lastPosition = this.positions[lastIndex];
+			float lastScore = this.scores[lastIndex];
+			int lastDir = this.dirs[lastIndex];
+			this.positions.RemoveAt(lastIndex);
+			this.scores.RemoveAt(lastIndex);
+			this.dirs.RemoveAt(lastIndex);
+			if (lastIndex - 1 >= 0)
 			{
-				this.positions[0] = item;
-				this.scores[0] = item2;
-				this.dirs[0] = item3;
+				this.positions[0] = lastPosition;
+				this.scores[0] = lastScore;
+				this.dirs[0] = lastDir;
 				this.SinkDown(0);
 			}
-			dir = num;
+			dir = rootDir;
 			return result;
 		}
 		public void Push(IntVector2 position, float score, int dir)
