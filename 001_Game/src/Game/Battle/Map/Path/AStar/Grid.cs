@@ -46,19 +46,19 @@ namespace Game.Battle.Map.Path.AStar
 				return;
 			}
 			// Charges the neighbour's costY, not the cost argument, which only gates entry.
-			float num = currentNode.g + neighborNode.costY;
-			if (neighborNode.visited && num >= neighborNode.g)
+			float tentativeG = currentNode.g + neighborNode.costY;
+			if (neighborNode.visited && tentativeG >= neighborNode.g)
 			{
 				return;
 			}
 			neighborNode.parentPosition = currentPosition;
 			neighborNode.parentNode = currentNode;
-			neighborNode.g = num;
+			neighborNode.g = tentativeG;
 			if (!neighborNode.visited)
 			{
 				neighborNode.h = this.Manhattan(neighborPosition, end);
 			}
-			neighborNode.f = num + neighborNode.h;
+			neighborNode.f = tentativeG + neighborNode.h;
 			// Tracks the node nearest the end, with ties going to the lower g, so a partial path
 			// exists when the end is unreachable.
 			if (neighborNode.h < closestNode.h || (neighborNode.h == closestNode.h && neighborNode.g < closestNode.g))
@@ -93,19 +93,19 @@ namespace Game.Battle.Map.Path.AStar
 			{
 				return;
 			}
-			float num = currentNode.g + neighborNode.costX;
-			if (neighborNode.visited && num >= neighborNode.g)
+			float tentativeG = currentNode.g + neighborNode.costX;
+			if (neighborNode.visited && tentativeG >= neighborNode.g)
 			{
 				return;
 			}
 			neighborNode.parentPosition = currentPosition;
 			neighborNode.parentNode = currentNode;
-			neighborNode.g = num;
+			neighborNode.g = tentativeG;
 			if (!neighborNode.visited)
 			{
 				neighborNode.h = this.Manhattan(neighborPosition, end);
 			}
-			neighborNode.f = num + neighborNode.h;
+			neighborNode.f = tentativeG + neighborNode.h;
 			if (neighborNode.h < closestNode.h || (neighborNode.h == closestNode.h && neighborNode.g < closestNode.g))
 			{
 				closestPosition = neighborPosition;
@@ -142,96 +142,96 @@ namespace Game.Battle.Map.Path.AStar
 				this.resetList[i].Reset();
 			}
 			this.resetList.Clear();
-			IntVector2 intVector = start;
-			Node node = this.nodes[start.x][start.y];
+			IntVector2 closestPosition = start;
+			Node closestNode = this.nodes[start.x][start.y];
 			CellBinaryHeap openHeap = new CellBinaryHeap();
-			node.f = (node.h = this.Manhattan(start, end));
-			openHeap.Push(start, node.f, 0);
-			this.resetList.Add(node);
-			int num = 0;
+			closestNode.f = (closestNode.h = this.Manhattan(start, end));
+			openHeap.Push(start, closestNode.f, 0);
+			this.resetList.Add(closestNode);
+			int neighborSideOnly = 0;
 			this.depth = 0;
-			IntVector2 intVector2 = intVector;
-			Node node2 = null;
+			IntVector2 pathEndPosition = closestPosition;
+			Node pathEndNode = null;
 			while (openHeap.size > 0)
 			{
 				// Pop overwrites this value; the flag used is the one stored with the popped node.
-				int sideOnly = num;
-				IntVector2 intVector3 = openHeap.Pop(out sideOnly);
-				Node node3 = this.nodes[intVector3.x][intVector3.y];
-				Node node4 = null;
-				if (intVector3.x == end.x && intVector3.y == end.y)
+				int sideOnly = neighborSideOnly;
+				IntVector2 currentPosition = openHeap.Pop(out sideOnly);
+				Node currentNode = this.nodes[currentPosition.x][currentPosition.y];
+				Node neighborNode = null;
+				if (currentPosition.x == end.x && currentPosition.y == end.y)
 				{
-					intVector2 = intVector3;
-					node2 = node3;
+					pathEndPosition = currentPosition;
+					pathEndNode = currentNode;
 					break;
 				}
-				node3.closed = true;
-				int num2 = 0;
-				int num3 = 0;
+				currentNode.closed = true;
+				int row = 0;
+				int column = 0;
 				// Flag 2 bars moves along x and flag 1 bars moves along y, so a node passed
 				// through keeps moving straight.
 				if (sideOnly != 2)
 				{
-					num2 = intVector3.x - 1;
-					num3 = intVector3.y;
-					if (this.InRange(num2, num3))
+					row = currentPosition.x - 1;
+					column = currentPosition.y;
+					if (this.InRange(row, column))
 					{
-						IntVector2 intVector4 = new IntVector2(num2, num3);
-						node4 = this.nodes[intVector4.x][intVector4.y];
-						this._FindX(intVector4, node4, node4.costX, intVector3, node3, openHeap, end, ref intVector, ref node, ref num);
+						IntVector2 neighborPosition = new IntVector2(row, column);
+						neighborNode = this.nodes[neighborPosition.x][neighborPosition.y];
+						this._FindX(neighborPosition, neighborNode, neighborNode.costX, currentPosition, currentNode, openHeap, end, ref closestPosition, ref closestNode, ref neighborSideOnly);
 					}
 				}
 				if (sideOnly != 1)
 				{
-					num2 = intVector3.x;
-					num3 = intVector3.y + 1;
-					if (this.InRange(num2, num3))
+					row = currentPosition.x;
+					column = currentPosition.y + 1;
+					if (this.InRange(row, column))
 					{
-						IntVector2 intVector5 = new IntVector2(num2, num3);
-						node4 = this.nodes[intVector5.x][intVector5.y];
-						this._FindY(intVector5, node4, node4.costY, intVector3, node3, openHeap, end, ref intVector, ref node, ref num);
+						IntVector2 neighborPosition = new IntVector2(row, column);
+						neighborNode = this.nodes[neighborPosition.x][neighborPosition.y];
+						this._FindY(neighborPosition, neighborNode, neighborNode.costY, currentPosition, currentNode, openHeap, end, ref closestPosition, ref closestNode, ref neighborSideOnly);
 					}
 				}
 				if (sideOnly != 2)
 				{
-					num2 = intVector3.x + 1;
-					num3 = intVector3.y;
-					if (this.InRange(num2, num3))
+					row = currentPosition.x + 1;
+					column = currentPosition.y;
+					if (this.InRange(row, column))
 					{
-						IntVector2 intVector6 = new IntVector2(num2, num3);
-						node4 = this.nodes[intVector6.x][intVector6.y];
-						this._FindX(intVector6, node4, node4.costX, intVector3, node3, openHeap, end, ref intVector, ref node, ref num);
+						IntVector2 neighborPosition = new IntVector2(row, column);
+						neighborNode = this.nodes[neighborPosition.x][neighborPosition.y];
+						this._FindX(neighborPosition, neighborNode, neighborNode.costX, currentPosition, currentNode, openHeap, end, ref closestPosition, ref closestNode, ref neighborSideOnly);
 					}
 				}
 				if (sideOnly != 1)
 				{
-					num2 = intVector3.x;
-					num3 = intVector3.y - 1;
-					if (this.InRange(num2, num3))
+					row = currentPosition.x;
+					column = currentPosition.y - 1;
+					if (this.InRange(row, column))
 					{
-						IntVector2 intVector7 = new IntVector2(num2, num3);
-						node4 = this.nodes[intVector7.x][intVector7.y];
-						this._FindY(intVector7, node4, node4.costY, intVector3, node3, openHeap, end, ref intVector, ref node, ref num);
+						IntVector2 neighborPosition = new IntVector2(row, column);
+						neighborNode = this.nodes[neighborPosition.x][neighborPosition.y];
+						this._FindY(neighborPosition, neighborNode, neighborNode.costY, currentPosition, currentNode, openHeap, end, ref closestPosition, ref closestNode, ref neighborSideOnly);
 					}
 				}
 				this.depth++;
 			}
 			// With the end unreachable, the path leads to the nearest node found, with the start
 			// as the fallback.
-			if (node2 == null)
+			if (pathEndNode == null)
 			{
-				intVector2 = intVector;
-				node2 = node;
+				pathEndPosition = closestPosition;
+				pathEndNode = closestNode;
 			}
 			List<IntVector2> list = new List<IntVector2>
 			{
-				intVector2
+				pathEndPosition
 			};
-			Node node5 = node2;
-			while (node5.parentNode != null)
+			Node pathNode = pathEndNode;
+			while (pathNode.parentNode != null)
 			{
-				list.Add(node5.parentPosition);
-				node5 = node5.parentNode;
+				list.Add(pathNode.parentPosition);
+				pathNode = pathNode.parentNode;
 			}
 			// Parents are collected from the end back to the start, so the list is reversed to run
 			// from start to end, with the start included.
