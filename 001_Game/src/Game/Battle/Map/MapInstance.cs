@@ -116,24 +116,24 @@ namespace Game.Battle.Map
 			{
 				for (int j = 0; j < this.cells.GetLength(1); j++)
 				{
-					bool flag = true;
-					bool flag2 = true;
+					bool passableX = true;
+					bool passableY = true;
 					this.grid.nodes[i][j].canStop = true;
 					if (this.cells[i, j].IsObjectOn(moveType))
 					{
-						flag = false;
-						flag2 = false;
+						passableX = false;
+						passableY = false;
 						this.grid.nodes[i][j].canStop = false;
 					}
 					if (i > 0 && i < this.cells.GetLength(0) - 1 && !this.cells[i - 1, j].IsObjectOn(moveType) && !this.cells[i + 1, j].IsObjectOn(moveType))
 					{
-						flag = true;
+						passableX = true;
 					}
 					if (j > 0 && j < this.cells.GetLength(1) - 1 && !this.cells[i, j - 1].IsObjectOn(moveType) && !this.cells[i, j + 1].IsObjectOn(moveType))
 					{
-						flag2 = true;
+						passableY = true;
 					}
-					if (flag)
+					if (passableX)
 					{
 						// The finite cost is the Manhattan distance from start, not a unit step
 						// cost, so cells far from the start cost more to enter.
@@ -143,7 +143,7 @@ namespace Game.Battle.Map
 					{
 						this.grid.nodes[i][j].costX = float.PositiveInfinity;
 					}
-					if (flag2)
+					if (passableY)
 					{
 						this.grid.nodes[i][j].costY = (float)(Mathf.Abs(i - start.x) + Mathf.Abs(j - start.y));
 					}
@@ -153,8 +153,7 @@ namespace Game.Battle.Map
 					}
 				}
 			}
-			float points = 1f;
-			return this.grid.FindPath(start, end, points);
+			return this.grid.FindPath(start, end, 1f);
 		}
 		/// <summary>
 		/// Depth-first flood from (x, y) through occupied cells, stopping at the first free cell
@@ -241,13 +240,13 @@ namespace Game.Battle.Map
 		}
 		public IntVector2[] FindActiveSkillShootableArea(IBattler source, int skillIndex, MovementRangeMap range, IBattler target)
 		{
-			int num = 0;
+			int targetIndex = 0;
 			if (target != null)
 			{
 				List<IBattler> activeSkillTargetCandidates = source.owner.GetActiveSkillTargetCandidates(source, skillIndex);
 				// The target's index among the skill's candidates selects which shootable-area
 				// layer to test; with no target, layer 0 is used.
-				num = activeSkillTargetCandidates.IndexOf(target);
+				targetIndex = activeSkillTargetCandidates.IndexOf(target);
 			}
 			List<IntVector2> list = new List<IntVector2>();
 			for (int i = 0; i < this.cells.GetLength(0); i++)
@@ -259,7 +258,7 @@ namespace Game.Battle.Map
 					{
 						continue;
 					}
-					if (!cell.IsActiveSkillShootableArea(skillIndex, num))
+					if (!cell.IsActiveSkillShootableArea(skillIndex, targetIndex))
 					{
 						continue;
 					}
@@ -270,13 +269,13 @@ namespace Game.Battle.Map
 			// keep no set order.
 			list.Sort(delegate(IntVector2 l, IntVector2 r)
 			{
-				int num2 = Mathf.Abs(l.x - source.controller.cellPos.x) + Mathf.Abs(l.y - source.controller.cellPos.y);
-				int num3 = Mathf.Abs(r.x - source.controller.cellPos.x) + Mathf.Abs(r.y - source.controller.cellPos.y);
-				if (num2 < num3)
+				int lDistance = Mathf.Abs(l.x - source.controller.cellPos.x) + Mathf.Abs(l.y - source.controller.cellPos.y);
+				int rDistance = Mathf.Abs(r.x - source.controller.cellPos.x) + Mathf.Abs(r.y - source.controller.cellPos.y);
+				if (lDistance < rDistance)
 				{
 					return -1;
 				}
-				if (num2 > num3)
+				if (lDistance > rDistance)
 				{
 					return 1;
 				}
@@ -286,19 +285,16 @@ namespace Game.Battle.Map
 		}
 		public void FindNearestMovablePoint(IBattler source, IBattler target, IntVector2 to, MovementRangeMap range, int checkSkillAreaIndex, out int nx, out int ny)
 		{
-			int num = -1;
-			int num2 = -1;
-			// Float max value; num3 and num4 are set here but never read.
-			float num3 = 3.40282347E+38f;
-			float num4 = 3.40282347E+38f;
-			int num5 = -1;
+			int bestX = -1;
+			int bestY = -1;
+			int bestScore = -1;
 			if (checkSkillAreaIndex < 0)
 			{
 				Cell cellSafe = range.map.GetCellSafe(to.x, to.y);
 				if (cellSafe != null && cellSafe.IsAllowEntry(source.moveType, true))
 				{
-					num = to.x;
-					num2 = to.y;
+					bestX = to.x;
+					bestY = to.y;
 				}
 				else
 				{
@@ -308,57 +304,57 @@ namespace Game.Battle.Map
 					// row, or a blocked last cell, end the walk.
 					for (int i = 0; i < movementPath.indices.Length; i++)
 					{
-						KeyValuePair<int, int> keyValuePair = movementPath.indices[i];
-						cellSafe = range.map.cells[keyValuePair.Key, keyValuePair.Value];
+						KeyValuePair<int, int> step = movementPath.indices[i];
+						cellSafe = range.map.cells[step.Key, step.Value];
 						if (!cellSafe.IsAllowEntry(source.moveType, true))
 						{
 							if (i == movementPath.indices.Length - 1)
 							{
 								break;
 							}
-							KeyValuePair<int, int> keyValuePair2 = movementPath.indices[i + 1];
-							Cell cell = range.map.cells[keyValuePair2.Key, keyValuePair2.Value];
-							if (!cell.IsAllowEntry(source.moveType, true))
+							KeyValuePair<int, int> nextStep = movementPath.indices[i + 1];
+							Cell nextCell = range.map.cells[nextStep.Key, nextStep.Value];
+							if (!nextCell.IsAllowEntry(source.moveType, true))
 							{
 								break;
 							}
 						}
-						num = keyValuePair.Key;
-						num2 = keyValuePair.Value;
+						bestX = step.Key;
+						bestY = step.Value;
 					}
 					// Both outputs stay -1 when no enterable cell on the path is reached.
-					Debug.Log("find by aster : " + num + ", " + num2);
+					Debug.Log("find by aster : " + bestX + ", " + bestY);
 				}
 			}
 			else
 			{
-				int num6 = 0;
+				int targetIndex = 0;
 				if (target != null)
 				{
 					List<IBattler> activeSkillTargetCandidates = source.owner.GetActiveSkillTargetCandidates(source, checkSkillAreaIndex);
-					num6 = activeSkillTargetCandidates.IndexOf(target);
+					targetIndex = activeSkillTargetCandidates.IndexOf(target);
 				}
 				for (int j = 0; j < this.cells.GetLength(0); j++)
 				{
 					for (int k = 0; k < this.cells.GetLength(1); k++)
 					{
-						Cell cell2 = range.map.cells[j, k];
-						if (!cell2.IsAllowEntry(source.moveType, true))
+						Cell candidate = range.map.cells[j, k];
+						if (!candidate.IsAllowEntry(source.moveType, true))
 						{
 							continue;
 						}
-						if (checkSkillAreaIndex >= 0 && !cell2.IsActiveSkillShootableArea(checkSkillAreaIndex, num6))
+						if (checkSkillAreaIndex >= 0 && !candidate.IsActiveSkillShootableArea(checkSkillAreaIndex, targetIndex))
 						{
 							continue;
 						}
-						int num7 = (target != null) ? this.EvalPos(new IntVector2(j, k), source, target) : 0;
+						int score = (target != null) ? this.EvalPos(new IntVector2(j, k), source, target) : 0;
 						// Strictly greater, so among equal scores the first cell in scan order
 						// wins.
-						if (num7 > num5)
+						if (score > bestScore)
 						{
-							num = j;
-							num2 = k;
-							num5 = num7;
+							bestX = j;
+							bestY = k;
+							bestScore = score;
 						}
 					}
 				}
@@ -369,19 +365,19 @@ namespace Game.Battle.Map
 						"find for skill ",
 						checkSkillAreaIndex,
 						" : ",
-						num,
+						bestX,
 						", ",
-						num2
+						bestY
 					}));
 				}
 				else
 				{
-					Debug.Log("find : " + num + ", " + num2);
+					Debug.Log("find : " + bestX + ", " + bestY);
 				}
 			}
 			// Either output is -1 when no cell qualifies.
-			nx = num;
-			ny = num2;
+			nx = bestX;
+			ny = bestY;
 		}
 	}
 }
