@@ -214,9 +214,9 @@ namespace Game.Battle.Controller
 			flags[(int)Flags.BanRecieveInstantDebuf]	= false;
 
 
-			critRatUpVal [(int)BattleRuler.Direction.Front] = 0;
-			critRatUpVal [(int)BattleRuler.Direction.Side] = 0;
-			critRatUpVal [(int)BattleRuler.Direction.Back] = 3;
+			critRatUpVal [BattleRuler.Direction.Front] = 0;
+			critRatUpVal [BattleRuler.Direction.Side] = 0;
+			critRatUpVal [BattleRuler.Direction.Back] = 3;
 
 			temp.Clear ();
 		}
@@ -429,13 +429,13 @@ namespace Game.Battle.Controller
 		public int criticalDamageScale(int skillCriticalScale, bool isFront, bool isBack)
 		{
 			if (isFront) {
-				return critDmgScl [(int)BattleRuler.Direction.Front] + skillCriticalScale;
+				return critDmgScl [BattleRuler.Direction.Front] + skillCriticalScale;
 			}
 			else if (isBack) {
-				return critDmgScl [(int)BattleRuler.Direction.Back] + skillCriticalScale;
+				return critDmgScl [BattleRuler.Direction.Back] + skillCriticalScale;
 			}
 			else {
-				return critDmgScl [(int)BattleRuler.Direction.Side] + skillCriticalScale;
+				return critDmgScl [BattleRuler.Direction.Side] + skillCriticalScale;
 			}
 		}
         #endregion

@@ -229,9 +229,9 @@ namespace Game.Battle.Controller {
 
 		public void add_critical_up(int val)
 		{
-			_param.critRatUpVal[(int)BattleRuler.Direction.Front] += val;
-			_param.critRatUpVal[(int)BattleRuler.Direction.Side] += val;
-			_param.critRatUpVal[(int)BattleRuler.Direction.Back] += val;
+			_param.critRatUpVal[BattleRuler.Direction.Front] += val;
+			_param.critRatUpVal[BattleRuler.Direction.Side] += val;
+			_param.critRatUpVal[BattleRuler.Direction.Back] += val;
 			if (val > 0) Game.Battle.Utility.ActivityLogger.instance.Log(false,_param.owner, colorGood, "クリティカルUP "+val);
 		}
 
