@@ -235,7 +235,7 @@ namespace Game.Scene
             UICameraSet.EnableUI(false);
 
             SoundPlayer.instance.PlaySe(SoundPlayer.SeType.se_chara_awake, 1.0f);
-            GameObject eff = GameObject.Instantiate(Resources.Load<GameObject>("ui_eff_awake")) as GameObject;
+            GameObject eff = GameObject.Instantiate(Resources.Load<GameObject>("ui_eff_awake"));
             eff.transform.ResetTo(node);
 
             // The node's own animation runs without waiting, while the path animation, when there

@@ -118,7 +118,7 @@ namespace Game.Scene
             this._partyNameLabel.text = proxy.name;
             // The gauge counts every battle fought, won or lost, against the DUNGEON_BATTLE_MAX
             // setting.
-            this._clearCount.Set(Singleton<UserDataProxy>.instance.userDungeon.battles.Length, (int) Consts.GetByName("DUNGEON_BATTLE_MAX").value_int, null);
+            this._clearCount.Set(Singleton<UserDataProxy>.instance.userDungeon.battles.Length, Consts.GetByName("DUNGEON_BATTLE_MAX").value_int, null);
         }
 
         public override IEnumerator OnArrive(SceneTree.SceneRequest scene_request)

@@ -62,7 +62,7 @@ namespace Game.Scene
         _worldMapModel.nextArea = _worldMapModel.currentArea;
       }
       
-      yield return (IEnumerator)(base.OnPrepare(scene_request));
+      yield return base.OnPrepare(scene_request);
     }
 
     public override IEnumerator OnLoad(SceneRequest scene_request)

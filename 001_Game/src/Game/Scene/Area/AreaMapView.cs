@@ -49,7 +49,7 @@ namespace Game.Scene.Area
 		}
 			
 		private AreaSpotIcon CreateAreaSpot(UserAreaSpotProxy area_spot_proxy) {
-			var icon = GameObject.Instantiate(_areaSpotIcon) as AreaSpotIcon;
+			var icon = GameObject.Instantiate(_areaSpotIcon);
 			icon.transform.ResetTo(_areaSpotContainer.transform);
 			icon.SetActive(true);
 			icon.UpdateData(area_spot_proxy);

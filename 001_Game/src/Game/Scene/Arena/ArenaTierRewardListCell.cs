@@ -93,7 +93,7 @@ namespace Game.Scene.Arena
             {
                 for (int i = 0; i < _rewardCount; i++)
                 {
-                    var rewardView = Instantiate(_rewardView) as ArenaRewardView;
+                    var rewardView = Instantiate(_rewardView);
 
                     rewardView.transform.ResetTo(_grid);
 

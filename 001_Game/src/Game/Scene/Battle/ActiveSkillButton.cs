@@ -93,7 +93,7 @@ namespace Game.Scene.Battle
 			// 2個目以降はシーン上で複製
 			for(var i=1; i<iconCount; ++i)
 			{
-				mpIcons[i] = GameObject.Instantiate(_mpIconCell, _mpIconCell.transform.parent) as GameObject;
+				mpIcons[i] = GameObject.Instantiate(_mpIconCell, _mpIconCell.transform.parent);
 				// Each copy is shifted 15 units right of the template per index: icon 3 sits 45
 				// units over.
 				mpIcons[i].transform.localPosition += new Vector3(15f, 0f, 0f) * (float)i;

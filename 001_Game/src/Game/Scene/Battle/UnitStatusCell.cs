@@ -359,8 +359,8 @@ namespace Game.Scene.Battle
 			int mpCost1 = BattleActiveSkill.GetMPCost(data.activeSkills[1], data.mpCostRatio);
 			int mpCost2 = BattleActiveSkill.GetMPCost(data.activeSkills[2], data.mpCostRatio);
 
-			_activeSkillButtons[0].UpdateStatus(data.activeSkills[1], mpCost1, (int)data.mp >= mpCost1, data.reservedActiveSkillIndex == 1);
-			_activeSkillButtons[1].UpdateStatus(data.activeSkills[2], mpCost2, (int)data.mp >= mpCost2, data.reservedActiveSkillIndex == 2);
+			_activeSkillButtons[0].UpdateStatus(data.activeSkills[1], mpCost1, data.mp >= mpCost1, data.reservedActiveSkillIndex == 1);
+			_activeSkillButtons[1].UpdateStatus(data.activeSkills[2], mpCost2, data.mp >= mpCost2, data.reservedActiveSkillIndex == 2);
 		}
 
 		/// <summary>

@@ -487,7 +487,7 @@ namespace Game.Scene.Chara
                     {
                         // Characters with a dungeonCompleteCount above zero get -1; a count of
                         // zero or less gets 0.
-                        return arg == null ? float.NegativeInfinity : 0 >= ((UserCharacterProxy)arg).dungeonCompleteCount ? 0 : -1;
+                        return arg == null ? float.NegativeInfinity : 0 >= arg.dungeonCompleteCount ? 0 : -1;
                     });
                 }
             }

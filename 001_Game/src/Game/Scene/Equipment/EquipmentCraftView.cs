@@ -418,7 +418,7 @@ namespace Game.Scene.Equipment
             icon.Consume();
 
             var trail = Resources.Load("ui_eff_trail") as GameObject;
-            var trail_instance = GameObject.Instantiate(trail, icon.transform.position, Quaternion.identity) as GameObject;
+            var trail_instance = GameObject.Instantiate(trail, icon.transform.position, Quaternion.identity);
 
             trail_instance.transform.parent = this.transform;
             trail_instance.transform.localScale = Vector3.one;

@@ -290,7 +290,7 @@ namespace Game.Scene.Equipment
 			Destroy (cell.gameObject);
 
 			GameObject trail = Resources.Load ("ui_eff_trail") as GameObject;
-			GameObject trail_instance = Instantiate (trail, cell.transform.position, Quaternion.identity) as GameObject;
+			GameObject trail_instance = Instantiate (trail, cell.transform.position, Quaternion.identity);
 			trail_instance.transform.parent = this.transform;
 			// Offset in the parent's local units, applied after parenting.
 			trail_instance.transform.localPosition += new Vector3 (+58, -80, 0);
@@ -300,7 +300,7 @@ namespace Game.Scene.Equipment
 
 			yield return new WaitForSeconds (0.3f);
 
-			GameObject gain = Instantiate (Resources.Load ("ui_eff_equip_enhance") as GameObject) as GameObject;
+			GameObject gain = Instantiate (Resources.Load ("ui_eff_equip_enhance") as GameObject);
 			gain.transform.ResetTo (_enhance.equipmentIcon.transform.parent);
 
 			yield return new WaitForSeconds (0.1f);

@@ -234,7 +234,7 @@ namespace Game.Scene.Equipment
 
 
 			DelCursor (icon);
-			var cursor = (NamedUserEquipmentSelectCursorView)GameObject.Instantiate (_NamedUserEquipmentSelectCursor);
+			var cursor = GameObject.Instantiate (_NamedUserEquipmentSelectCursor);
 			cursor.gameObject.SetActive (true);
 			cursor.transform.ResetTo (icon);
 			cursor.UpdateView (icon.model.Equipment.exp);

@@ -391,7 +391,7 @@ namespace Game.Scene.Gacha {
 					colla = this._normalButtonSrc;
 				}
 
-				GachaButtonView view = GameObject.Instantiate(colla) as GachaButtonView;
+				GachaButtonView view = GameObject.Instantiate(colla);
 
 				view.transform.ResetTo(this._grid);
 				view.SetActive(true);

@@ -93,7 +93,7 @@ namespace Game.Scene.Gacha
 						// Rarity 5 and above gets a halo; rarity 4 or lower does not.
 						if (4 < unit.rarity)
 						{
-							var halo = (GameObject)GameObject.Instantiate(_halo);
+							var halo = GameObject.Instantiate(_halo);
 							halo.transform.ResetTo(cell.iconInstance);
 
 							halo_list.Add(halo.transform);

@@ -90,7 +90,7 @@ namespace Game.Scene.PartyOrganize
 
             // Assumes at least partyMemberMax cells and characters; fewer elements throw instead
             // of stopping at the null check.
-            for (int i = 0; i < (int)Constants.partyMemberMax; ++i)
+            for (int i = 0; i < Constants.partyMemberMax; ++i)
             {
                 var cell = _characterViewList[i];
 

@@ -110,7 +110,7 @@ namespace Game.Scene.Quest
     {
       // Cycles through the difficulties in order, which only works if the Difficulty values run
       // from 0 with no gaps.
-      _difficulty = (Difficulty)_difficulty + 1;
+      _difficulty = _difficulty + 1;
       _difficulty = (Difficulty)((int)_difficulty % Enum.GetValues(typeof(Difficulty)).Length);
       UpdateData();
     }

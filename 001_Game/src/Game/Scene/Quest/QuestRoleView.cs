@@ -19,7 +19,7 @@ namespace Game.Scene.Quest
         public static QuestRoleView Create(GameObject parent)
 		{
 			var prefab = Resources.Load<QuestRoleView>("Scene/Quest/QuestRoleView");
-			var go = GameObject.Instantiate(prefab) as QuestRoleView;
+			var go = GameObject.Instantiate(prefab);
 			go.transform.ResetTo(parent);
 			return go;
 		}

@@ -20,7 +20,7 @@ namespace Game.Scene.UI
         public static RarityIconView Create(int rarity, Transform parent, int depth = 0, float scale = 0.6f)
         {
             RarityIconView source = (Resources.Load("Scene/UI/RarityIconView") as GameObject).GetComponent<RarityIconView>();
-            RarityIconView component = Instantiate(source) as RarityIconView;
+            RarityIconView component = Instantiate(source);
             component.Init(rarity, 0, parent, depth, scale);
             return component;
         }
@@ -28,7 +28,7 @@ namespace Game.Scene.UI
         public static RarityIconView Create(Master.Entity.Unit unit, Transform parent, int depth = 0, float scale = 0.6f, bool pivot_left = false)
         {
             RarityIconView source = (Resources.Load("Scene/UI/RarityIconView") as GameObject).GetComponent<RarityIconView>();
-            RarityIconView component = Instantiate(source) as RarityIconView;
+            RarityIconView component = Instantiate(source);
             component.Init(unit.rarity, unit.sub_rarity, parent, depth, scale, pivot_left);
             return component;
         }
@@ -39,7 +39,7 @@ namespace Game.Scene.UI
         /// </summary>
         private UISprite CreateIcon()
         {
-            UISprite instance = Instantiate(_icon) as UISprite;
+            UISprite instance = Instantiate(_icon);
             instance.transform.ResetTo(_grid.transform);
             instance.depth = _depth;
             instance.gameObject.SetActive(true);

@@ -16,21 +16,21 @@ namespace Game.Scene.UI
         public static RoleIconView Create(Master.Entity.Unit unit, Transform parent, int depth=0, float scale=1f)
         {
             RoleIconView source = (Resources.Load("Scene/UI/RoleIconView") as GameObject).GetComponent<RoleIconView>();
-            RoleIconView component = Instantiate(source) as RoleIconView;
+            RoleIconView component = Instantiate(source);
             component.Init(unit, parent, depth, scale);
             return component;
         }
         public static RoleIconView Create(CharacterProxy proxy, Transform parent, int depth = 0, float scale = 1f)
         {
             RoleIconView source = (Resources.Load("Scene/UI/RoleIconView") as GameObject).GetComponent<RoleIconView>();
-            RoleIconView component = Instantiate(source) as RoleIconView;
+            RoleIconView component = Instantiate(source);
             component.Init(proxy, parent, depth, scale);
             return component;
         }
         public static RoleIconView Create(IRoleProxy roleProxy, Transform parent, int depth = 0, float scale = 1f)
         {
             RoleIconView source = (Resources.Load("Scene/UI/RoleIconView") as GameObject).GetComponent<RoleIconView>();
-            RoleIconView component = Instantiate(source) as RoleIconView;
+            RoleIconView component = Instantiate(source);
             // The parent reset here is repeated inside Init.
             component.transform.ResetTo(parent);
             component.Init(roleProxy, parent, depth, scale);

@@ -49,7 +49,7 @@ namespace Game.Scene.UI
 				_label.text = "" ;
 				// The full-bar width and x are saved here, and SetValue uses them to switch
 				// between the full and partial layouts.
-				_defaultWidth = (int)_slider.foregroundWidget.width;
+				_defaultWidth = _slider.foregroundWidget.width;
 				_defaultX = _slider.foregroundWidget.transform.localPosition.x;
 				_slider.foregroundWidget.height = _slider.foregroundWidget.height;
 				_slider.backgroundWidget.gameObject.SetActive(background);
