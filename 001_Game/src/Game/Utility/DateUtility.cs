@@ -195,7 +195,7 @@ namespace Game.Utility
 
       // If fromUnixTime is later than now, this wraps to a very large value and shows a large day
       // count.
-      uint diff = (uint)(currentTime - fromUnixTime);
+      uint diff = currentTime - fromUnixTime;
 
       // The checks use strict greater-than, so exactly 60 seconds still shows as within a minute.
       if (86400 < diff)
@@ -293,7 +293,7 @@ namespace Game.Utility
       {
         // The offset is the server time minus the current device UTC time, in seconds, and Now()
         // adds it.
-        _serverTimeDiff = (int)value - (int)(uint)DateUtility.ToUtcUnixTime(DateTime.Now);
+        _serverTimeDiff = value - (int)DateUtility.ToUtcUnixTime(DateTime.Now);
       }
     }
     

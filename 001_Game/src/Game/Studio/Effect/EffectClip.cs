@@ -276,7 +276,7 @@ namespace Game.Studio.Effect
                     {
                         if (null != _effPrefab)
                         {
-                            var go = Object.Instantiate(_effPrefab, parent) as GameObject;
+                            var go = Object.Instantiate(_effPrefab, parent);
                             // The "(Clone)" suffix is removed so the default animator node name
                             // below matches the prefab name.
                             go.name = go.name.Replace("(Clone)", string.Empty);

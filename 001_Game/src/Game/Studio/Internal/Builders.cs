@@ -130,11 +130,11 @@ namespace Game.Studio.Internal
                 yield break;
             }
 
-            var go = (GameObject) Object.Instantiate(asset.assets[id] as GameObject);
+            var go = Object.Instantiate(asset.assets[id] as GameObject);
             var animator = go.GetComponent<Animator>();
             // The shared controller is instantiated so each actor gets its own copy and changes to
             // it do not leak into other actors.
-            animator.runtimeAnimatorController = (RuntimeAnimatorController) Object.Instantiate(Singleton<AssetPool>.instance.Fetch("Character/ActorAnimator").asset as RuntimeAnimatorController);
+            animator.runtimeAnimatorController = Object.Instantiate(Singleton<AssetPool>.instance.Fetch("Character/ActorAnimator").asset as RuntimeAnimatorController);
             var animationTable = new Dictionary<string, AnimationClip>();
             
             // Resident motions are looked up as "mot_<id>_<value>" and stored under the table
@@ -238,7 +238,7 @@ namespace Game.Studio.Internal
                 return;
             }
 
-            var go = (GameObject) Object.Instantiate(asset.assets[id] as GameObject);
+            var go = Object.Instantiate(asset.assets[id] as GameObject);
             var entity = new Prop(go);
 
             on_build.Invoke(entity);
@@ -277,7 +277,7 @@ namespace Game.Studio.Internal
                 return;
             }
 
-            var go = (GameObject) Object.Instantiate(asset.assets[names[1]] as GameObject);
+            var go = Object.Instantiate(asset.assets[names[1]] as GameObject);
             var entity = new ParticleEffect(go);
 
             on_build.Invoke(entity);
