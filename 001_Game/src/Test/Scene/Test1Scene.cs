@@ -44,7 +44,7 @@ namespace Test.Scene
             // The button covers the UI root height times the aspect. With activeHeight 720 and
             // aspect 1.5, it is 1080 x 720; the int cast drops fractions.
             button.width = (int)(root.activeHeight * Game.Constants.screenAspect);
-            button.height = (int)root.activeHeight;
+            button.height = root.activeHeight;
 
             var boxCollider = GetComponent<BoxCollider>();
             // The collider is sized to the widget so a tap anywhere on it registers; its depth is

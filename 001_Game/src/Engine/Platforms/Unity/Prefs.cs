@@ -157,7 +157,7 @@ namespace Engine.Platforms.Unity{
         {
             if(!instance.obj.ContainsKey(key))
                 return default_value;
-            return (System.String)instance.obj[key].ToString();
+            return instance.obj[key].ToString();
         }
 
         public static bool Get(string key,System.Boolean default_value)

@@ -137,7 +137,7 @@ namespace Engine.Platforms.Unity.CrossPlatformInput
         {
             var prefab = Resources.Load("Scene/UICommon/Source/VirtualPad") as GameObject;
 
-            var comp = ((GameObject) Instantiate(prefab)).GetComponent<VirtualPad>();
+            var comp = Instantiate(prefab).GetComponent<VirtualPad>();
 
             comp.Init(camera, parent, rotation);
 

@@ -121,7 +121,7 @@ namespace Engine.Platforms.Unity.Debugger
 			// Loads the prefab from Resources; if the path is missing, the cast gives null and
 			// this line throws.
 			var view = (Resources.Load ("Test/Debugger/DebugView") as GameObject).GetComponent<DebugView> ();
-			var res = UnityEngine.Object.Instantiate(view) as DebugView;
+			var res = UnityEngine.Object.Instantiate(view);
 			// Init runs before the instance is returned, so _tasks and _controller exist before
 			// its first Update.
 			res.Init();

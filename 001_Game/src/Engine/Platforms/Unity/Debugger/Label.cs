@@ -74,7 +74,7 @@ namespace Engine.Platforms.Unity.Debugger
 			// throw.
 			var label = (Resources.Load ("Test/Debugger/Label") as GameObject).GetComponent<Label> ();
 
-			var prefabObj = UnityEngine.Object.Instantiate(label) as Label;
+			var prefabObj = UnityEngine.Object.Instantiate(label);
 			prefabObj.Init(objectName, parent);
 			return prefabObj;
 		}

@@ -43,7 +43,7 @@ namespace Engine.Platforms.Unity.Debugger
 		{
 			// Loads the prefab from Resources; _label and _button must be set in it.
 			var label = (Resources.Load("Test/Debugger/TextBox") as GameObject).GetComponent<TextBox>();
-			var prefabObj = GameObject.Instantiate(label) as TextBox;
+			var prefabObj = GameObject.Instantiate(label);
 			prefabObj.Init(objectName, parent);
 			return prefabObj;
 		}

@@ -35,7 +35,7 @@ namespace Engine.Platforms.Unity.NGUI
         {
             var loadingevent = Resources.Load("Prefabs/TextureLoading") as GameObject;
 
-            var obj = GameObject.Instantiate(loadingevent) as GameObject;
+            var obj = GameObject.Instantiate(loadingevent);
             obj.transform.ResetTo(tex.gameObject);
 
             // fetch new texture
