@@ -24,6 +24,18 @@ namespace Game.Tests
             Assert.Equal("Hunter", UserDataProxy.instance.user.user_name);
         }
 
+        // Subscript, superscript and link tags typed in the name are stripped as the bold and colour ones are.
+        [Fact]
+        public void NameChangeStripsSubSupAndLinkTags()
+        {
+            GameFlow.SignUp();
+            GameFlow.Goto("/Menu");
+            GameFlow.Tap("_playerNameChangeButton", 1);
+            Assert.True(Player.Program.Type("_input [sub]Hu[/sub][sup]n[/sup][url=x]ter[/url]"));
+            GameFlow.Tap("_SubmitButton", 2);
+            Assert.Equal("Hunter", Me.User.user_name);
+        }
+
         [Fact]
         public void NameChangeRefusesNgWordsAndBadLengths()
         {

@@ -125,9 +125,9 @@ public static class StringExtensions
 			self = Regex.Replace(self, @"(.*)\[[iI]\](.*)\[\/[iI]\](.*)", m => m.Groups[1].Value + m.Groups[2].Value + m.Groups[3].Value, OPTIONS);
 			self = Regex.Replace(self, @"(.*)\[[uU]\](.*)\[\/[uU]\](.*)", m => m.Groups[1].Value + m.Groups[2].Value + m.Groups[3].Value, OPTIONS);
 			self = Regex.Replace(self, @"(.*)\[[sS]\](.*)\[\/[sS]\](.*)", m => m.Groups[1].Value + m.Groups[2].Value + m.Groups[3].Value, OPTIONS);
-			self = Regex.Replace(self, @"(.*)\[[(sub|SUB)]\](.*)\[\/[(sub|SUB)]\](.*)", m => m.Groups[1].Value + m.Groups[2].Value + m.Groups[3].Value, OPTIONS);
-			self = Regex.Replace(self, @"(.*)\[[(sup|SUP)]\](.*)\[\/[(sup|SUP)]\](.*)", m => m.Groups[1].Value + m.Groups[2].Value + m.Groups[3].Value, OPTIONS);
-			self = Regex.Replace(self, @"(.*)\[[(url=.*?|URL=.*?)]\](.*)\[\/[(url|URL)]\](.*)", m => m.Groups[1].Value + m.Groups[2].Value + m.Groups[3].Value, OPTIONS);
+			self = Regex.Replace(self, @"(.*)\[(?:sub|SUB)\](.*)\[\/(?:sub|SUB)\](.*)", m => m.Groups[1].Value + m.Groups[2].Value + m.Groups[3].Value, OPTIONS);
+			self = Regex.Replace(self, @"(.*)\[(?:sup|SUP)\](.*)\[\/(?:sup|SUP)\](.*)", m => m.Groups[1].Value + m.Groups[2].Value + m.Groups[3].Value, OPTIONS);
+			self = Regex.Replace(self, @"(.*)\[(?:url=.*?|URL=.*?)\](.*)\[\/(?:url|URL)\](.*)", m => m.Groups[1].Value + m.Groups[2].Value + m.Groups[3].Value, OPTIONS);
 			self = Regex.Replace(self, @"(.*)\[[0-9a-fA-F]{6}\](.*)\[\-\](.*)", m => m.Groups[1].Value + m.Groups[2].Value + m.Groups[3].Value, OPTIONS);
 
 			return self;
