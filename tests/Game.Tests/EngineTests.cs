@@ -39,5 +39,16 @@ namespace Game.Tests
             HeadlessPlayer.Run(10);
             Assert.Equal(1004f, top.localPosition.y, 3);
         }
+
+        // A web view made to hand its page to the system browser is set up for it (full screen, links outside).
+        [Fact]
+        public void WebViewPresenterSetsUpTheViewTypeItIsCreatedWith()
+        {
+            Fresh.Player();
+            var presenter = Game.Scene.Web.WebViewPresenter.Create(new GameObject("parent"), "http://127.0.0.1/info.html", Game.Scene.Web.ViewType.ExternalBrowser);
+            var web = presenter.GetComponentInChildren<UniWebView>();
+            Assert.True(web.FullScreen);
+            Assert.True(web.openLinksInExternalBrowser);
+        }
     }
 }

@@ -52,10 +52,9 @@ namespace Game.Scene.Web
             base.transform.ResetTo(parent);
 
             _webView.gameObject.SetActive(true);
-            // Initialize reads the view type, which is only assigned on the next line, so here it
-            // still holds the previous value.
-            _webView.Initialize(url, loadFromLocal);
+            // Initialize reads the view type, so it is assigned first.
             _webView.viewType = viewType;
+            _webView.Initialize(url, loadFromLocal);
         }
 
         public void Show(Action completionHandler = null, Action onTapClose = null)
