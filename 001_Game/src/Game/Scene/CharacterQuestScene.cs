@@ -73,9 +73,9 @@ namespace Game.Scene
                     if (icon.model.hasCharacterQuest)
                     {
                         Singleton<Engine.Sound.SoundPlayer>.instance.PlaySe(Engine.Sound.SoundPlayer.SeType.se_ok_s, 1f);
-                        // The argument passed is the master's variation, which CharacterQuestList
+                        // The argument passed is the master's unit id, which CharacterQuestList
                         // casts to an int and uses as its unit id.
-                        SingletonBehaviour<SceneProcessor>.instance.Goto("CharacterQuestList", icon.model.master.variation);
+                        SingletonBehaviour<SceneProcessor>.instance.Goto("CharacterQuestList", icon.model.master.id);
                     }
                 }
             );
