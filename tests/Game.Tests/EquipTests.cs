@@ -73,6 +73,30 @@ namespace Game.Tests
             Assert.Equal(gold - 500, UserDataProxy.instance.user.gold);
         }
 
+        // A recipe that takes the same equipment in two slots, for a user who holds copies of it: each slot is given its own copy,
+        // the craft goes through and uses up two of them.
+        [Fact]
+        public void CraftFillsTwoSlotsOfOneEquipmentFromTwoCopies()
+        {
+            GameFlow.SignUpAndLoad();
+            var row = GameFlow.Server.State.Row("equipment_recipes", 1);
+            row["equipment_2_id"] = 1;
+            try
+            {
+                Master.EquipmentRecipes.GetById(1).equipment_2_id = 1;
+                var swords = Data.user_equipments.Count(e => e.equipment_id == 1);
+                GameFlow.Goto("/Equipment/EquipmentCraft");
+                GameFlow.Tap("RecipeBannerView(Clone)", 1);
+                GameFlow.Tap("_craft/_SubmitButton", 4);
+                Assert.Equal(swords - 2, Data.user_equipments.Count(e => e.equipment_id == 1));
+                Assert.Equal(1, Data.user_equipments.Count(e => e.equipment_id == 4));
+            }
+            finally
+            {
+                row.Remove("equipment_2_id");
+            }
+        }
+
         [Fact]
         public void EnhanceFeedsOnePieceToAnother()
         {

@@ -110,7 +110,7 @@ namespace Game.Scene.Equipment
             var userEq = new List<UserEquipment>(UserDataProxy.instance.userEquipment);
             var userItem = new List<UserItem>(UserDataProxy.instance.userItems);
 
-            // All three equipment slots share one list. Matches removed by one call are not
+            // All three equipment slots share one list. The piece picked for one slot is not
             // offered to a later slot.
             AddSourceEquipment(userEq, recipe.equipment_1_id);
             AddSourceEquipment(userEq, recipe.equipment_2_id);
@@ -216,8 +216,7 @@ namespace Game.Scene.Equipment
         }
 
         /// <summary>
-        /// Returns the unlocked, unassigned pieces with a matching id, and removes each of them
-        /// from src. Stepping i back after RemoveAt keeps the next element from being skipped.
+        /// Returns the unlocked, unassigned pieces with a matching id. src is left as it is.
         /// </summary>
         private List<UserEquipment> FindSourceEquipment(List<UserEquipment> src, int equipment_id)
         {
@@ -240,8 +239,6 @@ namespace Game.Scene.Equipment
                 if (src[i].equipment_id == equipment_id)
                 {
                     ret.Add(src[i]);
-                    src.RemoveAt(i);
-                    i--;
                 }
             }
 
