@@ -9,9 +9,9 @@ using UnityEngine;
 
 namespace Game.Script {
 	/// <summary>
-	/// Runs every active fiber once per Execute and removes fibers whose status is End. Fibers are
-	/// keyed by coroutine id, so a second fiber with an id already present makes Dictionary.Add
-	/// throw.
+	/// Runs every active fiber once per Execute, skipping paused ones, and removes fibers whose
+	/// status is End. Fibers are keyed by coroutine id, so a second fiber with an id already
+	/// present makes Dictionary.Add throw.
 	/// </summary>
 	public class LuaFiberConductor : Engine.Common.ITask {
 		Dictionary<int, LuaFiber> _fiberDict;
@@ -62,6 +62,9 @@ namespace Game.Script {
 			List<int> keys = new List<int>(_fiberDict.Keys);
 			List<int> deleteList = new List<int>();
 			foreach (int key in keys) {
+				if (_fiberDict[key].status == Engine.Common.TaskStatus.Pause) {
+					continue;
+				}
 				_fiberDict[key].Execute();
 				// Reading status here fires on_complete for fibers that have finished.
 				if (_fiberDict[key].status == Engine.Common.TaskStatus.End) {
