@@ -50,5 +50,23 @@ namespace Game.Tests
             Assert.True(web.FullScreen);
             Assert.True(web.openLinksInExternalBrowser);
         }
+
+        [Fact]
+        public void AFaceOfThreeMaterialsPlaysItsTimelineOnTheFaceMaterial()
+        {
+            Fresh.Player();
+            var renderer = new GameObject("face").AddComponent<SkinnedMeshRenderer>();
+            renderer.materials = new[] { new Material((Shader)null), new Material((Shader)null), new Material((Shader)null) };
+            var desc = ScriptableObject.CreateInstance<Game.Studio.ActorFaceAnimationDescription>();
+            desc.Init();
+            desc.mapping.Add(new Game.Studio.ActorFaceAnimationDescription.Mapping("smile", Game.Studio.ActorFaceAnimationDescription.FacePart.FACE, 2, 0));
+            desc.animation.Add(new Game.Studio.ActorFaceAnimationDescription.Timeline("smile", desc));
+            var face = new Game.Studio.ActorFaceAnimationTask(desc, renderer);
+            face.Play("smile", 0, 0);
+            // cell (2,0) of the 8x8 atlas, one cell to the right as Apply places it
+            Assert.Equal(new Vector2(0.375f, 0.875f), renderer.materials[0].mainTextureOffset);
+            face.Execute();
+            Assert.Equal(new Vector2(0.375f, 0.875f), renderer.materials[0].mainTextureOffset);
+        }
     }
 }

@@ -141,9 +141,9 @@ namespace Game.Studio
 			var timeline = _desc.Evaluate(_currentTimeline.name, _currentTime);
 			List<KeyValuePair<Material, ActorFaceAnimationDescription.Mapping>> mat = new List<KeyValuePair<Material, ActorFaceAnimationDescription.Mapping>>();
 			mat.Add(new KeyValuePair<Material, ActorFaceAnimationDescription.Mapping>(_mat[0], timeline.face));
-			// Per-part materials are used only with more than two materials, and then indices 1 to
-			// 3 must exist.
-			if (2 < _mat.Count)
+			// Per-part materials (eye, mouth, brow at indices 1 to 3) are used only when all four
+			// materials exist.
+			if (3 < _mat.Count)
 			{
 				mat.Add(new KeyValuePair<Material, ActorFaceAnimationDescription.Mapping>(_mat[1], timeline.eye));
 				mat.Add(new KeyValuePair<Material, ActorFaceAnimationDescription.Mapping>(_mat[2], timeline.mouse));
