@@ -163,11 +163,9 @@ namespace Game.Battle
       ++ _currentTurnCount;
       // Skips dead battlers at the head; stays -1 when all are dead.
       _btlrIdx = GetNextBattlerIndex(0);
+      UpdateLiveBattlerList();
       if (show)
         _onUpdateSchedule.Invoke(this);
-
-      // Listeners invoked above see the lists from before this rebuild.
-      UpdateLiveBattlerList();
     }
 
     /// <summary>
