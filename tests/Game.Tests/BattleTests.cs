@@ -148,6 +148,33 @@ namespace Game.Tests
             Fresh.RunUntil(() => Me.Data.user_dungeon.past_floors.Length == 1);
         }
     
+        // Quest 1-2's battle, started from its placement, at the party's first turn: the live battle of its stage.
+        static Game.Battle.BattleInstance BattleAtThePartysTurn()
+        {
+            Ready(101);
+            PickQuest(102);
+            GameFlow.Tap("BattleButton");
+            GameFlow.WaitScene("/Battle/Stage/", 30);
+            Fresh.RunUntil(() => UnityEngine.GameObject.Find("buttonBattleStart") != null, 30);
+            GameFlow.Tap("buttonBattleStart");
+            Fresh.RunUntil(() => UnityEngine.GameObject.Find("buttonAction") != null, 30);
+            var stage = Field<Game.Quest.StageInstance>(UnityEngine.Object.FindObjectOfType<Game.Scene.StageScene>(), "_stage");
+            return Field<Game.Battle.BattlePlayer>(stage, "_battle_player").battleInstance;
+        }
+
+        // A skill's cutscene plays while the battle menu's input is blocked (as during an action): once it has
+        // played, the input is blocked still.
+        [Fact]
+        public void ASkillCutsceneKeepsTheInputBlockedThatWasInPlaceBeforeIt()
+        {
+            var bi = BattleAtThePartysTurn();
+            var caster = bi.scheduler.currentBattler;
+            var menu = bi.player.battleMenu;
+            menu.isAllInputBlocked = true;
+            GameFlow.Run(new Game.Battle.Controller.BattleCinemaPlayer(bi).PlaySkillCinema(caster, new System.Collections.Generic.List<Game.Battle.Battler.IBattler> { caster }, "cinema_default"));
+            Assert.True(menu.isAllInputBlocked);
+        }
+
         // The continue dialog, when the party is wiped out.
         static void WaitContinue() =>
             Fresh.RunUntil(() => UnityEngine.Object.FindObjectOfType<Game.Scene.Battle.ContinueDialogView>() != null, 120);

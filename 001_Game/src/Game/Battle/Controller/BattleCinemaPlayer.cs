@@ -253,7 +253,7 @@ namespace Game.Battle.Controller
 			Singleton<ImageEffectCrossFade>.instance.StartAnimation(0.5f);
 
 			// This save and restore is nested around the one in Setup. Setup therefore captures
-			// false, and Dispose sets false, before line 253 writes back the value saved here.
+			// false, and Dispose sets false, before the value saved here is written back.
 			var inputBlock = _bi.player.battleMenu.isAllInputBlocked;
 			_bi.player.battleMenu.isAllInputBlocked = false;
 			_bi.player.battleMenu.SetActive(false);
@@ -293,11 +293,9 @@ namespace Game.Battle.Controller
 				targets[i].controller.ResetTransform();
 			}
 
+			DisposeSkillCinema();
 			_bi.player.battleMenu.isAllInputBlocked = inputBlock;
 			_bi.player.battleMenu.SetActive(true);
-			// Dispose runs last, so its restore of the input-blocked flag wins over the one at
-			// 253.
-			DisposeSkillCinema();
 		}
 		#endregion
 	}
