@@ -175,6 +175,24 @@ namespace Game.Tests
             Assert.True(menu.isAllInputBlocked);
         }
 
+        // A buff line (always made with glow) that is destroyed leaves the glow pass: with no glow object left,
+        // the pass is switched off again.
+        [Fact]
+        public void ADestroyedBuffLineLeavesTheGlowPass()
+        {
+            var bi = BattleAtThePartysTurn();
+            var glow = Engine.Common.Singleton<Game.Studio.ImageEffectGlow>.instance;
+            GameFlow.Run(0.5);
+            Assert.False(glow.enable);
+            var caster = bi.scheduler.currentBattler;
+            var line = Game.Battle.Controller.BattleEffectController.instance.GenerateBuffLine(caster, caster, UnityEngine.Vector3.up);
+            GameFlow.Run(0.5);
+            Assert.True(glow.enable);
+            line.Destroy();
+            GameFlow.Run(0.5);
+            Assert.False(glow.enable);
+        }
+
         // The continue dialog, when the party is wiped out.
         static void WaitContinue() =>
             Fresh.RunUntil(() => UnityEngine.Object.FindObjectOfType<Game.Scene.Battle.ContinueDialogView>() != null, 120);

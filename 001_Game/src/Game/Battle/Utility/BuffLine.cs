@@ -66,6 +66,7 @@ namespace Game.Battle.Utility
 		public void Destroy()
 		{
 			status = TaskStatus.End;
+			ImageEffectGlow.instance.RemoveGlowObj(_instance);
 			UnityEngine.Object.Destroy(_instance);
 		}
 
