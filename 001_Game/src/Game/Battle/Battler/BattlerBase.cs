@@ -978,10 +978,10 @@ namespace Game.Battle.Battler
 			controller.actor.Execute();
 
 			executor.RemoveTask(controller.actor);
-			ContentsManager.instance.Release(controller.actor);
 			controller.SetVisible(false);
 			controller.actor.gameObject.SetActive(true);
 			controller.actor.Reset();
+			ContentsManager.instance.Release(controller.actor);
 			controller.actor = null;
 			controller.Destroy();
 
