@@ -90,6 +90,34 @@ namespace Game.Tests
             Assert.Equal(1, Me.Data.user_quests.First(q => q.quest_id == 103).clear_count);
         }
 
+        // A unit whose voice the voice manifest doesn't list (here it lists none) still fights: its voice player
+        // takes the digit default set, which has no cues, and the battle's start voice plays nothing.
+        [Fact]
+        public void AUnitWithAnUnlistedNumberedVoiceStartsTheBattle()
+        {
+            Ready(101);
+            var names = Master.Units.List.ToDictionary(u => u, u => u.voice_name);
+            var exceptions = new System.Collections.Generic.List<string>();
+            UnityEngine.Application.LogCallback log = (text, stack, type) => { if (type == UnityEngine.LogType.Exception) exceptions.Add(text); };
+            UnityEngine.Application.logMessageReceived += log;
+            try
+            {
+                foreach (var u in names.Keys) u.voice_name = "ch001_01";
+                PickQuest(102);
+                GameFlow.Tap("BattleButton");
+                GameFlow.WaitScene("/Battle/Stage/", 30);
+                Fresh.RunUntil(() => UnityEngine.GameObject.Find("buttonBattleStart") != null, 30);
+                GameFlow.Tap("buttonBattleStart");
+                Fresh.RunUntil(() => UnityEngine.GameObject.Find("buttonAction") != null || exceptions.Count > 0, 30);
+                Assert.Empty(exceptions);
+            }
+            finally
+            {
+                UnityEngine.Application.logMessageReceived -= log;
+                foreach (var u in names) u.Key.voice_name = u.Value;
+            }
+        }
+
         [Fact]
         public void ABattleInterruptedByQuittingIsOfferedFromHomeAndResumes()
         {

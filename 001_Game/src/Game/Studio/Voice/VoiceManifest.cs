@@ -201,8 +201,8 @@ namespace Game.Studio.Voice
 		/// </summary>
 		public void SetRarityDefault()
 		{
-			// Flag values here are the opposite of VoiceBundle's. Rank defaults set isNumeric
-			// true, so FetchLess and FetchDivide fall through to FetchOne.
+			// A default set's cue lists are all empty, so both defaults set isNumeric true and
+			// FetchLess and FetchDivide fall through to FetchOne, which takes any key.
 			isNumeric = true;
 
 			foreach (var rarity in rarityList)
@@ -214,7 +214,7 @@ namespace Game.Studio.Voice
 		/// </summary>
 		public void SetNumericDefault(int num)
 		{
-			isNumeric = false;
+			isNumeric = true;
 
 			cueName[ num.ToString() ] = new VoiceCueNames();
 		}
