@@ -161,6 +161,44 @@ namespace Game.Tests
             finally { Application.logMessageReceived -= log; }
         }
 
+        // The skill viewer's hit effect follows the attack motion's rows of the actor's timings table: an actor whose
+        // table also lists a skill motion gets one hit for its attack, none for the skill's row.
+        [Fact]
+        public void SkillViewerPlaysTheHitEffectAtTheAttackMotionsTimingsOnly()
+        {
+            HeadlessPlayer.Reset();
+            var server = Fresh.Server();
+            Game.MasterLegacy.ViewerBootstrap.loaded = false;
+            Master.Units.List = null;
+            Player.Program.Setup(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests-" + System.Guid.NewGuid().ToString("N")), "http://127.0.0.1:" + server.Port + "/", true);
+            Player.Program.StartScene("SkillViewer");
+            Fresh.RunUntil(() => Game.MasterLegacy.ViewerBootstrap.loaded, 20);
+            var viewer = Object.FindObjectOfType<TORREZO.Viewer.SkillViewer.SkillViewer>();
+            const System.Reflection.BindingFlags any = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            Fresh.RunUntil(() => (bool)viewer.GetType().GetField("_ready", any).GetValue(viewer), 20);
+            // a unit picked from the list, as its button picks it
+            var unit = Master.Units.List[0];
+            viewer.GetType().GetField("_player", any).SetValue(viewer, unit);
+            viewer.GetType().GetMethod("LoadActor", any).Invoke(viewer, new object[] { unit.model_name });
+            var actorField = viewer.GetType().GetField("_playerActor", any);
+            Fresh.RunUntil(() => actorField.GetValue(viewer) != null, 20);
+            var timings = ((Game.Studio.Actor)actorField.GetValue(viewer)).timings.rowList;
+            timings.Add(new Game.MasterLegacy.EffectMotionTimingsRow(unit.model_name, "at") { time = 0f });
+            timings.Add(new Game.MasterLegacy.EffectMotionTimingsRow(unit.model_name, "sk1") { time = 0.5f });
+            // what a skill button starts for the attack motion's hit effect (the viewer's buttons are OnGUI ones, which
+            // the engine stand-in never presses)
+            var hit = new Master.Entity.UnitSkillVfx { file = "effectunit_hit_t15" };
+            var play = (System.Collections.IEnumerator)viewer.GetType().GetMethod("PlayRecieverVfx", any)
+                .Invoke(viewer, new object[] { hit, unit.model_name, Game.Studio.ActorMotion.ATTACK, 0f });
+            viewer.StartCoroutine(play);
+            // each hit puts a new handler for the hit effect on the target: one handler seen, one hit
+            var handlers = new System.Collections.Generic.HashSet<object>();
+            var handlerField = viewer.GetType().GetField("_recieverEffectUnitHandler", any);
+            var end = Time.time + 1.5f; // past the rows' times and the effects' builds
+            Fresh.RunUntil(() => { var h = handlerField.GetValue(viewer); if (h != null) handlers.Add(h); return Time.time > end; }, 30);
+            Assert.Single(handlers);
+        }
+
         // The quest launcher lists the quests; a tap plays the quest's stage with its fixed test units (their master rows)
         // to the battle's end, and the game goes on to the title.
         [Fact]

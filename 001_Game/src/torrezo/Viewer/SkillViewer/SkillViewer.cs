@@ -374,12 +374,13 @@ namespace TORREZO.Viewer.SkillViewer
         }
 
         /// <summary>
-        /// Plays the hit effect on the target once for each timing row of the attacker's motion, as
-        /// the elapsed time passes that row's time.
+        /// Plays the hit effect on the target once for each timing row of the attacker's model and
+        /// motion (once at the start if it has none, as in battle), as the elapsed time passes that
+        /// row's time.
         /// </summary>
         private IEnumerator PlayRecieverVfx(UnitSkillVfx reciever_vfx, string attackModelName, ActorMotion attackMotionType, float attack_motion_duration)
         {
-            List<EffectMotionTimingsRow> timings = _playerActor.timings.rowList;
+            List<EffectMotionTimingsRow> timings = _playerActor.timings.GetRowsByMotionName(attackModelName, Actor.residentMotionNameTable[attackMotionType], true);
             // Starting prev at -1 lets a row whose time is 0 fire on the first frame, because the
             // test is prev < time <= cur.
             float prev = -1f;
