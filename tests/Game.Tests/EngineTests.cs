@@ -7,6 +7,37 @@ namespace Game.Tests
 {
     public class EngineTests
     {
+        // An effect unit built through the contents manager loads its particle clip's prefab from the bundle named with the
+        // "effect_" prefix ("eff_p" -> "effect_p"); disposed, the unit releases that bundle too.
+        [Fact]
+        public void AnEffectUnitReleasesItsParticlePrefabBundleWhenDisposed()
+        {
+            GameFlow.SignUp();
+            var pool = Engine.Platforms.Unity.Asset.AssetPool.instance;
+            var loaded = 0;
+            foreach (var name in new[] { "effect_unit", "clip_t18", "effect_p_t18" }) pool.Load(name, _ => loaded++);
+            Fresh.RunUntil(() => loaded == 3);
+            // the bundles' contents as the effect editor makes them: the unit, its clip, the clip's prefab
+            var clip = Game.Studio.Effect.EffectClip.CreateInstance();
+            clip.type = Game.Studio.Effect.EffectClipType.Particle;
+            clip._assetName = "eff_p_t18";
+            pool.Fetch("clip_t18").assets["clip_t18"] = clip;
+            pool.Fetch("effect_p_t18").assets["effect_p_t18"] = new GameObject("effect_p_t18");
+            var unit = ScriptableObject.CreateInstance<Game.Studio.Effect.EffectUnit>();
+            unit.clips.Add(new Game.Studio.Effect.EffectUnit.EffectDescription(null) { clipName = "clip_t18", assetName = "eff_p_t18" });
+            unit.clipCount = 1;
+            pool.Fetch("effect_unit").assets["unit_t18"] = unit;
+
+            Game.Studio.Effect.EffectUnit built = null;
+            Game.Studio.ContentsManager.instance.BuildEffectUnit("unit_t18", u => built = u);
+            Fresh.RunUntil(() => built != null);
+            Assert.Same(pool.Fetch("effect_p_t18").assets["effect_p_t18"], clip.effPrefab);
+            Game.Studio.ContentsManager.instance.Release(built);
+            Game.Studio.ContentsManager.instance.Dispose();
+            Assert.False(pool.isCached("clip_t18"));
+            Assert.False(pool.isCached("effect_p_t18"));
+        }
+
         [Fact]
         public void ScreenLockDotsAdvanceWithWaitForSecondsAndStopOnHide()
         {

@@ -454,9 +454,11 @@ namespace Game.Studio.Internal
                 {
                     var desc = unit.clips[i];
 
-                    if (false == string.IsNullOrEmpty(desc.assetName))
+                    // Build's loaded prefab renamed the clip's asset name to the bundle it came
+                    // from ("effect_" prefixed for particle clips), so that name is released.
+                    if (null != desc.clip && false == string.IsNullOrEmpty(desc.clip.assetName))
                     {
-                        Singleton<AssetPool>.instance.Unload(desc.assetName);
+                        Singleton<AssetPool>.instance.Unload(desc.clip.assetName);
                     }
 
                     Singleton<AssetPool>.instance.Unload(desc.clipName);
