@@ -12,28 +12,19 @@ namespace Game.Tests
     {
         static GameServer.Account Me => GameFlow.Server.State.Users[UserDataProxy.instance.user.user_id];
 
-        [Fact]
-        public void NameChangeRenamesThePlayer()
+        // A typed name renames the player; subscript, superscript and link tags in it are stripped as the bold and colour ones are.
+        [Theory]
+        [InlineData("Hunter")]
+        [InlineData("[sub]Hu[/sub][sup]n[/sup][url=x]ter[/url]")]
+        public void NameChangeRenamesThePlayer(string typed)
         {
             GameFlow.SignUp();
             GameFlow.Goto("/Menu");
             GameFlow.Tap("_playerNameChangeButton", 1);
-            Assert.True(Player.Program.Type("_input Hunter"));
+            Assert.True(Player.Program.Type("_input " + typed));
             GameFlow.Tap("_SubmitButton", 2);
             Assert.Equal("Hunter", Me.User.user_name);
             Assert.Equal("Hunter", UserDataProxy.instance.user.user_name);
-        }
-
-        // Subscript, superscript and link tags typed in the name are stripped as the bold and colour ones are.
-        [Fact]
-        public void NameChangeStripsSubSupAndLinkTags()
-        {
-            GameFlow.SignUp();
-            GameFlow.Goto("/Menu");
-            GameFlow.Tap("_playerNameChangeButton", 1);
-            Assert.True(Player.Program.Type("_input [sub]Hu[/sub][sup]n[/sup][url=x]ter[/url]"));
-            GameFlow.Tap("_SubmitButton", 2);
-            Assert.Equal("Hunter", Me.User.user_name);
         }
 
         [Fact]
